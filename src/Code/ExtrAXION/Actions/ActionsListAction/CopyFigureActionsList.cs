@@ -1,0 +1,10 @@
+namespace ObroRel.Actions.Actions.ActionsListAction
+{
+    public class CopyFigureActionsList : ActionsList
+    {
+        public CopyFigureActionsList (ActionsList parentActionsList)
+            : base (parentActionsList)
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ObroRel.Actions.Actions.MsrmntActions._2d
+{
+    public class Msrmnt2dBaseAction : MsrmntAction
+    {
+        public Msrmnt2dBaseAction (MsrmntActionParams prms)
+            : base (prms)
+        {
+        }
+    }
+}

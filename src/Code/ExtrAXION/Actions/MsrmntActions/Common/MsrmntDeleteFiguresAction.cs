@@ -1,0 +1,10 @@
+namespace ObroRel.Actions.Actions.MsrmntActions.Common
+{
+    public class MsrmntDeleteFiguresAction : MsrmntAction
+    {
+        public MsrmntDeleteFiguresAction (MsrmntActionParams prms)
+            : base (prms)
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Security.Cryptography;
+using VectorDraw.Professional.vdFigures;
+using VectorDraw.Professional.vdCollections;
+using ObroRel.Measurements.Common;
+using MsrmntDataParser = ObroRel.Msrmnts2d.Common.MsrmntDataParser;
+using VectorDraw.Libraries;
+using vdFigures;
+
+namespace ObroRel.MeasurementsSheetsView
+{
+    public enum Msrmnts2dTableSortingField
+    {
+        Description
+        , MsrmntLabel
+        , Value
+    }
+
+}

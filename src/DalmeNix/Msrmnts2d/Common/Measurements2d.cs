@@ -1,0 +1,16 @@
+namespace ObroRel.Msrmnts2d
+{
+    using ObroRel.Measurements.Common;
+    using VectorDraw.Generics;
+    using VectorDraw.Geometry;
+    using VectorDraw.Professional.vdPrimaries;
+    using VectorDraw.Professional.vdCollections;
+    using VectorDraw.Professional.vdFigures;
+    using VectorDraw.Professional.vdObjects;
+    using VectorDraw.Render;
+    using VectorDraw.Libraries;
+	using ObroRel.BreakDownStructure;
+	using ObroRel.Utilities;
+	using MsrmntDataParser = ObroRel.Msrmnts2d.Common.MsrmntDataParser;
+    using VectorDraw.Professional.PrimaryObjects;
+}

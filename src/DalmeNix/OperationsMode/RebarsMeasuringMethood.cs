@@ -1,0 +1,13 @@
+namespace ObroRel.OperationsMode
+{
+    public enum RebarsMeasuringMethood
+    {
+        rmmNone = -1
+        , rmmDrawingLine
+        , rmmSelectingFigure
+        , rmmLibraryFigure
+        , rmmSubStructuralElement
+        , rmmAllocationLength
+        , rmmMarkBars
+    }
+}

@@ -1,0 +1,13 @@
+namespace ObroRel
+{
+    public class MsrmntParam
+    {
+        public int Type { get; set; }
+        public string Code { get; set; }
+        public double Value { get; set; }
+
+        public MsrmntParam()
+        {
+        }
+    }
+}
