@@ -331,6 +331,14 @@ namespace ObroRel
         }
     }
 
+    public interface IMsrmnts2dAnalysisNodeV2
+    {
+        Guid Id { get; }
+        Msrmnts2dAnalysisNodeTypeV2 NodeType { get; }
+        double WbsQnt { get; }
+        bool ChildrenSumDiffers { get; set; }
+    }
+
     public class Msrmnts2dAnalysisNodeV2 : IMsrmnts2dAnalysisNodeV2
     {
         public Guid Id { get; set; }

@@ -1,0 +1,6 @@
+namespace ObroRel.Actions.Project
+{
+	public interface IProjectAction
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace ObroRel.Actions.Actions
+{
+    public interface IUndoInfo
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ObroRel
+{
+  public interface IMsrmnts2dAnalysisV2
+  {
+  }
+}
