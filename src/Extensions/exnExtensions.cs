@@ -78,7 +78,7 @@ namespace ObroRel
                 pf.AddFaceItem(nodesNo, 2 * nodesNo, nodesNo + 1, 1, -1);
         }
 
-        public static vdFigures.vdPolyface AddPolyface(vdDocument doc, vdLayer lr, VectorDraw.Geometry.gPoints pts, double[] vertexHeights, double xyLevelHeight)
+        public static vdFigures.vdPolyface AddPolyface(this vdDocument doc, vdLayer lr, VectorDraw.Geometry.gPoints pts, double[] vertexHeights, double xyLevelHeight)
         {
             VectorDraw.Professional.vdFigures.vdPolyface pf = new vdFigures.vdPolyface();            
             pf.SetUnRegisterDocument(doc);
@@ -163,7 +163,7 @@ namespace ObroRel
             }
         }
 
-        public static bool DeleteBlock(vdBlock blk, bool clearItems = true)
+        public static bool DeleteBlock(this vdBlock blk, bool clearItems = true)
         {
             try
             {

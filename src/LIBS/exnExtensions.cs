@@ -53,7 +53,7 @@ using ILImagingLIB;
 namespace ObroRel {
 	public static partial class exnExtensions {
 
-        public static string GetVisibleLayers(vdDocument doc, ref string blocksDone) {
+        public static string GetVisibleLayers(this vdDocument doc, ref string blocksDone) {
             if (doc == null) return "";
             string s = "";
             foreach (vdLayer lr in doc.Layers) if (!lr.IsFrozen()) s += ";" + lr.Name + ";";
@@ -147,7 +147,7 @@ namespace ObroRel {
         }
 
         //Layers
-        public static void SetLayersVisibility(vdDocument doc, string layersToShow,bool isMainDoc=true, LayerVisibilitySet setLrVisFunc= null, bool skipMsrmntLayers=false) {
+        public static void SetLayersVisibility(this vdDocument doc, string layersToShow,bool isMainDoc=true, LayerVisibilitySet setLrVisFunc= null, bool skipMsrmntLayers=false) {
             if (doc == null) return;
             doc.EmptyLayer();
             vdLayer prevActiveLayer = null;
@@ -206,13 +206,13 @@ namespace ObroRel {
             doc.CommandAction.CmdMove(selMove, fromPoint, toPoint);
         }
 
-        public static decimal AdjustMeasurement(vdDocument aDoc, decimal Val, ProjectDomain proj) {
+        public static decimal AdjustMeasurement(this vdDocument aDoc, decimal Val, ProjectDomain proj) {
             decimal absVal = Math.Abs(Val); int dcms;
             if (aDoc != null) dcms = aDoc.DrawingPropsOfSheet(proj).DecimalsNo;
             else dcms = 2;
             return absVal.Rnd(dcms);
         }
-        public static double AdjustMeasurement(vdDocument aDoc, double Val, ProjectDomain proj) {
+        public static double AdjustMeasurement(this vdDocument aDoc, double Val, ProjectDomain proj) {
             double absVal = Math.Abs(Val); int dcms;
             if (aDoc != null) dcms = aDoc.DrawingPropsOfSheet(proj).DecimalsNo;
             else dcms = 2;
@@ -412,7 +412,7 @@ namespace ObroRel {
             if (doc.GetImageDrawing() == null) return true; else return false;
         }
 
-        public static bool DrngIsVector(vdDocument doc) { 
+        public static bool DrngIsVector(this vdDocument doc) { 
             if (doc == null) return true;
             if (doc.ActiveLayOut.Entities.Count == 1 && doc.ActiveLayOut.Entities[0] is vdImage) return false;
             else return true;

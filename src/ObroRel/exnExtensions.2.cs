@@ -467,7 +467,7 @@ namespace ObroRel
 
 
         
-        public static void AdjustTexts(vdEntities ents, double txtHeight)
+        public static void AdjustTexts(this vdEntities ents, double txtHeight)
             {
             foreach (vdFigure item in ents)
                 {

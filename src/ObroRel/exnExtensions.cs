@@ -57,7 +57,7 @@ namespace ObroRel
 			}
 			return result;
 		}
-		public static void ClearAllGrips(vdDocument doc, vdSelection GripSelection)
+		public static void ClearAllGrips(this vdDocument doc, vdSelection GripSelection)
 		{
 			if (GripSelection == null)
 			{
@@ -593,7 +593,7 @@ namespace ObroRel
 			}
 			return false;
 		}
-		public static int PagesInPDF(string fname)
+		public static int PagesInPDF(this string fname)
 		{
 			return PdfLoad.PagesNo(fname);
 		}

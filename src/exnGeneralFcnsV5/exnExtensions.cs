@@ -20,7 +20,7 @@ namespace ObroRel
 {
     public static partial class exnExtensions
     {
-        public static string XPropValStr(vdPrimary aObj, string XPropName)
+        public static string XPropValStr(this vdPrimary aObj, string XPropName)
         {
             if (aObj == null) return "";
             var r = exnExtensions.XPropVal(aObj, XPropName);
@@ -29,7 +29,7 @@ namespace ObroRel
         }
 
 
-        public static vdXProperty UpdateXProp(vdPrimary aObj, string XPropName, object aVal)
+        public static vdXProperty UpdateXProp(this vdPrimary aObj, string XPropName, object aVal)
         {
             var r = aObj.XProperties.FindName(XPropName);
             if (r == null)
@@ -204,7 +204,7 @@ namespace ObroRel
         }
 
 
-        public static double GetMidPosition(Vertex pt1, Vertex pt2, out gPoint pt, bool clockwise, bool useclock, Matrix ecs)
+        public static double GetMidPosition(this Vertex pt1, Vertex pt2, out gPoint pt, bool clockwise, bool useclock, Matrix ecs)
         {
             Double MyAngle = Globals.GetAngle(pt1, pt2);
             var pp1 = ecs.Transform(pt1);

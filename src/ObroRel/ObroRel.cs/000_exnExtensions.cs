@@ -112,7 +112,7 @@ namespace ObroRel
             foreach (vdFigure entity in sel) DoTrim2(entity, rect);
         }
 
-        public static vdSelection GetGripsCollection(vdDocument dc, bool visibleOnly = false)
+        public static vdSelection GetGripsCollection(this vdDocument dc, bool visibleOnly = false)
         {
             if (dc == null)
                 return new vdSelection("VDGRIPSET_NO_DOC");
@@ -193,7 +193,7 @@ namespace ObroRel
 
         #region Convert
 
-        public static double GetSlope(string val)
+        public static double GetSlope(this string val)
         {
             val = val.Trim();
             if (val == "" || val == "0") return 0;
@@ -249,7 +249,7 @@ namespace ObroRel
         #endregion
         #region Jobs
 
-        public static String GetLayerName(vdDocument doc, string baseDescr)
+        public static String GetLayerName(this vdDocument doc, string baseDescr)
         {
             string newName = "";
             int i = 0;
@@ -295,7 +295,7 @@ namespace ObroRel
 
         #region Generate
 
-        public static int MIPrimaryMeasurementType(int msrmntType, int jobType)
+        public static int MIPrimaryMeasurementType(this int msrmntType, int jobType)
         {
             bool pipJob;
             switch (jobType)
@@ -341,7 +341,7 @@ namespace ObroRel
         #endregion
         #region File
 
-        public static Boolean FileIsImage(string fname)
+        public static Boolean FileIsImage(this string fname)
         {
             if (fname == "")
                 return false;
@@ -349,7 +349,7 @@ namespace ObroRel
             return validExt.IndexOf(Path.GetExtension(fname), StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
-        public static Boolean FileIsPDF(string fname)
+        public static Boolean FileIsPDF(this string fname)
         {
             if (fname == "")
                 return false;
@@ -357,7 +357,7 @@ namespace ObroRel
             return validExt.IndexOf(Path.GetExtension(fname), StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
-        public static Boolean FileIsDWF(string fname)
+        public static Boolean FileIsDWF(this string fname)
         {
             if (fname == "")
                 return false;
@@ -365,7 +365,7 @@ namespace ObroRel
             return validExt.IndexOf(Path.GetExtension(fname), StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
-        public static Boolean FileIsVector(string fname)
+        public static Boolean FileIsVector(this string fname)
         {
             if (fname == "")
                 return false;
@@ -373,7 +373,7 @@ namespace ObroRel
             return validExt.IndexOf(Path.GetExtension(fname), StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
-        public static DrawingFilesTypes GetFileType(string path)
+        public static DrawingFilesTypes GetFileType(this string path)
         {
             if (path == "" || Path.GetExtension(path) == "")
                 return DrawingFilesTypes.None;
@@ -419,17 +419,17 @@ namespace ObroRel
         } 
         #endregion
 
-        public static bool IsMeasurementRow(string ObjType)
+        public static bool IsMeasurementRow(this string ObjType)
         {
             return ObjType == "MM" || ObjType.IndexOf("MM") == 2;
         }
 
-        public static bool IsGroupRow(string ObjType)
+        public static bool IsGroupRow(this string ObjType)
         {
             return ObjType == "02" || ObjType.IndexOf("02") == 2;
         }
 
-        public static bool IsWIRow(string ObjType)
+        public static bool IsWIRow(this string ObjType)
         {
             return ObjType == "03" || ObjType.IndexOf("03") == 2;
         }
@@ -560,7 +560,7 @@ namespace ObroRel
                 img = null;
         }
 
-        public static string GetDocName(string defaultFname, bool Select4Open, Control parent, bool multiselect = false)
+        public static string GetDocName(this string defaultFname, bool Select4Open, Control parent, bool multiselect = false)
         {
             object ret = null;
             vdDocumentComponent m_DocumentComponent = new vdDocumentComponent();

@@ -11,11 +11,6 @@ using RsrcMngr;
 
 namespace ObroRel.Msrmnts2d.Common
 {
-    public enum MsrmntsCalcuMode
-    {
-        mcmBoth, mcm2d, mcmRebars
-    }
-
     public class MsrmntsCalculation
     {
         protected FlexCel.Core.ExcelFile debugXls = null;

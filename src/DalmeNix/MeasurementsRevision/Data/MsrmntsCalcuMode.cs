@@ -5,6 +5,8 @@ namespace ObroRel.Msrmnts2d.Common
         mcmAll
         , mcm2d
         , mcmRebars
+        , mcmBoth = mcmAll
+        , mcmMsmnts = mcm2d
     }
 
     public enum MsrmntsTreeType

@@ -31,11 +31,8 @@ using System.Linq;
 
 namespace ObroRel
 {
-	public static class exnExtensions
+	public static partial class exnExtensions
 	{
-		public const string KeepColorFlag = "KeepColor";
-		public static exnExtensionSingleton singleton;
-		static string m_OpeningDwgError;
 		public static vdDocument LoadDocument(vdDocument doc, string docPath, int PageNo, int dpiPDF2JPG = 200)
 		{
 			m_OpeningDwgError = "";

@@ -7,7 +7,6 @@ using ObroRel.Main.Ribbon;
 
 namespace ObroRel.Main
 {
-    public enum ViewModeEnum { Classic, Ribbon };
     public static class ViewMode
     {
         private const string m_Msg = "MainFrm not defined";

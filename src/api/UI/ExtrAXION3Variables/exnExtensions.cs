@@ -351,7 +351,7 @@ namespace ObroRel
         return string.Empty;
       return lr.GetXPropStr("MSRMNTGID");
     }
-    public static bool IsMeasurementLayer(vdLayer lr)
+    public static bool IsMeasurementLayer(this vdLayer lr)
     {
       return lr==null || lr.Deleted ? false : (lr.MeasurementGID() != "");
     }
