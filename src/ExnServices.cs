@@ -325,7 +325,7 @@ namespace ObroRel.Utilities
     public void UpdateMeasurementWPs(Guid operationId, object projdomainObject, Guid msrmntId, Dictionary<Guid, string> boqItems)
     {
       var pd = projdomainObject as ProjectDomain;
-      var m = ObroRel.Msrmnts2d.MsrmntBase.LoadMeasurement(operationId, pd, msrmntId, MsrmntClassType.mctMeasurement) as ObroRel.Msrmnts2d.MeasurementProvider.Msrmnt2d;
+      var m = ObroRel.MsrmntBase.LoadMeasurement(operationId, pd, msrmntId, MsrmntClassType.mctMeasurement) as ObroRel.Msrmnt2d;
 
       m.WPsToAdd = boqItems;
       foreach (var kv in boqItems)

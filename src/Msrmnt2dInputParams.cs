@@ -1,4 +1,4 @@
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using ILStandardLIB;
 using ILVSLib;
 using System;

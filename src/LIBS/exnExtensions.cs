@@ -13,7 +13,7 @@ using VectorDraw.Professional.Constants;
 using System.Drawing;
 using VectorDraw.Actions;
 using ILStandardLIB;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using VectorDraw.Render;
 using PdfToVector;
 using VectorDraw.Serialize;

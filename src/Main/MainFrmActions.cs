@@ -27,7 +27,7 @@ using ILVSLib.ImportExport;
 using ILVSCore;
 using ObroRel.FormBase;
 using ObroRel.Actions;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using ObroRel.Msrmnts2d.Common;
 using ILVSLib.SqlCe;
 using CloudServices;

@@ -2,7 +2,7 @@ using BaseControlsLib;
 
 using ObroRel.Actions.Project;
 using ObroRel.Drawing;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 
 using ILLIB.Resources;
 using ILStandardLIB;
@@ -12,7 +12,6 @@ using ILVSLib;
 using RsrcMngr.ExnResourceManager;
 using RsrcMngr.ResourceMngr;
 
-using static ObroRel.Utilities.exnServices.ExnAppServices;
 
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList.Nodes;

@@ -596,7 +596,7 @@ namespace ObroRel
             if (docTo.FileProperties.FilePermissions == vdFileProperties.FilePermissionsEnum.NoRightsToChange)
                 ilLIB.ThrowExceptionSNH("Destination document is locked");
             var savePerm = docFrom.FileProperties.FilePermissions;
-            ActionsList aList = new ActionsListAction.PasteMsrmntsActionsList(toDocCtrl.ActionsList);
+            ActionsList aList = new ObroRel.Actions.Actions.ActionsListAction.PasteMsrmntsActionsList(toDocCtrl.ActionsList);
             bool msrmtsChanged = false;
             try
             {

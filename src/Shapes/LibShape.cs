@@ -16,7 +16,7 @@ using ILVSLib;
 using ILStandardLIB;
 using ObroRel.Utilities;
 using ObroRel.Utilities.FigureRelations;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using DevExpress.XtraEditors;
 using VectorDraw.Professional.Constants;
 

@@ -10,7 +10,7 @@ using ObroRel.Measurements.OperationsMode2d.Actions;
 
 
 using ILStandardLIB;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using ampExtensions;
 using ampServices;
 using DevExpress.XtraEditors;

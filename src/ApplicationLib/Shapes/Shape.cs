@@ -13,7 +13,7 @@ using ObroRel.Msrmnts2d.OperationsMode.Rebars.Data;
 using ILStandardLIB;
 using ObroRel.Utilities.FigureRelations;
 using ObroRel.Utilities;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using System.Drawing;
 using VectorDraw.Professional.Constants;
 using System.Windows.Forms;

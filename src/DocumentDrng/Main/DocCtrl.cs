@@ -42,7 +42,7 @@ using ObroRel.View3d;
 using ObroRel.Msrmnts2d.Common;
 using ObroRel.OperationsMode;
 using ObroRel.Utilities;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using exnMdbLIB;
 using HostServices;
 using HostServices.Notifications;
@@ -861,7 +861,7 @@ namespace ObroRel.Main
             doc.ActiveLayer = doc.Layer0();
             bool isPolarTrack = bbiPolarTrackLock.Down;
 
-            ObroRel.Actions.Actions.ActionsList actList = new ActionsListAction.DuplicateMsrmntActionsList(this.ActionsList);
+            ObroRel.Actions.Actions.ActionsList actList = new ObroRel.Actions.Actions.ActionsListAction.DuplicateMsrmntActionsList(this.ActionsList);
             bool added = false;
             try
             {

@@ -9,7 +9,7 @@ using ILVSLib;
 using ILStandardLIB;
 using HostServices;
 using HostServices.Notifications;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 
 namespace ObroRel
 {

@@ -35,7 +35,7 @@ using ObroRel.Measurements.OperationsMode2d.Actions;
 using ObroRel.Dlg.Drawing;
 using ObroRel.MeasurementsLabelling;
 using VectorDraw.Professional.vdObjects;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using ObroRel.MeasurementsSheetsView;
 using ObroRel.Actions.Actions.MsrmntActions;
 using ObroRel.Actions.Actions.MsrmntActions.Common;

@@ -24,7 +24,7 @@ using HostServices;
 using ObroRel;
 using ObroRel.InterfacesToApps;
 using ObroRel.Utilities.MiscUtilities;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using RsrcMngr;
 using HostServices.Notifications;
 

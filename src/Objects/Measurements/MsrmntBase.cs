@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Professional.vdObjects;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using HostServices.Notifications;
 using ObroRel.Actions.Actions;
 using ObroRel.Actions.Actions.MsrmntActions;

@@ -17,7 +17,7 @@ using ObroRel.Measurements.Meas2d;
 using HostServices.Notifications;
 using ObroRel.Msrmnts2d;
 using FlexCel.XlsAdapter;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using FlexCel.Core;
 using VectorDraw.Professional.vdCollections.Legacy;
 

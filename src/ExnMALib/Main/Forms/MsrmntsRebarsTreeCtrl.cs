@@ -32,7 +32,7 @@ namespace ObroRel.Main
   using ObroRel.Project.Specification;
   using ObroRel.Utilities;
   using ObroRel.Utilities.exnData;
-  using ObroRel.Utilities.exnServices;
+  using static ObroRel.Utilities.exnServices;
   using ObroRel.View.Reports;
   using HostServices;
   using ILVSLib;

@@ -1,4 +1,4 @@
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using HostServices;
 using HostServices.Notifications;
 using ILVSLib;

@@ -15,12 +15,12 @@ using VectorDraw.Professional.dSetup;
 using HostServices;
 using HostServices.Notifications;
 using ObroRel.Actions.Actions;
-using ObroRel.Main.MainFrmOperations;
+using static ObroRel.Main.MainFrmOperations;
 using ObroRel.Actions.Actions.MsrmntActions;
 using ObroRel.Actions.Actions.MsrmntActions.Common;
 using ObroRel.Actions.Actions.MsrmntActions.Rebars;
 using ObroRel.Msrmnts2d.Common;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 
 namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Data
 {

@@ -14,7 +14,7 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Views.Base;
 using ILVSLib;
 using HostServices;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 
 namespace ObroRel
 {

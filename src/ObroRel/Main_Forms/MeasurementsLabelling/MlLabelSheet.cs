@@ -20,7 +20,7 @@ using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Serialize;
 using ObroRel.MeasurementsLabelling;
 using ObroRel.Measurements.Common;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 
 namespace ObroRel.MeasurementsLabelling
 {

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using HostServices;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 
 namespace ObroRel
 {

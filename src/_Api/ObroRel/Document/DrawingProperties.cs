@@ -8,7 +8,7 @@ using RsrcMngr;
 using ObroRel.InterfacesToApps;
 using Extensions;
 using ObjectSerialization;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using System.Data;
 using System.Drawing;
 using VectorDraw.Professional.vdObjects;

@@ -66,7 +66,7 @@ namespace ObroRel.Msrmnts2d
         {
             base.UpdateNode(msrmnt, drMsrmnt);
 
-            Msrmnts2d.Msrmnt2d msrmnt2d = msrmnt as Msrmnts2d.Msrmnt2d;
+            Msrmnt2d msrmnt2d = msrmnt as Msrmnt2d;
             
             Unit = msrmnt2d.MSRMNTUnit;
             Count = msrmnt2d.MSRMNTCount;

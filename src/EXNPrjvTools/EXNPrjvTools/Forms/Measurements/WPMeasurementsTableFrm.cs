@@ -10,7 +10,7 @@ using DevExpress.XtraGrid.Columns;
 using ILVSLib;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.Utils;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using ILStandardLIB;
 using DevExpress.Export;
 

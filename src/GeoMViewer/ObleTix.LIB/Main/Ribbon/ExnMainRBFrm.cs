@@ -121,7 +121,7 @@ namespace ObroRel.Main.Ribbon
         {
             get
             {
-                return ObroRel.MainFrmOperations.MainFrmOps;
+                return ObroRel.Main.MainFrmOperations.MainFrmOps;
             }
         }
         protected ProjectDomain Proj

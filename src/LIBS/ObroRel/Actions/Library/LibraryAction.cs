@@ -3,7 +3,7 @@ using System;
 using ILVSLib;
 
 using HostServices;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 
 namespace ObroRel.Actions.Library
 {

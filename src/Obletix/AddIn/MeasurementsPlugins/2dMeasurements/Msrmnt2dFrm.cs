@@ -21,7 +21,7 @@ using HostServices;
 using HostServices.Notifications;
 using ObroRel.Msrmnts2d;
 using ObroRel.OperationsMode;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using ObroRel.InterfacesToApps;
 using Licensing;
 #endregion

@@ -1,6 +1,6 @@
 using EvaluateOnXls;
 using ObroRel.Measurements.Common;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using ILStandardLIB;
 using ILVSLib;
 using mum;

@@ -21,7 +21,7 @@ using ObroRel.Utilities;
 using ObroRel.StandardRoutines;
 using ObroRel.Measurements.Common;
 using ObroRel.Utilities.FigureRelations;
-using ExnAppServices = ObroRel.Utilities.exnServices.ExnAppServices;
+using static ObroRel.Utilities.exnServices;
 using AppSettings = ILVSLib.ilAppSettings.AppSettings;
 
 namespace ObroRel

@@ -30,7 +30,7 @@ using ILVSLib;
 using ObroRel;
 using ObroRel.InterfacesToApps;
 using ObroRel.Utilities;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using ObroRel.Project;
 using ObroRel.Project.PanelControls.WBS.Actions;
 

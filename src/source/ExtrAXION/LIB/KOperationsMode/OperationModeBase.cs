@@ -167,7 +167,7 @@ public class OperationModeBase : INotificationClient
         {
             try
             {
-                ActionsList actionsList = new ActionsListAction.DeleteFiguresActionsList(m_DocCtrl.ActionsList);
+                ActionsList actionsList = new ObroRel.Actions.Actions.ActionsListAction.DeleteFiguresActionsList(m_DocCtrl.ActionsList);
                 DisableCalc();
 
                 foreach (vdFigure fig in coll)

@@ -65,7 +65,7 @@ namespace ObroRel.Main
       Msrmnt2d _2dMsrmnt = MsrmntBase.LoadMeasurement(operationId, mainTreeCtrl.Proj, msrmntId, MsrmntClassType.mctMsrmnt2d, null, null, null) as Msrmnt2d;
       mainTreeCtrl.SetMsrmntVisibility(_2dMsrmnt.MSRMNTGID.ToString(), true);
 
-      using (var frm = new ObroRel.Main.MeasurementWPsFrm(operationId, mainTreeCtrl.Proj, _2dMsrmnt))
+      using (var frm = new ObroRel.MeasurementWPsFrm(operationId, mainTreeCtrl.Proj, _2dMsrmnt))
       {
         if (frm.ShowDialog() == DialogResult.OK)
         {

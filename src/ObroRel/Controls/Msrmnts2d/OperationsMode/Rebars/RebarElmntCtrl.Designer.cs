@@ -8,7 +8,7 @@ using DevExpress.XtraVerticalGrid;
 using DevExpress.XtraVerticalGrid.Rows;
 using ObroRel.Main;
 using ObroRel.Msrmnts2d.OperationsMode.Rebars.Data;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using RsrcMngr;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using ILVSLib;
 using System;
 using System.Data;
 using System.Windows.Forms;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using HostServices;
 using ObroRel.Msrmnts2d;
 using exnUtilities;

@@ -11,7 +11,7 @@ using ILStandardLIB;
 
 using HostServices;
 using HostServices.Notifications;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 
 #endregion
 

@@ -5,7 +5,7 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraPrinting;
 
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using VectorDraw.Actions;
 
 using Licensing;

@@ -5,7 +5,7 @@ using System.Data;
 
 using HostServices;
 using HostServices.Notifications;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using ILVSLib;
 
 namespace ObroRel.Actions.Library

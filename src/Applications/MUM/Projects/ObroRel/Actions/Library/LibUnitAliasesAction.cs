@@ -3,7 +3,7 @@ using System.Data;
 
 using HostServices;
 using HostServices.Notifications;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 
 namespace ObroRel.Actions.Library
 {
