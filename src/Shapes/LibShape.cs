@@ -27,8 +27,8 @@ namespace ObroRel
         //data
         public Guid ShpId { get; set; }
         public string ShpDescr { get; set; }
-        public List<LibShapeParameter> Parameters { get; set; }
-        public List<LibShapeFormula> Formulae { get; set; }
+        public List<MsrmntParam> Parameters { get; set; }
+        public List<MsrmntFormula> Formulae { get; set; }
         public vdDocument LibShpDoc = new vdDocumentComponent().Document;
         private vdDocument m_LIbDoc = new vdDocumentComponent().Document;
         public string ShpCode { get; set; }
@@ -40,8 +40,8 @@ namespace ObroRel
         public LibShape(Guid shpId)
         {
             ShpId = shpId;
-            Parameters = new List<LibShapeParameter>();
-            Formulae = new List<LibShapeFormula>();
+            Parameters = new List<MsrmntParam>();
+            Formulae = new List<MsrmntFormula>();
             Load();
         }
 
@@ -79,7 +79,7 @@ namespace ObroRel
         {
             foreach (DataRow dr in ds.Tables["alcLIBShapeParams"].Rows)
             {
-                LibShapeParameter prm = new LibShapeParameter(this);
+                MsrmntParam prm = new MsrmntParam();
                 prm.Id = new Guid(dr["SPId"].ToString());
                 prm.Code = dr["SPCode"].ToString();
                 prm.Type = Convert.ToInt32(dr["SPType"].ToString());
@@ -94,7 +94,7 @@ namespace ObroRel
         public List<ilNameValue> GetParams()
         {
             List<ilNameValue> p = new List<ilNameValue>();
-            foreach (LibShapeParameter prm in Parameters)
+            foreach (MsrmntParam prm in Parameters)
             {
                 p.Add(new ilNameValue() { Name = prm.Code, Value = prm.Value });
             }
@@ -104,7 +104,7 @@ namespace ObroRel
         }
         public void StoreParamValues(List<ilNameValue> prms)
         {
-            foreach (LibShapeParameter p in Parameters)
+            foreach (MsrmntParam p in Parameters)
             {
                 foreach (ilNameValue o in prms)
                     if (p.Code == o.Name)
@@ -121,7 +121,7 @@ namespace ObroRel
         {
             foreach (DataRow dr in ds.Tables["alcLIBShapeFormulae"].Rows)
             {
-                LibShapeFormula f = new LibShapeFormula(this);
+                MsrmntFormula f = new MsrmntFormula();
                 f.Code = dr["SFCode"].ToString();
                 f.Descr = dr["SFDescr"].ToString();
                 f.Formula = dr["SFFormula"].ToString();
@@ -136,7 +136,7 @@ namespace ObroRel
 
             double k = ILStandardLIB.UnitsLIB.UnitToUnitCoef(ExnAppServices.Lib.UnitAliases, "m", unit);
             DocRelationships dr = DocRelationships.Load(this.LibShpDoc);
-            foreach (LibShapeParameter p in Parameters)
+            foreach (MsrmntParam p in Parameters)
             {
                 bool done = false;
 
@@ -174,7 +174,7 @@ namespace ObroRel
             }
         }
 
-        private void SetParamValueOnDrawing(LibShapeParameter prm)
+        private void SetParamValueOnDrawing(MsrmntParam prm)
         {
             foreach (vdFigure fig in LibShpDoc.ActiveLayOut.Entities)
             {

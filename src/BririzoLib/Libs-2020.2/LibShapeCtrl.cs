@@ -118,7 +118,7 @@ namespace ObroRel
         {
 			List<Guid> shapeTypes = new List<Guid>(); ;
 			shapeTypes.Add(shapeId);
-            m_ShapeDs = Utilities.bririzoServices.BririzoAppServices.Lib.LoadShapes(shapeTypes);
+            m_ShapeDs = Utilities.exnServices.ExnAppServices.Lib.LoadShapes(shapeTypes);
 
             if (Shape.Rows.Count == 0)
             {
@@ -184,7 +184,7 @@ namespace ObroRel
 
             // Used in
             m_ShapesInStrctrlElmnts = new BindingList<ObroRel.ShapesInStrctrlElmnts>();
-            foreach (DataRow drSE in Utilities.bririzoServices.BririzoAppServices.Lib.StrctrlElmnts.Rows)
+            foreach (DataRow drSE in Utilities.exnServices.ExnAppServices.Lib.StrctrlElmnts.Rows)
             {
                 var SEId = new Guid(drSE["SEId"].ToString());
                 var drsSIS = ShapesInStrctrlElmnts.Select(string.Format("SEId = '{0}'", SEId));
@@ -325,7 +325,7 @@ namespace ObroRel
 			Box shapeBox = new Box(
 				doc.ActiveLayOut.Entities.GetBoundingBox(true, true));
 			var iname = "img_" + Guid.NewGuid().ToString();
-			vdImageDef imgDef = bririzoExtensions.GetRegionImageDefinitionFromVector(doc, null,
+			vdImageDef imgDef = exnExtensions.GetRegionImageDefinitionFromVector(doc, null,
 				iname, shapeBox, 0, 50);
 			MemoryStream strmImg = new MemoryStream();
 			imgDef.Image.Save(strmImg, ImageFormat.Jpeg);
@@ -412,7 +412,7 @@ namespace ObroRel
                 }
             }
 
-			Utilities.bririzoServices.BririzoAppServices.Lib.SaveData(m_ShapeDs);
+			Utilities.exnServices.ExnAppServices.Lib.SaveData(m_ShapeDs);
 			return m_ShapeId;
 		}
 

@@ -95,11 +95,11 @@ namespace ObroRel
                 var alcLayer = layers.ToList().Find(p => p.Descr == descr);
                 if (alcLayer == null)
                 {
-                    DrngLayerProps drLayer = sheetFlags == null ? null : sheetFlags.GetLayerProps(descr);
+                    alcLayer drLayer = sheetFlags == null ? null : sheetFlags.GetLayerProps(descr);
                     alcLayer = new alcLayer() { Handle = lr.Handle.Value, 
                                                 Descr = descr, 
-                                                Color = drLayer == null ? lr.PenColor.SystemColor : Color.FromArgb(drLayer.Color), 
-                                                ColorBW = drLayer == null ? DrngLayerProps.BWLayerColor : Color.FromArgb(drLayer.ColorBW),
+                                                Color = drLayer == null ? lr.PenColor.SystemColor : drLayer.Color, 
+                                                ColorBW = drLayer == null ? alcLayer.BWLayerColor : drLayer.ColorBW,
                                                 Visible = drLayer == null ? (lr.IsFrozen()?0:1) : drLayer.Visible, 
                                                 VisibleBW = drLayer == null ? 1 : drLayer.VisibleBW, 
                                                 DocName = System.IO.Path.GetFileName(lr.Document.FileName) };  //  for xref layers

@@ -29,6 +29,7 @@ namespace ObroRel.Drawing
 {
     public class alcLayer : INotifyPropertyChanged
     {
+        public static readonly Color BWLayerColor = Color.Black;
         public event PropertyChangedEventHandler PropertyChanged;
 
         public String Descr { get; set; }

@@ -603,7 +603,7 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Data
             if (libShape == null) return;
             ShpInMsrmntParams = new List<MsrmntParam>();
             ShpInMsrmntFormulae = new List<MsrmntFormula>();
-            foreach (LibShapeParameter p in libShape.Parameters)
+            foreach (MsrmntParam p in libShape.Parameters)
             {
                 MsrmntParam mp = new MsrmntParam();
                 mp.Type = p.Type;
@@ -611,7 +611,7 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Data
                 mp.Value = p.Value;
                 ShpInMsrmntParams.Add(mp);
             }
-            foreach (LibShapeFormula f in libShape.Formulae)
+            foreach (MsrmntFormula f in libShape.Formulae)
             {
                 MsrmntFormula mf = new MsrmntFormula();
                 mf.Code = f.Code;

@@ -15,7 +15,7 @@ using VectorDraw.Professional.PrdDbEntities;
 using ObroRel.Drawing;
 using exnmdbDLL;
 
-using IMainOperations = ObroRel.Project.IProjectOperations;
+using IMainOperations = ObroRel.Main.IMainFrmOperations;
 
 namespace ObroRel
 {

@@ -32,6 +32,7 @@ using ObroRel.Actions.Actions.MsrmntActions;
 using ObroRel.Actions.Project;
 using ObroRel.Msrmnts2d;
 using ObroRel.Msrmnts2d.Common;
+using ObroRel.Project.PanelControls.Actions;
 
 namespace ObroRel.Main
 {
@@ -396,7 +397,7 @@ namespace ObroRel.Main
       int msrmntNodeType = 0;
       int msrmntType = -1;
       Guid msrmntId = GetNodeSpec(ref msrmntNodeType, ref msrmntType);
-      if (msrmntNodeType != (Int32)Msrmnt2dTreeNode.NodeTypes.ntMsrmnt)
+      if (msrmntNodeType != (Int32)MsrmTreeNodeTypes.ntMsrmnt)
         return;
       AssignMsrmntToItems(this.OperationId, this, msrmntId);
     }
@@ -409,7 +410,7 @@ namespace ObroRel.Main
       msrmntType = -1;
       TreeListNode node = this.tlMain.FocusedNode;
       msrmntNodeType = node == null ? 0 : ilLIB.ToInt(node.GetValue(this.tlcNodeType), -1);
-      if (msrmntNodeType == (Int32)Msrmnt2dTreeNode.NodeTypes.ntMsrmnt)
+      if (msrmntNodeType == (Int32)MsrmTreeNodeTypes.ntMsrmnt)
       {
         msrmntType = ilLIB.ToInt(node.GetValue(this.tlcMsrmntType), -1);
         return new Guid(node.GetValue(this.tlcId).ToString());
@@ -419,7 +420,7 @@ namespace ObroRel.Main
 
     private Guid CurMsrmntId()
     {
-      return (this.tlMain.FocusedNode != null && ilLIB.ToInt(this.tlMain.FocusedNode.GetValue(this.tlcNodeType), -1) == (Int32)Msrmnt2dTreeNode.NodeTypes.ntMsrmnt)
+      return (this.tlMain.FocusedNode != null && ilLIB.ToInt(this.tlMain.FocusedNode.GetValue(this.tlcNodeType), -1) == (Int32)MsrmTreeNodeTypes.ntMsrmnt)
         ? new Guid(this.tlMain.FocusedNode.GetValue(this.tlcId).ToString()) : Guid.Empty;
     }
 
@@ -430,8 +431,8 @@ namespace ObroRel.Main
         return "";
       TreeListNode node = (aNode == null) ? this.tlMain.FocusedNode : aNode;
       int nodeType = node == null ? -1 : ilLIB.ToInt(node.GetValue(this.tlcNodeType), -1);
-      res = nodeType <= (Int32)Msrmnt2dTreeNode.NodeTypes.ntDrawing
-        ? "" : nodeType == (Int32)Msrmnt2dTreeNode.NodeTypes.ntSheet ? node.GetValue(tlcId).ToString() : node.GetValue(tlcParentId).ToString();
+      res = nodeType <= (Int32)MsrmTreeNodeTypes.ntDrawing
+        ? "" : nodeType == (Int32)MsrmTreeNodeTypes.ntSheet ? node.GetValue(tlcId).ToString() : node.GetValue(tlcParentId).ToString();
       return res;
     }
 
@@ -443,11 +444,11 @@ namespace ObroRel.Main
         return "";
       TreeListNode node = (aNode == null) ? this.tlMain.FocusedNode : aNode;
       int nodeType = node == null ? -1 : ilLIB.ToInt(node.GetValue(this.tlcNodeType), -1);
-      if (nodeType <= (Int32)Msrmnt2dTreeNode.NodeTypes.ntSection)
+      if (nodeType <= (Int32)MsrmTreeNodeTypes.ntSection)
         return "";
-      if (nodeType == (Int32)Msrmnt2dTreeNode.NodeTypes.ntDrawing)
+      if (nodeType == (Int32)MsrmTreeNodeTypes.ntDrawing)
         res = node.GetValue(this.tlcId).ToString();
-      else if (nodeType == (Int32)Msrmnt2dTreeNode.NodeTypes.ntSheet)
+      else if (nodeType == (Int32)MsrmTreeNodeTypes.ntSheet)
         res = node.GetValue(this.tlcParentId).ToString();
       else
         drawngGID = CurSheetId(aNode);
@@ -489,19 +490,19 @@ namespace ObroRel.Main
       if (curNode == null)
         return false;
       int nodeType = ilLIB.ToInt(curNode.GetValue(tlcNodeType), -1);
-      if (nodeType > (Int32)Msrmnt2dTreeNode.NodeTypes.ntDrawing) // if not other levels the sheet level
+      if (nodeType > (Int32)MsrmTreeNodeTypes.ntDrawing) // if not other levels the sheet level
       {
         var cursor = Cursor.Current;
         try
         {
           Cursor.Current = Cursors.WaitCursor;
           m_CurFocusedNode = curNode;
-          String curSheetId = nodeType == (Int32)Msrmnt2dTreeNode.NodeTypes.ntSheet // focused to sheet not measurement
+          String curSheetId = nodeType == (Int32)MsrmTreeNodeTypes.ntSheet // focused to sheet not measurement
             ? curNode.GetValue(this.tlcId).ToString() : curNode.GetValue(this.tlcParentId).ToString();
           OpeningSheetResult oRes = ProjUIController.OpenSheet(curSheetId, false, DrawingOperationMode.domMakeMeasurements);
           if (oRes == OpeningSheetResult.osrNotOpened)
             return true;
-          if (nodeType == (Int32)Msrmnt2dTreeNode.NodeTypes.ntMsrmnt) // if focused to measurement
+          if (nodeType == (Int32)MsrmTreeNodeTypes.ntMsrmnt) // if focused to measurement
           {
             String msrmntId = curNode.GetValue(tlcId).ToString();
             if (oRes == OpeningSheetResult.osrOpened)
@@ -588,10 +589,10 @@ namespace ObroRel.Main
       {
         switch (ilLIB.ToInt(e.Node.GetValue(this.tlcNodeType), -1))
         {
-          case (Int32)Msrmnt2dTreeNode.NodeTypes.ntSection: e.NodeImageIndex = m_FolderImageId; break;
-          case (Int32)Msrmnt2dTreeNode.NodeTypes.ntDrawing: e.NodeImageIndex = m_DrawingImageId; break;
-          case (Int32)Msrmnt2dTreeNode.NodeTypes.ntSheet: e.NodeImageIndex = m_MeasurementsSheetImageId; break;
-          case (Int32)Msrmnt2dTreeNode.NodeTypes.ntMsrmnt:
+          case (Int32)MsrmTreeNodeTypes.ntSection: e.NodeImageIndex = m_FolderImageId; break;
+          case (Int32)MsrmTreeNodeTypes.ntDrawing: e.NodeImageIndex = m_DrawingImageId; break;
+          case (Int32)MsrmTreeNodeTypes.ntSheet: e.NodeImageIndex = m_MeasurementsSheetImageId; break;
+          case (Int32)MsrmTreeNodeTypes.ntMsrmnt:
             var msrmntType = ilLIB.ToInt(e.Node.GetValue(this.tlcMsrmntType), 0);
             if ((msrmntType >= 1) && (msrmntType <= 4))
               e.NodeImageIndex = m_MeasurementImageId;
@@ -614,7 +615,7 @@ namespace ObroRel.Main
     protected override void SetVisibilityColumnFocus(TreeListNode node)
     {
       if (node != null)
-        tlcVisible.OptionsColumn.AllowFocus = (ilLIB.ToInt(node.GetValue(tlcNodeType), -1) == (Int32)Msrmnt2dTreeNode.NodeTypes.ntMsrmnt)
+        tlcVisible.OptionsColumn.AllowFocus = (ilLIB.ToInt(node.GetValue(tlcNodeType), -1) == (Int32)MsrmTreeNodeTypes.ntMsrmnt)
           && (ProjUIController.CurDocCtrl != null && node.GetValue(this.tlcParentId).ToString() == ProjUIController.CurDocCtrl.SheetGID);
     }
 
@@ -631,9 +632,9 @@ namespace ObroRel.Main
     private Boolean NodeCorrespondsToCurDoc(CustomDrawNodeCellEventArgs e)
     {
       int nodeType = ilLIB.ToInt(e.Node.GetValue(this.tlcNodeType), -1);
-      if ((nodeType == (Int32)Msrmnt2dTreeNode.NodeTypes.ntMsrmnt) || (nodeType == (Int32)Msrmnt2dTreeNode.NodeTypes.ntSheet))
+      if ((nodeType == (Int32)MsrmTreeNodeTypes.ntMsrmnt) || (nodeType == (Int32)MsrmTreeNodeTypes.ntSheet))
       {
-        String nodeSheetGID = (nodeType == (Int32)Msrmnt2dTreeNode.NodeTypes.ntSheet) 
+        String nodeSheetGID = (nodeType == (Int32)MsrmTreeNodeTypes.ntSheet) 
           ? e.Node.GetValue(this.tlcId).ToString() : e.Node.GetValue(this.tlcParentId).ToString();
         if (ProjUIController.CurDocCtrl != null && (nodeSheetGID == ProjUIController.CurDocCtrl.SheetGID))
           return true;
@@ -643,7 +644,7 @@ namespace ObroRel.Main
 
     private void HandleCelltext(CustomDrawNodeCellEventArgs e, Boolean isCurDocNode)
     {
-      if ((ilLIB.ToInt(e.Node.GetValue(tlcNodeType), -1) == (Int32)Msrmnt2dTreeNode.NodeTypes.ntMsrmnt))
+      if ((ilLIB.ToInt(e.Node.GetValue(tlcNodeType), -1) == (Int32)MsrmTreeNodeTypes.ntMsrmnt))
       {
         if ((e.Column == this.tlcValue) || (e.Column == this.tlcUnit))
         {
@@ -669,7 +670,7 @@ namespace ObroRel.Main
 
     private void DrawRibbon(CustomDrawNodeCellEventArgs e)
     {
-      Boolean isMsrmntNode = (ilLIB.ToInt(e.Node.GetValue(tlcNodeType), -1) == (Int32)Msrmnt2dTreeNode.NodeTypes.ntMsrmnt)
+      Boolean isMsrmntNode = (ilLIB.ToInt(e.Node.GetValue(tlcNodeType), -1) == (Int32)MsrmTreeNodeTypes.ntMsrmnt)
           ? NodeCorrespondsToCurDoc(e)
           : false;
       if (!e.Node.IsSelected && isMsrmntNode)
@@ -842,24 +843,24 @@ namespace ObroRel.Main
                 item.Enabled = (ProjUIController.CurDocCtrl != null);
               else if (category.Name == ObroRel.Utilities.BarMngrCateg.FocusedNodeIsMeasurement.ToString())
               {
-                item.Enabled = msrmntNodeType == (Int32)Msrmnt2dTreeNode.NodeTypes.ntMsrmnt;
+                item.Enabled = msrmntNodeType == (Int32)MsrmTreeNodeTypes.ntMsrmnt;
               }
               else if (category.Name == ObroRel.Utilities.BarMngrCateg.FocusedNodeIsSheet.ToString())
-                item.Enabled = msrmntNodeType == (Int32)Msrmnt2dTreeNode.NodeTypes.ntSheet;
+                item.Enabled = msrmntNodeType == (Int32)MsrmTreeNodeTypes.ntSheet;
             }
 
         SetBtnAbility(nameof(ObroRel.Utilities.BarMngrItem.bbiEdit__DrawingProperties), (this.tlMain.FocusedNode != null) && (msrmntNodeType != 0));
         SetBtnAbility(nameof(ObroRel.Utilities.BarMngrItem.bbiOpenDocument__Sheet),
-          msrmntNodeType == (Int32)Msrmnt2dTreeNode.NodeTypes.ntMsrmnt || msrmntNodeType == (Int32)Msrmnt2dTreeNode.NodeTypes.ntSheet);
+          msrmntNodeType == (Int32)MsrmTreeNodeTypes.ntMsrmnt || msrmntNodeType == (Int32)MsrmTreeNodeTypes.ntSheet);
         SetBtnAbility(nameof(ObroRel.Utilities.BarMngrItem.bbiPaste__Measurements), GetButton(nameof(ObroRel.Utilities.BarMngrItem.bbiPaste__Measurements)).Enabled && ProjUIController.CanPaste);
         SetBtnAbility(ObroRel.Utilities.BarMngrItem.bbiPaste__MeasurementsDefinitions.ToString(), GetButton(ObroRel.Utilities.BarMngrItem.bbiPaste__Measurements).Enabled && ProjUIController.CanPaste);
         SetBtnAbility(nameof(ObroRel.Utilities.BarMngrItem.bbiEdit2__Measurement),
           GetButton(nameof(ObroRel.Utilities.BarMngrItem.bbiEdit2__Measurement)).Enabled &&
-          (msrmntType > 0 && ProjUIController.CurDocIsEditable || msrmntType == 0 && (msrmntNodeType == (Int32)Msrmnt2dTreeNode.NodeTypes.ntMsrmnt))
+          (msrmntType > 0 && ProjUIController.CurDocIsEditable || msrmntType == 0 && (msrmntNodeType == (Int32)MsrmTreeNodeTypes.ntMsrmnt))
           && !ProjUIController.MeasurementIsLocked(msrmntId));
         SetBtnAbility(nameof(ObroRel.Utilities.BarMngrItem.bbiAssignMeasurementToItems),
           GetButton(nameof(ObroRel.Utilities.BarMngrItem.bbiAssignMeasurementToItems)).Enabled &&
-          ((msrmntType > 0 && ProjUIController.CurDocIsEditable) || (msrmntType == 0 && (msrmntNodeType == (Int32)Msrmnt2dTreeNode.NodeTypes.ntMsrmnt))));
+          ((msrmntType > 0 && ProjUIController.CurDocIsEditable) || (msrmntType == 0 && (msrmntNodeType == (Int32)MsrmTreeNodeTypes.ntMsrmnt))));
         SetBtnAbility(nameof(ObroRel.Utilities.BarMngrItem.bbiDeleteX__Measurement),
           GetButton(nameof(ObroRel.Utilities.BarMngrItem.bbiDeleteX__Measurement)).Enabled && msrmntType > 0 && ProjUIController.CurDocIsEditable && !ProjUIController.MeasurementIsLocked(msrmntId));
         SetBtnAbility(nameof(ObroRel.Utilities.BarMngrItem.bbiAdd__ContinuePositive),
@@ -868,7 +869,7 @@ namespace ObroRel.Main
                       msrmntType > 1 && ProjUIController.CurDocIsEditable && !ProjUIController.MeasurementIsLocked(msrmntId));
         SetBtnAbility(nameof(ObroRel.Utilities.BarMngrItem.bbiDuplicateMeasurement),
           GetButton(nameof(ObroRel.Utilities.BarMngrItem.bbiDuplicateMeasurement)).Enabled && msrmntType > 0 && ProjUIController.CurDocIsEditable);
-        SetBtnAbility(nameof(ObroRel.Utilities.BarMngrItem.bbiSubMeasurements), msrmntNodeType == (Int32)Msrmnt2dTreeNode.NodeTypes.ntMsrmnt);
+        SetBtnAbility(nameof(ObroRel.Utilities.BarMngrItem.bbiSubMeasurements), msrmntNodeType == (Int32)MsrmTreeNodeTypes.ntMsrmnt);
       }
     }
     #endregion
