@@ -12,6 +12,11 @@ namespace ObroRel.Project
         , dpWBS = 2
         , dpRebars = 4
         , dpMuMWBS = 8
+        , Library = 16
+        , Defaults = 32
+        , Project = dpMsrmnts | dpWBS | dpRebars | dpMuMWBS
+        , ppSECTIONS = dpMsrmnts | dpRebars
+        , ppAMP = dpMsrmnts | dpWBS | dpRebars
     }
     public enum ProjectUISpec
     {

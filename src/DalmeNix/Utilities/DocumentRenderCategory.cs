@@ -15,6 +15,7 @@ namespace ObroRel.Utilities
         , FocusedNodeIsMeasurement
         , SheetIsOpen
         , UserLogged
+        , FocusedWPNodeIsNotGroup
     }
 
     public enum BarMngrItem

@@ -25,7 +25,9 @@ namespace ObroRel
         Label,
         Unit,
         Value,
-        MsrmntLabel
+        MsrmntLabel,
+        MsrmntType,
+        Quantity
     }
 
     public enum MsrmntCallbackType
@@ -79,7 +81,11 @@ namespace ObroRel
 		dtPdfImage,
 		dtPdfVector,
 		dtDwfVector,
-		dtDwfImage
+		dtDwfImage,
+		dtSheet,
+		dtDWF = dtDwfVector,
+		dtPdf = dtPdfImage,
+		dtPdfConvertToVector = dtPdfVector
 	}
 
 	public enum DrawingFilesTypes
@@ -149,7 +155,10 @@ namespace ObroRel
 		ctNumber,
 		ctFormula,
 		ctSum,
-		ctImage
+		ctImage,
+		CustomXDraw = ctImage,
+		NumberByTextStyle = ctNumber,
+		TextedByTextStyle = ctText
 	}
 
 	public enum HorizontalAlignmentConstants
@@ -197,6 +206,7 @@ namespace ObroRel
 		parallelogram,
 		rectangle,
 		circle,
-		ellipse
+		ellipse,
+		line
 	}
 }

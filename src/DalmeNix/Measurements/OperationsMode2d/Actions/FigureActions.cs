@@ -15,5 +15,10 @@ namespace ObroRel.Measurements.OperationsMode2d.Actions
         , fatMoveFigure
         , fatCopyFigureSide
         , fatCopyFigure
+        , MoveFigSide = fatMoveFigureSide
+        , MoveFig = fatMoveFigure
+        , CopyFigSide = fatCopyFigureSide
+        , CopyFig = fatCopyFigure
+        , MoveSideWall = fatMoveFigureSide
     }
 }

@@ -82,7 +82,7 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables
                     if (String.Compare(tblClmn.FieldName, "MREShpImage", true) == 0)
                     {
                         AddFigure(doc, rts, vdCl, dr);
-                        vdCl.SetXProp("CellType", (int)vdAlcCell.enmCellType.CustomXDraw);
+                        vdCl.SetXProp("CellType", (int)CellType.CustomXDraw);
                     }
                     else
                     {
@@ -94,9 +94,9 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables
                         {
                             val = Math.Round(ilLIB.o2d(dr[tblClmn.FieldName]), tblClmn.DecimalsNo);
                             lsValue = val.ToString(String.Format("F{0}", tblClmn.DecimalsNo));
-                            vdCl.SetXProp("CellType", (int)vdAlcCell.enmCellType.NumberByTextStyle);
+                            vdCl.SetXProp("CellType", (int)CellType.NumberByTextStyle);
                         }
-                        else vdCl.SetXProp("CellType", (int)vdAlcCell.enmCellType.TextedByTextStyle);
+                        else vdCl.SetXProp("CellType", (int)CellType.TextedByTextStyle);
 
                         switch (clmName)
                         {
