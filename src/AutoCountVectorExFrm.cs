@@ -3,7 +3,6 @@ using DevExpress.XtraBars;
 using DevExpress.XtraEditors.Container;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
-using ObroRel.Msrmnts;
 using ILVSLib;
 using RsrcMngr;
 using System;

@@ -25,8 +25,6 @@ using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraEditors.Controls;
 using ILVSLib;
 
-using static ObroRel.exnUIUtils;
-using static ObroRel.Drawing.exnDrawingUtilities;
 
 namespace ObroRel
 {

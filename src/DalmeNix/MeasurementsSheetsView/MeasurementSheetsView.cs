@@ -1,8 +1,5 @@
 using System.Windows.Forms;
 using ObroRel.Utilities;
-using ObroRel.Measurements.OperationsMode2d.Events;
-using ObroRel.MeasurementsSheetsView.Commands;
-using ObroRel.BreakDownStructure;
 using VectorDraw.Generics;
 using VectorDraw.Professional.PrimaryObjects;
 using VectorDraw.Actions;

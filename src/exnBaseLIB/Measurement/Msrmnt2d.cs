@@ -13,7 +13,6 @@ using ObroRel.Measurements.Common;
 using RsrcMngr;
 using Extensions;
 using HostServices;
-using ObroRel.Measurements.Meas2d;
 using HostServices.Notifications;
 using ObroRel.Msrmnts2d;
 using FlexCel.XlsAdapter;

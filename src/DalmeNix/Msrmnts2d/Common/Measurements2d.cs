@@ -9,7 +9,6 @@ namespace ObroRel.Msrmnts2d
     using VectorDraw.Professional.vdObjects;
     using VectorDraw.Render;
     using VectorDraw.Libraries;
-	using ObroRel.BreakDownStructure;
 	using ObroRel.Utilities;
 	using MsrmntDataParser = ObroRel.Msrmnts2d.Common.MsrmntDataParser;
     using VectorDraw.Professional.PrimaryObjects;

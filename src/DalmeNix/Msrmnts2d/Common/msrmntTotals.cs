@@ -12,6 +12,5 @@ namespace ObroRel.Msrmnts2d
     using VectorDraw.Professional.vdObjects;
     using VectorDraw.Professional.vdPrimaries;
     using VectorDraw.Professional.MathUtilities;
-	using ObroRel.BreakDownStructure;
 	using MsrmntDataParser = ObroRel.Msrmnts2d.Common.MsrmntDataParser;
 }

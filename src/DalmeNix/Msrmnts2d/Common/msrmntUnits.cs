@@ -16,6 +16,5 @@ namespace ObroRel.Msrmnts2d
     using VectorDraw.Professional.vdCommands;
     using VectorDraw.Professional.vdCommandLine;
     using VectorDraw.Libraries;
-	using ObroRel.BreakDownStructure;
 	using MsrmntDataParser = ObroRel.Msrmnts2d.Common.MsrmntDataParser;
 }

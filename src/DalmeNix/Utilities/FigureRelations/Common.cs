@@ -6,7 +6,6 @@ using VectorDraw.Professional.vdFigures;
 using VectorDraw.Geometry;
 using VectorDraw.Professional.vdCommandLine;
 using VectorDraw.Professional.vdCommands;
-using ObroRel.BreakDownStructure;
 namespace ObroRel.Utilities.FigureRelations
 {
     public enum RelationshipType

@@ -12,7 +12,6 @@ using ILStandardLIB;
 using ILVSLib;
 using ObroRel.Main;
 using ObroRel.Project;
-using ObroRel.Prompter;
 using mum;
 using mum.Properties;
 using nmtxHost;

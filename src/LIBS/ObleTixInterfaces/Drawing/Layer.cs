@@ -18,8 +18,6 @@ using VectorDraw.Serialize;
 using ILVSLib;
 
 using HostServices;
-using ObroRel.Conditions;
-using ObroRel.LibraryComponents;
 using ObroRel.Drawing;
 using exnPDF;
 using DevExpress.XtraTreeList;

@@ -1,9 +1,7 @@
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
-using ObroRel.MnUSrfc.Msrmnts2d;
 using ObroRel.Msrmnts2d.OperationsMode;
 using ObroRel.Msrmnts2d;
-using ObroRel.UI.Project;
 
 namespace ObroRel.Project.PanelControls.Actions
 {

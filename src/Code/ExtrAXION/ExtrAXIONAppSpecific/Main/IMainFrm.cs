@@ -8,7 +8,6 @@ using VectorDraw.Professional.vdObjects;
 using HostServices.ExceptionManagement;
 using ObroRel.Utilities;
 using ObroRel.Project;
-using ObroRel.Services;
 using ObroRel.XtraTab;
 using RsrcMngr;
 using DevExpress.XtraEditors;

@@ -10,7 +10,6 @@ using ObroRel.XtraTab;
 using System;
 using System.Drawing;
 using DevExpress.XtraEditors;
-using ObroRel.Services;
 
 namespace ObroRel.Main
 {

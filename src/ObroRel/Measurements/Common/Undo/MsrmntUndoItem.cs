@@ -3,7 +3,6 @@ using System.Data;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Professional.Components;
-using ObroRel.Actions.Connections;
 using ObroRel.Actions.Actions.ActionsListAction;
 using ILVSLib.Components;
 

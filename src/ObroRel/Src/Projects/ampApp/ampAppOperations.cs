@@ -20,7 +20,7 @@ using DevExpress.XtraEditors;
 using ampSSHost;
 using ObroRel.Project;
 using ObroRel.Actions.Actions;
-using ObroRel.InterfacesToApps.AppSpec;
+using static ObroRel.InterfacesToApps.AppSpec;
 using ObroRel.Actions.Actions.MsrmntActions;
 using VectorDraw.Professional.vdFigures;
 using DevExpress.XtraVerticalGrid.Rows;

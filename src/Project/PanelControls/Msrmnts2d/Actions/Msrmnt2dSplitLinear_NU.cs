@@ -17,14 +17,9 @@ using ProgressFrm;
 using ObroRel.UI;
 using BasicControls;
 using VectorDraw.Professional.vdCollections;
-using ObroRel.DWGs;
 using telneto.nmtxPluginDefinitions;
-using ObroRel.AxBase;
-using ObroRel.MnUSrfc;
 using ObroRel.Msrmnts3d;
 using ObroRel.Msrmnts2d;
-using ObroRel.MnUSrfc.Msrmnts2d;
-using ObroRel.MnUSrfc.Msrmnts3d;
 using DevExpress.XtraGrid.Columns;
 using VectorDraw.Professional.Constants;
 

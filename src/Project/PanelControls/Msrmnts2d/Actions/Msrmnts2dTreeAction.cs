@@ -3,11 +3,8 @@ using System.Collections.Generic;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using ObroRel.Msrmnts2d.OperationsMode;
-using ObroRel.MsrmntsTreeTopology;
 using ObroRel.Project;
-using ObroRel.Project.DWGTopology3d;
 using ObroRel.Project.PanelControls.Actions;
-using ObroRel.UI.Project;
 using ProgressFrm;
 
 namespace ObroRel.Project.PanelControls.Msrmnts2d.Actions

@@ -18,7 +18,6 @@ using VectorDraw.Professional.vdCollections;
 using VectorDraw.Actions;
 
 using ObroRel.Utilities;
-using ObroRel.StandardRoutines;
 using ObroRel.Measurements.Common;
 using ObroRel.Utilities.FigureRelations;
 using static ObroRel.Utilities.exnServices;

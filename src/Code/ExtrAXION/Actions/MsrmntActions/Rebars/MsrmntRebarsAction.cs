@@ -1,5 +1,3 @@
-using ObroRel.Msrmnts.WBS;
-using ObroRel.Msrmnts3d.Rebars;
 using HostServices;
 using VectorDraw.Geometry;
 

@@ -20,7 +20,6 @@ using exnExtimatSubs;
 using ObroRel.Project.PanelControls.Msrmnts.BOQ;
 using RsrcMngr;
 using ObroRel.Project.Panels;
-using ObroRel.Project.PanelControls.Analysis2d.Actions;
 using ILStandardLIB;
 using ObroRel.Msrmnts2d;
 using VectorDraw.Generics;

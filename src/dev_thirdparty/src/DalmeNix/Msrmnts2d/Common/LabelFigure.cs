@@ -1,7 +1,6 @@
 namespace ObroRel.Msrmnts2d
 {
     using ObroRel.Msrmnts2d.Common;
-    using ObroRel.BreakDownStructure;
     using ObroRel.Utilities;
     using ObroRel.Measurements.Common;
     using ObroRel.Measurements.OperationsMode2d.Actions;

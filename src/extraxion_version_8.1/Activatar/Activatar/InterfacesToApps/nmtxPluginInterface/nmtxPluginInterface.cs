@@ -17,7 +17,6 @@ using System.Threading;
 using ObroRel;
 using ObroRel.Main;
 using ObroRel.Project;
-using ObroRel.GlobalDefinitions;
 using ObroRel.Utilities;
 using ObroRel.InterfacesToApps.nmtx;
 using ObroRel.Msrmnts2d;

@@ -8,7 +8,6 @@ using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdCollections;
-using ObroRel.Data.WBSWorks;
 using System.Data;
 using HostServices;
 using DevExpress.XtraTreeList.Nodes;

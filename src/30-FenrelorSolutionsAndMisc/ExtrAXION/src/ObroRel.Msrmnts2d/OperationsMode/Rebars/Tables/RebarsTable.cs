@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using ObroRel.Msrmnts2d.Common;
-using ObroRel.Msrmnts2d.OperationsMode.Rebars.Common;
 using ILStandardLIB;
 using ILVSLib;
 using VectorDraw.Geometry;
