@@ -112,8 +112,8 @@ namespace ObroRel
       gv.GridControl.Focus();
       int rowHandle = gv.FocusedRowHandle;
       int replRowHandle = moveUp ? rowHandle - 1 : rowHandle + 1;
-      var row = gv.GetRow(rowHandle) as RebarsTableColumn;
-      var replRow = gv.GetRow(replRowHandle) as RebarsTableColumn;
+      var row = gv.GetRow(rowHandle) as Msrmnts2dTableColumn;
+      var replRow = gv.GetRow(replRowHandle) as Msrmnts2dTableColumn;
       if (row == null || replRow == null) return;
       int savedPos = replRow.Pos;
       replRow.Pos = row.Pos;

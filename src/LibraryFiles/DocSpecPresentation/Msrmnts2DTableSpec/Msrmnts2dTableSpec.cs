@@ -136,7 +136,7 @@ namespace ObroRel
             }
         }
 
-        public void SetDefaults()
+        public virtual void SetDefaults()
         {
             Columns = new BindingList<Msrmnts2dTableColumn>();
             Columns.Add(new Msrmnts2dTableColumn(){ Pos = 1, Clmn = (int)Msrmnts2dTableColumns.Label, Description = "", Visible = true, Width = 350, HorAlignment = 0, Type = typeof(string), MaxLength = 255 });
@@ -145,6 +145,23 @@ namespace ObroRel
             Columns.Add(new Msrmnts2dTableColumn() { Pos = 4, Clmn = (int)Msrmnts2dTableColumns.Quantity, Description = "", Visible = true, Width = 45, HorAlignment = 2, Type = typeof(byte[]) });
             Columns.Add(new Msrmnts2dTableColumn() { Pos = 5, Clmn = (int)Msrmnts2dTableColumns.MsrmntLabel, Description = "", Visible = true, Width = 100, HorAlignment = 0, Type = typeof(string), MaxLength = 100 });
             AdjustFieldDescriptions();
+        }
+
+        protected virtual string SpecKind { get { return LibData.Msrmnts2dTableSpec; } }
+
+        protected virtual string SpecCode { get { return Params.Code; } }
+
+        protected virtual DataTable ParamsTable()
+        {
+            var parsList = new List<Msrmnts2dTableParams>();
+            parsList.Add(Params);
+            return ilLIB.ToDataTable(parsList, "Msrmnts2dTableSpec");
+        }
+
+        // true when a derived specification has read its own parameters from the row
+        protected virtual bool LoadOtherParams(DataRow row)
+        {
+            return false;
         }
 
         private DocSpecsParams GetDocSpecParams()
@@ -159,13 +176,13 @@ namespace ObroRel
 
         public bool Save()
         {
-            if ( String.IsNullOrEmpty(Params.Code) )
+            if ( String.IsNullOrEmpty(SpecCode) )
             {
                 ilLIB.MsgBoxRsrc("EmptyDescription", false);
                 return false;
             }
 
-            var desc = ExnAppServices.InstanceServices.LibHostServices.Datastore.CreateAndLoadDatatable("temp", $"Select DSId From alcLIBDocSpecs Where (DSCode = '{LibData.Msrmnts2dTableSpec}') and (DSDescription = '{Params.Code.Replace("'", "''")}')");
+            var desc = ExnAppServices.InstanceServices.LibHostServices.Datastore.CreateAndLoadDatatable("temp", $"Select DSId From alcLIBDocSpecs Where (DSCode = '{SpecKind}') and (DSDescription = '{SpecCode.Replace("'", "''")}')");
             if (desc.Rows.Count == 1 && Id != new Guid(desc.Rows[0]["DSId"].ToString()))
             {
                 ilLIB.MsgBoxRsrc("DescriptionExists", false);
@@ -174,9 +191,7 @@ namespace ObroRel
 
             DataSet dSet = new DataSet("Msrmnts2dTableSpec");
 
-            var parsList = new List<Msrmnts2dTableParams>();
-            parsList.Add(Params);
-            DataTable dtbl = ilLIB.ToDataTable(parsList, "Msrmnts2dTableSpec");
+            DataTable dtbl = ParamsTable();
             dSet.Tables.Add(dtbl);
 
             dtbl = ilLIB.ToDataTable(Columns, "Msrmnts2dTableColumns");
@@ -196,14 +211,14 @@ namespace ObroRel
             {
                 docSpecRow = dataSHET.Tables[0].NewRow();
                 docSpecRow["DSId"] = Guid.NewGuid();
-                docSpecRow["DSCode"] = LibData.Msrmnts2dTableSpec;
+                docSpecRow["DSCode"] = SpecKind;
                 docSpecRow["DSDescription"] = "";
                 dataSHET.Tables[0].Rows.Add(docSpecRow);
             }
             else
                 docSpecRow = dataSHET.Tables[0].Rows[0];
 
-            docSpecRow["DSDescription"] = Params.Code;
+            docSpecRow["DSDescription"] = SpecCode;
             docSpecRow["DSDefinition"] = memoryStream.ToArray();
 
             ExnAppServices.InstanceServices.SaveData(Guid.Empty, dataSHET,
@@ -242,7 +257,7 @@ namespace ObroRel
             }
         }
 
-        private void AdjustColumns(List<Msrmnts2dTableColumn> clmns)
+        protected virtual void AdjustColumns(List<Msrmnts2dTableColumn> clmns)
         {
             var labelColumn = clmns.FirstOrDefault(lbl => lbl.FieldName == "Label");
             if (labelColumn != null) clmns.Remove(labelColumn);
@@ -303,7 +318,7 @@ namespace ObroRel
 
                     AdjustColumns(cols.ToList());
                     var prms_tbl = dSet.Tables[0];
-                    if(prms_tbl.Rows.Count == 1 )
+                    if(prms_tbl.Rows.Count == 1 && !LoadOtherParams(prms_tbl.Rows[0]))
                     {
                         var clmnName = prms_tbl.Columns.IndexOf("SortDesending") < 0 ? "SortDescending": "SortDesending";
                         Params.Code = prms_tbl.Rows[0]["Code"].ToString();
@@ -334,6 +349,9 @@ namespace ObroRel
 
     public class Msrmnts2dTableColumn
     {
+        // the enum that names the column (Clmn): Msrmnts2dTableColumns, or RebarsTableColumns in a rebars table
+        internal Type ClmnsType = typeof(Msrmnts2dTableColumns);
+
         public int Pos { get; set; }
 
         public int Clmn { get; set; }
@@ -342,7 +360,7 @@ namespace ObroRel
         {
             get
             {
-                return ILStandardLIB.ilStandardLIB.ObjectToEnum<Msrmnts2dTableColumns>(Clmn).ToString();
+                return Enum.ToObject(ClmnsType, Clmn).ToString();
             }
         }
     
@@ -367,6 +385,8 @@ namespace ObroRel
         {
             get
             {
+                if (ClmnsType != typeof(Msrmnts2dTableColumns))
+                    return Type == typeof(double);
                 var fld = ILStandardLIB.ilStandardLIB.ObjectToEnum<Msrmnts2dTableColumns>(Clmn);
                 return  (fld == Msrmnts2dTableColumns.Value);
             }
@@ -378,4 +398,52 @@ namespace ObroRel
         }
     }
     
+    // A rebars table specification: a Msrmnts2dTableSpec whose parameters are RebarTableParams and whose columns are named by RebarsTableColumns
+    public class RebarsTableSpec : Msrmnts2dTableSpec
+    {
+        public const string DSCode = "RebarsTableSpec";
+
+        public new RebarTableParams Params { get; set; } = new RebarTableParams();
+
+        public RebarsTableSpec(string id) : base(id)
+        {
+        }
+
+        protected override string SpecKind { get { return DSCode; } }
+
+        protected override string SpecCode { get { return Params.Code; } }
+
+        protected override DataTable ParamsTable()
+        {
+            return ilLIB.ToDataTable(new List<RebarTableParams>() { Params }, "RebarsTableSpec");
+        }
+
+        protected override bool LoadOtherParams(DataRow row)
+        {
+            foreach (var p in typeof(RebarTableParams).GetProperties())
+                if (row.Table.Columns.Contains(p.Name) && row[p.Name] != DBNull.Value)
+                    p.SetValue(Params, p.PropertyType == typeof(System.Drawing.Color) ? System.Drawing.Color.FromArgb(Convert.ToInt32(row[p.Name])) : Convert.ChangeType(row[p.Name], p.PropertyType), null);
+            return true;
+        }
+
+        public override void SetDefaults()
+        {
+            Columns = new BindingList<Msrmnts2dTableColumn>();
+            foreach (RebarsTableColumns c in Enum.GetValues(typeof(RebarsTableColumns)))
+            {
+                bool isFloat = c == RebarsTableColumns.MRESpacing || c == RebarsTableColumns.MREAllctnLen || c == RebarsTableColumns.MRELength ||
+                               c == RebarsTableColumns.MRETotalLen || c == RebarsTableColumns.MRERebarSizeWeight || c == RebarsTableColumns.MREWeight;
+                Columns.Add(new Msrmnts2dTableColumn() { ClmnsType = typeof(RebarsTableColumns), Pos = Columns.Count + 1, Clmn = (int)c, Visible = true,
+                                                         Width = (c == RebarsTableColumns.MREDescr || c == RebarsTableColumns.MREShpImage) ? 300 : 150,
+                                                         HorAlignment = isFloat ? 1 : 0, DecimalsNo = 2, Type = isFloat ? typeof(double) : typeof(string),
+                                                         Description = ResourceMngr.rsrcGet("RebarsTableSpecFrm", c + ".Description") });
+            }
+        }
+
+        protected override void AdjustColumns(List<Msrmnts2dTableColumn> clmns)
+        {
+            clmns.ForEach(c => c.ClmnsType = typeof(RebarsTableColumns));
+            Columns = new BindingList<Msrmnts2dTableColumn>(clmns.OrderBy(cl => cl.Pos).ToList());
+        }
+    }
 }

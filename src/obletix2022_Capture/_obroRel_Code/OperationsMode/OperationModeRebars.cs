@@ -267,7 +267,7 @@ namespace ObroRel.OperationsMode
 		void bbiRebarTables_ItemClick(object sender, ItemClickEventArgs e)
 			{
 			GlobalRebarElmnt.Save(false);
-			var rbTableSpec = new ObroRel.Msrmnts2d.Rebars.RebarsTableSpec(e.Item.Tag.ToString());
+			var rbTableSpec = new ObroRel.RebarsTableSpec(e.Item.Tag.ToString());
 			var reTable = new ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables.RebarsTable(Proj);
 			reTable.BuildTable(vdDoc, vdDocId, rbTableSpec);
 			m_DocCtrl.SaveDoc();

@@ -32,10 +32,10 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables
         {
         }
 
-        private int VisibleColumns(List<RebarsTableColumn> clmns)
+        private int VisibleColumns(List<Msrmnts2dTableColumn> clmns)
         {
             int lnVisibleColumns = 0;
-            foreach (RebarsTableColumn tblClmn in clmns)
+            foreach (Msrmnts2dTableColumn tblClmn in clmns)
                 if (tblClmn.Visible)
                     lnVisibleColumns++;
             return lnVisibleColumns;
@@ -63,7 +63,7 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables
         {
             int lnCol = -1;
 
-            foreach (RebarsTableColumn tblClmn in rts.ColumnsSorted)
+            foreach (Msrmnts2dTableColumn tblClmn in rts.ColumnsSorted)
             {
                 if (!tblClmn.Visible)
                     continue;
@@ -151,11 +151,11 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables
             return vtxt;
         }
 
-        private void SetHeaders(vdAlcTable tbl, List<RebarsTableColumn> clmns, int row)
+        private void SetHeaders(vdAlcTable tbl, List<Msrmnts2dTableColumn> clmns, int row)
         {
             int lnCol = -1;
             int lnWid = -1;
-            foreach (RebarsTableColumn tblClmn in clmns)
+            foreach (Msrmnts2dTableColumn tblClmn in clmns)
             {
                 lnWid++;
                 if (!tblClmn.Visible)
@@ -174,11 +174,11 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables
             }
         }
 
-        private void SetTotals(vdAlcTable tbl, List<RebarsTableColumn> clmns, int row)
+        private void SetTotals(vdAlcTable tbl, List<Msrmnts2dTableColumn> clmns, int row)
         {
             int lnCol = -1;
             int lnWid = -1;
-            foreach (RebarsTableColumn tblClmn in clmns)
+            foreach (Msrmnts2dTableColumn tblClmn in clmns)
             {
                 lnWid++;
                 if (!tblClmn.Visible)
@@ -240,7 +240,7 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables
             int tblClNo = -1;
             int tblColNo = -1;
             string fieldsDefs = "";
-            foreach (RebarsTableColumn tblClmn in rts.ColumnsSorted)
+            foreach (Msrmnts2dTableColumn tblClmn in rts.ColumnsSorted)
             {
                 tblColNo++;
                 if (!tblClmn.Visible)
