@@ -130,7 +130,7 @@ namespace ObroRel
         private void sbSelectFromFolder_Click(object sender, EventArgs e)
         {
             string fName = "";
-            if ((fName = this.GetDocName("", true, this, false)) == "")
+            if ((fName = exnExtensions.GetDocName("", true, this, false)) == "")
                 return;
             if (m_CurrentDrawingName.GetFileType() != fName.GetFileType())
                 ilLIB.MessageException(string.Format(RsrcMngr.ResourceMngr.GetStrRsrc("SelectedFileTypeDiffersFromOriginal"), m_CurrentDrawingName, fName));
