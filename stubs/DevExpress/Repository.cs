@@ -1,5 +1,4 @@
-// Stands in for DevExpress.XtraEditors.Repository, DevExpress.XtraEditors.Controls, DevExpress.XtraEditors.Container
-// and DevExpress.XtraRichEdit.Design (DevExpress WinForms suite): the editor settings ("repository items") shared by
+// Stands in for DevExpress.XtraEditors.Repository, DevExpress.XtraEditors.Controls and DevExpress.XtraRichEdit.Design (DevExpress WinForms suite): the editor settings ("repository items") shared by
 // stand-alone editors and by the cells of TreeList, GridView and PropertyGridControl, which edit through them.
 using System;
 using System.Collections;
@@ -528,14 +527,6 @@ namespace DevExpress.XtraEditors.Repository
         public Color EndColor { get; set; }
         public Color StartColor { get; set; }
         public ProgressViewStyle ProgressViewStyle { get; set; }
-    }
-}
-
-namespace DevExpress.XtraEditors.Container
-{
-    public class EditorContainer : Control
-    {
-        public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
     }
 }
 
