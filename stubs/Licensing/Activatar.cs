@@ -1,0 +1,13 @@
+// Stands in for the maker's product-activation library (Activatar), as far as the code names it.
+namespace Activatar
+{
+    public enum LicenseStatus
+    {
+        ActivationPending
+    }
+}
+
+namespace Activatar.Common.mum { }
+namespace Activatar.ApplicationShellLibrary.BusinessClasses { }
+namespace Activatar.Workbench.Navigators { }
+namespace ActivatarNS { }
