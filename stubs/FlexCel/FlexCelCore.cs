@@ -240,3 +240,4 @@ namespace FlexCel.Core
 }
 
 namespace FlexCel.Render { }
+namespace FlexCel.Report { }
