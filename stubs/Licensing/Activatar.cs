@@ -11,3 +11,4 @@ namespace Activatar.Common.mum { }
 namespace Activatar.ApplicationShellLibrary.BusinessClasses { }
 namespace Activatar.Workbench.Navigators { }
 namespace ActivatarNS { }
+namespace telneto.Activatar { }

@@ -10,11 +10,6 @@ namespace Licensing
         ForIndia
     }
 
-    public enum exnModules
-    {
-        exnModExtraxion
-    }
-
     public class LicenseController
     {
         public const string dwg = "dwg";
