@@ -958,7 +958,7 @@ namespace ObroRel
         {
             if (m_MsrmntSaveParams.SkipMeasurementValuesCalculation == false && MsrmntRowState != DataRowState.Deleted)
 			{
-                if (MSRMNTType != MsrmntType.mtPublic)
+                if (MSRMNTType != (int)MsrmntType.mtPublic)
                 {
                     CleanMsrmntInstances();
                 
@@ -1092,7 +1092,7 @@ namespace ObroRel
 
 			if(useDoc)
 			{
-		    	if (MSRMNTType == MsrmntType.mtCount)
+		    	if (MSRMNTType == (int)MsrmntType.mtCount)
 					MSRMNTUnit = ResourceMngr.GetStrRsrc("Items");
 		    	else
 					MSRMNTUnit = UnitsLIB.StandardUnit(ExnAppServices.Lib.UnitAliases, ExnAppServices.Lib.BaseToDisplayUnit, (int) doc.UnitType(Proj), doc.DrngUnit(Proj), MSRMNTType);
@@ -1154,7 +1154,7 @@ namespace ObroRel
 					}
 				}
 		    	else
-		    		if(MSRMNTType > MsrmntType.mtPublic & useCoef && ilAppSettingsGlobal.AppSettingsGlobal.UseMFactor == 1)
+		    		if(MSRMNTType > (int)MsrmntType.mtPublic & useCoef && ilAppSettingsGlobal.AppSettingsGlobal.UseMFactor == 1)
 						// Use MFactor for area, length and count
 						wpFunc = string.Format("{0}*R", MsrmntFactor);
 			}

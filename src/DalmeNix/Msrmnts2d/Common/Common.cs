@@ -2,7 +2,6 @@ using System.Security.Cryptography;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdCollections;
 using ObroRel.Measurements.Common;
-using MsrmntDataParser = ObroRel.Msrmnts2d.Common.MsrmntDataParser;
 using VectorDraw.Libraries;
 using vdFigures;
 

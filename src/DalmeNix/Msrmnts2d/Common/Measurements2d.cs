@@ -11,6 +11,5 @@ namespace ObroRel.Msrmnts2d
     using VectorDraw.Libraries;
 	using ObroRel.BreakDownStructure;
 	using ObroRel.Utilities;
-	using MsrmntDataParser = ObroRel.Msrmnts2d.Common.MsrmntDataParser;
     using VectorDraw.Professional.PrimaryObjects;
 }

@@ -13,5 +13,4 @@ namespace ObroRel.Msrmnts2d
     using VectorDraw.Professional.vdPrimaries;
     using VectorDraw.Professional.MathUtilities;
 	using ObroRel.BreakDownStructure;
-	using MsrmntDataParser = ObroRel.Msrmnts2d.Common.MsrmntDataParser;
 }

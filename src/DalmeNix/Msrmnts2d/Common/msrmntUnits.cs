@@ -17,5 +17,4 @@ namespace ObroRel.Msrmnts2d
     using VectorDraw.Professional.vdCommandLine;
     using VectorDraw.Libraries;
 	using ObroRel.BreakDownStructure;
-	using MsrmntDataParser = ObroRel.Msrmnts2d.Common.MsrmntDataParser;
 }

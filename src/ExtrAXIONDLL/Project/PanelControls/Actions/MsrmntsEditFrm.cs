@@ -239,7 +239,7 @@ namespace ObroRel.Project.PanelControls.Actions
 		private bool CheckDescriptions()
 		{
 			string strTest = string.Empty;
-			var grouped = m_Msrmnts2dEditTree.MsrmntsTreeNodes.ToList().FindAll(msrmnt => msrmnt.NodeType == MsrmntTreeNodeType.Measurement).GroupBy(x => new { x.Descr, x.ParentId }).Select(g => new { g.Key.Descr, g.Key.ParentId, Count = g.Count() });
+			var grouped = m_Msrmnts2dEditTree.MsrmntsTreeNodes.ToList().FindAll(msrmnt => msrmnt.NodeType == (int)MsrmntTreeNodeType.Measurement).GroupBy(x => new { x.Descr, x.ParentId }).Select(g => new { g.Key.Descr, g.Key.ParentId, Count = g.Count() });
 			foreach (var group in grouped)
 			{
 				if (group.Count > 1)

@@ -13,5 +13,4 @@ namespace ObroRel.Msrmnts2d
     using VectorDraw.Professional.vdObjects;
     using VectorDraw.Professional.CharEnum;
     using VectorDraw.Libraries;
-	using MsrmntDataParser = ObroRel.Msrmnts2d.Common.MsrmntDataParser;
 }

@@ -1,0 +1,8 @@
+namespace ObroRel
+{
+    // XProps of a measurement layer
+    public enum MeasurementLayerData
+    {
+        MSRMNTGID
+    }
+}
