@@ -12,5 +12,4 @@ namespace ObroRel.Msrmnts2d
     using VectorDraw.Professional.vdObjects;
     using VectorDraw.Professional.vdPrimaries;
     using VectorDraw.Professional.MathUtilities;
-	using MsrmntDataParser = ObroRel.Msrmnts2d.Common.MsrmntDataParser;
 }
