@@ -10,6 +10,5 @@ namespace ObroRel.Msrmnts2d
     using VectorDraw.Render;
     using VectorDraw.Libraries;
 	using ObroRel.Utilities;
-	using MsrmntDataParser = ObroRel.Msrmnts2d.Common.MsrmntDataParser;
     using VectorDraw.Professional.PrimaryObjects;
 }
