@@ -67,7 +67,7 @@ namespace DevExpress.XtraGrid
         public void AddRange(BaseView[] views) { foreach (BaseView v in views) { v.GridControl = m_Grid; List.Add(v); } }
     }
 
-    public class GridControl : EditorContainer, ISupportInitialize
+    public class GridControl : EditorContainer, ISupportInitialize, XtraPrinting.IPrintable
     {
         public const int InvalidRowHandle = int.MinValue;
         internal const int NewItemRowHandle = int.MinValue + 1;
@@ -989,6 +989,14 @@ namespace DevExpress.XtraGrid.Views.Grid
                     return h;
             }
             return GridControl.InvalidRowHandle;
+        }
+
+        internal List<string[]> TextTable()
+        {
+            var table = new List<string[]> { m_VisibleColumns.Select(c => c.Caption).ToArray() };
+            foreach (int i in m_Rows)
+                table.Add(m_VisibleColumns.Select(c => DisplayText(i, c)).ToArray());
+            return table;
         }
 
         public void MoveFirst() { FocusedRowHandle = 0; }

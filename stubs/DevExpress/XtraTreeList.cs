@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
-using System.Drawing.Printing;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils;
@@ -1098,32 +1097,13 @@ namespace DevExpress.XtraTreeList
                 drv.EndEdit();
         }
 
-        // Prints the visible rows, indented by level, in a print preview.
+        // Prints the visible rows, the first column indented by level, in a print preview.
         public void ShowPrintPreview()
         {
-            int next = 0;
-            var doc = new PrintDocument();
-            doc.PrintPage += (s, e) =>
-            {
-                Font font = Font;
-                float y = e.MarginBounds.Top, lh = font.GetHeight(e.Graphics) + 2;
-                int colWidth = m_VisibleColumns.Count == 0 ? e.MarginBounds.Width : e.MarginBounds.Width / m_VisibleColumns.Count;
-                if (next == 0)
-                {
-                    for (int c = 0; c < m_VisibleColumns.Count; c++)
-                        e.Graphics.DrawString(m_VisibleColumns[c].Caption, new Font(font, FontStyle.Bold), Brushes.Black, new RectangleF(e.MarginBounds.Left + c * colWidth, y, colWidth, lh));
-                    y += lh;
-                }
-                for (; next < m_Visible.Count && y + lh < e.MarginBounds.Bottom; next++, y += lh)
-                    for (int c = 0; c < m_VisibleColumns.Count; c++)
-                    {
-                        float indent = c == 0 ? m_Visible[next].Level * 12 : 0;
-                        e.Graphics.DrawString(DisplayText(m_Visible[next], m_VisibleColumns[c]), font, Brushes.Black, new RectangleF(e.MarginBounds.Left + c * colWidth + indent, y, colWidth - indent, lh));
-                    }
-                e.HasMorePages = next < m_Visible.Count;
-            };
-            using (var dlg = new PrintPreviewDialog { Document = doc })
-                dlg.ShowDialog(FindForm());
+            var table = new List<string[]> { m_VisibleColumns.Select(c => c.Caption).ToArray() };
+            foreach (TreeListNode n in m_Visible)
+                table.Add(m_VisibleColumns.Select((c, i) => (i == 0 ? new string(' ', n.Level * 4) : "") + DisplayText(n, c)).ToArray());
+            XtraPrinting.PrintTable.Preview(table, this);
         }
 
         #endregion
