@@ -13,11 +13,10 @@ using ObroRel.Measurements.Common;
 using RsrcMngr;
 using Extensions;
 using HostServices;
-using ObroRel.Measurements.Meas2d;
 using HostServices.Notifications;
 using ObroRel.Msrmnts2d;
 using FlexCel.XlsAdapter;
-using ObroRel.Utilities.exnServices;
+using static ObroRel.Utilities.exnServices;
 using FlexCel.Core;
 using VectorDraw.Professional.vdCollections.Legacy;
 
@@ -958,7 +957,7 @@ namespace ObroRel
         {
             if (m_MsrmntSaveParams.SkipMeasurementValuesCalculation == false && MsrmntRowState != DataRowState.Deleted)
 			{
-                if (MSRMNTType != MsrmntType.mtPublic)
+                if (MSRMNTType != (int)MsrmntType.mtPublic)
                 {
                     CleanMsrmntInstances();
                 
@@ -1092,7 +1091,7 @@ namespace ObroRel
 
 			if(useDoc)
 			{
-		    	if (MSRMNTType == MsrmntType.mtCount)
+		    	if (MSRMNTType == (int)MsrmntType.mtCount)
 					MSRMNTUnit = ResourceMngr.GetStrRsrc("Items");
 		    	else
 					MSRMNTUnit = UnitsLIB.StandardUnit(ExnAppServices.Lib.UnitAliases, ExnAppServices.Lib.BaseToDisplayUnit, (int) doc.UnitType(Proj), doc.DrngUnit(Proj), MSRMNTType);
@@ -1154,7 +1153,7 @@ namespace ObroRel
 					}
 				}
 		    	else
-		    		if(MSRMNTType > MsrmntType.mtPublic & useCoef && ilAppSettingsGlobal.AppSettingsGlobal.UseMFactor == 1)
+		    		if(MSRMNTType > (int)MsrmntType.mtPublic & useCoef && ilAppSettingsGlobal.AppSettingsGlobal.UseMFactor == 1)
 						// Use MFactor for area, length and count
 						wpFunc = string.Format("{0}*R", MsrmntFactor);
 			}

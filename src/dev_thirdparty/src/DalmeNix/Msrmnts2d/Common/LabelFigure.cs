@@ -1,7 +1,6 @@
 namespace ObroRel.Msrmnts2d
 {
     using ObroRel.Msrmnts2d.Common;
-    using ObroRel.BreakDownStructure;
     using ObroRel.Utilities;
     using ObroRel.Measurements.Common;
     using ObroRel.Measurements.OperationsMode2d.Actions;
@@ -13,5 +12,4 @@ namespace ObroRel.Msrmnts2d
     using VectorDraw.Professional.vdObjects;
     using VectorDraw.Professional.CharEnum;
     using VectorDraw.Libraries;
-	using MsrmntDataParser = ObroRel.Msrmnts2d.Common.MsrmntDataParser;
 }
