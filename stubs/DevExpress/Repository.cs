@@ -185,7 +185,10 @@ namespace DevExpress.XtraEditors.Controls
         public string EditMask { get; set; } = "";
         public bool ShowPlaceHolders { get; set; } = true;
     }
+}
 
+namespace DevExpress.XtraEditors.Repository
+{
     public class TrackBarLabel
     {
         public string Label { get; set; }
@@ -196,10 +199,7 @@ namespace DevExpress.XtraEditors.Controls
     {
         public void AddRange(TrackBarLabel[] labels) { foreach (TrackBarLabel l in labels) List.Add(l); }
     }
-}
 
-namespace DevExpress.XtraEditors.Repository
-{
     // Settings of one kind of editor; also knows how to show a value as text and how to make an editor for a cell.
     public class RepositoryItem : Component, ISupportInitialize
     {
