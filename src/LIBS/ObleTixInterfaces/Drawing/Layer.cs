@@ -18,8 +18,6 @@ using VectorDraw.Serialize;
 using ILVSLib;
 
 using HostServices;
-using ObroRel.Conditions;
-using ObroRel.LibraryComponents;
 using ObroRel.Drawing;
 using exnPDF;
 using DevExpress.XtraTreeList;
@@ -29,6 +27,7 @@ namespace ObroRel.Drawing
 {
     public class alcLayer : INotifyPropertyChanged
     {
+        public static readonly Color BWLayerColor = Color.Black;
         public event PropertyChangedEventHandler PropertyChanged;
 
         public String Descr { get; set; }
