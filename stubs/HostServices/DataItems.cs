@@ -1,0 +1,255 @@
+// Stands in for the data items of the maker's HostServices library: the DataItem enum, the load and save parameter
+// classes, the field-name enums and the other enums of the data layer. Which table and SQL each item reads is in
+// ItemSpecs below; the schema is src/Schema/ObroRel.sql.
+using System;
+using System.Collections.Generic;
+
+namespace HostServices
+{
+  public enum DataItem
+  {
+    ProjectData, Project, Prj, PROJECT, Categories, Wbs, WBS, tblWBS, WbsSubset, WpMeasurementsTree, WpMeasurements, UpdMeasurementWPs,
+    Sheets, Sheet, diSHEET, Drawings, Drawing, DRAWINGS, U_Drawings, DrawingsFolders, DRAWING_FOLDERS,
+    Measurements, tblMeasurements, MeasurementWps, MeasurementWPs, DrawingWorkPackLinks, MeasurementInstances, tblMeasurementInstances,
+    MSRMNT_INSTANCE, Instances, MeasurementInstancesWPs, InstancesInWBS, MeasurementFigureAnalysis, MsrmntAnalyzeFigure,
+    MeasurementParams, MeasurementFormulae, MsrmntRebarElmnts, rebarElmnts, RebarElements, ProjectsPaths, ExnMsrmntsTreesProj,
+    RebarsTree, SheetMeasurementsTree, MeasurementsItem, DocSpecDefinition, AppMngmntData,
+    LibShapes, ShapesInSE, StrctrlElmnt_ShapeIds, LibStrctrlElmntsData, LibRebarSizesData, LibRebarTypesData, LibParameters,
+    LibMeasurements, LibUnitAliases
+  }
+
+  public enum ObjectUseMode
+  {
+    none = 0, None = 0, Default = 0, Data = 0, ReadOnly = 1, Shared = 2, Update = 3, ReadWrite = 3, Editable = 3, eout_editing = 3,
+    PrimaryUse = 4, umCheckedOut = 4, CreateAsColaboration = 5
+  }
+
+  public enum DrawingOperationMode
+  {
+    NotSet = 0, None = 0, NA = 0,
+    Measuring = 1, Quantity = 1, DrawingMeasurements2D = 1, domMakeMeasurements = 1, CreateMeasurements = 1,
+    Rebars = 2, Reinforcement = 2, domRebars = 2,
+    Sheet = 3, Schematic = 4, Layout = 5, Vector = 6, Viewing = 7, Review = 8, CompareVersions = 9, Running = 10, Online = 11,
+    Predefined = 12, domWithoutDrawing = 13, domImportSheet = 14, domImportRebarSheet = 15, domImportDrawing = 16, ValidForAll = 99
+  }
+
+  public enum MsrmntClassType
+  {
+    mctUnknown = 0,
+    mctMsrmnt2d = 1, Msrmnt2d = 1, ctMeasurement2D = 1, msmMeasurement = 1, mctMeasurement = 1, Measurement = 1, Msrmnts2d = 1,
+    _2D = 1, MeasurementClassOperationStructure2d = 1, OperationMeasurement = 1,
+    mctRebars = 2, Rebar = 2, mcMsrmntStrctrlElmnt = 2,
+    mctShape2d = 3, MsrmntClassType_CustomTypes = 4, MeasurementRev = 5
+  }
+
+  // column names of a measurement row (each name is the column it stands for)
+  public enum MsrmntFields
+  {
+    None, MSRMNTGID, MeasurementGID, MSRMNTType, MSRMNTDescr, MEASUREMENTDESCR, MSRMNTExpr, MSRMNTUnit, MSRMNTDRNGGID,
+    MSRMNTValue, MSRMNTValueL, MSRMNTValueR, MSRMNTLength, MSRMNTLengthL, MSRMNTLengthR, MSRMNTArea, MSRMNTAreaL, MSRMNTAreaR, MSRMNTCount,
+    MSRMNTResultNone, MSRMNTResultExpr, MSRMNTTotalResult, MSRMNTTotalHorResult, MSRMNTTotalVertResult, MSRMNTTotalCount,
+    MSRMNTTotalLength, MSRMNTTotalHorLength, MSRMNTTotalVertLength, MSRMNTTotalArea, MSRMNTTotalHorArea, MSRMNTTotalVertArea,
+    MSRMNTLineWidth, MSRMNTLinePosition, MSRMNTLineMode, MSRMNTAnalysisInTriangles
+  }
+
+  // column names of a measurement instance row
+  public enum MsrmntInstncFields
+  {
+    None, ID, MIId, MIInstanceId, InstanceId, MsrmntInstncId, MIMeasurementGID, MIDescr, MIJobType, MIData, MIParams, MISign, MICount,
+    MIValue, MIValueL, MIValueR, MILength, MILengthL, MILengthR, MIArea, MIAreaL, MIAreaR, MIExpr, MILExpr, MIRExpr,
+    MILengthExpr, MILengthLExpr, MILengthRExpr, MIAreaExpr, MIAreaLExpr, MIAreaRExpr,
+    MIResultNone, MIResultExpr, MIResultHorExpr, MIResultVertExpr, MILengthResultExpr, MILengthHorResultExpr, MILengthVertResultExpr,
+    MIAreaResultExpr, MIAreaHorResultExpr, MIAreaVertResultExpr,
+    MITotalResult, MITotalHorResult, MITotalVertResult, MITotalCount, MITotalLength, MITotalHorLength, MITotalVertLength,
+    MITotalArea, MITotalHorArea, MITotalVertArea,
+    Count, Length, LengthLeft, LengthRight, Area, AreaLeft, AreaRight, InstanceValue, InstanceLeftValue, InstanceRightValue
+  }
+
+  // column names of a measurement - work item row, and of an instance - work item row
+  public enum MsrmntWPFields { WPGID, MSRMNTGID, WPDescr, WPUnit, Value, Func }
+  public enum MsrmntInstncWPFields { InstanceId, Value, Func, Params }
+
+  public class MeasurementsLoadParams
+  {
+    public Guid MsrmntId { get; set; }
+    public Guid RootMsrmntId { get; set; }
+    public Guid WPId { get; set; }
+    public int MsrmntsGroupId { get; set; }
+    public int[] MsrmntType { get; set; }
+    public string FieldsToLoad { get; set; }
+    public bool LoadEmpty { get; set; }
+  }
+
+  public class DrawingsLoadParams
+  {
+    public Guid ProjGID { get; set; }
+    public Guid DrngId { get; set; }
+    public bool SelectAllFields { get; set; }
+    public bool SkipTreeEx { get; set; }
+    public bool LoadEmpty { get; set; }
+    public string FieldsToLoad { get; set; }
+    public int[] OperationMode { get; set; }
+  }
+
+  public class DrawingsSaveParams
+  {
+    public string ExcludeFields { get; set; }
+  }
+
+  public class RebarElmntsLoadParams
+  {
+    public Guid SheetId { get; set; }
+    public Guid RootMsrmntId { get; set; }
+    public bool LoadEmpty { get; set; }
+  }
+
+  public class WBSLoadParams
+  {
+    public Guid WPId { get; set; }
+  }
+
+  public class TreesLoadParams
+  {
+    public Guid ParentId { get; set; }
+  }
+
+  public class ShapesInStrctrlElmntsLoadParams
+  {
+    public Guid SEId { get; set; }
+  }
+
+  public class MsrmntParamsFormulaeLoadParams
+  {
+    public Guid MsrmntId { get; set; }
+    public bool LoadChildren { get; set; }
+  }
+
+  public class CustomMsrmntsParams
+  {
+    public bool VisibleOnly { get; set; }
+  }
+
+  // the work items whose measured values are asked for (LoadWBSMsrmntValues, GetWorkItemsFilter)
+  public class WBSItems
+  {
+    public List<Guid> WorkItems { get; } = new List<Guid>();
+  }
+
+  // the columns of an item's table, as DataItem.X.TableDefinition().Column
+  public class CategoriesTableDefinition
+  {
+    public string MCGID { get { return "MCGID"; } }
+    public string MCDescr { get { return "MCDescr"; } }
+    public string MCProjGID { get { return "MCProjGID"; } }
+  }
+
+  public static class DataItemExtensions
+  {
+    public static CategoriesTableDefinition TableDefinition(this DataItem item)
+    {
+      if (item != DataItem.Categories)
+        throw new NotSupportedException("No table definition for " + item);
+      return new CategoriesTableDefinition();
+    }
+  }
+
+  // how a data item is read and written: Table is saved to (null: read only) with the key columns Keys; Select reads it,
+  // "{W}" standing for the conditions LoadData adds; Tree items carry the tree columns of alcPMTrees (ObjGID = first key)
+  class ItemSpec
+  {
+    public string Names, Table, Keys, Select, ProjCol, ParamCol;
+    public bool Tree;
+
+    public static ItemSpec Of(DataItem item)
+    {
+      string name = item.ToString();
+      if ((int)item == MeasurementDetailsForWP)
+        name = "MeasurementDetailsForWP";
+      foreach (ItemSpec s in All)
+        if (Array.IndexOf(s.Names.Split(','), name) >= 0)
+          return s;
+      throw new NotSupportedException("The data layer does not serve " + name);
+    }
+
+    public static ItemSpec OfTable(string tableName)
+    {
+      foreach (ItemSpec s in All)
+        if (Array.IndexOf(s.Names.Split(','), tableName) >= 0 || string.Equals(s.Table, tableName, StringComparison.OrdinalIgnoreCase))
+          return s;
+      return null;
+    }
+
+    // the value the program gives its own exnDataItem.MeasurementDetailsForWP, cast to DataItem
+    public const int MeasurementDetailsForWP = 1000;
+
+    const string TreeCols = ", o.ObjGID, o.ObjParentGID, o.ObjPos, o.ObjType, o.ObjTreeRootGID, o.ObjTreeModificationCntr";
+
+    public string SelectSql
+    {
+      get
+      {
+        if (Select != null)
+          return Select;
+        string key = Keys.Split(',')[0];
+        return Tree ? "SELECT t.*" + TreeCols + " FROM " + Table + " t LEFT JOIN alcPMTrees o ON o.ObjGID = t." + key + " WHERE 1=1{W}"
+          : "SELECT t.* FROM " + Table + " t WHERE 1=1{W}";
+      }
+    }
+
+    public static readonly ItemSpec[] All =
+    {
+      new ItemSpec { Names = "ProjectData,Project,Prj,PROJECT", Table = "alcPMProjects", Keys = "ProjGID", ProjCol = "ProjGID" },
+      new ItemSpec { Names = "Categories", Table = "alcPMCategories", Keys = "MCGID", ProjCol = "MCProjGID" },
+      new ItemSpec { Names = "Wbs,WBS,tblWBS,WbsSubset", Table = "alcPMWBS", Keys = "WPGID", ProjCol = "WPProjGID", ParamCol = "WPGID", Tree = true },
+      new ItemSpec { Names = "Drawings,Drawing,DRAWINGS,U_Drawings", Table = "alcPMDrawings", Keys = "DRNGGID", ProjCol = "DRNGProjGID", ParamCol = "DRNGGID", Tree = true },
+      new ItemSpec { Names = "DrawingsFolders,DRAWING_FOLDERS", Table = "alcPMDrawingFolders", Keys = "FldrId", ProjCol = "FldrProjId", Tree = true },
+      new ItemSpec { Names = "Sheets,Sheet,diSHEET", Keys = "SheetGID", ProjCol = "DRNGProjGID", ParamCol = "DRNGDrawingGID",
+        Select = "SELECT t.DRNGGID AS SheetGID, t.DRNGGID AS SheetId, t.DRNGTitle AS SheetTitle, t.DRNGDrawingGID AS DrawingGID, t.DRNGOperationMode, t.DRNGType" + TreeCols +
+          " FROM alcPMDrawings t LEFT JOIN alcPMTrees o ON o.ObjGID = t.DRNGGID WHERE t.DRNGDrawingGID <> '" + Guid.Empty + "'{W}" },
+      new ItemSpec { Names = "Measurements,tblMeasurements", Table = "alcPMMeasurements", Keys = "MSRMNTGID", ProjCol = "MSRMNTProjGID", ParamCol = "MSRMNTGID", Tree = true },
+      new ItemSpec { Names = "MeasurementWps,MeasurementWPs,DrawingWorkPackLinks", Table = "alcPMMeasurementWPs", Keys = "MSRMNTGID,WPGID", ProjCol = "ProjGID", ParamCol = "MSRMNTGID",
+        Select = "SELECT t.*, m.MSRMNTOwnerGID, m.MSRMNTDRNGGID, w.WPDescr, w.WPUnit FROM alcPMMeasurementWPs t LEFT JOIN alcPMMeasurements m ON m.MSRMNTGID = t.MSRMNTGID" +
+          " LEFT JOIN alcPMWBS w ON w.WPGID = t.WPGID WHERE 1=1{W}" },
+      new ItemSpec { Names = "MeasurementInstances,tblMeasurementInstances,MSRMNT_INSTANCE,Instances", Table = "alcPMMeasurementInstances", Keys = "MIMeasurementGID,MIId", ProjCol = "MIProjGID", ParamCol = "MIMeasurementGID" },
+      new ItemSpec { Names = "MeasurementInstancesWPs,InstancesInWBS", Table = "alcPMMeasurementInstancesWPs", Keys = "MSRMNTGID,InstanceId,WPGID", ProjCol = "ProjGID", ParamCol = "MSRMNTGID" },
+      new ItemSpec { Names = "MeasurementFigureAnalysis,MsrmntAnalyzeFigure", Table = "alcPMMeasurementFigureAnalysis", Keys = "MFAMeasurementGID,MFAInstanceId,MFAFigureId", ProjCol = "MFAProjGID", ParamCol = "MFAMeasurementGID" },
+      new ItemSpec { Names = "MeasurementParams", Table = "alcPMMeasurementParams", Keys = "MPId", ProjCol = "MPProjGID", ParamCol = "MPMsrmntGID" },
+      new ItemSpec { Names = "MeasurementFormulae", Table = "alcPMMeasurementFormulae", Keys = "MFId", ProjCol = "MFProjGID", ParamCol = "MFMsrmntGID" },
+      new ItemSpec { Names = "MsrmntRebarElmnts,rebarElmnts,RebarElements", Table = "alcPMRebarElmnts", Keys = "MREId", ProjCol = "MREProjId", ParamCol = "MREMsrmntId", Tree = true },
+      new ItemSpec { Names = "ProjectsPaths,ExnMsrmntsTreesProj", Table = "alcPMTrees", Keys = "ObjGID", ProjCol = "ObjTreeRootGID", ParamCol = "ObjParentGID",
+        Select = "SELECT t.*, m.MSRMNTType FROM alcPMTrees t LEFT JOIN alcPMMeasurements m ON m.MSRMNTGID = t.ObjGID WHERE 1=1{W}" },
+      new ItemSpec { Names = "WpMeasurementsTree", ProjCol = "WPProjGID", Keys = "ObjGID",
+        Select = "SELECT * FROM (SELECT w.WPGID, w.WPProjGID, w.WPId, w.WPCode, w.WPDescr, w.WPUnit, w.WPUIText, w.WPPrice, NULL AS Qnt, NULL AS MSRMNTGID, NULL AS MSRMNTDescr," +
+          " NULL AS MSRMNTLabel, NULL AS MSRMNTColor, NULL AS MSRMNTValue, NULL AS MSRMNTType, NULL AS MSRMNTUnit, NULL AS SheetGID, NULL AS MREId" + TreeCols +
+          " FROM alcPMWBS w LEFT JOIN alcPMTrees o ON o.ObjGID = w.WPGID UNION ALL " + WPMsrmntRows + ") WHERE 1=1{W}" },
+      new ItemSpec { Names = "UpdMeasurementWPs", ProjCol = "WPProjGID", ParamCol = "MSRMNTGID", Keys = "ObjGID", Select = "SELECT * FROM (" + WPMsrmntRows + ") WHERE 1=1{W}" },
+      new ItemSpec { Names = "WpMeasurements", ProjCol = "MREProjId", Keys = "MREWBSId",
+        Select = "SELECT MREWBSId, SUM(MREWeight) AS Qnt FROM alcPMRebarElmnts WHERE MREWBSId IS NOT NULL{W} GROUP BY MREWBSId" },
+      new ItemSpec { Names = "MeasurementsItem", Keys = "MIId", ProjCol = "MIProjGID",
+        Select = "SELECT i.MIId, i.MIJobType, i.MIMeasurementGID, i.MIProjGID, m.MSRMNTGID, m.MSRMNTType FROM alcPMMeasurementInstances i" +
+          " JOIN alcPMMeasurements m ON m.MSRMNTGID = i.MIMeasurementGID WHERE 1=1{W}" },
+      new ItemSpec { Names = "MeasurementDetailsForWP", Keys = "MSRMNTGID", ParamCol = "WPGID",
+        Select = "SELECT m.*, l.WPGID, l.Func, l.Value, l.Comments FROM alcPMMeasurementWPs l JOIN alcPMMeasurements m ON m.MSRMNTGID = l.MSRMNTGID WHERE 1=1{W}" },
+      new ItemSpec { Names = "DocSpecDefinition", Table = "alcLIBDocSpecs", Keys = "DSId", ProjCol = "DSCode", ParamCol = "DSId" },
+      new ItemSpec { Names = "LibShapes", Table = "alcLIBShapes", Keys = "ShpId", ParamCol = "ShpId" },
+      new ItemSpec { Names = "ShapesInSE,StrctrlElmnt_ShapeIds", Table = "alcLIBShapesInStrctrlElmnts", Keys = "SEId,ShpId", ParamCol = "SEId" },
+      new ItemSpec { Names = "LibStrctrlElmntsData", Table = "alcLIBStrctrlElmnts", Keys = "SEId", ParamCol = "SEId" },
+      new ItemSpec { Names = "LibRebarSizesData", Table = "alcLIBRebarSizes", Keys = "RSCode" },
+      new ItemSpec { Names = "LibRebarTypesData", Table = "alcLIBRebarTypes", Keys = "RTId" },
+      new ItemSpec { Names = "LibParameters", Table = "alcLIBMeasurementParams", Keys = "MPNo" },
+      new ItemSpec { Names = "LibMeasurements", Table = "alcLIBMeasurements", Keys = "MSRMNTGID", ParamCol = "MSRMNTGID" },
+      new ItemSpec { Names = "LibUnitAliases", Table = "alcLIBUnitAliases", Keys = "UAUnit" },
+      new ItemSpec { Names = "alcLIBShapeParams", Table = "alcLIBShapeParams", Keys = "SPId", ParamCol = "SPShpId" },
+      new ItemSpec { Names = "alcLIBShapeFormulae", Table = "alcLIBShapeFormulae", Keys = "SFId", ParamCol = "SFShpId" },
+      new ItemSpec { Names = "alcLIBShapesInStrctrlElmnts", Table = "alcLIBShapesInStrctrlElmnts", Keys = "SEId,ShpId", ParamCol = "ShpId" },
+      new ItemSpec { Names = "alcLIBDocSpecs", Table = "alcLIBDocSpecs", Keys = "DSId" },
+      new ItemSpec { Names = "alcAMUsers", Table = "alcAMUsers", Keys = "UserGID" },
+    };
+
+    // the measurement rows of the work items tree: one row a measurement and work item it is linked to
+    const string WPMsrmntRows = "SELECT l.WPGID, w.WPProjGID, w.WPId, w.WPCode, w.WPDescr, w.WPUnit, w.WPUIText, w.WPPrice, l.Value AS Qnt, m.MSRMNTGID, m.MSRMNTDescr," +
+      " m.MSRMNTLabel, m.MSRMNTColor, m.MSRMNTValue, m.MSRMNTType, m.MSRMNTUnit, m.MSRMNTDRNGGID AS SheetGID, NULL AS MREId, l.WPGID || ':' || l.MSRMNTGID AS ObjGID," +
+      " l.WPGID AS ObjParentGID, o.ObjPos, 'EXMM' AS ObjType, w.WPProjGID AS ObjTreeRootGID, o.ObjTreeModificationCntr" +
+      " FROM alcPMMeasurementWPs l JOIN alcPMMeasurements m ON m.MSRMNTGID = l.MSRMNTGID JOIN alcPMWBS w ON w.WPGID = l.WPGID LEFT JOIN alcPMTrees o ON o.ObjGID = m.MSRMNTGID";
+  }
+}

@@ -1,0 +1,248 @@
+// Stands in for the notification bus of the maker's HostServices library: the messages and codes the program sends,
+// and NotificationsManager, which hands each message to every registered client.
+using System;
+using System.Collections.Generic;
+
+namespace HostServices
+{
+  public interface INotificationMessage
+  {
+    object RetData { get; set; }
+  }
+
+  public interface INotificationClient
+  {
+    bool HandleNotification(INotificationMessage message);
+  }
+
+  public abstract class NotificationMessage : INotificationMessage
+  {
+    public object RetData { get; set; }
+    public object Data { get; set; }
+    public Guid ProjId { get; set; }
+  }
+
+  public enum ProjectViewNotificationCode
+  {
+    SetMeasurementVisibility, Warning, WindowsRefreshed, UpdatingData, SET_CTRLS_RDONLY, ProjectView_ElementSetVisibility, ProjViewInfoChanged,
+    Msrmnts2dTreeFilter, MsrmntViewRefreshed, MeasurementsRefreshed, Busy, BackgroundRendering, pvncSheetsAdded, pvncSetTreeMeasurementVisibility,
+    pvncRepositoryUpdated, pvncMeasurementModified, pvncMeasurementAdded, pvncFocusNode, pvncEditorModeChanged, pncUpdateTree, pncUpdateRow,
+    pncSheetAdded, pncProjectModeChanged, pncMsrmntInserted, pncMeasurementVisibility, pncFocusNode, pncDocOperationEnd, pncDocClosed,
+    pdncOpenSheetInEditor, openListTab, e_ntfNavigatingViewReloadDrawings, e_ntfExplorerRefreshSheets, dlRefreshLock, WPSelected, WBSUpdate,
+    UpdateReportsMsrmntCategs, UncheckPanelButton, TREE_VIEW, SheetsListChanged, SheetMade, SetMeasurementsColorFilter, SetDrawingNodeVisibility,
+    SHEETS_OPENED, RemoveDrngFromDrngsToView, RefreshView, RefreshRepositoryData, RefreshAll, REFRESH, ProjectDataChanged, NewSheetAdded,
+    MultipleSelection, MsrmntChanged, MeasurementUpdated, MeasurementLockableStatusChanged, MEASUREMENT_FROZ, LaunchMeasurementDlg,
+    HideButtonsUpdating, GoToRow, FormOnLoad, FocusToNode, FocusNode, FocusMsrmnt, EndEditMeasurements, EditMsrmnt, DrawingSheetModified,
+    DrawingSelectedPageChanged, DrawingMsrmntVisibilityChanged, DrawingModelRefresh, CreateMsrmnt, BeginEditMeasurements, BeforePanelDockUndock,
+    AfterPanelDockUndock, ActiveViewChanged, ActivePanelChanged
+  }
+
+  public enum ProjectDomainNotificationCode
+  {
+    ProjectStateChanged, e_ntfExplorerRefreshDrawing, RefreshPrjDomainProj, ProjectOpened, ProjectClosing, pdncSheetsChanged, pdncProjectExportBegin,
+    pdncProjStructModified, e_ntfExplorerSetDrawingSize, WPSRefreshed, UpdatePrjDomainProject, UpdateAssemblyParameters, StatusChanging,
+    SheetsRefreshed, RequestClose, RefreshDrawingTree, RefreshAll, RebarsRefreshedFromClient, ProjectSaved, ProjectGroupRefreshed, ProjectDeleted,
+    ProjectDataRefreshed, PdNotifyScale, DrawingProperties, CloseProject, CheckPruneAllMeasurements, BackgroundRenderingCanceled,
+    AnalyzeMSRMNTForXLS, Altered
+  }
+
+  // one bit a code, so that a receiver can test a message's code against several (SheetNotificationCode)
+  [Flags]
+  public enum DrawingNotificationCode : long
+  {
+    e_Ntf_DrngPropUnits = 1L << 0, e_Ntf_DrngPropTitle = 1L << 1, e_Ntf_DrngPropScales = 1L << 2, e_Ntf_DrngPropRotation = 1L << 3,
+    UnitViewChg = 1L << 4, Refresh = 1L << 5, ChangeObject = 1L << 6, e_ntfDrng_ImageRotated = 1L << 7, dncPEReconstructed = 1L << 8,
+    dncPECreated = 1L << 9, dncChangesToSheetMade = 1L << 10, TitlesChg = 1L << 11, SheetStoreAll = 1L << 12, SheetSPecChanged = 1L << 13,
+    SheetOpened = 1L << 14, SheetMadeCurrent = 1L << 15, SheetClosed = 1L << 16, SetFigureExtendedData = 1L << 17, ScaleSpecChg = 1L << 18,
+    SAVE_FAULTED = 1L << 19, RotationAngleChg = 1L << 20, RequireSaveAllSheets = 1L << 21, ProjectClosing = 1L << 22, OriginChg = 1L << 23,
+    MeasurementsSettingsChanged = 1L << 24, MeasurementSetInstanceFigures = 1L << 25, MeasurementFig2Data = 1L << 26, DrngSpecEditStarted = 1L << 27,
+    DrngNotifySheetChanged = 1L << 28, DrawingReloaded = 1L << 29, DeleteSheet = 1L << 30, DecPlacesChg = 1L << 31, CloseSheet = 1L << 32,
+    CloseDependantOperations = 1L << 33, BackgroundColorChg = 1L << 34
+  }
+
+  // what a sheet does on a drawing notification: each is the drawing code that asks for it
+  public static class SheetNotificationCode
+  {
+    public const DrawingNotificationCode MeasurementSettings = DrawingNotificationCode.MeasurementsSettingsChanged;
+    public const DrawingNotificationCode Abort = DrawingNotificationCode.CloseDependantOperations;
+    public const DrawingNotificationCode RemoveSheet = DrawingNotificationCode.CloseSheet | DrawingNotificationCode.DeleteSheet;
+    public const DrawingNotificationCode Save = DrawingNotificationCode.SheetStoreAll;
+    public const DrawingNotificationCode SetButtons = DrawingNotificationCode.SheetMadeCurrent;
+    public const DrawingNotificationCode NewBW = DrawingNotificationCode.DrawingReloaded;
+    public const DrawingNotificationCode HighlightMsrmntInstance = DrawingNotificationCode.MeasurementSetInstanceFigures;
+    public const DrawingNotificationCode HighlightFigure = DrawingNotificationCode.SetFigureExtendedData;
+    public const DrawingNotificationCode Scale = DrawingNotificationCode.ScaleSpecChg;
+    public const DrawingNotificationCode Rotate = DrawingNotificationCode.RotationAngleChg;
+    public const DrawingNotificationCode OriginAxes = DrawingNotificationCode.OriginChg;
+    public const DrawingNotificationCode ScaleDimensions = DrawingNotificationCode.e_Ntf_DrngPropScales;
+    public const DrawingNotificationCode BackgroundColor = DrawingNotificationCode.BackgroundColorChg;
+    public const DrawingNotificationCode BWColor = DrawingNotificationCode.SheetSPecChanged;
+    public const DrawingNotificationCode Title = DrawingNotificationCode.TitlesChg;
+    public const DrawingNotificationCode Regen = DrawingNotificationCode.Refresh;
+  }
+
+  public enum LibraryNotificationCode { RefreshLibData, ObjectChanged, RsrcChanged, LibModified }
+
+  public enum ApplicationNotificationCode
+  {
+    reeApplicationUpdateActionsList, ProjectOpened, ancExtranetUploadRequested, UpdateDatabaseSpec, SetButtons, ProjectSaved, OpenProject,
+    OpenProjDomain, NewProject, MemoryLow, ExitApp, CloseProject, CanUndoRedo, ActivateProjDomain
+  }
+
+  public enum NotificationManagerNotificationCode { SenderRemoved, SenderAdded, RemoveFormAndData }
+
+  public enum MeasurementNotificationCode { SAVE }
+
+  public enum HostAppNotificationCode { MainFrmCreate, ExitingApp }
+
+  public class ProjectViewNotificationMessage : NotificationMessage
+  {
+    public ProjectViewNotificationMessage(ProjectViewNotificationCode code, Guid projId, object data = null)
+    {
+      Code = code;
+      ProjId = projId;
+      Data = data;
+    }
+    public ProjectViewNotificationCode Code { get; set; }
+  }
+
+  public class ProjectDomainNotificationMessage : NotificationMessage
+  {
+    public ProjectDomainNotificationMessage(ProjectDomainNotificationCode code, Guid projId, object data = null)
+    {
+      Code = code;
+      ProjId = projId;
+      Data = data;
+    }
+    public ProjectDomainNotificationCode Code { get; set; }
+  }
+
+  public class SheetNotificationMessage : NotificationMessage
+  {
+    public SheetNotificationMessage() { }
+    public SheetNotificationMessage(DrawingNotificationCode code, Guid projId, object sheetSpec)
+    {
+      Code = code;
+      ProjId = projId;
+      SheetSpec = sheetSpec;
+    }
+    public DrawingNotificationCode Code { get; set; }
+    public object SheetSpec { get; set; }
+    public bool ReplacingDrawing { get; set; }
+  }
+
+  public class LibraryNotificationMessage : NotificationMessage
+  {
+    public LibraryNotificationMessage(LibraryNotificationCode code, object data)
+    {
+      Code = code;
+      Data = data;
+    }
+    public LibraryNotificationCode Code { get; set; }
+  }
+
+  public class ApplicationNotificationMessage : NotificationMessage
+  {
+    public ApplicationNotificationMessage(ApplicationNotificationCode code, object data = null)
+    {
+      Code = code;
+      Data = data;
+    }
+    public ApplicationNotificationCode Code { get; set; }
+  }
+
+  public class NotificationManagerNotificationMessage : NotificationMessage
+  {
+    public NotificationManagerNotificationMessage(NotificationManagerNotificationCode code, object data)
+    {
+      Code = code;
+      Data = data;
+    }
+    public NotificationManagerNotificationCode Code { get; set; }
+  }
+
+  public class MeasurementNotificationMessage : NotificationMessage
+  {
+    public MeasurementNotificationMessage(Guid projId)
+    {
+      ProjId = projId;
+    }
+    public MeasurementNotificationCode Code { get; set; }
+    public Guid MsrmntGID { get; set; }
+  }
+
+  public class HostAppNotificationMessage : NotificationMessage
+  {
+    public HostAppNotificationMessage(HostAppNotificationCode code, object sender)
+    {
+      Code = code;
+      Data = sender;
+    }
+    public HostAppNotificationCode Code { get; set; }
+  }
+
+  // the payload of FocusNode/FocusMsrmnt messages
+  public class pncFocusNodeInfo
+  {
+    public Guid FocusToNodeId { get; set; }
+    public Guid WPId { get; set; }
+    public object UndoInfo { get; set; }
+  }
+
+  public static class NotificationManager
+  {
+    public static bool NotificationManagerEnabled { get; set; } = true;
+  }
+}
+
+namespace HostServices.Notifications
+{
+  public static class NotificationsManager
+  {
+    static readonly List<INotificationClient> s_Clients = new List<INotificationClient>();
+
+    public static void AddNotificationClient(INotificationClient client)
+    {
+      if (s_Clients.Contains(client))
+        return;
+      s_Clients.Add(client);
+      client.HandleNotification(new NotificationManagerNotificationMessage(NotificationManagerNotificationCode.SenderAdded, client));
+    }
+
+    public static void RemoveNotificationClient(INotificationClient client)
+    {
+      if (!s_Clients.Contains(client))
+        return;
+      client.HandleNotification(new NotificationManagerNotificationMessage(NotificationManagerNotificationCode.SenderRemoved, client));
+      s_Clients.Remove(client);
+    }
+
+    // hands the message to every client registered now (clients may come and go meanwhile); true when all of them return true
+    public static bool SendNotification(INotificationMessage message)
+    {
+      if (!NotificationManager.NotificationManagerEnabled)
+        return true;
+      bool ret = true;
+      foreach (INotificationClient c in s_Clients.ToArray())
+        if (s_Clients.Contains(c))
+          ret &= c.HandleNotification(message);
+      return ret;
+    }
+
+    // sends the message and returns what a client put in its RetData
+    public static object GetData(INotificationMessage message)
+    {
+      SendNotification(message);
+      return message.RetData;
+    }
+  }
+}
+
+namespace HostServices.AddIns { }
+namespace HostServices.EventNotification { }
+namespace HostServices.Events { }
+namespace HostServices.ExceptionManagement { }
+namespace HostServices.FileSystem { }
+namespace HostServices.Forms { }
+namespace HostServices.ProjectConnection { }
+namespace HostServices.UndoServices { }
