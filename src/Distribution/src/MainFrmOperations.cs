@@ -44,6 +44,7 @@ using ObroRel.Actions.RatesAnalysis;
 using ObroRel.Main.Ribbon;
 using ObroRel.Main.Classic;
 using DevExpress.XtraEditors.Controls;
+using Notifications = HostServices.Notifications;
 
 #endregion // Globals
 

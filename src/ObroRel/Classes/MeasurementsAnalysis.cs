@@ -74,7 +74,7 @@ namespace ObroRel
 
             DataRow[] d = msrmntsWPs.Select(string.Format("WPGID = '{0}' AND MSRMNTGID = '{1}'", wpGID, msrmntGID));
             if (d.Length == 1)
-                return ilLIB.Func2View(d[0][Msrmnt2d.MsrmntWPFields.Func.ToString()].ToString());
+                return ilLIB.Func2View(d[0][MsrmntWPFields.Func.ToString()].ToString());
             else
                 return "";
         }
@@ -132,7 +132,7 @@ namespace ObroRel
         private double GetR(DataRow dr)
         {
             string suffix = "";
-            switch (Convert.ToInt32(dr[Msrmnt2d.MsrmntFields.MSRMNTType.ToString()].ToString()))
+            switch (Convert.ToInt32(dr[MsrmntFields.MSRMNTType.ToString()].ToString()))
             {
                 case ((int)MeasurementType.Count):
                     suffix = "Count";
@@ -165,7 +165,7 @@ namespace ObroRel
             DataRow[] wps = msrmntsWPs.Select(filter);
             double sum = 0;
             foreach (DataRow dr in wps)
-                sum += Convert.ToDouble(dr[Msrmnt2d.MsrmntWPFields.Value.ToString()]);
+                sum += Convert.ToDouble(dr[MsrmntWPFields.Value.ToString()]);
 
             return sum;
         }
@@ -199,21 +199,21 @@ namespace ObroRel
                              where !(dr.RowState == DataRowState.Deleted)
                              select new MeasurementsAnalysisRow()
                              {
-                                 Id = dr.Field<Guid>(Msrmnt2d.MsrmntFields.MSRMNTGID.ToString()),
+                                 Id = dr.Field<Guid>(MsrmntFields.MSRMNTGID.ToString()),
                                  ParentId = wpGID,
                                  RowType = MeasurementsAnalysisRowType.Measurement,
-                                 Description = dr.Field<string>(Msrmnt2d.MsrmntFields.MSRMNTDescr.ToString()),
-                                 DrngGID = dr.Field<Guid>(Msrmnt2d.MsrmntFields.MSRMNTDRNGGID.ToString()),
-                                 MsrmntAnalysisInTriangles = Convert.ToInt16(dr[Msrmnt2d.MsrmntFields.MSRMNTAnalysisInTriangles.ToString()].ToString()),
-                                 MsrmntType = Convert.ToInt32(dr[Msrmnt2d.MsrmntFields.MSRMNTType.ToString()].ToString()),
-                                 Value = ilLIB.IsNull(dr[Msrmnt2d.MsrmntFields.MSRMNTValue.ToString()]) ? 0 : Convert.ToDouble(dr[Msrmnt2d.MsrmntFields.MSRMNTValue.ToString()].ToString()),
-                                 Unit = dr.Field<string>(Msrmnt2d.MsrmntFields.MSRMNTUnit.ToString()),
+                                 Description = dr.Field<string>(MsrmntFields.MSRMNTDescr.ToString()),
+                                 DrngGID = dr.Field<Guid>(MsrmntFields.MSRMNTDRNGGID.ToString()),
+                                 MsrmntAnalysisInTriangles = Convert.ToInt16(dr[MsrmntFields.MSRMNTAnalysisInTriangles.ToString()].ToString()),
+                                 MsrmntType = Convert.ToInt32(dr[MsrmntFields.MSRMNTType.ToString()].ToString()),
+                                 Value = ilLIB.IsNull(dr[MsrmntFields.MSRMNTValue.ToString()]) ? 0 : Convert.ToDouble(dr[MsrmntFields.MSRMNTValue.ToString()].ToString()),
+                                 Unit = dr.Field<string>(MsrmntFields.MSRMNTUnit.ToString()),
                                  R = GetR(dr),
-                                 C = ilLIB.IsNull(dr[Msrmnt2d.MsrmntFields.MSRMNTCount.ToString()]) ? 0 : Convert.ToDouble(dr[Msrmnt2d.MsrmntFields.MSRMNTCount.ToString()].ToString()),
-                                 L = ilLIB.IsNull(dr[Msrmnt2d.MsrmntFields.MSRMNTLength.ToString()]) ? 0 : Convert.ToDouble(dr[Msrmnt2d.MsrmntFields.MSRMNTLength.ToString()].ToString()),
-                                 A = ilLIB.IsNull(dr[Msrmnt2d.MsrmntFields.MSRMNTArea.ToString()]) ? 0 : Convert.ToDouble(dr[Msrmnt2d.MsrmntFields.MSRMNTArea.ToString()].ToString()),
-                                 Expression = ilLIB.IsNull(dr[Msrmnt2d.MsrmntFields.MSRMNTExpr.ToString()]) ? "" : ilLIB.Num2View(dr.Field<string>(Msrmnt2d.MsrmntFields.MSRMNTExpr.ToString())),
-                                 WPValue = GetWPValue(msrmntsWPs, wpGID, dr.Field<Guid>(Msrmnt2d.MsrmntFields.MSRMNTGID.ToString()))
+                                 C = ilLIB.IsNull(dr[MsrmntFields.MSRMNTCount.ToString()]) ? 0 : Convert.ToDouble(dr[MsrmntFields.MSRMNTCount.ToString()].ToString()),
+                                 L = ilLIB.IsNull(dr[MsrmntFields.MSRMNTLength.ToString()]) ? 0 : Convert.ToDouble(dr[MsrmntFields.MSRMNTLength.ToString()].ToString()),
+                                 A = ilLIB.IsNull(dr[MsrmntFields.MSRMNTArea.ToString()]) ? 0 : Convert.ToDouble(dr[MsrmntFields.MSRMNTArea.ToString()].ToString()),
+                                 Expression = ilLIB.IsNull(dr[MsrmntFields.MSRMNTExpr.ToString()]) ? "" : ilLIB.Num2View(dr.Field<string>(MsrmntFields.MSRMNTExpr.ToString())),
+                                 WPValue = GetWPValue(msrmntsWPs, wpGID, dr.Field<Guid>(MsrmntFields.MSRMNTGID.ToString()))
                              };
 
             m_MeasurementsList = msrmntRows.ToList<MeasurementsAnalysisRow>();
@@ -233,21 +233,21 @@ namespace ObroRel
                                select new MeasurementsAnalysisRow()
                                {
                                    Id = Guid.NewGuid(),
-                                   ParentId = dr.Field<Guid>(Msrmnt2d.MsrmntInstncFields.MIMeasurementGID.ToString()),
+                                   ParentId = dr.Field<Guid>(MsrmntInstncFields.MIMeasurementGID.ToString()),
                                    RowType = MeasurementsAnalysisRowType.Instance,
-                                   Description = dr[Msrmnt2d.MsrmntInstncFields.MIDescr.ToString()].ToString(),
-                                   InstanceType = Convert.ToInt32(dr[Msrmnt2d.MsrmntInstncFields.MIJobType.ToString()].ToString()),
+                                   Description = dr[MsrmntInstncFields.MIDescr.ToString()].ToString(),
+                                   InstanceType = Convert.ToInt32(dr[MsrmntInstncFields.MIJobType.ToString()].ToString()),
                                    InstanceNo = Convert.ToInt32(dr[MsrmntInstncFields.InstanceId.ToString()].ToString()),
-                                   Value = ilLIB.IsNull(dr[Msrmnt2d.MsrmntInstncFields.MIValue.ToString()]) ? 0 : Convert.ToDouble(dr[Msrmnt2d.MsrmntInstncFields.MIValue.ToString()]),
-                                   R = ilLIB.IsNull(dr[Msrmnt2d.MsrmntInstncFields.MIValue.ToString()]) ? 0 : Convert.ToDouble(dr[Msrmnt2d.MsrmntInstncFields.MIValue.ToString()]),
-                                   C = ilLIB.IsNull(dr[Msrmnt2d.MsrmntInstncFields.MICount.ToString()]) ? 0 : Convert.ToDouble(dr[Msrmnt2d.MsrmntInstncFields.MICount.ToString()]),
-                                   L = ilLIB.IsNull(dr[Msrmnt2d.MsrmntInstncFields.MILength.ToString()]) ? 0 : Convert.ToDouble(dr[Msrmnt2d.MsrmntInstncFields.MILength.ToString()]),
-                                   A = ilLIB.IsNull(dr[Msrmnt2d.MsrmntInstncFields.MIArea.ToString()]) ? 0 : Convert.ToDouble(dr[Msrmnt2d.MsrmntInstncFields.MIArea.ToString()]),
-                                   Expression = ilLIB.IsNull(dr[Msrmnt2d.MsrmntInstncFields.MIExpr.ToString()]) ? "" : ilLIB.Func2View(dr.Field<string>(Msrmnt2d.MsrmntInstncFields.MIExpr.ToString())),
-                                   InstanceSign = Convert.ToInt32(dr[Msrmnt2d.MsrmntInstncFields.MISign.ToString()]),
+                                   Value = ilLIB.IsNull(dr[MsrmntInstncFields.MIValue.ToString()]) ? 0 : Convert.ToDouble(dr[MsrmntInstncFields.MIValue.ToString()]),
+                                   R = ilLIB.IsNull(dr[MsrmntInstncFields.MIValue.ToString()]) ? 0 : Convert.ToDouble(dr[MsrmntInstncFields.MIValue.ToString()]),
+                                   C = ilLIB.IsNull(dr[MsrmntInstncFields.MICount.ToString()]) ? 0 : Convert.ToDouble(dr[MsrmntInstncFields.MICount.ToString()]),
+                                   L = ilLIB.IsNull(dr[MsrmntInstncFields.MILength.ToString()]) ? 0 : Convert.ToDouble(dr[MsrmntInstncFields.MILength.ToString()]),
+                                   A = ilLIB.IsNull(dr[MsrmntInstncFields.MIArea.ToString()]) ? 0 : Convert.ToDouble(dr[MsrmntInstncFields.MIArea.ToString()]),
+                                   Expression = ilLIB.IsNull(dr[MsrmntInstncFields.MIExpr.ToString()]) ? "" : ilLIB.Func2View(dr.Field<string>(MsrmntInstncFields.MIExpr.ToString())),
+                                   InstanceSign = Convert.ToInt32(dr[MsrmntInstncFields.MISign.ToString()]),
                                    FormulaNoSymbols = "",
                                    InstanceParams = "",
-                                   InstanceData = dr[Msrmnt2d.MsrmntInstncFields.MIData.ToString()].ToString(),
+                                   InstanceData = dr[MsrmntInstncFields.MIData.ToString()].ToString(),
                                    WPValue = 0
                                };
             m_InstancesList = instanceRows.ToList<MeasurementsAnalysisRow>();

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using DevExpress.XtraTab;
 using System.Resources;
-using HostServices.Services;
+using static HostServices.Services;
 using ILVSLib;
 using DevExpress.XtraBars;
 using VectorDraw.Professional.vdObjects;

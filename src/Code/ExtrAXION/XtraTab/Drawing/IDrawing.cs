@@ -1,6 +1,6 @@
 using System.ServiceModel;
 using HostServices;
-using HostServices.Services;
+using static HostServices.Services;
 using ILVSLib;
 using VectorDraw.Geometry;
 using VectorDraw.Professional.Actions.SelectAction;

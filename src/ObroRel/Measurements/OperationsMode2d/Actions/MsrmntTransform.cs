@@ -15,7 +15,7 @@ using ilLibDB;
 using ILVSLib;
 
 using HostServices;
-using HostServices.Services;
+using static HostServices.Services;
 using HostServices.Notifications;
 using ILStandardLIB.Projects;
 using DevExpress.XtraEditors;

@@ -7,7 +7,7 @@ using ObroRel.Actions.Actions.MsrmntActions;
 using ObroRel.Actions.Actions.MsrmntActions._2d;
 using HostServices;
 using HostServices.Notifications;
-using HostServices.Services;
+using static HostServices.Services;
 using VectorDraw.Geometry;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdFigures;

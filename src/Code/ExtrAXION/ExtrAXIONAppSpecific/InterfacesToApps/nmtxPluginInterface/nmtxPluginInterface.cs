@@ -12,7 +12,7 @@ using VectorDraw.Serialize;
 using HostServices.Forms;
 using HostServices;
 using HostServices.EventNotification;
-using HostServices.Services;
+using static HostServices.Services;
 using System.ServiceModel;
 using ObroRel.InterfacesToApps;
 using ObroRel.Project;

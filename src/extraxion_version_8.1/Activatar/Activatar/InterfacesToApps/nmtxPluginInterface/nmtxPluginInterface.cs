@@ -21,6 +21,7 @@ using ObroRel.GlobalDefinitions;
 using ObroRel.Utilities;
 using ObroRel.InterfacesToApps.nmtx;
 using ObroRel.Msrmnts2d;
+using Notifications = HostServices.Notifications;
 
 namespace ObroRel.InterfacesToApps.nmtxPluginInterface
 {
