@@ -203,11 +203,11 @@ namespace HostServices
       new ItemSpec { Names = "Wbs,WBS,tblWBS,WbsSubset", Table = "alcPMWBS", Keys = "WPGID", ProjCol = "WPProjGID", ParamCol = "WPGID", Tree = true },
       new ItemSpec { Names = "Drawings,Drawing,DRAWINGS,U_Drawings", Table = "alcPMDrawings", Keys = "DRNGGID", ProjCol = "DRNGProjGID", ParamCol = "DRNGGID", Tree = true },
       new ItemSpec { Names = "DrawingsFolders,DRAWING_FOLDERS", Table = "alcPMDrawingFolders", Keys = "FldrId", ProjCol = "FldrProjId", Tree = true },
-      new ItemSpec { Names = "Sheets,Sheet,diSHEET", Keys = "SheetGID", ProjCol = "DRNGProjGID", ParamCol = "DRNGDrawingGID",
+      new ItemSpec { Names = "Sheets,Sheet,diSHEET", Keys = "SheetGID", ProjCol = "t.DRNGProjGID", ParamCol = "t.DRNGDrawingGID",
         Select = "SELECT t.DRNGGID AS SheetGID, t.DRNGGID AS SheetId, t.DRNGTitle AS SheetTitle, t.DRNGDrawingGID AS DrawingGID, t.DRNGOperationMode, t.DRNGType" + TreeCols +
           " FROM alcPMDrawings t LEFT JOIN alcPMTrees o ON o.ObjGID = t.DRNGGID WHERE t.DRNGDrawingGID <> '" + Guid.Empty + "'{W}" },
       new ItemSpec { Names = "Measurements,tblMeasurements", Table = "alcPMMeasurements", Keys = "MSRMNTGID", ProjCol = "MSRMNTProjGID", ParamCol = "MSRMNTGID", Tree = true },
-      new ItemSpec { Names = "MeasurementWps,MeasurementWPs,DrawingWorkPackLinks", Table = "alcPMMeasurementWPs", Keys = "MSRMNTGID,WPGID", ProjCol = "ProjGID", ParamCol = "MSRMNTGID",
+      new ItemSpec { Names = "MeasurementWps,MeasurementWPs,DrawingWorkPackLinks", Table = "alcPMMeasurementWPs", Keys = "MSRMNTGID,WPGID", ProjCol = "t.ProjGID", ParamCol = "t.MSRMNTGID",
         Select = "SELECT t.*, m.MSRMNTOwnerGID, m.MSRMNTDRNGGID, w.WPDescr, w.WPUnit FROM alcPMMeasurementWPs t LEFT JOIN alcPMMeasurements m ON m.MSRMNTGID = t.MSRMNTGID" +
           " LEFT JOIN alcPMWBS w ON w.WPGID = t.WPGID WHERE 1=1{W}" },
       new ItemSpec { Names = "MeasurementInstances,tblMeasurementInstances,MSRMNT_INSTANCE,Instances", Table = "alcPMMeasurementInstances", Keys = "MIMeasurementGID,MIId", ProjCol = "MIProjGID", ParamCol = "MIMeasurementGID" },
@@ -216,7 +216,7 @@ namespace HostServices
       new ItemSpec { Names = "MeasurementParams", Table = "alcPMMeasurementParams", Keys = "MPId", ProjCol = "MPProjGID", ParamCol = "MPMsrmntGID" },
       new ItemSpec { Names = "MeasurementFormulae", Table = "alcPMMeasurementFormulae", Keys = "MFId", ProjCol = "MFProjGID", ParamCol = "MFMsrmntGID" },
       new ItemSpec { Names = "MsrmntRebarElmnts,rebarElmnts,RebarElements", Table = "alcPMRebarElmnts", Keys = "MREId", ProjCol = "MREProjId", ParamCol = "MREMsrmntId", Tree = true },
-      new ItemSpec { Names = "ProjectsPaths,ExnMsrmntsTreesProj", Table = "alcPMTrees", Keys = "ObjGID", ProjCol = "ObjTreeRootGID", ParamCol = "ObjParentGID",
+      new ItemSpec { Names = "ProjectsPaths,ExnMsrmntsTreesProj", Table = "alcPMTrees", Keys = "ObjGID", ProjCol = "t.ObjTreeRootGID", ParamCol = "t.ObjParentGID",
         Select = "SELECT t.*, m.MSRMNTType FROM alcPMTrees t LEFT JOIN alcPMMeasurements m ON m.MSRMNTGID = t.ObjGID WHERE 1=1{W}" },
       new ItemSpec { Names = "WpMeasurementsTree", ProjCol = "WPProjGID", Keys = "ObjGID",
         Select = "SELECT * FROM (SELECT w.WPGID, w.WPProjGID, w.WPId, w.WPCode, w.WPDescr, w.WPUnit, w.WPUIText, w.WPPrice, NULL AS Qnt, NULL AS MSRMNTGID, NULL AS MSRMNTDescr," +
@@ -225,10 +225,10 @@ namespace HostServices
       new ItemSpec { Names = "UpdMeasurementWPs", ProjCol = "WPProjGID", ParamCol = "MSRMNTGID", Keys = "ObjGID", Select = "SELECT * FROM (" + WPMsrmntRows + ") WHERE 1=1{W}" },
       new ItemSpec { Names = "WpMeasurements", ProjCol = "MREProjId", Keys = "MREWBSId",
         Select = "SELECT MREWBSId, SUM(MREWeight) AS Qnt FROM alcPMRebarElmnts WHERE MREWBSId IS NOT NULL{W} GROUP BY MREWBSId" },
-      new ItemSpec { Names = "MeasurementsItem", Keys = "MIId", ProjCol = "MIProjGID",
+      new ItemSpec { Names = "MeasurementsItem", Keys = "MIId", ProjCol = "i.MIProjGID",
         Select = "SELECT i.MIId, i.MIJobType, i.MIMeasurementGID, i.MIProjGID, m.MSRMNTGID, m.MSRMNTType FROM alcPMMeasurementInstances i" +
           " JOIN alcPMMeasurements m ON m.MSRMNTGID = i.MIMeasurementGID WHERE 1=1{W}" },
-      new ItemSpec { Names = "MeasurementDetailsForWP", Keys = "MSRMNTGID", ParamCol = "WPGID",
+      new ItemSpec { Names = "MeasurementDetailsForWP", Keys = "MSRMNTGID", ParamCol = "l.WPGID",
         Select = "SELECT m.*, l.WPGID, l.Func, l.Value, l.Comments FROM alcPMMeasurementWPs l JOIN alcPMMeasurements m ON m.MSRMNTGID = l.MSRMNTGID WHERE 1=1{W}" },
       new ItemSpec { Names = "DocSpecDefinition", Table = "alcLIBDocSpecs", Keys = "DSId", ProjCol = "DSCode", ParamCol = "DSId" },
       new ItemSpec { Names = "LibShapes", Table = "alcLIBShapes", Keys = "ShpId", ParamCol = "ShpId" },
