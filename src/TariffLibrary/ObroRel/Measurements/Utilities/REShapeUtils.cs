@@ -18,10 +18,9 @@ using VectorDraw.Professional.vdCollections;
 using VectorDraw.Actions;
 
 using ObroRel.Utilities;
-using ObroRel.StandardRoutines;
 using ObroRel.Measurements.Common;
 using ObroRel.Utilities.FigureRelations;
-using ExnAppServices = ObroRel.Utilities.exnServices.ExnAppServices;
+using static ObroRel.Utilities.exnServices;
 using AppSettings = ILVSLib.ilAppSettings.AppSettings;
 
 namespace ObroRel

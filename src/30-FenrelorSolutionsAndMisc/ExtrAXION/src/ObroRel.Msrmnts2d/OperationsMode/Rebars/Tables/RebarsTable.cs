@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using ObroRel.Msrmnts2d.Common;
-using ObroRel.Msrmnts2d.OperationsMode.Rebars.Common;
 using ILStandardLIB;
 using ILVSLib;
 using VectorDraw.Geometry;
@@ -33,10 +32,10 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables
         {
         }
 
-        private int VisibleColumns(List<RebarsTableColumn> clmns)
+        private int VisibleColumns(List<Msrmnts2dTableColumn> clmns)
         {
             int lnVisibleColumns = 0;
-            foreach (RebarsTableColumn tblClmn in clmns)
+            foreach (Msrmnts2dTableColumn tblClmn in clmns)
                 if (tblClmn.Visible)
                     lnVisibleColumns++;
             return lnVisibleColumns;
@@ -64,7 +63,7 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables
         {
             int lnCol = -1;
 
-            foreach (RebarsTableColumn tblClmn in rts.ColumnsSorted)
+            foreach (Msrmnts2dTableColumn tblClmn in rts.ColumnsSorted)
             {
                 if (!tblClmn.Visible)
                     continue;
@@ -82,7 +81,7 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables
                     if (String.Compare(tblClmn.FieldName, "MREShpImage", true) == 0)
                     {
                         AddFigure(doc, rts, vdCl, dr);
-                        vdCl.SetXProp("CellType", (int)vdAlcCell.enmCellType.CustomXDraw);
+                        vdCl.SetXProp("CellType", (int)CellType.CustomXDraw);
                     }
                     else
                     {
@@ -94,9 +93,9 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables
                         {
                             val = Math.Round(ilLIB.o2d(dr[tblClmn.FieldName]), tblClmn.DecimalsNo);
                             lsValue = val.ToString(String.Format("F{0}", tblClmn.DecimalsNo));
-                            vdCl.SetXProp("CellType", (int)vdAlcCell.enmCellType.NumberByTextStyle);
+                            vdCl.SetXProp("CellType", (int)CellType.NumberByTextStyle);
                         }
-                        else vdCl.SetXProp("CellType", (int)vdAlcCell.enmCellType.TextedByTextStyle);
+                        else vdCl.SetXProp("CellType", (int)CellType.TextedByTextStyle);
 
                         switch (clmName)
                         {
@@ -152,11 +151,11 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables
             return vtxt;
         }
 
-        private void SetHeaders(vdAlcTable tbl, List<RebarsTableColumn> clmns, int row)
+        private void SetHeaders(vdAlcTable tbl, List<Msrmnts2dTableColumn> clmns, int row)
         {
             int lnCol = -1;
             int lnWid = -1;
-            foreach (RebarsTableColumn tblClmn in clmns)
+            foreach (Msrmnts2dTableColumn tblClmn in clmns)
             {
                 lnWid++;
                 if (!tblClmn.Visible)
@@ -175,11 +174,11 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables
             }
         }
 
-        private void SetTotals(vdAlcTable tbl, List<RebarsTableColumn> clmns, int row)
+        private void SetTotals(vdAlcTable tbl, List<Msrmnts2dTableColumn> clmns, int row)
         {
             int lnCol = -1;
             int lnWid = -1;
-            foreach (RebarsTableColumn tblClmn in clmns)
+            foreach (Msrmnts2dTableColumn tblClmn in clmns)
             {
                 lnWid++;
                 if (!tblClmn.Visible)
@@ -241,7 +240,7 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables
             int tblClNo = -1;
             int tblColNo = -1;
             string fieldsDefs = "";
-            foreach (RebarsTableColumn tblClmn in rts.ColumnsSorted)
+            foreach (Msrmnts2dTableColumn tblClmn in rts.ColumnsSorted)
             {
                 tblColNo++;
                 if (!tblClmn.Visible)
