@@ -24,6 +24,7 @@ using VectorDraw.Professional.vdThumbnail;
 using VectorDraw.Professional.vdUtilities;
 using VectorDraw.Serialize;
 using VectorDraw.WinMessages;
+using BaseAction = VectorDraw.Actions.BaseAction;
 
 using BelsanixAlcTables;
 using cxnLIB;

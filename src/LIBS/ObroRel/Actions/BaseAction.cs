@@ -25,7 +25,10 @@ namespace ObroRel.Actions
         public virtual string[] ItemsCode { get { return null; } }
         public virtual object[] MethodsParams { get { return null; } }
 
-        public abstract bool PerformAction(object prms);
+        public virtual bool PerformAction(object prms)
+        {
+            throw new NotSupportedException(GetType().Name + " has no action to perform");
+        }
 
         public virtual void LoadData()
         {
