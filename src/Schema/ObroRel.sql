@@ -119,9 +119,9 @@ CREATE TABLE alcAMObjectsInUse (OIUObjId NVARCHAR(255) NOT NULL, OIUOperationId 
 -- the rows the program cannot start without
 INSERT INTO alcDBStatus (DBApp, DBVersion) VALUES (1, 1);
 
--- the administrator, signing in as admin with an empty password
+-- the administrator, signing in as admin with the password admin (kept as ilLIB.EncryptPassword keeps it: SHA-256, hex)
 INSERT INTO alcAMUsers (UserGID, UserId, Password, UserName, UserIsAdmin, UserIsLogged)
-  VALUES ('3f1e1c2a-5b7d-4c1e-9a0b-2d6f8e4a1b01', 'admin', '', 'Administrator', 1, 0);
+  VALUES ('3f1e1c2a-5b7d-4c1e-9a0b-2d6f8e4a1b01', 'admin', '8C6976E5B5410415BDE908BD4DEE15DFB167A9C873FC4BB8A81F6F2AB448A918', 'Administrator', 1, 0);
 INSERT INTO alcAMGroups (GroupGID, GroupDescr) VALUES ('3f1e1c2a-5b7d-4c1e-9a0b-2d6f8e4a1b02', 'Administrators');
 INSERT INTO alcAMUserGroups (UserGID, GroupGID) VALUES ('3f1e1c2a-5b7d-4c1e-9a0b-2d6f8e4a1b01', '3f1e1c2a-5b7d-4c1e-9a0b-2d6f8e4a1b02');
 

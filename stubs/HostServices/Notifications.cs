@@ -217,10 +217,11 @@ namespace HostServices.Notifications
       s_Clients.Remove(client);
     }
 
-    // hands the message to every client registered now (clients may come and go meanwhile); true when all of them return true
-    public static bool SendNotification(INotificationMessage message)
+    // hands the message to every client registered now (clients may come and go meanwhile); true when all of them return true;
+    // force delivers it even while the manager is disabled
+    public static bool SendNotification(INotificationMessage message, bool force = false)
     {
-      if (!NotificationManager.NotificationManagerEnabled)
+      if (!NotificationManager.NotificationManagerEnabled && !force)
         return true;
       bool ret = true;
       foreach (INotificationClient c in s_Clients.ToArray())

@@ -207,9 +207,9 @@ namespace nmtxPluginHost
       Items = items;
       Assembly = assembly;
     }
-    public string ProjectCode { get; }
-    public BOQItem[] Items { get; }
-    public AssemblySpec Assembly { get; }
+    public string ProjectCode { get; set; }
+    public BOQItem[] Items { get; set; }
+    public AssemblySpec Assembly { get; set; }
   }
 
   public class nmtxPluginApplicationManagementHostServices : ApplicationManagementService
