@@ -219,9 +219,8 @@ namespace HostServices
       new ItemSpec { Names = "ProjectsPaths,ExnMsrmntsTreesProj", Table = "alcPMTrees", Keys = "ObjGID", ProjCol = "t.ObjTreeRootGID", ParamCol = "t.ObjParentGID",
         Select = "SELECT t.*, m.MSRMNTType FROM alcPMTrees t LEFT JOIN alcPMMeasurements m ON m.MSRMNTGID = t.ObjGID WHERE 1=1{W}" },
       new ItemSpec { Names = "WpMeasurementsTree", ProjCol = "WPProjGID", Keys = "ObjGID",
-        Select = "SELECT * FROM (SELECT w.WPGID, w.WPProjGID, w.WPId, w.WPCode, w.WPDescr, w.WPUnit, w.WPUIText, w.WPPrice, NULL AS Qnt, NULL AS MSRMNTGID, NULL AS MSRMNTDescr," +
-          " NULL AS MSRMNTLabel, NULL AS MSRMNTColor, NULL AS MSRMNTValue, NULL AS MSRMNTType, NULL AS MSRMNTUnit, NULL AS SheetGID, NULL AS MREId" + TreeCols +
-          " FROM alcPMWBS w LEFT JOIN alcPMTrees o ON o.ObjGID = w.WPGID UNION ALL " + WPMsrmntRows + ") WHERE 1=1{W}" },
+        Select = "SELECT * FROM (" + WPMsrmntRows + " UNION ALL SELECT w.WPGID, w.WPProjGID, w.WPId, w.WPCode, w.WPDescr, w.WPUnit, w.WPUIText, w.WPPrice," +
+          " (SELECT SUM(x.Value) FROM alcPMMeasurementWPs x WHERE x.WPGID = w.WPGID), NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL" + TreeCols + " FROM alcPMWBS w LEFT JOIN alcPMTrees o ON o.ObjGID = w.WPGID) WHERE 1=1{W}" },
       new ItemSpec { Names = "UpdMeasurementWPs", ProjCol = "WPProjGID", ParamCol = "MSRMNTGID", Keys = "ObjGID", Select = "SELECT * FROM (" + WPMsrmntRows + ") WHERE 1=1{W}" },
       new ItemSpec { Names = "WpMeasurements", ProjCol = "MREProjId", Keys = "MREWBSId",
         Select = "SELECT MREWBSId, SUM(MREWeight) AS Qnt FROM alcPMRebarElmnts WHERE MREWBSId IS NOT NULL{W} GROUP BY MREWBSId" },
@@ -246,10 +245,12 @@ namespace HostServices
       new ItemSpec { Names = "alcAMUsers", Table = "alcAMUsers", Keys = "UserGID" },
     };
 
-    // the measurement rows of the work items tree: one row a measurement and work item it is linked to
-    const string WPMsrmntRows = "SELECT l.WPGID, w.WPProjGID, w.WPId, w.WPCode, w.WPDescr, w.WPUnit, w.WPUIText, w.WPPrice, l.Value AS Qnt, m.MSRMNTGID, m.MSRMNTDescr," +
-      " m.MSRMNTLabel, m.MSRMNTColor, m.MSRMNTValue, m.MSRMNTType, m.MSRMNTUnit, m.MSRMNTDRNGGID AS SheetGID, NULL AS MREId, l.WPGID || ':' || l.MSRMNTGID AS ObjGID," +
-      " l.WPGID AS ObjParentGID, o.ObjPos, 'EXMM' AS ObjType, w.WPProjGID AS ObjTreeRootGID, o.ObjTreeModificationCntr" +
+    // the measurement rows of the work items tree, under the work item they are linked to; a measurement is their key
+    // (WPGID, ObjGID), since it is linked to one work item unless the licence allows more. First in the union, so that the
+    // columns take their types from these.
+    const string WPMsrmntRows = "SELECT m.MSRMNTGID AS WPGID, w.WPProjGID, w.WPId, w.WPCode, m.MSRMNTDescr AS WPDescr, w.WPUnit, w.WPUIText, w.WPPrice, l.Value AS Qnt," +
+      " m.MSRMNTGID, m.MSRMNTDescr, m.MSRMNTLabel, m.MSRMNTColor, m.MSRMNTValue, m.MSRMNTType, m.MSRMNTUnit, m.MSRMNTDRNGGID AS SheetGID, NULL AS MREId," +
+      " m.MSRMNTGID AS ObjGID, l.WPGID AS ObjParentGID, o.ObjPos, 'EXMM' AS ObjType, w.WPProjGID AS ObjTreeRootGID, o.ObjTreeModificationCntr" +
       " FROM alcPMMeasurementWPs l JOIN alcPMMeasurements m ON m.MSRMNTGID = l.MSRMNTGID JOIN alcPMWBS w ON w.WPGID = l.WPGID LEFT JOIN alcPMTrees o ON o.ObjGID = m.MSRMNTGID";
   }
 }

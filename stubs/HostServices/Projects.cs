@@ -186,12 +186,12 @@ namespace HostServices
       return projId;
     }
 
-    // a file datastore asks for the project file, a database datastore for one of its projects
+    // in the modes that keep a project a file (as NewProjectAction does) the project file is asked for, else one of the projects of the database
     public Guid SelectProject(Guid operationId)
     {
-      if (dsSpec.IsSingleUser && string.IsNullOrEmpty(dsSpec.DBName))
+      if (dsSpec.AppMode == ApplicationMode.KDA || dsSpec.AppMode == ApplicationMode.AMP || dsSpec.AppMode == ApplicationMode.ACE)
       {
-        using (var dlg = new OpenFileDialog { Filter = "ExtrAXION projects (*.exn)|*.exn|All files (*.*)|*.*" })
+        using (var dlg = new OpenFileDialog { Filter = "SDF files (*.SDF)|*.SDF|MDB files (*.MDB)|*.MDB|All files (*.*)|*.*" })
         {
           if (dlg.ShowDialog() != DialogResult.OK)
             return Guid.Empty;
@@ -216,8 +216,14 @@ namespace HostServices
       }
     }
 
+    // a new project file replaces the file of that name (the file dialog has asked about overwriting it)
     public bool SetupNewProject(Guid projId, string filename, string code, string title, object prms)
     {
+      if (!string.IsNullOrEmpty(filename) && File.Exists(filename))
+      {
+        Mono.Data.Sqlite.SqliteConnection.ClearAllPools();
+        File.Delete(filename);
+      }
       Datastore.Run((con, txn) => Datastore.Exec(con, txn, "INSERT INTO alcPMProjects (ProjGID, ProjCode, ProjTitle, ProjMeasurementParams, ProjType) VALUES (@p0, @p1, @p2, '', 0)",
         projId, code, title));
       SetProjGID(projId);
