@@ -33,7 +33,7 @@ namespace HostServices
     {
       var ret = new List<DataTable>();
       ItemSpec s = ItemSpec.Of(item);
-      string name = (int)item == ItemSpec.MeasurementDetailsForWP ? "MeasurementDetailsForWP" : item.ToString();
+      string name = (int)item == ItemSpec.MeasurementDetailsForWP ? "MeasurementDetailsForWP" : item.ToString().StartsWith("Lib") ? s.Table : item.ToString();
       if (item == DataItem.LibShapes)
       {
         ret.Add(Load(ds, s, "alcLIBShapes", null, prm));
@@ -92,6 +92,8 @@ namespace HostServices
       if (tp != null) w.Append(" AND t.ObjParentGID = " + arg(tp.ParentId));
       var sp = prm as ShapesInStrctrlElmntsLoadParams;
       if (sp != null) w.Append(" AND t.SEId = " + arg(sp.SEId));
+      var cp = prm as CustomMsrmntsParams;
+      if (cp != null && cp.VisibleOnly) w.Append(" AND COALESCE(t.MSRMNTVisible, 1) = 1");
       var fp = prm as MsrmntParamsFormulaeLoadParams;
       if (fp != null)
         w.Append(string.Format(fp.LoadChildren ? " AND ({0} = {1} OR {0} IN (SELECT ObjGID FROM alcPMTrees WHERE ObjParentGID = {1}))" : " AND {0} = {1}",
