@@ -45,39 +45,6 @@ namespace HostServices
     }
   }
 
-  public class OperationFlags
-  {
-    public bool HideWPsMeasurementFuncs { get; set; }
-  }
-
-  public class OperationSpec
-  {
-    public OperationSpec(Guid operationId, string description, object data)
-    {
-      OperationId = operationId;
-      Description = description;
-      Data = data;
-    }
-    public Guid OperationId { get; }
-    public string Description { get; }
-    public object Data { get; }
-    public OperationFlags Flags { get; } = new OperationFlags();
-  }
-
-  // the operations running now, by id
-  public static class Operations
-  {
-    static readonly Dictionary<Guid, OperationSpec> s_Ops = new Dictionary<Guid, OperationSpec>();
-
-    public static void AddOperation(OperationSpec op) { s_Ops[op.OperationId] = op; }
-    public static void RemoveOperation(Guid operationId) { s_Ops.Remove(operationId); }
-    public static OperationSpec GetOperationData(Guid operationId)
-    {
-      OperationSpec op;
-      return s_Ops.TryGetValue(operationId, out op) ? op : null;
-    }
-  }
-
   public static class ProjectHostServices
   {
     public class ProjectGroupAddParams
