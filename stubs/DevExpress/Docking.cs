@@ -90,7 +90,7 @@ namespace DevExpress.XtraBars.Docking
             public PanelControls(DockPanel owner) : base(owner) { m_Panel = owner; }
             public override void Add(Control value)
             {
-                if (m_Panel.m_Inner != null && value != m_Panel.m_Header && value != m_Panel.m_Grip)
+                if (value != m_Panel.m_Inner && value != m_Panel.m_Header && value != m_Panel.m_Grip)
                     m_Panel.m_Inner.Controls.Add(value);
                 else
                     base.Add(value);
@@ -101,7 +101,7 @@ namespace DevExpress.XtraBars.Docking
         internal readonly Panel m_Inner = new Panel { Dock = DockStyle.Fill };
         readonly Panel m_Header = new Panel { Dock = DockStyle.Top, Height = 20, BackColor = SystemColors.ActiveCaption };
         readonly Label m_Caption = new Label { Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleLeft, ForeColor = SystemColors.ActiveCaptionText };
-        readonly Button m_Close = new Button { Dock = DockStyle.Right, Width = 20, Text = "\u00D7", FlatStyle = FlatStyle.Flat, TabStop = false };
+        readonly Button m_Close = new Button { Dock = DockStyle.Right, Width = 20, Text = "X", FlatStyle = FlatStyle.Flat, TabStop = false, BackColor = SystemColors.Control };
         readonly Panel m_Grip = new Panel { Width = 4, Height = 4, Cursor = Cursors.SizeWE, BackColor = SystemColors.ControlDark };
         internal readonly List<DockPanel> m_Children = new List<DockPanel>();
         TabControl m_Tabs;

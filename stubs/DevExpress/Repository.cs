@@ -454,7 +454,8 @@ namespace DevExpress.XtraEditors.Repository
     {
         public AppearanceObject AppearanceFocused { get; } = new AppearanceObject();
         public bool AutoWidth { get; set; }
-        public string Caption { get; set; } = "";
+        string m_Caption = "";
+        public string Caption { get { return m_Caption; } set { m_Caption = value ?? ""; Owner?.OnPropertiesChanged(); } }
         public string DisplayValueChecked { get; set; }
         public string DisplayValueGrayed { get; set; }
         public string DisplayValueUnchecked { get; set; }

@@ -320,14 +320,16 @@ namespace DevExpress.XtraBars
             editor.EditValueChanged += (s, e) => EditValue = ((BaseEdit)s).EditValue;
             m_Editors.Add(editor);
             editor.Disposed += (s, e) => m_Editors.Remove((BaseEdit)s);
-            var host = new ToolStripControlHost(editor) { AutoSize = false, Width = editor.Width, Height = 22 };
-            if (!string.IsNullOrEmpty(Caption))
-            {
-                var panel = new FlowLayoutPanel { AutoSize = true, WrapContents = false, BackColor = Color.Transparent, Margin = Padding.Empty };
-                panel.Controls.Add(new Label { Text = Caption, AutoSize = true, Anchor = AnchorStyles.Left, Margin = new Padding(3, 5, 3, 0) });
-                panel.Controls.Add(editor);
-                host = new ToolStripControlHost(panel) { AutoSize = true };
-            }
+            editor.Height = 20;
+            if (string.IsNullOrEmpty(Caption))
+                return new ToolStripControlHost(editor) { AutoSize = false, Width = editor.Width, Height = 22 };
+            var label = new Label { Text = Caption, AutoSize = true, Location = new Point(2, 3) };
+            int lw = TextRenderer.MeasureText(Caption, label.Font).Width + 4;
+            editor.Location = new Point(lw + 2, 1);
+            var panel = new Panel { Size = new Size(lw + editor.Width + 4, 22) };
+            panel.Controls.Add(label);
+            panel.Controls.Add(editor);
+            var host = new ToolStripControlHost(panel) { AutoSize = false, Size = panel.Size };
             return host;
         }
 
@@ -675,7 +677,7 @@ namespace DevExpress.XtraBars
             var bars = new List<Bar>();
             foreach (Bar b in Bars)
                 bars.Add(b);
-            bars.Sort((a, b) => a.DockRow != b.DockRow ? a.DockRow.CompareTo(b.DockRow) : a.DockCol.CompareTo(b.DockCol));
+            bars.Sort((a, b) => a == MainMenu ? (b == MainMenu ? 0 : -1) : b == MainMenu ? 1 : a.DockRow != b.DockRow ? a.DockRow.CompareTo(b.DockRow) : a.DockCol.CompareTo(b.DockCol));
             foreach (Bar bar in bars)
             {
                 ToolStrip strip = bar == MainMenu ? new MenuStrip() : bar == StatusBar ? new StatusStrip { SizingGrip = false } : new ToolStrip { GripStyle = ToolStripGripStyle.Hidden };

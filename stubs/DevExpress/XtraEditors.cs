@@ -293,6 +293,7 @@ namespace DevExpress.XtraEditors
         }
 
         protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); m_Inner?.Focus(); }
+        protected override void OnCreateControl() { base.OnCreateControl(); OnPropertiesChanged(); ShowValue(); }
         protected override void OnEnabledChanged(EventArgs e) { base.OnEnabledChanged(e); ShowValue(); }
 
         public IDXMenuManager MenuManager { get; set; }
@@ -454,7 +455,6 @@ namespace DevExpress.XtraEditors
             }
         }
 
-        protected override void OnHandleCreated(EventArgs e) { base.OnHandleCreated(e); OnPropertiesChanged(); }
 
         internal virtual void OnButtonClick(ButtonPressedEventArgs e)
         {

@@ -627,6 +627,8 @@ namespace DevExpress.XtraGrid.Views.Grid
                     v.Columns.Clear();
                     foreach (GridColumn c in m_VisibleColumns)
                         v.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = c.Caption, Width = c.Width, SortMode = DataGridViewColumnSortMode.Programmatic, ToolTipText = c.ToolTip ?? "", Tag = c });
+                    if (v.Columns.Count > 0)
+                        v.Columns[v.Columns.Count - 1].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
                     v.ColumnHeadersVisible = OptionsView.ShowColumnHeaders;
                     v.RowHeadersVisible = OptionsView.ShowIndicator;
                 }
