@@ -58,7 +58,7 @@ namespace DevExpress.XtraEditors.Container
                 return null;
             BaseEdit editor = item.CreateEditor();
             editor.PropertiesBase = item;
-            editor.EditValue = value is DBNull ? null : value;
+            editor.LoadValue(value is DBNull ? null : value);
             editor.Bounds = bounds;
             editor.KeyDown += (s, e) =>
             {
@@ -97,6 +97,8 @@ namespace DevExpress.XtraEditors.Container
                 return;
             editor.Visible = false;
             m_View.Controls.Remove(editor);
+            if (editor.PropertiesBase.Owner == editor)
+                editor.PropertiesBase.Owner = null;
             if (IsHandleCreated)
                 BeginInvoke((Action)editor.Dispose);
             else

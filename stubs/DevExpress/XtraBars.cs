@@ -316,7 +316,7 @@ namespace DevExpress.XtraBars
             if (m_Edit != null && !(m_Edit is RepositoryItemProgressBar))
                 editor.PropertiesBase = m_Edit;
             editor.Width = link?.Width > 0 ? link.Width : m_EditWidth;
-            editor.EditValue = m_EditValue;
+            editor.LoadValue(m_EditValue);
             editor.EditValueChanged += (s, e) => EditValue = ((BaseEdit)s).EditValue;
             m_Editors.Add(editor);
             editor.Disposed += (s, e) => m_Editors.Remove((BaseEdit)s);

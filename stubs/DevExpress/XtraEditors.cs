@@ -252,6 +252,7 @@ namespace DevExpress.XtraEditors
     {
         object m_EditValue;
         bool m_Setting;
+        internal bool m_Loading;
         RepositoryItem m_Properties;
         internal Control m_Inner;
 
@@ -310,8 +311,17 @@ namespace DevExpress.XtraEditors
                 m_EditValue = value;
                 if (!m_Setting)
                     ShowValue();
-                OnEditValueChanged();
+                if (!m_Loading)
+                    OnEditValueChanged();
             }
+        }
+
+        // Sets the value an editor starts with, without change events.
+        internal void LoadValue(object value)
+        {
+            m_Loading = true;
+            try { EditValue = value; }
+            finally { m_Loading = false; }
         }
 
         // Called by the inner control when the user changes the value.
@@ -669,7 +679,7 @@ namespace DevExpress.XtraEditors
             {
                 bool was = Checked;
                 base.EditValue = value;
-                if (was != Checked)
+                if (was != Checked && !m_Loading)
                 {
                     CheckStateChanged?.Invoke(this, EventArgs.Empty);
                     Properties.RaiseCheckedChanged(this);
@@ -728,14 +738,6 @@ namespace DevExpress.XtraEditors
             get { try { return Convert.ToDecimal(EditValue ?? 0m); } catch (Exception) { return 0m; } }
             set { EditValue = value; }
         }
-
-        protected override void OnEditValueChanged()
-        {
-            ValueChanged?.Invoke(this, EventArgs.Empty);
-            base.OnEditValueChanged();
-        }
-
-        internal event EventHandler ValueChanged;
     }
 
     // A colour swatch; a click opens the colour dialog.

@@ -555,8 +555,19 @@ namespace DevExpress.XtraTreeList
 
         internal void RefreshView()
         {
-            if (m_Update > 0 || m_Init > 0)
+            if (m_Update > 0 || m_Init > 0 || m_Refreshing)
                 return;
+            m_Refreshing = true;
+            try { ShowNodes(); }
+            finally { m_Refreshing = false; }
+            if (m_Focused != null && (m_Focused.Owner == null || !m_Visible.Contains(m_Focused)) || m_Focused == null && m_Visible.Count > 0)
+                ChangeFocus(m_Visible.Count > 0 ? m_Visible[0] : null, false);
+        }
+
+        bool m_Refreshing;
+
+        void ShowNodes()
+        {
             if (m_ColumnsDirty)
                 BuildColumns();
             m_Visible.Clear();
@@ -578,8 +589,6 @@ namespace DevExpress.XtraTreeList
             }
             finally { m_ToView = false; }
             SelectionToView();
-            if (m_Focused != null && (m_Focused.Owner == null || !m_Visible.Contains(m_Focused)) || m_Focused == null && m_Visible.Count > 0)
-                ChangeFocus(m_Visible.Count > 0 ? m_Visible[0] : null, false);
         }
 
         void SetCurrentCell(int row, int col)
