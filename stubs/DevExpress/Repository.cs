@@ -57,7 +57,7 @@ namespace DevExpress.XtraEditors.Controls
 
     public class ButtonPressedEventArgs : EventArgs
     {
-        public ButtonPressedEventArgs(EditorButton button) { Button = button; }
+        internal ButtonPressedEventArgs(EditorButton button) { Button = button; }
         public EditorButton Button { get; }
     }
     public delegate void ButtonPressedEventHandler(object sender, ButtonPressedEventArgs e);

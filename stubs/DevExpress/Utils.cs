@@ -40,7 +40,7 @@ namespace DevExpress.Utils
         Font m_Font;
         Color m_ForeColor = Color.Empty;
 
-        public event EventHandler Changed;
+        internal event EventHandler Changed;
 
         public Color BackColor { get { return m_BackColor; } set { m_BackColor = value; Options.UseBackColor = true; Changed?.Invoke(this, EventArgs.Empty); } }
         public Color BorderColor { get; set; }

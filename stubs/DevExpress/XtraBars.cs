@@ -26,7 +26,7 @@ namespace DevExpress.XtraBars
 
     public class ItemClickEventArgs : EventArgs
     {
-        public ItemClickEventArgs(BarItem item, BarItemLink link) { Item = item; Link = link; }
+        internal ItemClickEventArgs(BarItem item, BarItemLink link) { Item = item; Link = link; }
         public BarItem Item { get; }
         internal BarItemLink Link { get; }
     }

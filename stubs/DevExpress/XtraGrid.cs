@@ -151,7 +151,7 @@ namespace DevExpress.XtraGrid.Columns
         readonly GridView m_View;
         internal GridColumnCollection(GridView view) { m_View = view; }
         public GridColumn this[int index] { get { return (GridColumn)List[index]; } }
-        public GridColumn this[string fieldName] { get { return List.Cast<GridColumn>().FirstOrDefault(c => string.Equals(c.FieldName, fieldName, StringComparison.OrdinalIgnoreCase)); } }
+        internal GridColumn this[string fieldName] { get { return List.Cast<GridColumn>().FirstOrDefault(c => string.Equals(c.FieldName, fieldName, StringComparison.OrdinalIgnoreCase)); } }
         public void AddRange(GridColumn[] columns) { foreach (GridColumn c in columns) { c.m_View = m_View; List.Add(c); } m_View.ColumnsChanged(); }
     }
 }

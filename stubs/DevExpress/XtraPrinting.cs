@@ -52,9 +52,6 @@ namespace DevExpress.XtraPrinting
 
     public class PrintableComponentLink : PrintableComponentLinkBase
     {
-        public PrintableComponentLink() { }
-        public PrintableComponentLink(IContainer container) { container?.Add(this); }
-
         public void ShowPreview()
         {
             var grid = Component as XtraGrid.GridControl;

@@ -202,7 +202,6 @@ namespace DevExpress.XtraTreeList
     {
         readonly TreeList m_Tree;
         internal TreeListColumnCollection(TreeList tree) { m_Tree = tree; }
-        public TreeListColumn this[int index] { get { return (TreeListColumn)List[index]; } }
         public void AddRange(TreeListColumn[] columns) { foreach (TreeListColumn c in columns) { c.m_Tree = m_Tree; List.Add(c); } m_Tree.ColumnsChanged(); }
         public TreeListColumn ColumnByName(string name)
         {

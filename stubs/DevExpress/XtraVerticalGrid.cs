@@ -361,7 +361,6 @@ namespace DevExpress.XtraVerticalGrid.Rows
         readonly BaseRow m_Parent;
         internal VGridRows(PropertyGridControl grid) { m_Grid = grid; }
         internal VGridRows(BaseRow parent) { m_Parent = parent; }
-        public BaseRow this[int index] { get { return (BaseRow)List[index]; } }
         public BaseRow this[string name]
         {
             get
