@@ -10,7 +10,7 @@ using ILStandardLIB;
 using ILVSLib;
 
 using RsrcMngr.ExnResourceManager;
-using RsrcMngr.ResourceMngr;
+using static RsrcMngr.ResourceMngr;
 
 using static ObroRel.Utilities.exnServices.ExnAppServices;
 

@@ -121,3 +121,4 @@ namespace RsrcMngr
         }
     }
 }
+namespace RsrcMngr.ExnResourceManager { }
