@@ -4,8 +4,13 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.Resources;
 using System.Windows.Forms;
+using DevExpress.Utils;
+using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
+using DevExpress.XtraGrid;
+using DevExpress.XtraTreeList;
 using ILStandardLIB;
 using Microsoft.Win32;
 
@@ -13,7 +18,9 @@ namespace ILVSLib
 {
     public class ilForm : XtraForm
     {
+        static string s_Skin;
         readonly Guid m_OperationId;
+        protected ToolTipController ttcCommon = new ToolTipController();
 
         public ilForm() : this(Guid.Empty)
         {
@@ -22,7 +29,18 @@ namespace ILVSLib
         public ilForm(Guid operationId)
         {
             m_OperationId = operationId;
+            LookAndFeel.SkinName = s_Skin;
         }
+
+        // The skin of the open forms and of those opened later
+        public static void SetSkin(string skinName)
+        {
+            s_Skin = skinName;
+            foreach (Form f in Application.OpenForms)
+                if (f is XtraForm) ((XtraForm)f).LookAndFeel.SkinName = skinName;
+        }
+
+        public AppearanceObject DefAppearance { get; } = new AppearanceObject { BackColor = SystemColors.Window };
 
         public Guid OperationId { get { return m_OperationId; } }
 
@@ -52,6 +70,28 @@ namespace ILVSLib
         {
         }
 
+        protected override void OnLoad(EventArgs e)
+        {
+            SetControlsLayoutVersion();
+            base.OnLoad(e);
+        }
+
+        // Captions from the strings file (see ilLIB.PrepareControls)
+        public void PrepareControls(BarManager bm = null, ResourceManager rsrcManager = null, string rsrcAuxContainers = null, bool loadLargeImages = false)
+        {
+            ilLIB.PrepareControls(this, bm, rsrcAuxContainers);
+        }
+
+        public void PrepareDXPopupMenuItem(GridControl grid, string captionKey)
+        {
+            ilLIB.PrepareDXPopupMenuItem(grid, captionKey, HandleDXItemOnClick);
+        }
+
+        public void PrepareDXPopupMenuItem(TreeList tree, string captionKey)
+        {
+            ilLIB.PrepareDXPopupMenuItem(tree, captionKey, HandleDXItemOnClick);
+        }
+
         // Fits the form in the screen's working area; with pcnt > 0 it also takes that share of the area
         public void AdjustScreenSize(double pcnt = 0.8)
         {
@@ -77,8 +117,106 @@ namespace ILVSLib
         }
     }
 
+    public class ilFormDialog : ilForm
+    {
+        protected PanelControl pcDialog;
+        protected SimpleButton btnOk;
+        protected SimpleButton btnCancel;
+
+        public ilFormDialog() : this(Guid.Empty)
+        {
+        }
+
+        public ilFormDialog(Guid operationId) : base(operationId)
+        {
+            pcDialog = new PanelControl { Name = "pcDialog", Dock = DockStyle.Bottom, Height = 43 };
+            btnOk = new SimpleButton { Name = "btnOk", Text = "OK", DialogResult = DialogResult.OK, Size = new Size(75, 23) };
+            btnCancel = new SimpleButton { Name = "btnCancel", Text = "Cancel", DialogResult = DialogResult.Cancel, Size = new Size(75, 23) };
+            pcDialog.Controls.Add(btnOk);
+            pcDialog.Controls.Add(btnCancel);
+            Controls.Add(pcDialog);
+            AcceptButton = btnOk;
+            CancelButton = btnCancel;
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            MaximizeBox = MinimizeBox = ShowInTaskbar = false;
+            StartPosition = FormStartPosition.CenterParent;
+        }
+
+        // The buttons' panel is laid out before the controls that fill the rest of the form
+        protected override void OnLoad(EventArgs e)
+        {
+            pcDialog.SendToBack();
+            base.OnLoad(e);
+        }
+
+        // Shows the standard buttons asked for, right-aligned at the middle of the panel
+        public void AdjustStandardButtonsPositions(bool showOk, bool showCancel)
+        {
+            AdjustStandardButtonsPositions(btnOk, btnCancel, pcDialog.Height, showOk, showCancel);
+        }
+
+        public void AdjustStandardButtonsPositions(SimpleButton ok, SimpleButton cancel, int height, bool showOk, bool showCancel)
+        {
+            ok.Visible = showOk;
+            cancel.Visible = showCancel;
+            int x = ok.Parent.ClientSize.Width - 10;
+            foreach (SimpleButton b in new[] { cancel, ok })
+                if (b.Visible)
+                {
+                    x -= b.Width;
+                    b.Location = new Point(x, (height - b.Height) / 2);
+                    x -= 6;
+                }
+        }
+    }
+
+    // Edits the values of a list of name/value pairs: the list gets the new values when the user presses OK
+    public class ilInputValuesFrm : ilFormDialog
+    {
+        readonly List<ilNameValue> m_Values;
+        readonly List<TextEdit> m_Edits = new List<TextEdit>();
+
+        public ilInputValuesFrm()
+        {
+        }
+
+        public ilInputValuesFrm(Guid operationId, List<ilNameValue> vals) : base(operationId)
+        {
+            m_Values = vals;
+            TableLayoutPanel body = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2, AutoScroll = true, Padding = new Padding(6) };
+            body.ColumnStyles.Add(new ColumnStyle(SizeType.AutoSize));
+            body.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
+            foreach (ilNameValue v in vals)
+            {
+                TextEdit te = new TextEdit { EditValue = ilLIB.Num2View(ilLIB.d2s(v.Value)), Dock = DockStyle.Fill };
+                body.Controls.Add(new Label { Text = v.Name, AutoSize = true, Anchor = AnchorStyles.Left });
+                body.Controls.Add(te);
+                m_Edits.Add(te);
+            }
+            Controls.Add(body);
+            btnOk.Click += (s, e) =>
+            {
+                double d;
+                for (int i = 0; i < m_Edits.Count; i++)
+                    if (!ilLIB.ToDoubleEx(Convert.ToString(m_Edits[i].EditValue), out d))
+                    {
+                        DialogResult = DialogResult.None;
+                        ilLIB.MsgBoxRsrc("WrongUserData");
+                        return;
+                    }
+                for (int i = 0; i < m_Edits.Count; i++)
+                {
+                    ilLIB.ToDoubleEx(Convert.ToString(m_Edits[i].EditValue), out d);
+                    m_Values[i].Value = d;
+                }
+            };
+        }
+    }
+
     public class ilUserControl : XtraUserControl
     {
+        protected ToolTipController ttcCommon = new ToolTipController();
+
         public Form AssociatedForm { get; set; }
         public virtual string FrmCode { get; set; }
         public DataSet FrmDataSet { get; set; }
@@ -97,6 +235,12 @@ namespace ILVSLib
 
         public virtual void ExportFormToXLS(string xlsFilename)
         {
+        }
+
+        // Captions from the strings file: categories the control's name and RsrcAuxContainers or rsrcAuxContainers
+        public void PrepareControls(BarManager bm, ResourceManager rsrcManager = null, string rsrcAuxContainers = null, bool loadLargeImages = false)
+        {
+            ilLIB.PrepareControls(this, bm, string.IsNullOrEmpty(rsrcAuxContainers) ? RsrcAuxContainers : rsrcAuxContainers);
         }
     }
 }

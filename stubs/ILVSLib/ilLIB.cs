@@ -188,7 +188,7 @@ namespace ILVSLib
             catch (Exception) { return def; }
         }
 
-        public static int ToInt(object o, int def)
+        public static int ToInt(object o, int def = 0)
         {
             return o2i(o, def);
         }

@@ -7,6 +7,7 @@ using ObroRel.Extensions;
 using ObroRel.Msrmnts2d;
 using HostServices;
 using ILVSLib;
+using Extensions;
 using VectorDraw.Geometry;
 using VectorDraw.Professional.Constants;
 using VectorDraw.Professional.vdCollections;

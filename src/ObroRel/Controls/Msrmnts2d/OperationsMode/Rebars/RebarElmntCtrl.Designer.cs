@@ -10,6 +10,7 @@ using ObroRel.Main;
 using ObroRel.Msrmnts2d.OperationsMode.Rebars.Data;
 using static ObroRel.Utilities.exnServices;
 using RsrcMngr;
+using ILVSLib;
 using System;
 using System.Collections.Generic;
 using System.Data;
