@@ -30,6 +30,7 @@ namespace ILVSLib
         {
             m_OperationId = operationId;
             LookAndFeel.SkinName = s_Skin;
+            SetControlsLayoutVersion();
         }
 
         // The skin of the open forms and of those opened later
@@ -68,12 +69,6 @@ namespace ILVSLib
 
         protected virtual void HandleDXItemOnClick(object sender, EventArgs args)
         {
-        }
-
-        protected override void OnLoad(EventArgs e)
-        {
-            SetControlsLayoutVersion();
-            base.OnLoad(e);
         }
 
         // Captions from the strings file (see ilLIB.PrepareControls)
@@ -130,8 +125,8 @@ namespace ILVSLib
         public ilFormDialog(Guid operationId) : base(operationId)
         {
             pcDialog = new PanelControl { Name = "pcDialog", Dock = DockStyle.Bottom, Height = 43 };
-            btnOk = new SimpleButton { Name = "btnOk", Text = "OK", DialogResult = DialogResult.OK, Size = new Size(75, 23) };
-            btnCancel = new SimpleButton { Name = "btnCancel", Text = "Cancel", DialogResult = DialogResult.Cancel, Size = new Size(75, 23) };
+            btnOk = new SimpleButton { Name = "btnOk", Text = "OK", DialogResult = DialogResult.OK, Size = new Size(75, 23), Anchor = AnchorStyles.Top | AnchorStyles.Right };
+            btnCancel = new SimpleButton { Name = "btnCancel", Text = "Cancel", DialogResult = DialogResult.Cancel, Size = new Size(75, 23), Anchor = AnchorStyles.Top | AnchorStyles.Right };
             pcDialog.Controls.Add(btnOk);
             pcDialog.Controls.Add(btnCancel);
             Controls.Add(pcDialog);
