@@ -1,11 +1,13 @@
 // Stands in for ILStandardLIB.UnitsLIB (the maker's unit conversion over the library's unit tables).
-// UnitAliases columns: UAAlias (name as typed), UAUnit (base unit), UAType (2 length, 3 area, 4 volume),
-// UACoef (size of one UAUnit in m, m2 or m3), UALinearUnit (the length unit of UAUnit's family).
-// BaseToDisplayUnit columns: BDUnit (base unit), BDDisplayUnit, BDUnitsSystem (2 decimal, 3 engineering ...),
-// BDUnitType (as UAType), BDDefault (1 for the default unit of its system and type).
+// UnitAliases columns: Unit (a unit's name), BaseUnit (the unit of its type that Factor refers to: m, m2, m3 ...),
+// Factor (size of one Unit in BaseUnit), UnitType (1 count, 2 length, 3 area, 4 volume, 5 weight).
+// BaseToDisplayUnit columns: UnitsSystem (0 metric, 1 imperial), UnitType, BaseUnit (a unit as stored),
+// DisplayUnit (as shown), IsDefault. The program's units systems are VectorDraw's: 2 decimal (metric),
+// 3 engineering, 4 architectural, 5 fractional (imperial).
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 
 namespace ILStandardLIB
 {
@@ -13,41 +15,46 @@ namespace ILStandardLIB
     {
         static readonly string[] UnitsSystems = { "Decimal", "Engineering", "Architectural", "Fractional" };
 
+        static IEnumerable<DataRow> Rows(object table)
+        {
+            DataTable t = table as DataTable;
+            return t == null ? Enumerable.Empty<DataRow>() : t.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted);
+        }
+
+        static bool Same(object a, string b)
+        {
+            return string.Compare(Convert.ToString(a), (b ?? "").Trim(), StringComparison.OrdinalIgnoreCase) == 0;
+        }
+
         static DataRow AliasRow(DataTable unitAliases, string unit)
         {
-            if (unitAliases == null || string.IsNullOrEmpty(unit)) return null;
-            foreach (DataRow r in unitAliases.Rows)
-                if (r.RowState != DataRowState.Deleted && string.Compare(r["UAAlias"].ToString(), unit.Trim(), StringComparison.OrdinalIgnoreCase) == 0)
-                    return r;
-            return null;
+            return Rows(unitAliases).FirstOrDefault(r => Same(r["Unit"], unit));
         }
 
-        static IEnumerable<DataRow> DisplayRows(object baseToDisplay)
+        static IEnumerable<DataRow> SystemRows(object baseToDisplay, int unitsSystem, int unitType)
         {
-            DataTable t = baseToDisplay as DataTable;
-            if (t == null) yield break;
-            foreach (DataRow r in t.Rows)
-                if (r.RowState != DataRowState.Deleted) yield return r;
+            int system = unitsSystem == 2 ? 0 : 1;
+            return Rows(baseToDisplay).Where(r => Convert.ToInt32(r["UnitsSystem"]) == system && Convert.ToInt32(r["UnitType"]) == unitType);
         }
 
+        // The unit as stored: another name of a unit (factor 1 to its base unit) gives that unit
         public static string GetBaseUnit(DataTable unitAliases, string unit)
         {
             DataRow r = AliasRow(unitAliases, unit);
-            return r == null ? unit : r["UAUnit"].ToString();
+            if (r == null) return unit;
+            return Convert.ToDouble(r["Factor"]) == 1 ? r["BaseUnit"].ToString() : r["Unit"].ToString();
         }
 
         public static string GetDisplayUnit(object baseToDisplay, string unit)
         {
-            foreach (DataRow r in DisplayRows(baseToDisplay))
-                if (string.Compare(r["BDUnit"].ToString(), unit, StringComparison.OrdinalIgnoreCase) == 0)
-                    return r["BDDisplayUnit"].ToString();
-            return unit;
+            DataRow r = Rows(baseToDisplay).FirstOrDefault(x => Same(x["BaseUnit"], unit));
+            return r == null ? unit : r["DisplayUnit"].ToString();
         }
 
         public static int UnitType(DataTable unitAliases, string unit)
         {
             DataRow r = AliasRow(unitAliases, unit);
-            return r == null ? 0 : Convert.ToInt32(r["UAType"]);
+            return r == null ? 0 : Convert.ToInt32(r["UnitType"]);
         }
 
         // Factor that turns a quantity in unit "from" into one in unit "to" (m -> cm = 100)
@@ -56,56 +63,45 @@ namespace ILStandardLIB
             DataRow f = AliasRow(unitAliases, from), t = AliasRow(unitAliases, to);
             if (f == null || t == null)
             {
-                if (string.Compare(from, to, StringComparison.OrdinalIgnoreCase) == 0) return 1;
+                if (Same(from, to)) return 1;
                 throw new ArgumentException(string.Format("Unknown unit: {0}", f == null ? from : to));
             }
-            if (Convert.ToInt32(f["UAType"]) != Convert.ToInt32(t["UAType"]))
+            if (Convert.ToInt32(f["UnitType"]) != Convert.ToInt32(t["UnitType"]))
                 throw new ArgumentException(string.Format("Units {0} and {1} are not of the same kind", from, to));
-            return Convert.ToDouble(f["UACoef"]) / Convert.ToDouble(t["UACoef"]);
+            return Convert.ToDouble(f["Factor"]) / Convert.ToDouble(t["Factor"]);
         }
 
-        // The unit of the given type (2 length, 3 area ...) in the family of unit, in display form
+        // The unit of the given type (2 length, 3 area, 4 volume) made of the same length as unit: cm -> cm2 for 3
         public static string UnitOfType(DataTable unitAliases, string unit, int type)
         {
             DataRow r = AliasRow(unitAliases, unit);
-            if (r == null) return unit;
-            string linear = r["UALinearUnit"].ToString();
-            foreach (DataRow a in unitAliases.Rows)
-                if (a.RowState != DataRowState.Deleted && Convert.ToInt32(a["UAType"]) == type
-                    && string.Compare(a["UALinearUnit"].ToString(), linear, StringComparison.OrdinalIgnoreCase) == 0
-                    && string.Compare(a["UAAlias"].ToString(), a["UAUnit"].ToString(), StringComparison.OrdinalIgnoreCase) == 0)
-                    return a["UAUnit"].ToString();
-            return unit;
+            int unitType = r == null ? 0 : Convert.ToInt32(r["UnitType"]);
+            if (unitType < 2 || unitType > 4 || type < 2 || type > 4) return unit;
+            double factor = System.Math.Pow(Convert.ToDouble(r["Factor"]), (type - 1) / (double)(unitType - 1));
+            DataRow match = Rows(unitAliases).FirstOrDefault(x => Convert.ToInt32(x["UnitType"]) == type
+                && System.Math.Abs(Convert.ToDouble(x["Factor"]) - factor) <= 1e-9 * factor);
+            return match == null ? unit : GetBaseUnit(unitAliases, match["Unit"].ToString());
         }
 
         // Unit of a measurement of msrmntType made on a drawing in drawingUnit, in display form
         public static string StandardUnit(DataTable unitAliases, object baseToDisplay, int unitsSystem, string drawingUnit, int msrmntType)
         {
-            string unit = GetBaseUnit(unitAliases, drawingUnit);
-            if (string.IsNullOrEmpty(unit)) unit = DefaultLinearUnit(baseToDisplay, unitsSystem);
+            string unit = string.IsNullOrEmpty(drawingUnit) ? DefaultLinearUnit(baseToDisplay, unitsSystem) : GetBaseUnit(unitAliases, drawingUnit);
             return GetDisplayUnit(baseToDisplay, UnitOfType(unitAliases, unit, msrmntType));
         }
 
-        // The linear units of a units system, in display form, separated by ";"
+        // The length units of a units system, in display form, separated by ";"
         public static string StandardUnits(object baseToDisplay, int unitsSystem)
         {
-            List<string> units = new List<string>();
-            foreach (DataRow r in DisplayRows(baseToDisplay))
-                if (Convert.ToInt32(r["BDUnitsSystem"]) == unitsSystem && Convert.ToInt32(r["BDUnitType"]) == 2)
-                    units.Add(r["BDDisplayUnit"].ToString());
-            return string.Join(";", units);
+            return string.Join(";", SystemRows(baseToDisplay, unitsSystem, 2).Select(r => r["DisplayUnit"].ToString()));
         }
 
         public static string DefaultLinearUnit(object baseToDisplay, int unitsSystem)
         {
-            string first = null;
-            foreach (DataRow r in DisplayRows(baseToDisplay))
-                if (Convert.ToInt32(r["BDUnitsSystem"]) == unitsSystem && Convert.ToInt32(r["BDUnitType"]) == 2)
-                {
-                    if (Convert.ToInt32(r["BDDefault"]) == 1) return r["BDUnit"].ToString();
-                    if (first == null) first = r["BDUnit"].ToString();
-                }
-            return first ?? "m";
+            List<DataRow> rows = SystemRows(baseToDisplay, unitsSystem, 2).ToList();
+            DataRow r = rows.FirstOrDefault(x => Convert.ToBoolean(x["IsDefault"])) ?? rows.FirstOrDefault();
+            if (r == null) throw new InvalidOperationException(string.Format("No length unit for units system {0}", unitsSystem));
+            return r["BaseUnit"].ToString();
         }
 
         public static int UnitsSystemInt(string unitsSystem)
