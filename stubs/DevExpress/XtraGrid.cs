@@ -151,7 +151,7 @@ namespace DevExpress.XtraGrid.Columns
         readonly GridView m_View;
         internal GridColumnCollection(GridView view) { m_View = view; }
         public GridColumn this[int index] { get { return (GridColumn)List[index]; } }
-        public GridColumn this[string fieldName] { get { return List.Cast<GridColumn>().FirstOrDefault(c => string.Equals(c.FieldName, fieldName, StringComparison.OrdinalIgnoreCase)); } }
+        internal GridColumn this[string fieldName] { get { return List.Cast<GridColumn>().FirstOrDefault(c => string.Equals(c.FieldName, fieldName, StringComparison.OrdinalIgnoreCase)); } }
         public void AddRange(GridColumn[] columns) { foreach (GridColumn c in columns) { c.m_View = m_View; List.Add(c); } m_View.ColumnsChanged(); }
     }
 }
@@ -627,6 +627,8 @@ namespace DevExpress.XtraGrid.Views.Grid
                     v.Columns.Clear();
                     foreach (GridColumn c in m_VisibleColumns)
                         v.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = c.Caption, Width = c.Width, SortMode = DataGridViewColumnSortMode.Programmatic, ToolTipText = c.ToolTip ?? "", Tag = c });
+                    if (v.Columns.Count > 0)
+                        v.Columns[v.Columns.Count - 1].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
                     v.ColumnHeadersVisible = OptionsView.ShowColumnHeaders;
                     v.RowHeadersVisible = OptionsView.ShowIndicator;
                 }

@@ -20,6 +20,7 @@ using ObroRel.Project;
 using ObroRel.Utilities;
 using ObroRel.InterfacesToApps.nmtx;
 using ObroRel.Msrmnts2d;
+using Notifications = HostServices.Notifications;
 
 namespace ObroRel.InterfacesToApps.nmtxPluginInterface
 {
