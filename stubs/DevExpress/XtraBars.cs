@@ -680,7 +680,7 @@ namespace DevExpress.XtraBars
             bars.Sort((a, b) => a == MainMenu ? (b == MainMenu ? 0 : -1) : b == MainMenu ? 1 : a.DockRow != b.DockRow ? a.DockRow.CompareTo(b.DockRow) : a.DockCol.CompareTo(b.DockCol));
             foreach (Bar bar in bars)
             {
-                ToolStrip strip = bar == MainMenu ? new MenuStrip() : bar == StatusBar ? new StatusStrip { SizingGrip = false } : new ToolStrip { GripStyle = ToolStripGripStyle.Hidden };
+                ToolStrip strip = bar == MainMenu ? new MenuStrip() : bar == StatusBar ? new StatusStrip { SizingGrip = false } : new ToolStrip { GripStyle = ToolStripGripStyle.Hidden, LayoutStyle = ToolStripLayoutStyle.Flow };
                 strip.Text = bar.Text;
                 strip.Visible = bar.Visible;
                 if (!(strip is StatusStrip))

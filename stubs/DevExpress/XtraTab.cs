@@ -96,7 +96,7 @@ namespace DevExpress.XtraTab
     {
         readonly Panel m_Header = new Panel { Dock = DockStyle.Top, Height = 24 };
         readonly List<KeyValuePair<XtraTabPage, Rectangle>> m_Tabs = new List<KeyValuePair<XtraTabPage, Rectangle>>();
-        XtraTabPage m_Selected;
+        XtraTabPage m_Selected, m_Pending;
         DefaultBoolean m_ShowTabHeader = DefaultBoolean.Default;
 
         public XtraTabControl()
@@ -123,6 +123,8 @@ namespace DevExpress.XtraTab
             get { return m_Selected; }
             set
             {
+                if (value != null && !TabPages.m_List.Contains(value))
+                    m_Pending = value;
                 if (value == m_Selected || value != null && !TabPages.m_List.Contains(value))
                     return;
                 XtraTabPage prev = m_Selected;
@@ -147,6 +149,12 @@ namespace DevExpress.XtraTab
 
         internal void PagesChanged()
         {
+            if (m_Pending != null && TabPages.m_List.Contains(m_Pending))
+            {
+                XtraTabPage pending = m_Pending;
+                m_Pending = null;
+                SelectedTabPage = pending;
+            }
             if (m_Selected != null && (!TabPages.m_List.Contains(m_Selected) || !m_Selected.PageVisible))
             {
                 XtraTabPage next = TabPages.m_List.FirstOrDefault(p => p.PageVisible);
