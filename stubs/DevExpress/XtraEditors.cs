@@ -42,7 +42,6 @@ namespace DevExpress.XtraEditors
     public static class XtraMessageBox
     {
         public static DialogResult Show(string text) { return MessageBox.Show(text); }
-        public static DialogResult Show(string text, string caption) { return MessageBox.Show(text, caption); }
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons) { return MessageBox.Show(text, caption, buttons); }
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) { return MessageBox.Show(text, caption, buttons, icon); }
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton) { return MessageBox.Show(text, caption, buttons, icon, defaultButton); }
@@ -252,6 +251,7 @@ namespace DevExpress.XtraEditors
     {
         object m_EditValue;
         bool m_Setting;
+        internal bool m_Loading;
         RepositoryItem m_Properties;
         internal Control m_Inner;
 
@@ -293,6 +293,7 @@ namespace DevExpress.XtraEditors
         }
 
         protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); m_Inner?.Focus(); }
+        protected override void OnCreateControl() { base.OnCreateControl(); OnPropertiesChanged(); ShowValue(); }
         protected override void OnEnabledChanged(EventArgs e) { base.OnEnabledChanged(e); ShowValue(); }
 
         public IDXMenuManager MenuManager { get; set; }
@@ -309,8 +310,17 @@ namespace DevExpress.XtraEditors
                 m_EditValue = value;
                 if (!m_Setting)
                     ShowValue();
-                OnEditValueChanged();
+                if (!m_Loading)
+                    OnEditValueChanged();
             }
+        }
+
+        // Sets the value an editor starts with, without change events.
+        internal void LoadValue(object value)
+        {
+            m_Loading = true;
+            try { EditValue = value; }
+            finally { m_Loading = false; }
         }
 
         // Called by the inner control when the user changes the value.
@@ -454,7 +464,6 @@ namespace DevExpress.XtraEditors
             }
         }
 
-        protected override void OnHandleCreated(EventArgs e) { base.OnHandleCreated(e); OnPropertiesChanged(); }
 
         internal virtual void OnButtonClick(ButtonPressedEventArgs e)
         {
@@ -669,7 +678,7 @@ namespace DevExpress.XtraEditors
             {
                 bool was = Checked;
                 base.EditValue = value;
-                if (was != Checked)
+                if (was != Checked && !m_Loading)
                 {
                     CheckStateChanged?.Invoke(this, EventArgs.Empty);
                     Properties.RaiseCheckedChanged(this);
@@ -728,14 +737,6 @@ namespace DevExpress.XtraEditors
             get { try { return Convert.ToDecimal(EditValue ?? 0m); } catch (Exception) { return 0m; } }
             set { EditValue = value; }
         }
-
-        protected override void OnEditValueChanged()
-        {
-            ValueChanged?.Invoke(this, EventArgs.Empty);
-            base.OnEditValueChanged();
-        }
-
-        internal event EventHandler ValueChanged;
     }
 
     // A colour swatch; a click opens the colour dialog.
