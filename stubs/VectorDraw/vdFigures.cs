@@ -159,7 +159,7 @@ namespace VectorDraw.Professional.vdFigures
             if (mHatch != null && mHatch.FillMode != VdConstFill.VdFillModeNone && s.Count > 2)
             {
                 Color c = mHatch.FillColor.ByLayer && Layer != null ? Layer.PenColor.SystemColor : mHatch.FillColor.ByBlock ? render.PenStyle.color : mHatch.FillColor.SystemColor;
-                render.PushPenstyle(Color.FromArgb(Math.Max(0, Math.Min(255, 255 - mHatch.Solid2dTransparency)), c), true);
+                render.PushPenstyle(Color.FromArgb(Math.Max(0, Math.Min(c.A, 255 - mHatch.Solid2dTransparency)), c), true);
                 render.DrawSolidPolygon(this, s, vdRender.PolygonType.Normal);
                 render.PopPenstyle();
             }
