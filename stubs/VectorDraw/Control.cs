@@ -139,6 +139,11 @@ namespace VectorDraw.Professional.Control
             foreach (BaseAction a in new List<BaseAction>(l.mActions)) a.OnMouseMove(w);
             BaseAction act = l.ActiveAction;
             mTip = act != null && act.mRef != null ? mDoc.RaisePolarTrackToolTip(act.mRef, w) : null;
+            vdControls.vdFramedControl framed = Parent as vdControls.vdFramedControl;
+            if (framed != null && framed.DisplayPolarCoord)
+                framed.CommandLine.ShowCoordinates(act != null && act.mRef != null
+                    ? string.Format("{0:0.####} < {1:0.##}°", act.mRef.Distance2D(w), Globals.RadiansToDegrees(Globals.GetAngle(act.mRef, w)))
+                    : string.Format("{0:0.####}, {1:0.####}", w.x, w.y));
             if (mDoc.HasFigureMouseOver)
             {
                 vdFigure f = l.GetEntityFromPoint(e.Location, l.Render.GlobalProperties.PickSize, false, mDoc.LockLayerMethod);
@@ -220,6 +225,7 @@ namespace vdControls
 
         readonly ListBox mHistory = new ListBox { Dock = DockStyle.Fill, IntegralHeight = false, BorderStyle = BorderStyle.None };
         readonly Label mInput = new Label { Dock = DockStyle.Bottom, Height = 18 };
+        readonly Label mCoords = new Label { Dock = DockStyle.Right, Width = 160, TextAlign = ContentAlignment.MiddleRight };
         string mPrompt = "";
         internal int mLines = 3;
 
@@ -227,6 +233,7 @@ namespace vdControls
         {
             Controls.Add(mHistory);
             Controls.Add(mInput);
+            Controls.Add(mCoords);
             Height = 18 * (mLines + 1);
         }
         public void PostExecuteCommand(string command)
@@ -240,6 +247,7 @@ namespace vdControls
             mPrompt = text ?? "";
             mInput.Text = mPrompt;
         }
+        internal void ShowCoordinates(string text) { mCoords.Text = text; }
         internal void ShowTyped(string typed) { mInput.Text = mPrompt + " " + typed; }
     }
 

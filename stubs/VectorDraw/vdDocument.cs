@@ -454,6 +454,7 @@ namespace VectorDraw.Professional.vdObjects
             EnsureDefaults();
             foreach (vdBlock b in d.Xrefs) LoadXref(b);
             mModel.Render.control = c;
+            if (forOpen) RaiseAfterOpen();
             return true;
         }
         static readonly string[] sRaster = { ".png", ".jpg", ".jpeg", ".bmp", ".tif", ".tiff", ".gif" };
@@ -474,9 +475,10 @@ namespace VectorDraw.Professional.vdObjects
                 if (valid && OnLoadUnknownFileName != null) OnLoadUnknownFileName(this, fileName, out ok);
                 else RaiseError("Open", "Opening " + ext + " files is not rebuilt in this program; .vdcl, .vdml and raster images open.");
             }
-            if (ok) FileName = fileName;
+            if (ok) { FileName = fileName; RaiseAfterOpen(); }
             return ok;
         }
+        void RaiseAfterOpen() { VectorDraw.Professional.Control.VDrawBaseControl c = mControl as VectorDraw.Professional.Control.VDrawBaseControl; if (c != null) c.RaiseAfterOpen(); }
         bool OpenImage(string fileName)
         {
             byte[] bytes = File.ReadAllBytes(fileName);
