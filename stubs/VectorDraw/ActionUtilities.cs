@@ -137,14 +137,12 @@ namespace VectorDraw.Professional.ActionUtilities
         internal vdCommandAction(vdDocument doc) { mDoc = doc; }
 
         /// <summary>Actions waiting for the user now.</summary>
-        public int OpenLoops { get { return mDoc.ActiveLayOut.mActions.Count; } }
+        public int OpenLoops { get { return mDoc.ActiveLayOut.mActions.Count - 1; } }
         /// <summary>Cancels the innermost waiting action.</summary>
         public void Cancel()
         {
-            BaseAction a = mDoc.ActiveLayOut.ActiveAction;
-            if (a == null) return;
-            a.OnEscape();
-            mDoc.ActiveLayOut.mActions.Remove(a);
+            BaseAction a = mDoc.ActiveLayOut.Waiting;
+            if (a != null) a.CancelAction(a);
         }
 
         gPoint GetPoint(gPoint reference, string prompt)

@@ -44,7 +44,12 @@ namespace VectorDraw.Actions
         public gPoint MouseLocation { get; internal set; }
         public virtual bool WaitingPoint { get { return !mDone; } }
 
-        public void CancelAction(BaseAction action) { action.Finish(StatusCode.Cancel, null); }
+        /// <summary>Ends the action as cancelled (it leaves the layout's actions at once).</summary>
+        public void CancelAction(BaseAction action)
+        {
+            action.Finish(StatusCode.Cancel, null);
+            if (action.mLayout != null && action != action.mLayout.mIdle) action.mLayout.mActions.Remove(action);
+        }
         public string[] GetAcceptedStringValues() { return mAccepted; }
         public void Hide() { mHidden = true; if (mDoc != null) mDoc.InvalidateControl(); }
         public void SetOsnapPoints(object points, object modes) { }

@@ -92,9 +92,10 @@ namespace VectorDraw.Professional.Control
         {
             vdRender r = ScreenRender();
             e.Graphics.DrawImageUnscaled(r.MemoryBitmap, 0, 0);
-            foreach (BaseAction a in new List<BaseAction>(mDoc.ActiveLayOut.mActions)) a.Paint(e.Graphics, r);
+            List<BaseAction> acts = mDoc.ActiveLayOut.mActions;
+            for (int i = acts.Count - 1; i >= 1; i--) acts[i].Paint(e.Graphics, r);
             string tip = mTip ?? mDoc.ToolTipText;
-            BaseAction act = mDoc.ActiveLayOut.ActiveAction;
+            BaseAction act = mDoc.ActiveLayOut.Waiting;
             if (act != null && !string.IsNullOrEmpty(tip) && act.MouseLocation != null)
             {
                 PointF p = r.ToPixel(act.MouseLocation);
@@ -116,7 +117,7 @@ namespace VectorDraw.Professional.Control
             bool cancel = false;
             if (vdMouseDown != null) vdMouseDown(e, ref cancel);
             if (cancel) return;
-            BaseAction a = mDoc.ActiveLayOut.ActiveAction;
+            BaseAction a = mDoc.ActiveLayOut.Waiting;
             if (e.Button == MouseButtons.Middle) mPan = e.Location;
             else if (a != null && e.Button == MouseButtons.Left) a.TakePoint(World(e.Location), true);
             else if (a != null && e.Button == MouseButtons.Right) a.OnEnter();
@@ -135,9 +136,8 @@ namespace VectorDraw.Professional.Control
                 mPan = e.Location;
                 mDoc.Redraw(false);
             }
-            l.mIdle.MouseLocation = w;
             foreach (BaseAction a in new List<BaseAction>(l.mActions)) a.OnMouseMove(w);
-            BaseAction act = l.ActiveAction;
+            BaseAction act = l.Waiting;
             mTip = act != null && act.mRef != null ? mDoc.RaisePolarTrackToolTip(act.mRef, w) : null;
             vdControls.vdFramedControl framed = Parent as vdControls.vdFramedControl;
             if (framed != null && framed.DisplayPolarCoord)
@@ -155,7 +155,7 @@ namespace VectorDraw.Professional.Control
                 }
                 else if (f != null) mDoc.RaiseFigureMouseOver(f, vdFigure.FigureMouseEventArgs.FigureMouseAction.MouseMove);
             }
-            if (l.mActions.Count > 0 || mPan != null) Invalidate();
+            if (l.mActions.Count > 1 || mPan != null) Invalidate();
             base.OnMouseMove(e);
         }
         protected override void OnMouseWheel(MouseEventArgs e)
@@ -181,7 +181,7 @@ namespace VectorDraw.Professional.Control
         {
             bool cancel = false;
             if (vdKeyDown != null) vdKeyDown(e, ref cancel);
-            BaseAction a = mDoc.ActiveLayOut.ActiveAction;
+            BaseAction a = mDoc.ActiveLayOut.Waiting;
             if (!cancel && a != null)
             {
                 if (e.KeyCode == Keys.Escape) { mTyped = ""; a.OnEscape(); }
@@ -193,7 +193,7 @@ namespace VectorDraw.Professional.Control
         }
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
-            if (!char.IsControl(e.KeyChar) && e.KeyChar != ' ' && mDoc.ActiveLayOut.ActiveAction != null)
+            if (!char.IsControl(e.KeyChar) && e.KeyChar != ' ' && mDoc.ActiveLayOut.Waiting != null)
             {
                 mTyped += e.KeyChar;
                 vdControls.vdFramedControl f = Parent as vdControls.vdFramedControl;

@@ -395,7 +395,7 @@ namespace VectorDraw.Professional.vdObjects
         /// <summary>Gives the text to the running action as if typed (a point "x,y[,z]", or a word).</summary>
         public void SendCommandActionString(string text)
         {
-            BaseAction a = mActiveLayout.ActiveAction;
+            BaseAction a = mActiveLayout.Waiting;
             if (a != null) a.TakeString(text);
         }
         public void ActionAdd(BaseAction action)

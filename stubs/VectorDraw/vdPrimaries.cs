@@ -368,19 +368,22 @@ namespace VectorDraw.Professional.vdPrimaries
     {
         readonly vdEntities mEntities = new vdEntities();
         internal readonly vdRender mRender = new vdRender();
+        // the idle action (always first) and the actions waiting for the user, innermost last
         internal readonly List<BaseAction> mActions = new List<BaseAction>();
         internal BaseAction mIdle;
         internal Stack<KeyValuePair<gPoint, double>> mPreviousViews = new Stack<KeyValuePair<gPoint, double>>();
 
-        public vdLayout() { mEntities.mOwner = this; mIdle = new BaseAction(null, this); }
+        public vdLayout() { mEntities.mOwner = this; mIdle = new BaseAction(null, this); mActions.Add(mIdle); }
 
         public string Name { get; set; }
         public vdEntities Entities { get { return mEntities; } }
         public vdRender Render { get { return mRender; } }
         public vdRender ActiveActionRender { get { return mRender; } }
         public vdActions Actions { get { return new vdActions(mActions); } }
-        public BaseAction ActiveAction { get { return mActions.Count > 0 ? mActions[mActions.Count - 1] : null; } }
-        public BaseAction OverAllActiveAction { get { return mActions.Count > 0 ? mActions[0] : mIdle; } }
+        public BaseAction ActiveAction { get { return mActions[mActions.Count - 1]; } }
+        public BaseAction OverAllActiveAction { get { return mActions[mActions.Count - 1]; } }
+        /// <summary>The innermost action waiting for the user, null when only the idle one runs.</summary>
+        internal BaseAction Waiting { get { return mActions.Count > 1 ? mActions[mActions.Count - 1] : null; } }
         public ActionUtility ActionUtility { get { return Document == null ? null : new ActionUtility(Document, this); } }
         public vdPrimary ActiveViewPort { get { return null; } }
         public int DisplayWidth { get { return mRender.Width; } }
@@ -403,6 +406,7 @@ namespace VectorDraw.Professional.vdPrimaries
         {
             base.SetUnRegisterDocument(document);
             mEntities.SetUnRegisterDocument(document);
+            mIdle.mDoc = document;
             if (document != null) mRender.GlobalProperties = document.GlobalRenderProperties;
         }
 
@@ -573,7 +577,8 @@ namespace VectorDraw.Professional.vdPrimaries
         readonly List<BaseAction> mList;
         internal vdActions(List<BaseAction> l) { mList = l; }
         public int Count { get { return mList.Count; } }
-        public BaseAction[] ToArray() { return mList.ToArray(); }
+        /// <summary>The actions, innermost first (the idle action last).</summary>
+        public BaseAction[] ToArray() { BaseAction[] a = mList.ToArray(); Array.Reverse(a); return a; }
     }
 
     public class vdBlock : vdPrimary
