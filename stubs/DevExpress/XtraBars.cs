@@ -176,10 +176,7 @@ namespace DevExpress.XtraBars
             view.DisplayStyle = !inMenu && view.Image != null && (PaintStyle == BarItemPaintStyle.Standard || PaintStyle == BarItemPaintStyle.CaptionInMenu)
                 ? ToolStripItemDisplayStyle.Image : ToolStripItemDisplayStyle.ImageAndText;
             if (view is ToolStripMenuItem mi && ItemShortcut.Key != Keys.None)
-            {
-                try { mi.ShortcutKeys = ItemShortcut.Key; }
-                catch (Exception) { }
-            }
+                mi.ShortcutKeyDisplayString = new KeysConverter().ConvertToString(ItemShortcut.Key);
         }
     }
 
@@ -674,6 +671,11 @@ namespace DevExpress.XtraBars
             if (m_Built)
                 return;
             m_Built = true;
+            if (Form is Form form)
+            {
+                form.KeyPreview = true;
+                form.KeyDown += Form_KeyDown;
+            }
             var bars = new List<Bar>();
             foreach (Bar b in Bars)
                 bars.Add(b);
@@ -696,6 +698,20 @@ namespace DevExpress.XtraBars
                     Form.Controls.Add(strip);
                 }
             }
+        }
+
+        // The shortcuts of the items, as the form receives the keys.
+        void Form_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Handled || e.KeyData == Keys.None)
+                return;
+            foreach (BarItem item in Items)
+                if (item.ItemShortcut.Key == e.KeyData && item.Enabled && item.Visibility != BarItemVisibility.Never)
+                {
+                    e.Handled = true;
+                    item.PerformClick();
+                    return;
+                }
         }
 
         BarDockControl DockControlFor(BarDockStyle style)

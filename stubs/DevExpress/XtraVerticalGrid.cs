@@ -216,7 +216,7 @@ namespace DevExpress.XtraVerticalGrid
                 Font font = category ? new Font(Font, FontStyle.Bold) : Font;
                 TextRenderer.DrawText(e.Graphics, row.Properties.Caption, font, new Rectangle(r.X + indent, r.Y, Math.Max(0, r.Width - indent), r.Height), appearance.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix);
             }
-            else if (!category)
+            else if (!category && m_SelectedObject != null)
             {
                 string text = ValueText(row);
                 if (CustomDrawRowValueCell != null)
