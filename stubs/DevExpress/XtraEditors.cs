@@ -657,7 +657,7 @@ namespace DevExpress.XtraEditors
             m_Box.AutoCheck = !Properties.ReadOnly;
             if (Properties.GlyphAlignment == HorzAlignment.Center)
                 m_Box.CheckAlign = ContentAlignment.MiddleCenter;
-            base.EditValue = Properties.ValueOf(Properties.IsChecked(EditValue));
+            LoadValue(Properties.ValueOf(Properties.IsChecked(EditValue)));
         }
 
         internal override void ShowValue()
