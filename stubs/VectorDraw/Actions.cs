@@ -128,6 +128,11 @@ namespace VectorDraw.Actions
         {
             if (mDoc.OrthoMode && mRef != null)
                 p = Math.Abs(p.x - mRef.x) >= Math.Abs(p.y - mRef.y) ? new gPoint(p.x, mRef.y, p.z) : new gPoint(mRef.x, p.y, p.z);
+            else if (mDoc.PolarTrack && mDoc.PolarTrackLock && mDoc.PolarTrackAngle > 0 && mRef != null)
+            {
+                double a = Math.Round(Globals.GetAngle(mRef, p) / mDoc.PolarTrackAngle) * mDoc.PolarTrackAngle;
+                p = gPoint.Polar(mRef, a, mRef.Distance2D(p));
+            }
             gPoint s = OsnapPoint(p);
             return s ?? p;
         }

@@ -116,7 +116,7 @@ namespace VectorDraw.Professional.Control
             Focus();
             bool cancel = false;
             if (vdMouseDown != null) vdMouseDown(e, ref cancel);
-            if (cancel) return;
+            if (cancel || mDoc.FreezeActions) return;
             BaseAction a = mDoc.ActiveLayOut.Waiting;
             if (e.Button == MouseButtons.Middle) mPan = e.Location;
             else if (a != null && e.Button == MouseButtons.Left) a.TakePoint(World(e.Location), true);
@@ -182,7 +182,7 @@ namespace VectorDraw.Professional.Control
             bool cancel = false;
             if (vdKeyDown != null) vdKeyDown(e, ref cancel);
             BaseAction a = mDoc.ActiveLayOut.Waiting;
-            if (!cancel && a != null)
+            if (!cancel && a != null && !mDoc.FreezeActions)
             {
                 if (e.KeyCode == Keys.Escape) { mTyped = ""; a.OnEscape(); }
                 else if (e.KeyCode == Keys.Enter || e.KeyCode == Keys.Space) { string t = mTyped; mTyped = ""; a.TakeString(t); }

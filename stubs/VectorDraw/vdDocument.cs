@@ -194,10 +194,12 @@ namespace VectorDraw.Professional.vdObjects
         public Keys OsnapDialogKey { get; set; }
         public bool PenCapsSquare { get; set; }
         public bool PolarTrack { get; set; }
+        /// <summary>With PolarTrack and PolarTrackLock, picked directions snap to multiples of this angle (radians).</summary>
         public double PolarTrackAngle { get; set; }
         public bool PolarTrackLock { get; set; }
         public bool ShowUCSAxis { get; set; }
         public string ToolTipText { get; set; }
+        /// <summary>While set, the control gives the user's clicks and keys to no action.</summary>
         public bool FreezeActions { get { return mFreezeActions; } set { mFreezeActions = value; } }
         public vdStack<bool> FreezeActionsStack { get; private set; }
         public vdStack<bool> FreezeEntityDrawEvents { get; private set; }
