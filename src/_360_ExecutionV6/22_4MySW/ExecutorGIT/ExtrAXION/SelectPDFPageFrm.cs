@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using ILVSLib;
 using DevExpress.XtraEditors;
 
-using vdDocument = VectorDraw.Render.vdDocument;
+using vdDocument = VectorDraw.Professional.vdObjects.vdDocument;
 using VectorDraw.Render;
 using VectorDraw.Generics;
 using exnGenerateXLS;
