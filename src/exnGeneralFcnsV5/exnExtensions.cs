@@ -304,7 +304,7 @@ namespace ObroRel
                         pOut.VertexList.Add(v.x, v.y, xyLevelHeight + (dPT * Math.Tan(angleRad)), v.Bulge);
                     else
                     {
-                        Vertex p0 = new gPoint(v.x, v.y, dPT * Math.Tan(angleRad));
+                        Vertex p0 = new Vertex(v.x, v.y, dPT * Math.Tan(angleRad));
                         Vertex pm1 = pl.VertexList[tt + 1];
                         var distM1 = ((gPoint)pm1).DistanceFromLine(startingPt, EndPT);
                         Vertex p1 = new Vertex(((gPoint)pm1).x, ((gPoint)pm1).y, distM1 * Math.Tan(angleRad));

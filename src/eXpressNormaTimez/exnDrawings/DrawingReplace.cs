@@ -101,7 +101,7 @@ namespace ObroRel.Drawing
                     DataTable _dt = proj.ProjectDrawingsManagement.LoadDoc(oDrawingSheetGId, true);
                     vdDocument _oDoc = proj.ProjectDrawingsManagement.m_Drawings.DocFromDataRow(_dt.Rows[0], "");
 
-                    foreach (vdLayer l in _oDoc.Layers)
+                    foreach (VectorDraw.Professional.vdPrimaries.vdLayer l in _oDoc.Layers)
                     {
                         if (!l.Deleted && l.IsMeasurementLayer())
                             proj.ProjectDrawingsManagement.m_Drawings.MoveFigures(l, dif);

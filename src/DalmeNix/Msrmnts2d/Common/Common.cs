@@ -3,7 +3,7 @@ using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdCollections;
 using ObroRel.Measurements.Common;
 using VectorDraw.Libraries;
-using vdFigures;
+using VectorDraw.Professional.vdFigures;
 
 namespace ObroRel.MeasurementsSheetsView
 {

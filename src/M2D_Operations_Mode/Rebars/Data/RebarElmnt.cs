@@ -364,7 +364,7 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Data
         public void SetRotation(vdFigure fig)
         {
             if (fig == null) { MRERotation = 0; return; }
-            Box bb = fig.BoundingBox;
+            VectorDraw.Geometry.Box bb = fig.BoundingBox;
             if (bb.Height >= 3 * bb.Width) MRERotation = 90; else MRERotation = 0;
         }
 

@@ -129,7 +129,7 @@ namespace ObroRel.Msrmnts2d
                         doc.FileProperties.FilePermissions = vdFileProperties.FilePermissionsEnum.NoPermission;
                         doc.Layer0().SetFrozen(false, false, false);
                         doc.ActiveLayer = doc.Layer0();
-                        foreach (vdPrimaries.vdLayer l in doc.Layers)
+                        foreach (VectorDraw.Professional.vdPrimaries.vdLayer l in doc.Layers)
                         {
                             if (l.IsMeasurementLayer())
                             {
