@@ -926,9 +926,21 @@ namespace VectorDraw.Professional.vdFigures
             else { m.ScaleMatrix(s, -s, 1); m.TranslateMatrix(0, Height, 0); }
             return m;
         }
+        // the clip boundary (picture pixels) in the image's coordinates, or null
+        gPoints Clip()
+        {
+            if (mClip == null || mClip.Count < 3) return null;
+            gPoints c = new gPoints();
+            foreach (gPoint p in mClip) c.Add(new gPoint(p));
+            PixelToECSMatrix().Transform(c);
+            c.makeClosed();
+            return c;
+        }
         internal override gPoints OutlinePoints()
         {
-            gPoints r = new gPoints();
+            gPoints r = Clip();
+            if (r != null) return r;
+            r = new gPoints();
             r.Add(new gPoint()); r.Add(new gPoint(mWidth, 0, 0)); r.Add(new gPoint(mWidth, Height, 0)); r.Add(new gPoint(0, Height, 0)); r.Add(new gPoint());
             return r;
         }
@@ -937,6 +949,23 @@ namespace VectorDraw.Professional.vdFigures
         {
             Image img = mDef == null ? null : mDef.Image;
             if (img == null) { render.DrawPLine(this, OutlinePoints()); return; }
+            gPoints clip = Clip();
+            if (clip != null && render is RenderSelect) { render.DrawSolidPolygon(this, clip, vdRender.PolygonType.Normal); return; }
+            System.Drawing.Drawing2D.GraphicsState st = null;
+            if (clip != null && render.graphics != null)
+            {
+                st = render.graphics.Save();
+                using (System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath())
+                {
+                    path.AddPolygon(render.ToPixels(clip));
+                    render.graphics.SetClip(path, System.Drawing.Drawing2D.CombineMode.Intersect);
+                }
+            }
+            DrawPicture(render, img);
+            if (st != null) render.graphics.Restore(st);
+        }
+        void DrawPicture(vdRender render, Image img)
+        {
             if ((mDisplay & VdConstImg.ImgDisplayMirrorY) != 0)
             {
                 Matrix m = new Matrix(); m.ScaleMatrix(1, -1, 1); m.TranslateMatrix(0, Height, 0);
@@ -962,6 +991,7 @@ namespace VectorDraw.Professional.vdFigures
             serializer.Serialize(mWidth, "Width");
             serializer.Serialize(mRotation, "Rotation");
             serializer.Serialize(mDisplay, "Display");
+            if (mClip != null) serializer.Serialize(mClip, "ClipBoundary");
         }
         public override bool DeSerialize(DeSerializer deserializer, string fieldname, object value)
         {
@@ -973,6 +1003,7 @@ namespace VectorDraw.Professional.vdFigures
                 case "Width": mWidth = (double)value; break;
                 case "Rotation": mRotation = (double)value; break;
                 case "Display": mDisplay = (VdConstImg)value; break;
+                case "ClipBoundary": mClip = (gPoints)value; break;
                 default: return false;
             }
             return true;
