@@ -8,6 +8,8 @@ using EvaluateOnXls;
 using ILStandardLIB;
 using Microsoft.Win32;
 using RsrcMngr;
+using VectorDraw.Professional.vdObjects;
+using VectorDraw.Professional.vdPrimaries;
 
 namespace ILVSLib
 {
@@ -194,12 +196,23 @@ namespace ILVSLib.TextStyles
         }
     }
 
-    public partial class TextStyle
+    public class TextStyle
     {
         public string FontName { get; set; }
         public bool IsBold { get; set; }
         public bool IsUnderline { get; set; }
         public bool IsItalic { get; set; }
         public bool IsStrikeOut { get; set; }
+
+        // The document's text style of that name, made or set to this font; its name is returned
+        // (the drawing's text styles have no underline or strike-out)
+        public string GetVdTextStyle(vdDocument doc, string name)
+        {
+            vdTextstyle style = doc.TextStyles.Add(name);
+            style.FontFile = string.IsNullOrEmpty(FontName) ? "Arial" : FontName;
+            style.IsItalic = IsItalic;
+            style.Extra.Bold = IsBold;
+            return name;
+        }
     }
 }

@@ -244,6 +244,12 @@ namespace ILVSLib
             xls.Save(xlsFile);
         }
 
+        // Pixels in the height of a row of a new sheet: 15 points (Excel's default) at the 96 pixels an inch images are placed at
+        public static double XlsInternalUnitsToPoints(ExcelFile xls)
+        {
+            return 15.0 * 96 / 72;
+        }
+
         static void WriteRow(ExcelFile xls, int row, params string[] values)
         {
             for (int i = 0; i < values.Length; i++) xls.SetCellValue(row, i + 1, values[i]);
