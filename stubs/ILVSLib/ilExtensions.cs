@@ -20,7 +20,7 @@ namespace ILVSLib
         public static bool IsEqual(this string a, string b) { return ilLIB.IsEqual(a, b); }
         public static double s2d(this string s) { return ilLIB.s2d(s); }
         public static int s2i(this string s, int def) { return ilLIB.s2i(s, def); }
-        public static int ToInt(this object o, int def) { return ilLIB.ToInt(o, def); }
+        public static int ToInt(this object o, int def = 0) { return ilLIB.ToInt(o, def); }
         public static ulong ToULong(this string s, ulong def = 0) { return ilLIB.ToULong(s, def); }
         public static bool ToDoubleEx(this string s, out double d) { return ilLIB.ToDoubleEx(s, out d); }
         public static bool IsNumeric(this string s) { return ilLIB.IsNumeric(s); }
