@@ -155,13 +155,12 @@ namespace ILVSLib
             ok.Visible = showOk;
             cancel.Visible = showCancel;
             int x = ok.Parent.ClientSize.Width - 10;
-            foreach (SimpleButton b in new[] { cancel, ok })
-                if (b.Visible)
-                {
-                    x -= b.Width;
-                    b.Location = new Point(x, (height - b.Height) / 2);
-                    x -= 6;
-                }
+            if (showCancel)
+            {
+                cancel.Location = new Point(x - cancel.Width, (height - cancel.Height) / 2);
+                x -= cancel.Width + 6;
+            }
+            if (showOk) ok.Location = new Point(x - ok.Width, (height - ok.Height) / 2);
         }
     }
 

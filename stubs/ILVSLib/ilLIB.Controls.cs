@@ -84,11 +84,8 @@ namespace ILVSLib
         {
             string key = LayoutKey(root, app);
             ilForm f = root as ilForm;
-            if (f != null)
-            {
-                ilStandardLIB.SaveSetting(key, "$Version", f.FrmLayoutVersion ?? "", RegistryValueKind.String);
-                f.StoreLocation();
-            }
+            ilStandardLIB.SaveSetting(key, "$Version", f?.FrmLayoutVersion ?? "", RegistryValueKind.String);
+            f?.StoreLocation();
             foreach (Control c in WithChildren(root))
             {
                 string layout = LayoutOf(c);
@@ -96,28 +93,25 @@ namespace ILVSLib
             }
         }
 
-        // False when nothing was kept (or the form's layout version changed since)
+        // False when no layout was kept, or the form's layout version changed since
         public static bool RestoreControlLayout(Control root, string app)
         {
             string key = LayoutKey(root, app);
             ilForm f = root as ilForm;
-            if (f != null && (string)ilStandardLIB.ReadSetting(key, "$Version", "", RegistryValueKind.String) != (f.FrmLayoutVersion ?? ""))
-                return false;
-            bool restored = false;
+            string version = (string)ilStandardLIB.ReadSetting(key, "$Version", "\u0001", RegistryValueKind.String);
+            if (version != (f?.FrmLayoutVersion ?? "")) return false;
             foreach (Control c in WithChildren(root))
             {
                 if (c.Name == "" || LayoutOf(c) == null) continue;
                 string layout = (string)ilStandardLIB.ReadSetting(key, c.Name, "", RegistryValueKind.String);
-                if (layout == "") continue;
-                ApplyLayout(c, layout);
-                restored = true;
+                if (layout != "") ApplyLayout(c, layout);
             }
             if (f != null)
             {
                 f.SetLocation();
-                f.LayoutRestoredFromRegistry = restored;
+                f.LayoutRestoredFromRegistry = true;
             }
-            return restored;
+            return true;
         }
 
         // The control whose "reset layout" menu item was clicked
