@@ -44,6 +44,9 @@ namespace Licensing
 
         public static bool IsLicenseMode(LicenseMode mode) { return false; }
 
+        // No licence names an application mode.
+        public static ILVSLib.Datastores.ApplicationMode GetAppModeOnLicense() { return ILVSLib.Datastores.ApplicationMode.NotRecognized; }
+
         public static string ProductTitle { get { return "ExtrAXION"; } }
         public static string SerialNo { get { return string.Empty; } }
         public static string StatusReason { get { return "No licence"; } }
