@@ -2,5 +2,7 @@ namespace ObroRel
 {
     public interface IProjectDomain
     {
+        HostServices.Services Services { get; }
+        System.Guid ProjGID { get; }
     }
 }
