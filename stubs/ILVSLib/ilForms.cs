@@ -156,7 +156,7 @@ namespace ILVSLib
             cancel.Visible = showCancel;
             int x = ok.Parent.ClientSize.Width - 10;
             foreach (SimpleButton b in new[] { cancel, ok })
-                if (b.Visible)
+                if (b == ok ? showOk : showCancel)
                 {
                     x -= b.Width;
                     b.Location = new Point(x, (height - b.Height) / 2);
