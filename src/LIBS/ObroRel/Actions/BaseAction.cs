@@ -2,6 +2,8 @@ using System;
 using System.Data;
 
 using HostServices;
+using ILVSLib;
+using RsrcMngr;
 
 namespace ObroRel.Actions
 {
@@ -11,6 +13,7 @@ namespace ObroRel.Actions
     {
         protected DataSet m_Dataset = null;
         protected bool m_DataLocked = false;
+        protected string m_UserEditingData = "";
 
         protected BaseAction(Guid operationId)
         {
@@ -32,16 +35,19 @@ namespace ObroRel.Actions
 
         public virtual void LoadData()
         {
-            string user = "";
             m_DataLocked = true;
-            for (int i = 0; i < ActionItems.Length; i++)
-                m_DataLocked &= Services.CanLockData(ActionItems[i], ItemsCode == null ? null : ItemsCode[i], ref user);
+            for (int i = 0; i < ActionItems.Length && m_DataLocked; i++)
+                m_DataLocked = Services.CanLockData(ActionItems[i], ItemsCode == null ? null : ItemsCode[i], ref m_UserEditingData);
             m_Dataset = Services.LoadData(OperationId, null, ActionItems, ItemsCode, MethodsParams, m_DataLocked ? ObjectUseMode.Update : ObjectUseMode.ReadOnly, null);
         }
 
         public virtual void SaveChanges()
         {
-            WarnIfDataNotEditable();
+            if (!m_DataLocked)
+            {
+                WarnIfDataNotEditable();
+                return;
+            }
             Services.SaveData(OperationId, m_Dataset);
         }
 
@@ -53,7 +59,7 @@ namespace ObroRel.Actions
         public void WarnIfDataNotEditable()
         {
             if (!m_DataLocked)
-                throw new InvalidOperationException("The data is being edited by another user and cannot be saved");
+                ilLIB.MsgBox(string.Format(ResourceMngr.GetStrRsrc("DataAreLocked"), m_UserEditingData));
         }
     }
 }

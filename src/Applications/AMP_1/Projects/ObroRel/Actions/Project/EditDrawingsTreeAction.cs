@@ -33,6 +33,7 @@ namespace ObroRel.Actions.Project
 		// the drawings tree locks the drawing folders itself and tells who edits them
 		public void PassLockingInfo(string userEditingData)
 		{
+			m_UserEditingData = userEditingData;
 			m_DataLocked = string.IsNullOrEmpty(userEditingData);
 		}
 	}

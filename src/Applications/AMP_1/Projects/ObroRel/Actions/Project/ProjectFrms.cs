@@ -37,6 +37,7 @@ namespace ObroRel
 			teProjTitle.Text = m_ProjectRow["ProjTitle"].ToString();
 			FrmIsReadOnly = !action.DataLocked;
 			teProjCode.ReadOnly = teProjTitle.ReadOnly = FrmIsReadOnly;
+			AdjustStandardButtonsPositions(!FrmIsReadOnly, true);
 		}
 
 		private void InitializeComponent()
