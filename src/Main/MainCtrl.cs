@@ -5,6 +5,7 @@ using DevExpress.XtraTreeList;
 using HostServices;
 using HostServices.Notifications;
 using ILVSLib;
+using ObroRel.OperationsMode;
 using ObroRel.Utilities;
 
 namespace ObroRel.Main
@@ -34,6 +35,12 @@ namespace ObroRel.Main
         public override Guid OperationId
         {
             get { return ProjUIController == null ? Guid.Empty : ProjUIController.OperationId; }
+        }
+
+        // the operations of the sheet in the current tab
+        protected OperationModeBase CurOperationModeBase
+        {
+            get { return ProjUIController == null || ProjUIController.CurDocCtrl == null ? null : ProjUIController.CurDocCtrl.DrngOperations; }
         }
 
         // the panel's buttons are in its bar manager once AddButtons has run

@@ -29,6 +29,9 @@ namespace ExnIPC
     {
         [OperationContract]
         void Connect();
+
+        [OperationContract(IsOneWay = true)]
+        void SendMessage(int msgId, string message);
     }
 }
 

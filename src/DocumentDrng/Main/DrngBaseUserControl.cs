@@ -1,3 +1,5 @@
+using System.Windows.Forms;
+
 using ILVSLib;
 
 namespace ObroRel
@@ -7,5 +9,24 @@ namespace ObroRel
     /// </summary>
     public class DrngBaseUserControl : ilUserControl
     {
+        // The Delete key deletes what the control has selected, when the control handles it
+        protected virtual bool HandleDelete()
+        {
+            return false;
+        }
+
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            if (keyData == Keys.Delete && HandleDelete())
+                return true;
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
+
+        // The drawing control of a (re)loaded drawing: its command line shows the prompts, the drawing is drawn anew
+        protected void InitVDControl(vdControls.vdFramedControl vdfc)
+        {
+            vdfc.SetLayoutStyle(vdControls.vdFramedControl.LayoutStyle.Commands, true);
+            vdfc.BaseControl.ActiveDocument.Redraw(true);
+        }
     }
 }
