@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using DevExpress.XtraBars;
 
 namespace ObroRel.Main
@@ -59,7 +60,7 @@ namespace ObroRel.Main
 
                 item.Id = button.Id;
                 item.Name = button.Name;
-                item.Caption = button.Caption ?? button.Name;
+                item.Caption = button.Caption ?? NameToCaption(button.Name);
                 item.PaintStyle = (BarItemPaintStyle)button.PaintStyle;
                 item.Tag = button.Tag;
 
@@ -76,6 +77,14 @@ namespace ObroRel.Main
 
                 bm.Items.Add(item);
             }
+        }
+
+        // a caption made of the item's name until the strings give one: "bbiDeleteX__Measurement" -> "Delete measurement"
+        private static string NameToCaption(string name)
+        {
+            string s = Regex.Replace(name.StartsWith("bbi") ? name.Substring(3) : name, "[0-9X]*__", " ");
+            s = Regex.Replace(s, "(?<=[a-z])(?=[A-Z])", " ");
+            return s.Length < 2 ? s : s.Substring(0, 1) + s.Substring(1).ToLower();
         }
 
         internal static BarManager ManagerOf(Bar bar)
