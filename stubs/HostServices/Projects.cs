@@ -92,6 +92,8 @@ namespace HostServices
       if (tp != null) w.Append(" AND t.ObjParentGID = " + arg(tp.ParentId));
       var sp = prm as ShapesInStrctrlElmntsLoadParams;
       if (sp != null) w.Append(" AND t.SEId = " + arg(sp.SEId));
+      var dsp = prm as DocSpecsParams;
+      if (dsp != null) w.Append(dsp.LoadEmpty ? " AND 1 = 0" : " AND t.DSId = " + arg(dsp.Id));
       var cp = prm as CustomMsrmntsParams;
       if (cp != null && cp.VisibleOnly) w.Append(" AND COALESCE(t.MSRMNTVisible, 1) = 1");
       var fp = prm as MsrmntParamsFormulaeLoadParams;
