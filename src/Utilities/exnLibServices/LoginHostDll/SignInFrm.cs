@@ -16,7 +16,7 @@ namespace ObroRel
         private TextBox teUserId;
         private TextBox tePassword;
 
-        public string UserGID { get; private set; }
+        private string m_UserGID = "";
 
         public SignInFrm()
         {
@@ -36,8 +36,8 @@ namespace ObroRel
 
         private void btnOk_Click(object sender, EventArgs e)
         {
-            UserGID = Login.DoLogin(teUserId.Text.Trim(), tePassword.Text);
-            if (UserGID != "")
+            m_UserGID = Login.DoLogin(teUserId.Text.Trim(), tePassword.Text);
+            if (m_UserGID != "")
                 DialogResult = DialogResult.OK;
         }
 
@@ -48,7 +48,7 @@ namespace ObroRel
             {
                 if (f.ShowDialog(mainFrm as IWin32Window) != DialogResult.OK)
                     return false;
-                ilLIB.AppFlags.UserGID = f.UserGID;
+                ilLIB.AppFlags.UserGID = f.m_UserGID;
                 return true;
             }
         }
