@@ -15,7 +15,7 @@ namespace ObroRel
     // The user's drawing and measurement settings (cursor, polar tracking, units, line weight of new measurements,
     // rebar code format), kept as an application setting and edited in MeasurementDrngParamsFrm
     [Serializable]
-    public class MeasurementSettings
+    public partial class MeasurementSettings
     {
         // line weight of a measurement whose lines are not shown
         public const int NonVisibleLineTypeId = 1000;

@@ -6,7 +6,7 @@ namespace ObroRel
 {
     // Evaluates the expression of a measurement (calc form: '.' decimals, ',' between arguments),
     // e.g. "2*(3.5+4)", "SQRT(9)", "ROUND(1/COS(RADIANS(30)),2)". The result is the rounded value as text, or "NAN".
-    public class EvaluateMeasurementExpr
+    public partial class EvaluateMeasurementExpr
     {
         private string m_Expr;
         private int m_Pos;
