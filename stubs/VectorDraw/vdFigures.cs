@@ -966,6 +966,9 @@ namespace VectorDraw.Professional.vdFigures
         }
         void DrawPicture(vdRender render, Image img)
         {
+            if (render.graphics != null)
+                render.graphics.InterpolationMode = mDef.InterpolationMode == ImageBind.ImageInterpolationMode.HighQualityBicubic
+                    ? System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic : System.Drawing.Drawing2D.InterpolationMode.HighQualityBilinear;
             if ((mDisplay & VdConstImg.ImgDisplayMirrorY) != 0)
             {
                 Matrix m = new Matrix(); m.ScaleMatrix(1, -1, 1); m.TranslateMatrix(0, Height, 0);

@@ -667,6 +667,8 @@ namespace VectorDraw.Professional.vdPrimaries
 
         public string Name { get; set; }
         public string FileName { get; set; }
+        /// <summary>How the picture is resampled when drawn.</summary>
+        public ImageBind.ImageInterpolationMode InterpolationMode { get; set; }
         public bool IsEmbeded { get { return mBytes != null; } }
         public Image Image
         {
@@ -714,6 +716,7 @@ namespace VectorDraw.Professional.vdPrimaries
             base.Serialize(serializer);
             serializer.Serialize(Name, "Name");
             serializer.Serialize(FileName, "FileName");
+            serializer.Serialize(InterpolationMode, "InterpolationMode");
             if (mBytes != null) serializer.Serialize(mBytes, "Bytes");
         }
         public override bool DeSerialize(DeSerializer deserializer, string fieldname, object value)
@@ -723,6 +726,7 @@ namespace VectorDraw.Professional.vdPrimaries
             {
                 case "Name": Name = (string)value; break;
                 case "FileName": FileName = (string)value; break;
+                case "InterpolationMode": InterpolationMode = (ImageBind.ImageInterpolationMode)value; break;
                 case "Bytes": mBytes = (byte[])value; break;
                 default: return false;
             }
