@@ -94,6 +94,14 @@ namespace VectorDraw.Professional.Control
             e.Graphics.DrawImageUnscaled(r.MemoryBitmap, 0, 0);
             List<BaseAction> acts = mDoc.ActiveLayOut.mActions;
             for (int i = acts.Count - 1; i >= 1; i--) acts[i].Paint(e.Graphics, r);
+            gPoint mouse = mDoc.ActiveLayOut.mIdle.MouseLocation;
+            if (mouse != null && ClientRectangle.Contains(PointToClient(Cursor.Position)))
+            {
+                vdRenderGlobalProperties gp = mDoc.GlobalRenderProperties;
+                PointF m = r.ToPixel(mouse);
+                using (Pen ax = new Pen(gp.CursorAxisColor)) { e.Graphics.DrawLine(ax, m.X - gp.AxisSize, m.Y, m.X + gp.AxisSize, m.Y); e.Graphics.DrawLine(ax, m.X, m.Y - gp.AxisSize, m.X, m.Y + gp.AxisSize); }
+                using (Pen pk = new Pen(gp.CursorPickColor)) e.Graphics.DrawRectangle(pk, m.X - gp.PickSize / 2f, m.Y - gp.PickSize / 2f, gp.PickSize, gp.PickSize);
+            }
             string tip = mTip ?? mDoc.ToolTipText;
             BaseAction act = mDoc.ActiveLayOut.Waiting;
             if (act != null && !string.IsNullOrEmpty(tip) && act.MouseLocation != null)
@@ -155,7 +163,7 @@ namespace VectorDraw.Professional.Control
                 }
                 else if (f != null) mDoc.RaiseFigureMouseOver(f, vdFigure.FigureMouseEventArgs.FigureMouseAction.MouseMove);
             }
-            if (l.mActions.Count > 1 || mPan != null) Invalidate();
+            Invalidate();
             base.OnMouseMove(e);
         }
         protected override void OnMouseWheel(MouseEventArgs e)

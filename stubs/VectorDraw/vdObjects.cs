@@ -211,14 +211,19 @@ namespace VectorDraw.Professional.vdObjects
     {
         public enum SelectionPreviewFlags { On = 1, SelectionOnly = 2, ObjectsUnderCursor = 4, Style3DVisibility = 8 }
 
-        public vdRenderGlobalProperties() { CurveResolution = 360; GripColor = Color.Blue; GripSize = 9; PickSize = 5; PickAdd = true; SelectionPreviewColor = Color.Orange; }
+        public vdRenderGlobalProperties() { CurveResolution = 360; GripColor = Color.Blue; GripSize = 9; PickSize = 5; AxisSize = 20; CursorPickColor = Color.White; CursorAxisColor = Color.White; PickAdd = true; SelectionPreviewColor = Color.Orange; }
 
         public int CurveResolution { get; set; }
         public string CustomRenderTypeName { get; set; }
         public Color GripColor { get; internal set; }
         public int GripSize { get; internal set; }
         public bool PickAdd { get; internal set; }
-        public int PickSize { get; internal set; }
+        /// <summary>Size in pixels of the pick box drawn at the cursor and used for picking.</summary>
+        public int PickSize { get; set; }
+        /// <summary>Length in pixels of the cursor's cross hairs.</summary>
+        public int AxisSize { get; set; }
+        public Color CursorPickColor { get; set; }
+        public Color CursorAxisColor { get; set; }
         public SelectionPreviewFlags SelectionPreview { get; set; }
         public Color SelectionPreviewColor { get; set; }
 
