@@ -98,6 +98,9 @@ namespace FlexCel.Core
 
         public int ActiveSheet { get; set; }
 
+        // Pixels in the height of a default row (images are placed at 96 pixels an inch).
+        public double XlsInternalUnitsToPoints() { return Sheet.DefaultRowHeightInPoints * 96 / 72; }
+
         public int RowCount { get { return Sheet.PhysicalNumberOfRows == 0 ? 0 : Sheet.LastRowNum + 1; } }
 
         private ICell Cell(int row, int col)
