@@ -38,7 +38,7 @@ namespace ObroRel.Main
         }
 
         // the operations of the sheet in the current tab
-        protected OperationModeBase CurOperationModeBase
+        public OperationModeBase CurOperationModeBase
         {
             get { return ProjUIController == null || ProjUIController.CurDocCtrl == null ? null : ProjUIController.CurDocCtrl.DrngOperations; }
         }
