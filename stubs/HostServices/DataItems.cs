@@ -237,7 +237,7 @@ namespace HostServices
       new ItemSpec { Names = "LibRebarTypesData", Table = "alcLIBRebarTypes", Keys = "RTId" },
       new ItemSpec { Names = "LibParameters", Table = "alcLIBMeasurementParams", Keys = "MPNo" },
       new ItemSpec { Names = "LibMeasurements", Table = "alcLIBMeasurements", Keys = "MSRMNTGID", ParamCol = "MSRMNTGID" },
-      new ItemSpec { Names = "LibUnitAliases", Table = "alcLIBUnitAliases", Keys = "UAUnit" },
+      new ItemSpec { Names = "LibUnitAliases", Table = "alcLIBUnitAliases", Keys = "Unit" },
       new ItemSpec { Names = "alcLIBShapeParams", Table = "alcLIBShapeParams", Keys = "SPId", ParamCol = "SPShpId" },
       new ItemSpec { Names = "alcLIBShapeFormulae", Table = "alcLIBShapeFormulae", Keys = "SFId", ParamCol = "SFShpId" },
       new ItemSpec { Names = "alcLIBShapesInStrctrlElmnts", Table = "alcLIBShapesInStrctrlElmnts", Keys = "SEId,ShpId", ParamCol = "ShpId" },
