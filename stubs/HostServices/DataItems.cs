@@ -198,8 +198,8 @@ namespace HostServices
 
     public static readonly ItemSpec[] All =
     {
-      new ItemSpec { Names = "ProjectData,Project,Prj,PROJECT", Table = "alcPMProjects", Keys = "ProjGID", ProjCol = "ProjGID" },
-      new ItemSpec { Names = "Categories", Table = "alcPMCategories", Keys = "MCGID", ProjCol = "MCProjGID" },
+      new ItemSpec { Names = "ProjectData,Prj,PROJECT", Table = "alcPMProjects", Keys = "ProjGID", ProjCol = "ProjGID" },
+      new ItemSpec { Names = "Categories,Project", Table = "alcPMCategories", Keys = "MCGID", ProjCol = "MCProjGID" },
       new ItemSpec { Names = "Wbs,WBS,tblWBS,WbsSubset", Table = "alcPMWBS", Keys = "WPGID", ProjCol = "WPProjGID", ParamCol = "WPGID", Tree = true },
       new ItemSpec { Names = "Drawings,Drawing,DRAWINGS,U_Drawings", Table = "alcPMDrawings", Keys = "DRNGGID", ProjCol = "DRNGProjGID", ParamCol = "DRNGGID", Tree = true },
       new ItemSpec { Names = "DrawingsFolders,DRAWING_FOLDERS", Table = "alcPMDrawingFolders", Keys = "FldrId", ProjCol = "FldrProjId", Tree = true },
