@@ -1,7 +1,6 @@
 using HostServices;
 using System.Security.Cryptography;
 using ObroRel.Project;
-using ObroRel.Datastore;
 using ILVSLib;
 using ILVSLib.Datastores;
 using Licensing;

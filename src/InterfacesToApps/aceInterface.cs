@@ -1,7 +1,6 @@
 using System;
 using ILStandardLIB;
 using ILVSLib;
-using ObroRel.Datastore;
 using ObroRel.Project;
 using HostServices;
 using System.Windows.Forms;

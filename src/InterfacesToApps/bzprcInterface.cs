@@ -1,5 +1,4 @@
 using ILVSLib;
-using ObroRel.Datastore;
 using HostServices;
 using ILStandardLIB;
 using ILVSLib.Datastores;

@@ -24,7 +24,6 @@ using ObroRel.Utilities;
 
 using VectorDraw.Professional;
 using Extensions;
-using ObroRel.Utilities.exnCommServices;
 using System.ServiceModel;
 using Newtonsoft.Json;
 using VectorDraw.Actions.ActionJob;

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Drawing.Design;
 using DevExpress.XtraEditors;
 using ObroRel.Drawing;
-using ObroRel.Extensions;
 using ObroRel.Measurements.Common;
 using ObroRel.MeasurementsLabelling;
 using VectorDraw.Professional.vdCollections;
@@ -22,7 +21,6 @@ using VectorDraw.Professional.Constants;
 using ILStandardLIB;
 using ObroRel.Msrmnts2d;
 using ObroRel.Msrmnts2d.Common;
-using ObroRel.MeasurementsSheetsView.SymbolFigures;
 using Licensing;
 
 namespace ObroRel.MeasurementsSheetsView

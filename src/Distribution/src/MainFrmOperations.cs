@@ -22,25 +22,19 @@ using ILVSLib;
 using ILVSLib.Datastores;
 using ObroRel.InterfacesToApps;
 using ObroRel.Utilities;
-using ObroRel.Controls;
 using ObroRel.Drawing;
 using Licensing;
 using RsrcMngr;
 
 using HostServices.AddIns;
 
-using ObroRel.Project._3D;
-using ObroRel.Project._2D;
-using ObroRel.Project.Generic;
 
 using HostServices.UndoServices;
 using ObroRel.Actions.Project;
 
-using ObroRel.Units;
 using ampIntfc;
 using ampSSHost;
 using mum;
-using ObroRel.Actions.RatesAnalysis;
 using ObroRel.Main.Ribbon;
 using ObroRel.Main.Classic;
 using DevExpress.XtraEditors.Controls;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using ObroRel.Extensions;
 using ObroRel.Msrmnts2d;
 using HostServices;
 using ILVSLib;

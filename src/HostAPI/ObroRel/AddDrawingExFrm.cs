@@ -23,7 +23,6 @@ using ILVSLib;
 using HostServices;
 using ObroRel;
 using ObroRel.InterfacesToApps;
-using ObroRel.Utilities.MiscUtilities;
 using static ObroRel.Utilities.exnServices;
 using RsrcMngr;
 using HostServices.Notifications;

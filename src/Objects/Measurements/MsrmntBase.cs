@@ -9,7 +9,6 @@ using static ObroRel.Utilities.exnServices;
 using HostServices.Notifications;
 using ObroRel.Actions.Actions;
 using ObroRel.Actions.Actions.MsrmntActions;
-using ObroRel.Spatial.WBS;
 using ObroRel.Msrmnts2d.Common;
 using VectorDraw.Professional.ComponentOthers;
 using VectorDraw.Professional.Actions;

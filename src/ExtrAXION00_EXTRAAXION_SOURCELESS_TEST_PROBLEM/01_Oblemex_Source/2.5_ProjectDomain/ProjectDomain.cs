@@ -24,10 +24,8 @@ using ObroRel.Project;
 using ObroRel.Project.Drawing;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Actions;
-using ObroRel.Main.Export;
 using VectorDraw.Serialize;
 using VectorDraw.Geometry.Snapping;
-using ObroRel.Credentials;
 
 namespace ObroRel
 {

@@ -23,7 +23,6 @@ using ExnXRefAttachFrmsIntrct;
 using ObroRel.XtraTab;
 using ObroRel.Project.Drawing;
 using ObroRel.Main;
-using ObroRel.Controls;
 using ObroRel.Project;
 using VectorDraw.Geometry.Snapping;
 using MLAI;

@@ -21,7 +21,6 @@ using DevExpress.XtraEditors;
 using HostServices;
 using ObroRel.Main;
 using ObroRel.Utilities;
-using ObroRel.Acb.Cabs;
 using ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables;
 using ObroRel.Msrmnts2d.OperationsMode.Rebars.Data;
 using ObroRel.Msrmnts2d.Rebars;
@@ -30,10 +29,8 @@ using ObroRel.Msrmnts2d.OperationsMode.Rebars.Forms;
 using ObroRel.Actions.Actions;
 using ObroRel.Actions.Actions.MsrmntActions;
 using ObroRel.Actions.Actions.MsrmntActions.Rebars;
-using ObroRel.Plugins.OperationsMode;
 using ObroRel.Measurements.OperationsMode.Rebars;
 using ObroRel.Measurements.Common;
-using ObroRel.Projects.Globals;
 
 namespace ObroRel.OperationsMode
 	{

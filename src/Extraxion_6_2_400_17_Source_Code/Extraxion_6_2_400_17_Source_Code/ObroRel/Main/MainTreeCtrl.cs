@@ -8,7 +8,6 @@ using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Columns;
 using ILVSLib;
-using ObroRel.Main.PanelControls;
 
 
 namespace ObroRel.Main

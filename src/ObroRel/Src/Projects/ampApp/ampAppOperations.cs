@@ -27,14 +27,10 @@ using DevExpress.XtraVerticalGrid.Rows;
 using DevExpress.XtraVerticalGrid;
 using VectorDraw.Generics;
 using VectorDraw.Professional.vdConstants;
-using ObroRel.ObjectSpace;
-using ObroRel.Msrmnts2d.ObjectsSpace;
-using ObroRel.UISpecs;
 using ObroRel.Common;
 using ampSASSHost;
 using VectorDraw.Professional.PrdData;
 using VectorDraw.Professional.vdUIEventMappers;
-using ObroRel.idc;
 using VectorDraw.Professional.vdMenus.Submenus;
 using VectorDraw.Professional.Dialogs.vdFileDlg;
 using VectorDraw.Professional.vdCommandLine;
@@ -43,12 +39,9 @@ using bzprcGlobals;
 using bzprcProcessDataObj;
 using bzprcBullHorn;
 using ObroRel.Msrmnts2d;
-using ObroRel.Forms;
 using DevExpress.XtraEditors.Repository;
 using nmtxPluginDefinitions;
 using exnMdbHost;
-using ObroRel.Spec;
-using ObroRel.UI;
 using ObroRel.Main;
 
 namespace ObroRel

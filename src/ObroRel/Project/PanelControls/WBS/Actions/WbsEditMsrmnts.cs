@@ -4,8 +4,6 @@ using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using ObroRel.Drawing;
 using ObroRel.Main;
-using ObroRel.Main.Common;
-using ObroRel.Msrmnts2d.Actions;
 using exnDALSchema;
 using ObroRel.Utilities;
 using HostServices;
@@ -27,7 +25,6 @@ using AssignFunction;
 using Equations;
 using DonutLIB;
 using mum;
-using ObroRel.Project.PanelControls.Msrmnts.BOQ;
 using ObroRel.Project.PanelControls.WBS.Actions;
 using RsrcMngr;
 

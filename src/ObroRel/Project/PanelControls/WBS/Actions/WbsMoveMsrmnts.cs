@@ -4,7 +4,6 @@ using ObroRel.Drawing;
 using exnDALSchema;
 using ObroRel.Main;
 using ObroRel.Msrmnts2d;
-using ObroRel.Msrmnts2d.Actions;
 using ObroRel.Msrmnts2d.Common;
 using RsrcMngr;
 using VectorDraw.Professional.vdObjects;

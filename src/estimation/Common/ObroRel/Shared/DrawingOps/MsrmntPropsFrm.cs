@@ -15,7 +15,6 @@ using RsrcMngr;
 using ObroRel.Data.Rebars;
 using ObroRel.Msrmnts2d;
 using ObroRel.Msrmnts2d.OperationsMode.Rebars;
-using ObroRel.Interface;
 
 namespace ObroRel.Project.Drawing
 {

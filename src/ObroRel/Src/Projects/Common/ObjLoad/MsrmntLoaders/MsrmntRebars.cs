@@ -16,8 +16,6 @@ using DevExpress.Data.Extensions;
 using ObroRel.Msrmnts2d.Common;
 using ObroRel.Msrmnts2d.OperationsMode.Rebars;
 using ObroRel.Measurements.Common;
-using ObroRel.Actions.Common;
-using ObroRel.ObjectSpace;
 using System.Data;
 using VectorDraw.Professional.PrdData;
 using VectorDraw.Professional.Utilities;
