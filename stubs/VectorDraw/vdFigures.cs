@@ -947,7 +947,7 @@ namespace VectorDraw.Professional.vdFigures
         internal override gPoints GripsInObject() { gPoints g = OutlinePoints(); g.RemoveAt(4); return g; }
         internal override void DrawPrimitives(vdRender render)
         {
-            Image img = mDef == null ? null : mDef.Image;
+            Image img = mDef == null || mDef.Image == null ? null : mDef.Image.Image;
             if (img == null) { render.DrawPLine(this, OutlinePoints()); return; }
             gPoints clip = Clip();
             if (clip != null && render is RenderSelect) { render.DrawSolidPolygon(this, clip, vdRender.PolygonType.Normal); return; }

@@ -670,7 +670,8 @@ namespace VectorDraw.Professional.vdPrimaries
         /// <summary>How the picture is resampled when drawn.</summary>
         public ImageBind.ImageInterpolationMode InterpolationMode { get; set; }
         public bool IsEmbeded { get { return mBytes != null; } }
-        public Image Image
+        public ImageBind Image { get { return Picture == null ? null : new ImageBind(Picture); } }
+        Image Picture
         {
             get
             {
@@ -678,16 +679,16 @@ namespace VectorDraw.Professional.vdPrimaries
                 {
                     try
                     {
-                        if (mBytes != null) mImage = Image.FromStream(new MemoryStream(mBytes));
-                        else if (!string.IsNullOrEmpty(FileName) && File.Exists(FindFile())) mImage = Image.FromFile(FindFile());
+                        if (mBytes != null) mImage = System.Drawing.Image.FromStream(new MemoryStream(mBytes));
+                        else if (!string.IsNullOrEmpty(FileName) && File.Exists(FindFile())) mImage = System.Drawing.Image.FromFile(FindFile());
                     }
                     catch (Exception) { mImage = null; }
                 }
                 return mImage;
             }
         }
-        public int Width { get { return Image == null ? 0 : Image.Width; } }
-        public int Height { get { return Image == null ? 0 : Image.Height; } }
+        public int Width { get { return Picture == null ? 0 : Picture.Width; } }
+        public int Height { get { return Picture == null ? 0 : Picture.Height; } }
 
         string FindFile()
         {
