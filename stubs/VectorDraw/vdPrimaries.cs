@@ -51,7 +51,7 @@ namespace VectorDraw.Professional.vdPrimaries
 
         public vdFigure() { }
 
-        public long HandleId { get { return (long)Handle.Value; } }
+        public ulong HandleId { get { return Handle.Value; } }
         public vdLayer Layer { get { return mLayer; } set { if (mLayer != value) SetValue(ref mLayer, value, "Layer"); } }
         public vdColor PenColor { get { return mPenColor; } set { SetValue(ref mPenColor, value ?? new vdColor(vdColor.ColorType.ByLayer), "PenColor"); } }
         public vdLineType LineType { get { return mLineType; } set { SetValue(ref mLineType, value, "LineType"); } }

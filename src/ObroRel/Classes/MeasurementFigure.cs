@@ -8,7 +8,7 @@ namespace ObroRel
     {
         public Guid MsrmntId { get; set; }
         public int InstanceNo { get; set; }
-        public long Handle { get; set; }
+        public ulong Handle { get; set; }
         public short DecimalsNo { get; set; }
         public bool IsNegative { get; set; }
         public FigureAnalysis FigAnalysis { get; set; }
