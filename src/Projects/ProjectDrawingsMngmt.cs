@@ -523,7 +523,7 @@ namespace ObroRel
                     lr.SetFrozen(true, false, false);
         }
 
-        public vdDocument SheetFromDB(vdDocument doc, string SheetGID, bool BindXRef, bool loadXrefs)
+        public vdDocument SheetFromDB(vdDocument doc, string SheetGID, bool BindXRef = false, bool loadXrefs = true)
         {
             if (SheetGID == "")
                 return null;

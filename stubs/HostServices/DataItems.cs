@@ -20,8 +20,8 @@ namespace HostServices
 
   public enum ObjectUseMode
   {
-    none = 0, None = 0, Default = 0, Data = 0, ReadOnly = 1, Shared = 2, Update = 3, ReadWrite = 3, Editable = 3, eout_editing = 3,
-    PrimaryUse = 4, umCheckedOut = 4, CreateAsColaboration = 5
+    none = 0, None = 0, Default = 0, Data = 0, ReadOnly = 1, Shared = 2, Update = 3, ReadWrite = 3, Editable = 3, eout_editing = 3, umCheckedOut = 3,
+    PrimaryUse = 4, CreateAsColaboration = 5
   }
 
   public enum DrawingOperationMode

@@ -355,9 +355,10 @@ namespace HostServices
       return holder == null;
     }
 
-    public bool GetObjectMode(DataItem item, string docCode)
+    // Editable (checked out for editing) while no other user holds the object, else ReadOnly
+    public ObjectUseMode GetObjectMode(DataItem item, string docCode)
     {
-      return CanLockData(item, docCode, ref docCode);
+      return CanLockData(item, docCode, ref docCode) ? ObjectUseMode.Editable : ObjectUseMode.ReadOnly;
     }
 
     public object GetObjectIds(DataItem[] items, string[] keys)

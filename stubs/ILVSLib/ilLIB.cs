@@ -464,7 +464,7 @@ namespace ILVSLib
         }
 
         // One column per public property of T, except those marked [IncludeInTableIgnore]
-        public static DataTable ToDataTable<T>(IEnumerable<T> items, string tableName)
+        public static DataTable ToDataTable<T>(this IEnumerable<T> items, string tableName)
         {
             DataTable t = new DataTable(tableName);
             List<PropertyInfo> props = typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance)

@@ -558,7 +558,7 @@ namespace ObroRel
       // default nothing
       }
 
-    public void UpdateAux(Guid focusToNodeId, object undoInfo) {
+    public void UpdateAux(Guid focusToNodeId, object undoInfo = null) {
       Cursor savedCursor = Cursor.Current;
       try {
         Cursor.Current = Cursors.WaitCursor;

@@ -249,7 +249,7 @@ namespace ObroRel
         #endregion
         #region Jobs
 
-        public static String GetLayerName(this vdDocument doc, string baseDescr)
+        public static String GetLayerName(this vdDocument doc, string baseDescr = null)
         {
             string newName = "";
             int i = 0;

@@ -38,7 +38,7 @@ namespace ObroRel.Actions.Actions
             NotificationsManager.SendNotification (new ApplicationNotificationMessage (ApplicationNotificationCode.reeApplicationUpdateActionsList));
         }
 
-        public void Add (object item, object info, bool checkItem = false)
+        public void Add (object item, object info = null, bool checkItem = false)
         {
             if (item != null)
             {

@@ -13,6 +13,7 @@ namespace ObroRel.Main
   using DevExpress.XtraEditors;
   using DevExpress.XtraTab;
   using DevExpress.XtraTreeList;
+  using DevExpress.Data.Extensions;
   using ObroRel;
   using ObroRel.Actions.Actions;
   using ObroRel.Actions.Actions.MsrmntActions;

@@ -77,7 +77,7 @@ namespace ObroRel
             return null;
         }
 
-        public List<vdDocument> GetOpenSheets(DrawingOperationMode dm, bool lockedSheetsOnly)
+        public List<vdDocument> GetOpenSheets(DrawingOperationMode dm, bool lockedSheetsOnly = false)
         {
             List<vdDocument> docs = new List<vdDocument>();
             for (int i = 0; i< DocsContainer.TabPages.Count; i++)

@@ -457,6 +457,10 @@ namespace ObroRel
       }
       return lrNew;
     }
+    public static vdLayer Duplicate(this vdDocument doc, vdLayer lrSource)
+    {
+      return lrSource.Duplicate();
+    }
     #endregion
 
     #region  insert etc

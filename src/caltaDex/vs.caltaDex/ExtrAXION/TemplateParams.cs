@@ -148,7 +148,7 @@ namespace ObroRel
             prm.Update();
         }
 
-        public void DefineColor(vdPrimary prm, TemplateColors penClrId, TemplateColors fillClrId)
+        public void DefineColor(vdPrimary prm, TemplateColors penClrId, TemplateColors fillClrId = TemplateColors.clrNone)
         {
             if (penClrId == TemplateColors.clrNone && prm is vdLayer)
                 return;
