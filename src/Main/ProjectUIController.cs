@@ -540,7 +540,7 @@ namespace ObroRel.Main
         }
 
         /********************************************************************************************************************************/
-        public OpeningSheetResult OpenSheet(string sheetGID, bool IsNew, DrawingOperationMode dom)
+        public OpeningSheetResult OpenSheet(string sheetGID, bool IsNew = false, DrawingOperationMode dom = DrawingOperationMode.None)
         {
             OpeningSheetResult retVal;
 

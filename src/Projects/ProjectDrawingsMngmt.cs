@@ -179,7 +179,7 @@ namespace ObroRel
             }
         }
 
-        public void GetMainDrawing(vdDocument doc, string DrawingGID, bool drawDoc, bool replaceExisting, double rotationAngle)
+        public void GetMainDrawing(vdDocument doc, string DrawingGID, bool drawDoc, bool replaceExisting = false, double rotationAngle = 0)
         {
             //Sheet drawing
             vdInsert ins = null;

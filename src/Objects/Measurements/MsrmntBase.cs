@@ -234,8 +234,8 @@ namespace ObroRel
         MsrmntValueOriginal = 0;
       }
 
-    public static MsrmntBase LoadMeasurement(Guid operationId, ProjectDomain proj, Guid msrmntGID, MsrmntClassType mct, vdDocument doc,
-      MsrmntCallbackFunc msrmntCallBack = null, DataSet ds = null) {
+    public static MsrmntBase LoadMeasurement(Guid operationId, ProjectDomain proj, Guid msrmntGID, MsrmntClassType mct, vdDocument doc = null,
+      MsrmntCallbackFunc msrmntCallBack = null, DataSet msrmntDataSet = null) {
       if (msrmntGID == Guid.Empty)
         ilLIB.ThrowExceptionSNH("LoadMeasurement : id is empty"); 
       if (mct == MsrmntClassType.mctUnknown) {
@@ -263,7 +263,7 @@ namespace ObroRel
             ilLIB.ThrowExceptionSNH("MsrmntClassType not defined");
           break;
         }
-      msrmnt.Load(msrmntGID, ds);
+      msrmnt.Load(msrmntGID, msrmntDataSet);
       if (msrmnt.IsEmpty)
         return null;
       if (doc != null)
@@ -296,7 +296,7 @@ namespace ObroRel
       if (!skipLabelling) {
         int ctr = 0;
         MlLabelSheet lblSheet = new MlLabelSheet(this.Proj);
-        lblSheet.SetMsrmntLabels(this, auxToo: true, select: false, ctr: ref ctr);
+        lblSheet.SetMsrmntLabels(this, true, false, ref ctr);
         }
       object dbTxn = txn != null ? txn : Proj.Services.GetTransactionOnDB(DataItem.Measurements, activeTransactions, false);
       Proj.Services.ProjectsHostServices.AfterMeasurementSave(Proj, this, dbTxn);

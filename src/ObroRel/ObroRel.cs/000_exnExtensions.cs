@@ -216,7 +216,7 @@ namespace ObroRel
         }
 
         public static void FillDropDown(this BarSubItem bsi, List<String> lst, ItemClickEventHandler ie,
-                                     BarManagerCategory categ)
+                                     BarManagerCategory categ = null)
         {
             bsi.ItemLinks.Clear();
             if (lst == null) return;

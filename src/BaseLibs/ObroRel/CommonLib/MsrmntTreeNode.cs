@@ -181,7 +181,7 @@ namespace ObroRel.Common
         public bool IsModified { get; set; }
         #endregion
 
-        public virtual void UpdateNode(MsrmntBase msrmnt, System.Data.DataRow drMsrmnt)
+        public virtual void UpdateNode(MsrmntBase msrmnt, System.Data.DataRow drMsrmnt = null)
         {
             if (drMsrmnt == null) 
             { 

@@ -139,7 +139,7 @@ namespace ObroRel
 		/// <param name="CurWPGID">Η τρέχουσα Εργασία από το ΕΣΕ.</param>
 		/// <param name="multiSelect">Αν μπορεί να γίνει επιλογή περισσοτέρων της μιας Εργασίας από το ΕΣΕ.</param>
 		/// <param name="noneVisible">Αν επιτρέπεται να οριστεί κανένα WorkPackageGID, στο οποίο ανήκει η Εργασία, που επεξεργαζόμαστε.</param>
-		public string GetWPs(string CurWPGID, bool multiSelect, bool noneVisible)
+		public string GetWPs(string CurWPGID, bool multiSelect = true, bool noneVisible = false)
 		{
 			string retValue = "";
 			fInitialNode = CurWPGID == "" ? null : tlWPs.FindNodeByKeyID(new Guid(CurWPGID));

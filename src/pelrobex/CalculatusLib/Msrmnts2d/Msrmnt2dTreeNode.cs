@@ -62,7 +62,7 @@ namespace ObroRel.Msrmnts2d
             Label = msrmnt.Field<string>("MSRMNTLabel");
         }
 
-        public override void UpdateNode(MsrmntBase msrmnt, DataRow drMsrmnt)
+        public override void UpdateNode(MsrmntBase msrmnt, DataRow drMsrmnt = null)
         {
             base.UpdateNode(msrmnt, drMsrmnt);
 

@@ -426,7 +426,7 @@ namespace ObroRel
           // Replace variables with their values, eg. Length = 10, Func = L+100 -> L+100 is converted to 10+100
           //
           prms = string.Empty;
-          MeasurementsAnalysis.ReplaceVariables(msrmntFuncVars, ref wbsFuncSubstituted1, out prms);
+          MeasurementsAnalysis.ReplaceVariables(msrmntFuncVars, ref wbsFuncSubstituted1, ref prms);
           expression = ilLIB.Func2Calc(wbsFuncSubstituted1);
           if (!DoCalc(expression, decimalsNo, out value)) expression = string.Empty;
         } finally {
@@ -444,7 +444,7 @@ namespace ObroRel
       prms = "";
       func = ReplaceVarsWithExpressions(func, new string[] { msrmnt2DFigAnalysisV2.ExprR, msrmnt2DFigAnalysisV2.ExprC, msrmnt2DFigAnalysisV2.ExprL, msrmnt2DFigAnalysisV2.ExprA }, out prms);
       string prms1 = string.Empty;
-      MeasurementsAnalysis.ReplaceVariables(msrmntFuncVars, ref func, out prms1);
+      MeasurementsAnalysis.ReplaceVariables(msrmntFuncVars, ref func, ref prms1);
       expression = ilLIB.Func2Calc(func);
       if (!DoCalc(expression, decimalsNo, out value)) expression = string.Empty;
     }

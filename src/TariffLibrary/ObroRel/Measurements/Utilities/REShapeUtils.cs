@@ -426,7 +426,7 @@ namespace ObroRel
                 if (!string.IsNullOrEmpty(MsrmntXProps.GetMsrmntXPropStr(figr, MsrmntXPropsEnum.MainFigHandleId, null))) figr.Deleted = true;
             lr.Document.ClearEraseItems();
         }
-        public static void ClearFigure(vdFigure figr, bool delFigure)
+        public static void ClearFigure(vdFigure figr, bool delFigure = true)
         {
             if (figr != null)
             {

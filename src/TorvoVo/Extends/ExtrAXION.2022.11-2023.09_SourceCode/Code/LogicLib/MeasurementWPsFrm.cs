@@ -10,6 +10,7 @@ using exnUtilities;
 using RsrcMngr;
 using System.Drawing;
 using System.Collections.Generic;
+using DevExpress.XtraEditors;
 
 namespace ObroRel
 {
