@@ -568,7 +568,7 @@ namespace ObroRel
                 alc.ScaleLengths = 1;
                 alc.AdjustTextPosition = false;
 
-                area = alc.GetArea2(-1);
+                area = (double)alc.GetArea2(-1);
             }
             finally
             {

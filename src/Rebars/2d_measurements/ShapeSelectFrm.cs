@@ -36,7 +36,7 @@ namespace ObroRel.Msrmnts2d.Rebars
             InitializeComponent();
         }
 
-        public ShapeSelectFrm(ProjectDomain proj, vdDocument doc, Guid seId, bool enableNone, int sidesNo, Guid relatedShapeId)
+        public ShapeSelectFrm(ProjectDomain proj, vdDocument doc, Guid seId, bool enableNone = false, int sidesNo = 0, Guid relatedShapeId = default(Guid))
             : base(null, enableNone)
         {
             InitializeComponent();

@@ -1645,7 +1645,7 @@ namespace ObroRel
             return true;
         }
         public List<ShapeParameters> ShapeParameters { get; set; }
-        public string GetAreaString(Int32 Format, bool inCalcForm)
+        public string GetAreaString(Int32 Format, bool inCalcForm = true)
         {
             LUnits.LUnitType LType = LengthTextsLinearUnits.UType;
             try
@@ -1663,7 +1663,7 @@ namespace ObroRel
             return mAreastring;
         }
 
-        public string GetLengthString(bool inCalcForm)
+        public string GetLengthString(bool inCalcForm = true)
         {
             string rt = "";
             LUnits.LUnitType LType = LengthTextsLinearUnits.UType;

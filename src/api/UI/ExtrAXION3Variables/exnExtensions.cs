@@ -500,7 +500,7 @@ namespace ObroRel
           att.ValueString = val.ToString();
       }
     }
-    public static void Setup(this vdInsert ins, double scaleX, double scaleY, double angleInDegrees)
+    public static void Setup(this vdInsert ins, double scaleX, double scaleY, double angleInDegrees = 0)
     {
       bool oldLock = ins.Layer.Lock;
       try

@@ -95,7 +95,7 @@ namespace ObroRel.Msrmnts2d.Common
             nd.Pos = pos2;
             }
 
-        public List<MsrmntTreeNode> GetNodes<T>(BindingList<T> nodes, Guid id, List<MsrmntTreeNode> nodesLst)
+        public List<MsrmntTreeNode> GetNodes<T>(BindingList<T> nodes, Guid id, List<MsrmntTreeNode> nodesLst = null)
             {
             if (nodesLst == null)
                 nodesLst = new List<MsrmntTreeNode>();

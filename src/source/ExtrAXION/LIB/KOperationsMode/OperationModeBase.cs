@@ -154,7 +154,7 @@ public class OperationModeBase : INotificationClient
     public virtual void ZoomOnLabel(vdInsert label) { }
     public virtual bool EditMeasurement(string flag, ActionsList actionsList = null) { return false; }
     public virtual void ContinueMeasurement(bool IsPlus, Guid msrmntId) { }
-    public virtual MsrmntBase AddMeasurement(int msrmntType, Guid msrmntSpecId, Guid msrmntParentId,
+    public virtual MsrmntBase AddMeasurement(int msrmntType, Guid msrmntSpecId, Guid msrmntParentId = default(Guid),
         string msrmntDescr = "") { return null; }
     public virtual void EnableButtons(DrawingOperationMode dom, bool enable) { }
     public virtual void DeleteFigure(vdFigure fig, ActionsList actionsList) { }
