@@ -638,7 +638,7 @@ namespace ObroRel
 				vdImageDef2.Deleted = true;
 			}
 		}
-		public static bool OpenDwg(vdDocument doc, string docPath)
+		public static bool OpenDwg(this vdDocument doc, string docPath)
 		{
 			bool flag = vdxFcnv.ConversionUtilities.OpenDwg(doc, docPath);
 			bool result;

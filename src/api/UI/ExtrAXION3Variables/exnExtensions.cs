@@ -355,6 +355,14 @@ namespace ObroRel
     {
       return lr==null || lr.Deleted ? false : (lr.MeasurementGID() != "");
     }
+    public static string MeasurementGID(this vdFigure fig)
+    {
+      return fig == null ? string.Empty : fig.Layer.MeasurementGID();
+    }
+    public static bool IsMeasurementLayer(this vdFigure fig)
+    {
+      return fig != null && fig.Layer.IsMeasurementLayer();
+    }
     public static MsrmntBase GetMeasurement(this vdLayer lr, Guid operationId, ProjectDomain proj)
     {
       if (!IsMeasurementLayer(lr))
@@ -464,6 +472,11 @@ namespace ObroRel
     #endregion
 
     #region  insert etc
+
+    public static MeasurementsLabelling.FigDtlType FigLabelType(this vdInsert label)
+    {
+      return MeasurementsLabelling.MlLabelSheet.FigLabelType(label);
+    }
 
     public static Box GetBoundingBox(this vdInsert ins)
     {
