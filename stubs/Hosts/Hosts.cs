@@ -176,7 +176,8 @@ namespace nmtxPluginDefinitions
     public double Quantity { get; set; }
     public string Notes { get; set; }
     public string Category { get; set; }
-    public double[] Qnts { get; set; }
+    public double[] Qnts { get; set; } = new double[4];
+    public string Unit { get; set; }
   }
 
   public class AssemblyParameter
@@ -210,6 +211,12 @@ namespace nmtxPluginHost
     public string ProjectCode { get; set; }
     public BOQItem[] Items { get; set; }
     public AssemblySpec Assembly { get; set; }
+  }
+
+  public static class nmtxPluginOps
+  {
+    // the unit of the measurement as the host receives it
+    public static void SetUnits(MeasurementData data, string unit) { data.Unit = unit; }
   }
 
   public class nmtxPluginApplicationManagementHostServices : ApplicationManagementService

@@ -59,7 +59,7 @@ namespace ObroRel
                                         {
                                             Matrix m = pl.ECSMatrix.GetInvertion();
                                             pa = null;
-                                            double len = VdInterface.GetMidPosition(pl.VertexList[k], pl.VertexList[k + 1], out pa, true, pl.IsClockwise(), m);
+                                            double len = exnExtensions.GetMidPosition(pl.VertexList[k], pl.VertexList[k + 1], out pa, true, pl.IsClockwise(), m);
                                             string s = t.TextString;
                                             s = ilStandardLIB.StrUpToToken(ref s, "=");
                                             foreach (MsrmntParam p in m_RebarElmnt.ShpInMsrmntParams)

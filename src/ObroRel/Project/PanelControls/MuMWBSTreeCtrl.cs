@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
+using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using exnDALSchema;
 using ObroRel.Main;

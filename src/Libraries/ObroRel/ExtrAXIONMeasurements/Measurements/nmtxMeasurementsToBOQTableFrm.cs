@@ -11,6 +11,8 @@ using ObroRel.InterfacesToApps;
 using HostServices;
 using HostServices.Notifications;
 using ObroRel.Project;
+using nmtx = ObroRel.InterfacesToApps.nmtx;
+using nmtxPluginInterface = ObroRel.InterfacesToApps.nmtxPluginInterface;
 
 namespace ObroRel
 {
