@@ -32,7 +32,6 @@ namespace IntfcFileSettingsLib { }
 namespace IntfcPreProcess { }
 namespace IntfcRsrcMngr { }
 namespace IntfcvectopdfImngLib { }
-namespace CloudServices { }
 namespace MeasurementsUnits { }
 namespace BelsanixAlcTables { }
 namespace MUM { }
