@@ -18,7 +18,6 @@ using VectorDraw.Professional.vdPrimaries;
 using VectorDraw.Actions;
 using Microsoft.Win32;
 using ILVSLib;
-using ObroRel.Main.PanelControls;
 using ObroRel.OperationsMode;
 using Licensing;
 using RsrcMngr;
@@ -27,7 +26,6 @@ using Extensions;
 using ObroRel.InterfacesToApps;
 using ObroRel.Project.PanelControls;
 using ObroRel.Project;
-using ObroRel.Project.Data;
 using ObroRel.Drawing;
 using DevExpress.XtraTab;
 using System.ServiceModel;
@@ -542,7 +540,7 @@ namespace ObroRel.Main
         }
 
         /********************************************************************************************************************************/
-        public OpeningSheetResult OpenSheet(string sheetGID, bool IsNew, DrawingOperationMode dom)
+        public OpeningSheetResult OpenSheet(string sheetGID, bool IsNew = false, DrawingOperationMode dom = DrawingOperationMode.None)
         {
             OpeningSheetResult retVal;
 

@@ -179,7 +179,7 @@ namespace ObroRel
             }
         }
 
-        public void GetMainDrawing(vdDocument doc, string DrawingGID, bool drawDoc, bool replaceExisting, double rotationAngle)
+        public void GetMainDrawing(vdDocument doc, string DrawingGID, bool drawDoc, bool replaceExisting = false, double rotationAngle = 0)
         {
             //Sheet drawing
             vdInsert ins = null;
@@ -523,7 +523,7 @@ namespace ObroRel
                     lr.SetFrozen(true, false, false);
         }
 
-        public vdDocument SheetFromDB(vdDocument doc, string SheetGID, bool BindXRef, bool loadXrefs)
+        public vdDocument SheetFromDB(vdDocument doc, string SheetGID, bool BindXRef = false, bool loadXrefs = true)
         {
             if (SheetGID == "")
                 return null;

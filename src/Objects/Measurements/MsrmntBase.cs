@@ -9,7 +9,6 @@ using static ObroRel.Utilities.exnServices;
 using HostServices.Notifications;
 using ObroRel.Actions.Actions;
 using ObroRel.Actions.Actions.MsrmntActions;
-using ObroRel.Spatial.WBS;
 using ObroRel.Msrmnts2d.Common;
 using VectorDraw.Professional.ComponentOthers;
 using VectorDraw.Professional.Actions;
@@ -235,8 +234,8 @@ namespace ObroRel
         MsrmntValueOriginal = 0;
       }
 
-    public static MsrmntBase LoadMeasurement(Guid operationId, ProjectDomain proj, Guid msrmntGID, MsrmntClassType mct, vdDocument doc,
-      MsrmntCallbackFunc msrmntCallBack = null, DataSet ds = null) {
+    public static MsrmntBase LoadMeasurement(Guid operationId, ProjectDomain proj, Guid msrmntGID, MsrmntClassType mct, vdDocument doc = null,
+      MsrmntCallbackFunc msrmntCallBack = null, DataSet msrmntDataSet = null) {
       if (msrmntGID == Guid.Empty)
         ilLIB.ThrowExceptionSNH("LoadMeasurement : id is empty"); 
       if (mct == MsrmntClassType.mctUnknown) {
@@ -264,7 +263,7 @@ namespace ObroRel
             ilLIB.ThrowExceptionSNH("MsrmntClassType not defined");
           break;
         }
-      msrmnt.Load(msrmntGID, ds);
+      msrmnt.Load(msrmntGID, msrmntDataSet);
       if (msrmnt.IsEmpty)
         return null;
       if (doc != null)
@@ -297,7 +296,7 @@ namespace ObroRel
       if (!skipLabelling) {
         int ctr = 0;
         MlLabelSheet lblSheet = new MlLabelSheet(this.Proj);
-        lblSheet.SetMsrmntLabels(this, auxToo: true, select: false, ctr: ref ctr);
+        lblSheet.SetMsrmntLabels(this, true, false, ref ctr);
         }
       object dbTxn = txn != null ? txn : Proj.Services.GetTransactionOnDB(DataItem.Measurements, activeTransactions, false);
       Proj.Services.ProjectsHostServices.AfterMeasurementSave(Proj, this, dbTxn);
@@ -559,7 +558,7 @@ namespace ObroRel
       // default nothing
       }
 
-    public void UpdateAux(Guid focusToNodeId, object undoInfo) {
+    public void UpdateAux(Guid focusToNodeId, object undoInfo = null) {
       Cursor savedCursor = Cursor.Current;
       try {
         Cursor.Current = Cursors.WaitCursor;

@@ -216,7 +216,7 @@ namespace ObroRel
         }
 
         public static void FillDropDown(this BarSubItem bsi, List<String> lst, ItemClickEventHandler ie,
-                                     BarManagerCategory categ)
+                                     BarManagerCategory categ = null)
         {
             bsi.ItemLinks.Clear();
             if (lst == null) return;
@@ -249,7 +249,7 @@ namespace ObroRel
         #endregion
         #region Jobs
 
-        public static String GetLayerName(this vdDocument doc, string baseDescr)
+        public static String GetLayerName(this vdDocument doc, string baseDescr = null)
         {
             string newName = "";
             int i = 0;

@@ -23,7 +23,6 @@ using ExnXRefAttachFrmsIntrct;
 using ObroRel.XtraTab;
 using ObroRel.Project.Drawing;
 using ObroRel.Main;
-using ObroRel.Controls;
 using ObroRel.Project;
 using VectorDraw.Geometry.Snapping;
 using MLAI;
@@ -78,7 +77,7 @@ namespace ObroRel
             return null;
         }
 
-        public List<vdDocument> GetOpenSheets(DrawingOperationMode dm, bool lockedSheetsOnly)
+        public List<vdDocument> GetOpenSheets(DrawingOperationMode dm, bool lockedSheetsOnly = false)
         {
             List<vdDocument> docs = new List<vdDocument>();
             for (int i = 0; i< DocsContainer.TabPages.Count; i++)

@@ -355,6 +355,14 @@ namespace ObroRel
     {
       return lr==null || lr.Deleted ? false : (lr.MeasurementGID() != "");
     }
+    public static string MeasurementGID(this vdFigure fig)
+    {
+      return fig == null ? string.Empty : fig.Layer.MeasurementGID();
+    }
+    public static bool IsMeasurementLayer(this vdFigure fig)
+    {
+      return fig != null && fig.Layer.IsMeasurementLayer();
+    }
     public static MsrmntBase GetMeasurement(this vdLayer lr, Guid operationId, ProjectDomain proj)
     {
       if (!IsMeasurementLayer(lr))
@@ -457,9 +465,18 @@ namespace ObroRel
       }
       return lrNew;
     }
+    public static vdLayer Duplicate(this vdDocument doc, vdLayer lrSource)
+    {
+      return lrSource.Duplicate();
+    }
     #endregion
 
     #region  insert etc
+
+    public static MeasurementsLabelling.FigDtlType FigLabelType(this vdInsert label)
+    {
+      return MeasurementsLabelling.MlLabelSheet.FigLabelType(label);
+    }
 
     public static Box GetBoundingBox(this vdInsert ins)
     {
@@ -496,7 +513,7 @@ namespace ObroRel
           att.ValueString = val.ToString();
       }
     }
-    public static void Setup(this vdInsert ins, double scaleX, double scaleY, double angleInDegrees)
+    public static void Setup(this vdInsert ins, double scaleX, double scaleY, double angleInDegrees = 0)
     {
       bool oldLock = ins.Layer.Lock;
       try
