@@ -4,7 +4,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using ILVSLib;
-using ILVSLib.ilAppSettings;
+using static ILVSLib.ilAppSettings;
 using ILVSLib.Datastores;
 using ILStandardLIB;
 using System.Collections.Generic;

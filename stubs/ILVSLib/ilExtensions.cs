@@ -3,6 +3,7 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using ILStandardLIB;
 using RsrcMngr;
 
@@ -12,6 +13,7 @@ namespace ILVSLib
     {
         public static string ReadToken(this string source, string key, string sep) { return ilLIB.ReadToken(key, source, sep); }
         public static string WriteToken(this string source, string key, string value, string sep) { return ilLIB.WriteToken(key, source, value, sep); }
+        public static bool TokenExists(this string source, string key, string sep) { return ilLIB.TokenExists(key, source, sep); }
         public static string Num2Calc(this string s) { return ilLIB.Num2Calc(s); }
         public static string Num2View(this string s) { return ilLIB.Num2View(s); }
         public static string Func2Calc(this string s) { return ilLIB.Func2Calc(s); }
@@ -26,6 +28,10 @@ namespace ILVSLib
         public static bool IsNumeric(this string s) { return ilLIB.IsNumeric(s); }
         public static bool IsGuid(this string s) { return ilLIB.IsGuid(s); }
         public static MemoryStream StrToStream(this string s) { return ilStandardLIB.StrToStream(s); }
+        public static string StreamToStr(this MemoryStream stream) { return ilStandardLIB.StreamToStr(stream); }
+
+        // The settings key that keeps the control's layout for the application app
+        public static string CtrlRegKey(this Control c, string app) { return @"Layout\" + app + @"\" + c.Name; }
 
         // Integer value; with raiseError false an invalid text gives 0
         public static int toInt(this string s, bool raiseError = true)

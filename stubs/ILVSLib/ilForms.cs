@@ -87,6 +87,20 @@ namespace ILVSLib
             ilLIB.PrepareDXPopupMenuItem(tree, captionKey, HandleDXItemOnClick);
         }
 
+        // Shows the OK and Cancel buttons asked for, right-aligned at the middle of their panel of that height
+        public void AdjustStandardButtonsPositions(SimpleButton ok, SimpleButton cancel, int height, bool showOk, bool showCancel)
+        {
+            ok.Visible = showOk;
+            cancel.Visible = showCancel;
+            int x = ok.Parent.ClientSize.Width - 10;
+            if (showCancel)
+            {
+                cancel.Location = new Point(x - cancel.Width, (height - cancel.Height) / 2);
+                x -= cancel.Width + 6;
+            }
+            if (showOk) ok.Location = new Point(x - ok.Width, (height - ok.Height) / 2);
+        }
+
         // Fits the form in the screen's working area; with pcnt > 0 it also takes that share of the area
         public void AdjustScreenSize(double pcnt = 0.8)
         {
@@ -148,19 +162,6 @@ namespace ILVSLib
         public void AdjustStandardButtonsPositions(bool showOk, bool showCancel)
         {
             AdjustStandardButtonsPositions(btnOk, btnCancel, pcDialog.Height, showOk, showCancel);
-        }
-
-        public void AdjustStandardButtonsPositions(SimpleButton ok, SimpleButton cancel, int height, bool showOk, bool showCancel)
-        {
-            ok.Visible = showOk;
-            cancel.Visible = showCancel;
-            int x = ok.Parent.ClientSize.Width - 10;
-            if (showCancel)
-            {
-                cancel.Location = new Point(x - cancel.Width, (height - cancel.Height) / 2);
-                x -= cancel.Width + 6;
-            }
-            if (showOk) ok.Location = new Point(x - ok.Width, (height - ok.Height) / 2);
         }
     }
 

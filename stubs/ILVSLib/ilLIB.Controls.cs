@@ -76,7 +76,7 @@ namespace ILVSLib
 
         static string LayoutKey(Control root, string app)
         {
-            return @"Layout\" + app + @"\" + root.Name;
+            return root.CtrlRegKey(app);
         }
 
         // Keeps the bounds of a form and the column layouts of its trees and grids
@@ -274,19 +274,19 @@ namespace ILVSLib
 
     public static class ilUIUtils
     {
-        public static void AssignDataSource(TreeList tree, object dataSource)
+        public static void AssignDataSource(this TreeList tree, object dataSource)
         {
             tree.BeginUpdate();
             try { tree.DataSource = dataSource; }
             finally { tree.EndUpdate(); }
         }
 
-        public static void AssignDataSource(GridControl grid, object dataSource)
+        public static void AssignDataSource(this GridControl grid, object dataSource)
         {
             grid.DataSource = dataSource;
         }
 
-        public static void AssignDataSource(RepositoryItemLookUpEdit lookUp, object dataSource)
+        public static void AssignDataSource(this RepositoryItemLookUpEdit lookUp, object dataSource)
         {
             lookUp.DataSource = dataSource;
         }

@@ -17,7 +17,7 @@ using gPoint = VectorDraw.Geometry.gPoint;
 using VectorDraw.Professional.Constants;
 using RsrcMngr;
 using ObroRel.Utilities;
-using ILVSLib.ilAppSettings;
+using static ILVSLib.ilAppSettings;
 using VectorDraw.Geometry;
 
 namespace ObroRel
