@@ -1,5 +1,10 @@
 using System;
 using System.Windows.Forms;
+using ILVSLib;
+using ILVSLib.Datastores;
+using ObroRel.Main;
+using ObroRel.Project;
+using ObroRel.Utilities;
 
 namespace ObroRel
 {
@@ -10,6 +15,19 @@ namespace ObroRel
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            ilLIB.InitializeApplication(false, ilAppSettings.AppSettings.Lang);
+
+            DatastoreSpec dsSpec = SQLServerDBSpecFrm.GetDBSpec(true);
+            if (dsSpec == null || exnServices.Initialize(dsSpec) != string.Empty)
+                return;
+            try
+            {
+                Application.Run(ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false));
+            }
+            finally
+            {
+                exnServices.Terminate();
+            }
         }
     }
 }
