@@ -38,6 +38,8 @@ namespace DevExpress.XtraBars
         public string Name { get; }
         internal Guid Guid { get; }
         public override string ToString() { return Name; }
+        // the category of the items that were given none
+        internal static readonly BarManagerCategory DefaultCategory = new BarManagerCategory("(Default)", Guid.Empty);
     }
 
     public class BarManagerCategoryCollection : CollectionBase
@@ -119,7 +121,7 @@ namespace DevExpress.XtraBars
 
         public BarManagerCategory Category
         {
-            get { return m_Category ?? m_Manager?.Categories.ByGuid(m_CategoryGuid); }
+            get { return m_Category ?? m_Manager?.Categories.ByGuid(m_CategoryGuid) ?? BarManagerCategory.DefaultCategory; }
             set { m_Category = value; }
         }
 
