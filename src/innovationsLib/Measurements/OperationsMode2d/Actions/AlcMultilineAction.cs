@@ -825,13 +825,13 @@ namespace ObroRel
             if (isValidCoordSystem && mainPl.Flag == VdConstPlineFlag.PlFlagCLOSE) 
             {
               //keep the first coordinate position
-              List<string> coordValList = (coordValues.Reverse().ToList());
+              List<string> coordValList = (Enumerable.Reverse(coordValues).ToList());
               coordValList.Insert(0, coordValues[0]);
               coordValList.RemoveAt(coordValList.Count - 1);
               coordValues = coordValList.ToArray();
             }
             else
-              coordValues = coordValues.Reverse().ToArray();
+              coordValues = Enumerable.Reverse(coordValues).ToArray();
 
             string strCoordValues = "";
 
