@@ -27,10 +27,13 @@ namespace HostServices
   public enum DrawingOperationMode
   {
     NotSet = 0, None = 0, NA = 0,
+    // a measurement sheet (made in the drawings tree as domImportSheet, opened as Measuring, calculated when Running)
     Measuring = 1, Quantity = 1, DrawingMeasurements2D = 1, domMakeMeasurements = 1, CreateMeasurements = 1,
-    Rebars = 2, Reinforcement = 2, domRebars = 2,
-    Sheet = 3, Schematic = 4, Layout = 5, Vector = 6, Viewing = 7, Review = 8, CompareVersions = 9, Running = 10, Online = 11,
-    Predefined = 12, domWithoutDrawing = 13, domImportSheet = 14, domImportRebarSheet = 15, domImportDrawing = 16, ValidForAll = 99
+    domImportSheet = 1, Sheet = 1, Running = 1,
+    // a rebar sheet
+    Rebars = 2, Reinforcement = 2, domRebars = 2, domImportRebarSheet = 2, Layout = 2,
+    Schematic = 4, Vector = 6, Viewing = 7, Review = 8, CompareVersions = 9, Online = 11,
+    Predefined = 12, domWithoutDrawing = 13, domImportDrawing = 16, ValidForAll = 99
   }
 
   public enum MsrmntClassType
@@ -42,27 +45,52 @@ namespace HostServices
     mctShape2d = 3, MsrmntClassType_CustomTypes = 4, MeasurementRev = 5
   }
 
-  // column names of a measurement row (each name is the column it stands for)
-  public enum MsrmntFields
+  // column names of a measurement row: each name stands for the column it is written to (the names of the second
+  // calculation, MSRMNTTotal..., and the other names the callers use, are those of the same columns)
+  public sealed class MsrmntFields
   {
-    None, MSRMNTGID, MeasurementGID, MSRMNTType, MSRMNTDescr, MEASUREMENTDESCR, MSRMNTExpr, MSRMNTUnit, MSRMNTDRNGGID,
-    MSRMNTValue, MSRMNTValueL, MSRMNTValueR, MSRMNTLength, MSRMNTLengthL, MSRMNTLengthR, MSRMNTArea, MSRMNTAreaL, MSRMNTAreaR, MSRMNTCount,
-    MSRMNTResultNone, MSRMNTResultExpr, MSRMNTTotalResult, MSRMNTTotalHorResult, MSRMNTTotalVertResult, MSRMNTTotalCount,
-    MSRMNTTotalLength, MSRMNTTotalHorLength, MSRMNTTotalVertLength, MSRMNTTotalArea, MSRMNTTotalHorArea, MSRMNTTotalVertArea,
-    MSRMNTLineWidth, MSRMNTLinePosition, MSRMNTLineMode, MSRMNTAnalysisInTriangles
+    public const string None = "", MSRMNTResultNone = "", MSRMNTGID = "MSRMNTGID", MeasurementGID = MSRMNTGID, MSRMNTType = "MSRMNTType",
+      MSRMNTDescr = "MSRMNTDescr", MEASUREMENTDESCR = MSRMNTDescr, MSRMNTUnit = "MSRMNTUnit", MSRMNTDRNGGID = "MSRMNTDRNGGID",
+      MSRMNTExpr = "MSRMNTExpr", MSRMNTResultExpr = MSRMNTExpr,
+      MSRMNTValue = "MSRMNTValue", MSRMNTValueL = "MSRMNTValueL", MSRMNTValueR = "MSRMNTValueR", MSRMNTCount = "MSRMNTCount",
+      MSRMNTLength = "MSRMNTLength", MSRMNTLengthL = "MSRMNTLengthL", MSRMNTLengthR = "MSRMNTLengthR",
+      MSRMNTArea = "MSRMNTArea", MSRMNTAreaL = "MSRMNTAreaL", MSRMNTAreaR = "MSRMNTAreaR",
+      MSRMNTTotalResult = MSRMNTValue, MSRMNTTotalHorResult = MSRMNTValueL, MSRMNTTotalVertResult = MSRMNTValueR, MSRMNTTotalCount = MSRMNTCount,
+      MSRMNTTotalLength = MSRMNTLength, MSRMNTTotalHorLength = MSRMNTLengthL, MSRMNTTotalVertLength = MSRMNTLengthR,
+      MSRMNTTotalArea = MSRMNTArea, MSRMNTTotalHorArea = MSRMNTAreaL, MSRMNTTotalVertArea = MSRMNTAreaR,
+      MSRMNTLineWidth = "MSRMNTLineWidth", MSRMNTLinePosition = "MSRMNTLinePosition", MSRMNTLineMode = "MSRMNTLineMode",
+      MSRMNTAnalysisInTriangles = "MSRMNTAnalysisInTriangles";
+
+    readonly string m_Column;
+    MsrmntFields(string column) { m_Column = column; }
+    public static implicit operator MsrmntFields(string column) { return new MsrmntFields(column); }
+    public static implicit operator string(MsrmntFields field) { return field.m_Column; }
+    public override string ToString() { return m_Column; }
   }
 
-  // column names of a measurement instance row
-  public enum MsrmntInstncFields
+  // column names of a measurement instance row, in the same way (MITotal..., Count, InstanceValue, ... are the columns they fill)
+  public sealed class MsrmntInstncFields
   {
-    None, ID, MIId, MIInstanceId, InstanceId, MsrmntInstncId, MIMeasurementGID, MIDescr, MIJobType, MIData, MIParams, MISign, MICount,
-    MIValue, MIValueL, MIValueR, MILength, MILengthL, MILengthR, MIArea, MIAreaL, MIAreaR, MIExpr, MILExpr, MIRExpr,
-    MILengthExpr, MILengthLExpr, MILengthRExpr, MIAreaExpr, MIAreaLExpr, MIAreaRExpr,
-    MIResultNone, MIResultExpr, MIResultHorExpr, MIResultVertExpr, MILengthResultExpr, MILengthHorResultExpr, MILengthVertResultExpr,
-    MIAreaResultExpr, MIAreaHorResultExpr, MIAreaVertResultExpr,
-    MITotalResult, MITotalHorResult, MITotalVertResult, MITotalCount, MITotalLength, MITotalHorLength, MITotalVertLength,
-    MITotalArea, MITotalHorArea, MITotalVertArea,
-    Count, Length, LengthLeft, LengthRight, Area, AreaLeft, AreaRight, InstanceValue, InstanceLeftValue, InstanceRightValue
+    public const string None = "", MIResultNone = "", MIId = "MIId", ID = MIId, MIInstanceId = MIId, InstanceId = MIId, MsrmntInstncId = MIId,
+      MIMeasurementGID = "MIMeasurementGID", MIDescr = "MIDescr", MIJobType = "MIJobType", MIData = "MIData", MIParams = "MIParams",
+      MISign = "MISign", MICount = "MICount", MIValue = "MIValue", MIValueL = "MIValueL", MIValueR = "MIValueR",
+      MILength = "MILength", MILengthL = "MILengthL", MILengthR = "MILengthR", MIArea = "MIArea", MIAreaL = "MIAreaL", MIAreaR = "MIAreaR",
+      MIExpr = "MIExpr", MILExpr = "MILExpr", MIRExpr = "MIRExpr", MILengthExpr = "MILengthExpr", MILengthLExpr = "MILengthLExpr",
+      MILengthRExpr = "MILengthRExpr", MIAreaExpr = "MIAreaExpr", MIAreaLExpr = "MIAreaLExpr", MIAreaRExpr = "MIAreaRExpr",
+      MIResultExpr = MIExpr, MIResultHorExpr = MILExpr, MIResultVertExpr = MIRExpr,
+      MILengthResultExpr = MILengthExpr, MILengthHorResultExpr = MILengthLExpr, MILengthVertResultExpr = MILengthRExpr,
+      MIAreaResultExpr = MIAreaExpr, MIAreaHorResultExpr = MIAreaLExpr, MIAreaVertResultExpr = MIAreaRExpr,
+      MITotalResult = MIValue, MITotalHorResult = MIValueL, MITotalVertResult = MIValueR, MITotalCount = MICount,
+      MITotalLength = MILength, MITotalHorLength = MILengthL, MITotalVertLength = MILengthR,
+      MITotalArea = MIArea, MITotalHorArea = MIAreaL, MITotalVertArea = MIAreaR,
+      Count = MICount, Length = MILength, LengthLeft = MILengthL, LengthRight = MILengthR, Area = MIArea, AreaLeft = MIAreaL,
+      AreaRight = MIAreaR, InstanceValue = MIValue, InstanceLeftValue = MIValueL, InstanceRightValue = MIValueR;
+
+    readonly string m_Column;
+    MsrmntInstncFields(string column) { m_Column = column; }
+    public static implicit operator MsrmntInstncFields(string column) { return new MsrmntInstncFields(column); }
+    public static implicit operator string(MsrmntInstncFields field) { return field.m_Column; }
+    public override string ToString() { return m_Column; }
   }
 
   // column names of a measurement - work item row, and of an instance - work item row

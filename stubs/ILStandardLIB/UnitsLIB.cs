@@ -66,9 +66,14 @@ namespace ILStandardLIB
                 if (Same(from, to)) return 1;
                 throw new ArgumentException(string.Format("Unknown unit: {0}", f == null ? from : to));
             }
-            if (Convert.ToInt32(f["UnitType"]) != Convert.ToInt32(t["UnitType"]))
+            int ft = Convert.ToInt32(f["UnitType"]), tt = Convert.ToInt32(t["UnitType"]);
+            if (ft == tt)
+                return Convert.ToDouble(f["Factor"]) / Convert.ToDouble(t["Factor"]);
+            if (ft < 2 || ft > 4 || tt < 2 || tt > 4)
                 throw new ArgumentException(string.Format("Units {0} and {1} are not of the same kind", from, to));
-            return Convert.ToDouble(f["Factor"]) / Convert.ToDouble(t["Factor"]);
+            // a length, area or volume unit against one of another of these kinds: the ratio of their lengths (m -> cm2 = 100);
+            // callers raise it to the power of the measured kind
+            return System.Math.Pow(Convert.ToDouble(f["Factor"]), 1.0 / (ft - 1)) / System.Math.Pow(Convert.ToDouble(t["Factor"]), 1.0 / (tt - 1));
         }
 
         // The unit of the given type (2 length, 3 area, 4 volume) made of the same length as unit: cm -> cm2 for 3

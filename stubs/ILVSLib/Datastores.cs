@@ -235,9 +235,17 @@ namespace ILVSLib.Datastores
     internal static DataTable Query(SqliteConnection con, SqliteTransaction txn, string tableName, string sql, params object[] args)
     {
       var dt = new DataTable(tableName);
+      var schema = new DataTable();
       using (var cmd = Command(con, txn, sql, args))
       using (var da = new SqliteDataAdapter(cmd))
+      {
+        da.FillSchema(schema, SchemaType.Source);
         da.Fill(dt);
+      }
+      // text columns keep the length the schema declares (callers cut values to MaxLength)
+      foreach (DataColumn c in schema.Columns)
+        if (c.DataType == typeof(string) && dt.Columns.Contains(c.ColumnName))
+          dt.Columns[c.ColumnName].MaxLength = c.MaxLength;
       return dt;
     }
 

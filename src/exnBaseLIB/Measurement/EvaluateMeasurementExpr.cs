@@ -4,8 +4,8 @@ using System.Globalization;
 
 namespace ObroRel
 {
-    // Evaluates the expression of a measurement (calc form: '.' decimals, ',' between arguments),
-    // e.g. "2*(3.5+4)", "SQRT(9)", "ROUND(1/COS(RADIANS(30)),2)". The result is the rounded value as text, or "NAN".
+    // Evaluates the expression of a measurement (calc form: '.' decimals, ';' or ',' between arguments),
+    // e.g. "2*(3.5+4)", "SQRT(9)", "ROUND(1/COS(RADIANS(30));2)". The result is the rounded value as text, or "NAN".
     public partial class EvaluateMeasurementExpr
     {
         private string m_Expr;
@@ -128,7 +128,7 @@ namespace ObroRel
             List<double> args = new List<double>();
             if (!Take(')'))
             {
-                do args.Add(ParseSum()); while (Take(','));
+                do args.Add(ParseSum()); while (Take(';') || Take(','));
                 if (!Take(')')) throw new FormatException();
             }
             return CallFunction(name, args);
