@@ -196,13 +196,14 @@ namespace ILVSLib
             List<string> categs = new List<string> { root.Name };
             if (!string.IsNullOrEmpty(auxContainers)) categs.AddRange(auxContainers.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
             Func<string, string> find = key => categs.Select(c => ResourceMngr.RsrcMngr.Find(c, key)).FirstOrDefault(t => t != null);
+            string text;
             foreach (Control c in WithChildren(root))
-                c.Text = find((c == root ? "$this" : c.Name) + ".Text") ?? c.Text;
+                if ((text = find((c == root ? "$this" : c.Name) + ".Text")) != null) c.Text = text;
             if (bm == null) return;
             foreach (BarItem item in bm.Items)
             {
-                item.Caption = find(item.Name + ".Caption") ?? item.Caption;
-                item.Hint = find(item.Name + ".Hint") ?? item.Hint;
+                if ((text = find(item.Name + ".Caption")) != null) item.Caption = text;
+                if ((text = find(item.Name + ".Hint")) != null) item.Hint = text;
             }
         }
 
