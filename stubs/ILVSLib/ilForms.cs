@@ -30,7 +30,6 @@ namespace ILVSLib
         {
             m_OperationId = operationId;
             LookAndFeel.SkinName = s_Skin;
-            SetControlsLayoutVersion();
         }
 
         // The skin of the open forms and of those opened later

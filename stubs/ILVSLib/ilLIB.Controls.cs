@@ -84,6 +84,7 @@ namespace ILVSLib
         {
             string key = LayoutKey(root, app);
             ilForm f = root as ilForm;
+            f?.SetControlsLayoutVersion();
             ilStandardLIB.SaveSetting(key, "$Version", f?.FrmLayoutVersion ?? "", RegistryValueKind.String);
             f?.StoreLocation();
             foreach (Control c in WithChildren(root))
@@ -98,6 +99,7 @@ namespace ILVSLib
         {
             string key = LayoutKey(root, app);
             ilForm f = root as ilForm;
+            f?.SetControlsLayoutVersion();
             string version = (string)ilStandardLIB.ReadSetting(key, "$Version", "\u0001", RegistryValueKind.String);
             if (version != (f?.FrmLayoutVersion ?? "")) return false;
             foreach (Control c in WithChildren(root))
