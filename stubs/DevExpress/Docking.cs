@@ -340,8 +340,6 @@ namespace DevExpress.XtraBars.Docking
             if (now == m_ActiveChild)
                 return;
             m_ActiveChild = now;
-            if (now != null)
-                m_Manager.m_Active = now;
             ActiveChildChanged?.Invoke(this, new DockPanelEventArgs(this));
         }
 

@@ -86,7 +86,7 @@ namespace HostServices
   public enum ApplicationNotificationCode
   {
     reeApplicationUpdateActionsList, ProjectOpened, ancExtranetUploadRequested, UpdateDatabaseSpec, SetButtons, ProjectSaved, OpenProject,
-    OpenProjDomain, NewProject, MemoryLow, ExitApp, CloseProject, CanUndoRedo, ActivateProjDomain
+    OpenProjDomain = OpenProject, NewProject, MemoryLow, ExitApp, CloseProject, CanUndoRedo, ActivateProjDomain = NewProject
   }
 
   public enum NotificationManagerNotificationCode { SenderRemoved, SenderAdded, RemoveFormAndData }

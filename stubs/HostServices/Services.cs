@@ -191,7 +191,9 @@ namespace HostServices
   {
     internal static string Id(DataItem item, string key)
     {
-      return ItemSpec.Of(item).Names.Split(',')[0] + ":" + key;
+      // an item that loads no table (AppMngmntData: the project in use) is locked under its own name
+      bool served = Array.Exists(ItemSpec.All, s => Array.IndexOf(s.Names.Split(','), item.ToString()) >= 0);
+      return (served ? ItemSpec.Of(item).Names.Split(',')[0] : item.ToString()) + ":" + key;
     }
 
     static bool Exclusive(ObjectUseMode mode)
