@@ -83,10 +83,11 @@ namespace HostServices
 
   public enum LibraryNotificationCode { RefreshLibData, ObjectChanged, RsrcChanged, LibModified }
 
+  // the actions hand the project they made to the host as OpenProjDomain / ActivateProjDomain, the codes the host reads as OpenProject / NewProject
   public enum ApplicationNotificationCode
   {
     reeApplicationUpdateActionsList, ProjectOpened, ancExtranetUploadRequested, UpdateDatabaseSpec, SetButtons, ProjectSaved, OpenProject,
-    OpenProjDomain, NewProject, MemoryLow, ExitApp, CloseProject, CanUndoRedo, ActivateProjDomain
+    OpenProjDomain = OpenProject, NewProject, MemoryLow, ExitApp, CloseProject, CanUndoRedo, ActivateProjDomain = NewProject
   }
 
   public enum NotificationManagerNotificationCode { SenderRemoved, SenderAdded, RemoveFormAndData }

@@ -191,7 +191,8 @@ namespace HostServices
   {
     internal static string Id(DataItem item, string key)
     {
-      return ItemSpec.Of(item).Names.Split(',')[0] + ":" + key;
+      ItemSpec s = ItemSpec.OfTable(item.ToString());
+      return (s == null ? item.ToString() : s.Names.Split(',')[0]) + ":" + key;
     }
 
     static bool Exclusive(ObjectUseMode mode)
