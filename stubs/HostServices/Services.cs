@@ -191,9 +191,8 @@ namespace HostServices
   {
     internal static string Id(DataItem item, string key)
     {
-      // an item that loads no table (AppMngmntData: the project in use) is locked under its own name
-      bool served = Array.Exists(ItemSpec.All, s => Array.IndexOf(s.Names.Split(','), item.ToString()) >= 0);
-      return (served ? ItemSpec.Of(item).Names.Split(',')[0] : item.ToString()) + ":" + key;
+      ItemSpec s = ItemSpec.OfTable(item.ToString());
+      return (s == null ? item.ToString() : s.Names.Split(',')[0]) + ":" + key;
     }
 
     static bool Exclusive(ObjectUseMode mode)
