@@ -30,7 +30,6 @@ namespace ILVSLib
         {
             m_OperationId = operationId;
             LookAndFeel.SkinName = s_Skin;
-            SetControlsLayoutVersion();
         }
 
         // The skin of the open forms and of those opened later
@@ -45,7 +44,7 @@ namespace ILVSLib
 
         public Guid OperationId { get { return m_OperationId; } }
 
-        // Version of the controls' layout: a stored layout of another version is not restored
+        // Version of the controls' layout (set by SetControlsLayoutVersion when a layout is kept or restored): a stored layout of another version is not restored
         public string FrmLayoutVersion { get; set; }
         public bool FrmIsReadOnly { get; set; }
         public bool LayoutRestoredFromRegistry { get; set; }

@@ -84,6 +84,7 @@ namespace ILVSLib
         {
             string key = LayoutKey(root, app);
             ilForm f = root as ilForm;
+            f?.SetControlsLayoutVersion();
             ilStandardLIB.SaveSetting(key, "$Version", f?.FrmLayoutVersion ?? "", RegistryValueKind.String);
             f?.StoreLocation();
             foreach (Control c in WithChildren(root))
@@ -98,6 +99,7 @@ namespace ILVSLib
         {
             string key = LayoutKey(root, app);
             ilForm f = root as ilForm;
+            f?.SetControlsLayoutVersion();
             string version = (string)ilStandardLIB.ReadSetting(key, "$Version", "\u0001", RegistryValueKind.String);
             if (version != (f?.FrmLayoutVersion ?? "")) return false;
             foreach (Control c in WithChildren(root))
@@ -199,6 +201,8 @@ namespace ILVSLib
             foreach (Control c in WithChildren(root))
                 c.Text = find((c == root ? "$this" : c.Name) + ".Text") ?? c.Text;
             if (bm == null) return;
+            // the bar manager gets the library's image list (the forms add their own images to it)
+            if (bm.Images == null) bm.Images = new ImageList();
             foreach (BarItem item in bm.Items)
             {
                 item.Caption = find(item.Name + ".Caption") ?? item.Caption;
