@@ -44,7 +44,7 @@ namespace ILVSLib
 
         public Guid OperationId { get { return m_OperationId; } }
 
-        // Version of the controls' layout: a stored layout of another version is not restored
+        // Version of the controls' layout (set by SetControlsLayoutVersion when a layout is kept or restored): a stored layout of another version is not restored
         public string FrmLayoutVersion { get; set; }
         public bool FrmIsReadOnly { get; set; }
         public bool LayoutRestoredFromRegistry { get; set; }

@@ -202,6 +202,8 @@ namespace ILVSLib
             foreach (Control c in WithChildren(root))
                 if ((text = find((c == root ? "$this" : c.Name) + ".Text")) != null) c.Text = text;
             if (bm == null) return;
+            // the bar manager gets the library's image list (the forms add their own images to it)
+            if (bm.Images == null) bm.Images = new ImageList();
             foreach (BarItem item in bm.Items)
             {
                 if ((text = find(item.Name + ".Caption")) != null) item.Caption = text;
