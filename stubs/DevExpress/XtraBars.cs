@@ -546,8 +546,17 @@ namespace DevExpress.XtraBars
             FitToStrips();
         }
 
+        // the strips count as visible only once the form is shown: they are fitted then
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            FitToStrips();
+        }
+
         void FitToStrips()
         {
+            if (!Visible)
+                return;
             int size = 0;
             foreach (Control c in Controls)
                 if (c.Visible)

@@ -87,7 +87,8 @@ namespace ILVSLib
             ilLIB.PrepareDXPopupMenuItem(tree, captionKey, HandleDXItemOnClick);
         }
 
-        // Shows the OK and Cancel buttons asked for, right-aligned at the middle of their panel of that height
+        // Shows the OK and Cancel buttons asked for, right-aligned at the bottom of their panel of that height
+        // (the middle of a panel of the standard height; below the other controls of a taller one)
         public void AdjustStandardButtonsPositions(SimpleButton ok, SimpleButton cancel, int height, bool showOk, bool showCancel)
         {
             ok.Visible = showOk;
@@ -95,10 +96,10 @@ namespace ILVSLib
             int x = ok.Parent.ClientSize.Width - 10;
             if (showCancel)
             {
-                cancel.Location = new Point(x - cancel.Width, (height - cancel.Height) / 2);
+                cancel.Location = new Point(x - cancel.Width, height - cancel.Height - 10);
                 x -= cancel.Width + 6;
             }
-            if (showOk) ok.Location = new Point(x - ok.Width, (height - ok.Height) / 2);
+            if (showOk) ok.Location = new Point(x - ok.Width, height - ok.Height - 10);
         }
 
         // Fits the form in the screen's working area; with pcnt > 0 it also takes that share of the area
