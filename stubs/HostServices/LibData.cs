@@ -1,5 +1,6 @@
 // Stands in for LibData of the maker's HostServices library: the library data (unit aliases, library measurements,
-// parameters, rebars, shapes, table specs) of a datastore, read once and kept until ClearLib.
+// parameters, rebars, shapes, table specs) of a datastore, read once and kept until ClearLib or until a library
+// notification says the library was changed (then read again, and RsrcChanged tells those who built on it).
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -7,10 +8,11 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using ILVSLib.Datastores;
+using HostServices.Notifications;
 
 namespace HostServices
 {
-  public class LibData
+  public class LibData : INotificationClient
   {
     // the column of a library measurement's parameters that says whether the value is picked on the drawing
     public const string GetValueInDrawing = "GetValueInDrawing";
@@ -28,13 +30,30 @@ namespace HostServices
       string key = Datastore.FileOf(lib.LibDatastore.conString);
       LibData ret;
       if (!s_Libs.TryGetValue(key, out ret))
+      {
         s_Libs.Add(key, ret = lib);
+        NotificationsManager.AddNotificationClient(ret);
+      }
       return ret;
     }
 
     public static void ClearLib()
     {
+      foreach (LibData lib in s_Libs.Values)
+        NotificationsManager.RemoveNotificationClient(lib);
       s_Libs.Clear();
+    }
+
+    // the library was changed (its tables saved, an object of it added or deleted): read anew
+    public bool HandleNotification(INotificationMessage message)
+    {
+      LibraryNotificationMessage msg = message as LibraryNotificationMessage;
+      if (msg != null && msg.Code != LibraryNotificationCode.RsrcChanged)
+      {
+        m_Tables.Clear();
+        NotificationsManager.SendNotification(new LibraryNotificationMessage(LibraryNotificationCode.RsrcChanged, null));
+      }
+      return true;
     }
 
     readonly Dictionary<string, DataTable> m_Tables = new Dictionary<string, DataTable>();

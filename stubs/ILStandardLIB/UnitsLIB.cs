@@ -57,7 +57,17 @@ namespace ILStandardLIB
             return r == null ? 0 : Convert.ToInt32(r["UnitType"]);
         }
 
-        // Factor that turns a quantity in unit "from" into one in unit "to" (m -> cm = 100)
+        // The length of the base length unit that a unit of length, area or volume is made of (cm2 -> 0.01);
+        // the factor itself for a unit of another kind
+        static double LinearFactor(DataRow r)
+        {
+            int type = Convert.ToInt32(r["UnitType"]);
+            double factor = Convert.ToDouble(r["Factor"]);
+            return type >= 2 && type <= 4 ? System.Math.Pow(factor, 1.0 / (type - 1)) : factor;
+        }
+
+        // Factor between the lengths that the units are made of: m -> cm = 100, and m2 -> cm2 = 100 too; the callers
+        // raise it to the power of the measurement type less one (m2 -> cm2: 100^2 = 10000)
         public static double UnitToUnitCoef(DataTable unitAliases, string from, string to)
         {
             DataRow f = AliasRow(unitAliases, from), t = AliasRow(unitAliases, to);
@@ -66,9 +76,10 @@ namespace ILStandardLIB
                 if (Same(from, to)) return 1;
                 throw new ArgumentException(string.Format("Unknown unit: {0}", f == null ? from : to));
             }
-            if (Convert.ToInt32(f["UnitType"]) != Convert.ToInt32(t["UnitType"]))
+            int fType = Convert.ToInt32(f["UnitType"]), tType = Convert.ToInt32(t["UnitType"]);
+            if (fType != tType && !(fType >= 2 && fType <= 4 && tType >= 2 && tType <= 4))
                 throw new ArgumentException(string.Format("Units {0} and {1} are not of the same kind", from, to));
-            return Convert.ToDouble(f["Factor"]) / Convert.ToDouble(t["Factor"]);
+            return LinearFactor(f) / LinearFactor(t);
         }
 
         // The unit of the given type (2 length, 3 area, 4 volume) made of the same length as unit: cm -> cm2 for 3
