@@ -4,6 +4,11 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using HostServices;
+using HostServices.Notifications;
+using System.Windows.Forms;
+using ObroRel.Main;
+using ObroRel.Project;
+using ObroRel.Utilities;
 using ILVSLib.Datastores;
 using ObroRel.Drawing;
 using ObroRel.Msrmnts2d.Common;
@@ -19,13 +24,17 @@ namespace ObroRel.Tests
     // 2d measurements on a sheet: the figures drawn in code as the figure actions add them, the calculation, the work item values
     public class MeasurementTests
     {
-        // A new project with one drawing (an image, metric units) and a measurement sheet of it, made by the program's own code.
-        internal static ProjectDomain NewProjectWithSheet(out Guid sheetId, out vdDocument doc)
+        // The main window with a new project that has one drawing (an image, metric units) and a measurement sheet of it,
+        // made by the program's own code.
+        internal static Form StartWithSheet(out ProjectDomain proj, out Guid sheetId, out vdDocument doc)
         {
-            DatastoreSpec dsSpec = TestEnv.StartServices();
+            TestEnv.StartServices();
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            DatastoreSpec dsSpec = exnServices.ExnAppServices.ExnDataStores.Proj;
             Guid projId = Guid.NewGuid();
-            var proj = new ProjectDomain(Guid.NewGuid(), dsSpec, projId, true);
-            Assert.True(proj.Services.ProjectsHostServices.SetupNewProject(projId, "", "P1", "Project 1", null));
+            proj = new ProjectDomain(Guid.NewGuid(), dsSpec, projId, true);
+            Assert.True(proj.Services.ProjectsHostServices.SetupNewProject(projId, dsSpec.Filename, "P1", "Project 1", null));
+            NotificationsManager.SendNotification(new ApplicationNotificationMessage(ApplicationNotificationCode.ActivateProjDomain, proj));
             string png = Path.Combine(Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ".png");
             using (var bmp = new Bitmap(200, 100))
                 bmp.Save(png);
@@ -35,7 +44,13 @@ namespace ObroRel.Tests
             props.Save(proj);
             sheetId = new Guid(proj.ProjectDrawingsManagement.AddSheet("Sheet 1", drawingId, DrawingOperationMode.domImportSheet));
             doc = proj.ProjectDrawingsManagement.SheetFromDB(null, sheetId.ToString());
-            return proj;
+            return main;
+        }
+
+        internal static void Close(Form main)
+        {
+            main.Dispose();
+            exnServices.Terminate();
         }
 
         // a new measurement of the sheet (type 1 count, 2 length, 3 area) with its layer, as PerformMeasurement starts one
@@ -70,51 +85,154 @@ namespace ObroRel.Tests
             return MsrmntBase.LoadMeasurement(proj.OperationId, proj, m.MSRMNTGID, MsrmntClassType.mctMsrmnt2d) as Msrmnt2d;
         }
 
-        // The recalculation of the project's 2d measurements (what bbiRecalc2d runs) on a sheet saved with its figures.
+        // bbiRecalc2d: the project's 2d measurements calculated again from the figures of their sheets (saved with the sheet).
         [Fact]
-        public void RecalcComputesLengthAreaAndCountFromTheFigures()
+        public void Recalc2dComputesLengthAreaAndCountFromTheFigures()
         {
+            ProjectDomain proj;
             Guid sheetId;
             vdDocument doc;
-            ProjectDomain proj = NewProjectWithSheet(out sheetId, out doc);
-
-            Msrmnt2d walls = NewMeasurement(proj, sheetId, doc, 2, "Walls");
-            walls.NewMeasurementInstance(1, 1, 1, "", "", "");
-            // 3 + 4, then a half circle of radius 1 (bulge 1): 7 + pi
-            AddFigure(walls, Polyline(doc, false, 0, 0, 0, 3, 0, 0, 3, 4, 1, 3, 6, 0), 1);
-            walls.Save(new MsrmntSaveParams());
-
-            Msrmnt2d floor = NewMeasurement(proj, sheetId, doc, 3, "Floor");
-            floor.NewMeasurementInstance(1, 1, 1, "", "", "");
-            floor.NewMeasurementInstance(2, 1, -1, "", "", "");
-            // 4 x 2 with a half circle of radius 1 out of its right side, less a 1 x 1 square: 8 + pi/2 - 1
-            AddFigure(floor, Polyline(doc, true, 0, 0, 0, 4, 0, 1, 4, 2, 0, 0, 2, 0), 1);
-            AddFigure(floor, Polyline(doc, true, 1, 1, 0, 2, 1, 0, 2, 2, 0, 1, 2, 0), 2);
-            floor.Save(new MsrmntSaveParams());
-
-            Msrmnt2d columns = NewMeasurement(proj, sheetId, doc, 1, "Columns");
-            columns.NewMeasurementInstance(1, 1, 1, "", "", "");
-            foreach (double x in new[] { 1.0, 2.0, 3.0 })
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            try
             {
-                var c = new vdCircle();
-                c.SetUnRegisterDocument(doc);
-                c.setDocumentDefaults();
-                c.Center = new gPoint(x, 5, 0);
-                c.Radius = 0.1;
-                AddFigure(columns, c, 1);
+                Msrmnt2d walls = NewMeasurement(proj, sheetId, doc, 2, "Walls");
+                walls.NewMeasurementInstance(1, 1, 1, "", "", "");
+                // 3 + 4, then a half circle of radius 1 (bulge 1): 7 + pi
+                AddFigure(walls, Polyline(doc, false, 0, 0, 0, 3, 0, 0, 3, 4, 1, 3, 6, 0), 1);
+                walls.Save(new MsrmntSaveParams());
+
+                Msrmnt2d floor = NewMeasurement(proj, sheetId, doc, 3, "Floor");
+                floor.NewMeasurementInstance(1, 1, 1, "", "", "");
+                floor.NewMeasurementInstance(2, 1, -1, "", "", "");
+                // 4 x 2 with a half circle of radius 1 out of its right side, less a 1 x 1 square: 8 + pi/2 - 1
+                AddFigure(floor, Polyline(doc, true, 0, 0, 0, 4, 0, 1, 4, 2, 0, 0, 2, 0), 1);
+                AddFigure(floor, Polyline(doc, true, 1, 1, 0, 2, 1, 0, 2, 2, 0, 1, 2, 0), 2);
+                floor.Save(new MsrmntSaveParams());
+
+                Msrmnt2d columns = NewMeasurement(proj, sheetId, doc, 1, "Columns");
+                columns.NewMeasurementInstance(1, 1, 1, "", "", "");
+                foreach (double x in new[] { 1.0, 2.0, 3.0 })
+                {
+                    var c = new vdCircle();
+                    c.SetUnRegisterDocument(doc);
+                    c.setDocumentDefaults();
+                    c.Center = new gPoint(x, 5, 0);
+                    c.Radius = 0.1;
+                    AddFigure(columns, c, 1);
+                }
+                columns.Save(new MsrmntSaveParams());
+                proj.ProjectDrawingsManagement.DocToDB(sheetId, doc);
+
+                // ends with the message that the recalculation is completed
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiRecalc2d"].PerformClick(), f => DialogResult.OK);
+
+                Assert.Equal(10.14, Reload(proj, walls).MSRMNTValue);
+                Assert.Equal(10.14, Reload(proj, walls).MSRMNTLength);
+                Assert.Equal(8.57, Reload(proj, floor).MSRMNTValue);
+                Assert.Equal(8.57, Reload(proj, floor).MSRMNTArea);
+                Assert.Equal(3, Reload(proj, columns).MSRMNTValue);
             }
-            columns.Save(new MsrmntSaveParams());
-            proj.ProjectDrawingsManagement.DocToDB(sheetId, doc);
+            finally
+            {
+                Close(main);
+            }
+        }
+        // a work item's quantity from the measurement (with formula func, in the work item's unit wpUnit) after Calc2d,
+        // as read back from the datastore
+        static Msrmnt2d CalcWithWorkItem(ProjectDomain proj, Msrmnt2d m, string func, string wpUnit)
+        {
+            Guid wp = Guid.NewGuid();
+            m.WPsToAdd = new Dictionary<Guid, string> { { wp, wpUnit } };
+            m.AddWP(wp.ToString(), false, false, func);
+            Msrmnt2d.Calc2d(m, false, false, true);
+            return Reload(proj, m);
+        }
 
-            int calculated = 0;
-            TestEnv.WithDialogs(() => calculated = MsrmntsCalculation.Calc(proj.OperationId, proj, Guid.Empty, MsrmntsCalcuMode.mcm2d));
+        static double WorkItemValue(Msrmnt2d m)
+        {
+            return Convert.ToDouble(m.TblMeasurementWPs.Rows[0]["Value"]);
+        }
 
-            Assert.Equal(3, calculated);
-            Assert.Equal(10.14, Reload(proj, walls).MSRMNTValue);
-            Assert.Equal(10.14, Reload(proj, walls).MSRMNTLength);
-            Assert.Equal(8.57, Reload(proj, floor).MSRMNTValue);
-            Assert.Equal(8.57, Reload(proj, floor).MSRMNTArea);
-            Assert.Equal(3, Reload(proj, columns).MSRMNTValue);
+        // The work item's formula L*H takes H from each instance's parameters; a deducted instance (sign -1) counts negative
+        // in the measurement and in the work item.
+        [Fact]
+        public void WorkItemFormulaTakesTheInstanceParametersAndSigns()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                Msrmnt2d walls = NewMeasurement(proj, sheetId, doc, 2, "Walls");
+                walls.NewMeasurementInstance(1, 1, 1, "", "H=2.5", "");
+                walls.NewMeasurementInstance(2, 1, -1, "", "H=2", "");
+                AddFigure(walls, Polyline(doc, false, 0, 0, 0, 3, 0, 0, 3, 4, 0), 1);
+                AddFigure(walls, Polyline(doc, false, 0, 5, 0, 3, 5, 0), 2);
+
+                Msrmnt2d saved = CalcWithWorkItem(proj, walls, "L*H", "m");
+
+                Assert.Equal(7 - 3, saved.MSRMNTValue);
+                Assert.Equal(3, saved.MIValue(2));
+                Assert.Equal(7 * 2.5 - 3 * 2, WorkItemValue(saved));
+                Assert.Equal("H=2.5", saved.MeasurementInstanceRow(1)["MIParamsUsed"]);
+                Assert.Equal(-6.0, saved.TblMeasurementInstancesWPs.Select("InstanceId = 2")[0]["Value"]);
+            }
+            finally
+            {
+                Close(main);
+            }
+        }
+
+        // A formula that does not evaluate (X is no variable of the measurement) leaves the work item -1; the measurement
+        // keeps its value.
+        [Fact]
+        public void WorkItemFormulaThatDoesNotEvaluateGivesMinusOne()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                Msrmnt2d walls = NewMeasurement(proj, sheetId, doc, 2, "Walls");
+                walls.NewMeasurementInstance(1, 1, 1, "", "H=2.5", "");
+                AddFigure(walls, Polyline(doc, false, 0, 0, 0, 3, 0, 0), 1);
+
+                Msrmnt2d saved = CalcWithWorkItem(proj, walls, "L*X", "m");
+
+                Assert.Equal(3, saved.MSRMNTValue);
+                Assert.Equal(-1, WorkItemValue(saved));
+            }
+            finally
+            {
+                Close(main);
+            }
+        }
+
+        // The quantity of a work item in another unit of the same kind is converted (UnitsLIB): an area in m2 to cm2.
+        [Fact]
+        public void WorkItemQuantityIsConvertedToTheWorkItemUnit()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                Msrmnt2d floor = NewMeasurement(proj, sheetId, doc, 3, "Floor");
+                floor.NewMeasurementInstance(1, 1, 1, "", "", "");
+                AddFigure(floor, Polyline(doc, true, 0, 0, 0, 4, 0, 0, 4, 2, 0, 0, 2, 0), 1);
+
+                Msrmnt2d saved = CalcWithWorkItem(proj, floor, "", "cm2");
+
+                Assert.Equal(8, saved.MSRMNTValue);
+                Assert.Equal(80000, WorkItemValue(saved));
+            }
+            finally
+            {
+                Close(main);
+            }
         }
     }
 }
