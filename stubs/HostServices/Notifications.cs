@@ -29,12 +29,14 @@ namespace HostServices
     pvncRepositoryUpdated, pvncMeasurementModified, pvncMeasurementAdded, pvncFocusNode, pvncEditorModeChanged, pncUpdateTree, pncUpdateRow,
     pncSheetAdded, pncProjectModeChanged, pncMsrmntInserted, pncMeasurementVisibility, pncFocusNode, pncDocOperationEnd, pncDocClosed,
     pdncOpenSheetInEditor, openListTab, e_ntfNavigatingViewReloadDrawings, e_ntfExplorerRefreshSheets, dlRefreshLock, WPSelected, WBSUpdate,
-    UpdateReportsMsrmntCategs, UncheckPanelButton, TREE_VIEW, SheetsListChanged, SheetMade, SetMeasurementsColorFilter, SetDrawingNodeVisibility,
+    UpdateReportsMsrmntCategs, UncheckPanelButton, SheetsListChanged, SheetMade, SetMeasurementsColorFilter, SetDrawingNodeVisibility,
     SHEETS_OPENED, RemoveDrngFromDrngsToView, RefreshView, RefreshRepositoryData, RefreshAll, REFRESH, ProjectDataChanged, NewSheetAdded,
-    MultipleSelection, MsrmntChanged, MeasurementUpdated, MeasurementLockableStatusChanged, MEASUREMENT_FROZ, LaunchMeasurementDlg,
+    MultipleSelection, MsrmntChanged, MeasurementLockableStatusChanged, LaunchMeasurementDlg,
     HideButtonsUpdating, GoToRow, FormOnLoad, FocusToNode, FocusNode, FocusMsrmnt, EndEditMeasurements, EditMsrmnt, DrawingSheetModified,
     DrawingSelectedPageChanged, DrawingMsrmntVisibilityChanged, DrawingModelRefresh, CreateMsrmnt, BeginEditMeasurements, BeforePanelDockUndock,
-    AfterPanelDockUndock, ActiveViewChanged, ActivePanelChanged
+    AfterPanelDockUndock, ActiveViewChanged, ActivePanelChanged,
+    // what a saved measurement tells (MsrmntBase, Msrmnt2d) under the names the measurements panel handles
+    TREE_VIEW = pvncFocusNode, MeasurementUpdated = pvncMeasurementModified, MEASUREMENT_FROZ = pvncSetTreeMeasurementVisibility
   }
 
   public enum ProjectDomainNotificationCode

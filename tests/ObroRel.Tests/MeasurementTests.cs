@@ -18,6 +18,13 @@ using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
 using Xunit;
+using System.Linq;
+using System.Reflection;
+using DevExpress.XtraBars;
+using DevExpress.XtraTreeList;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
+using ObroRel.Msrmnts2d;
 
 namespace ObroRel.Tests
 {
@@ -34,7 +41,6 @@ namespace ObroRel.Tests
             Guid projId = Guid.NewGuid();
             proj = new ProjectDomain(Guid.NewGuid(), dsSpec, projId, true);
             Assert.True(proj.Services.ProjectsHostServices.SetupNewProject(projId, dsSpec.Filename, "P1", "Project 1", null));
-            NotificationsManager.SendNotification(new ApplicationNotificationMessage(ApplicationNotificationCode.ActivateProjDomain, proj));
             string png = Path.Combine(Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ".png");
             using (var bmp = new Bitmap(200, 100))
                 bmp.Save(png);
@@ -43,6 +49,7 @@ namespace ObroRel.Tests
             props.SetDefaultValues(proj, DrawingType.dtImage);
             props.Save(proj);
             sheetId = new Guid(proj.ProjectDrawingsManagement.AddSheet("Sheet 1", drawingId, DrawingOperationMode.domImportSheet));
+            NotificationsManager.SendNotification(new ApplicationNotificationMessage(ApplicationNotificationCode.ActivateProjDomain, proj));
             doc = proj.ProjectDrawingsManagement.SheetFromDB(null, sheetId.ToString());
             return main;
         }
@@ -232,6 +239,108 @@ namespace ObroRel.Tests
             finally
             {
                 Close(main);
+            }
+        }
+        static IEnumerable<Control> AllControls(Control c)
+        {
+            foreach (Control x in c.Controls)
+            {
+                yield return x;
+                foreach (Control y in AllControls(x))
+                    yield return y;
+            }
+        }
+
+        static BarManager BarManagerOf(Control c, Type type, string field)
+        {
+            return (BarManager)type.GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(c);
+        }
+
+        // shows the main window and signs in as the new datastore's user
+        internal static void ShowSignedIn(Form main)
+        {
+            TestEnv.WithDialogs(() => { main.Show(); Application.DoEvents(); }, f =>
+            {
+                if (f.Name != "SignInFrm")
+                    return DialogResult.OK;
+                f.Controls.Find("teUserId", true)[0].Text = "admin";
+                f.Controls.Find("tePassword", true)[0].Text = "admin";
+                ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                return DialogResult.None;
+            });
+        }
+
+        // answers the file dialog with file (typed as its file name, then Save)
+        internal static DialogResult SaveAs(Form f, string file)
+        {
+            AllControls(f).OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
+            AllControls(f).OfType<Button>().First(b => b.Text.Replace("&", "") == "Save").PerformClick();
+            return DialogResult.None;
+        }
+
+        // The measurements panel lists the measurement under its sheet; its analysis (bbiSubMeasurements) shows the
+        // measurement with its instance, and exports the figures' calculations to Excel (Export figures: ExportToXLS).
+        [Fact]
+        public void PanelAnalysisExportsTheFigureCalculationsToExcel()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            string file = Path.Combine(Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ".xlsx");
+            try
+            {
+                Msrmnt2d walls = NewMeasurement(proj, sheetId, doc, 2, "Walls");
+                walls.NewMeasurementInstance(1, 1, 1, "", "", "");
+                AddFigure(walls, Polyline(doc, false, 0, 0, 0, 3, 0, 0, 3, 4, 0), 1);
+                ShowSignedIn(main);
+                // as PerformMeasurement ends a measurement: calculated, saved, told to the panel
+                TestEnv.WithDialogs(() => Msrmnt2d.Calc2d(walls, true, true, false));
+
+                var panel = AllControls(main).OfType<Msrmnts2dTreeCtrl>().First();
+                TreeList tree = AllControls(panel).OfType<TreeList>().First();
+                tree.FocusedNode = tree.FindNodeByKeyID(walls.MSRMNTGID);
+                Assert.Equal("Sheet 1", tree.FocusedNode.ParentNode.GetValue("Descr"));
+
+                string analysis = null;
+                TestEnv.WithDialogs(() => BarManagerOf(panel, typeof(MainCtrl), "bmMain").Items["bbiSubMeasurements"].PerformClick(), f =>
+                {
+                    if (f is MeasurementAnalysisFrm)
+                    {
+                        TreeList t = AllControls(f).OfType<TreeList>().First();
+                        analysis = t.Nodes[0].GetValue("Description") + " " + t.Nodes[0].GetValue("Value") + " " + t.Nodes[0].Nodes.Count;
+                        var ctrl = AllControls(f).OfType<MeasurementAnalysisCtrl>().Single();
+                        // clicked once the form runs (the dialogs it opens are answered meanwhile)
+                        f.BeginInvoke((Action)(() =>
+                        {
+                            BarManagerOf(ctrl, typeof(MeasurementAnalysisCtrl), "bmMeasurementsAnalysis").Items["bbiExportFigures"].PerformClick();
+                            f.DialogResult = DialogResult.OK;
+                        }));
+                        return DialogResult.None;
+                    }
+                    // the file to save, then no to opening it
+                    return f.Text == "Save As" ? SaveAs(f, file) : DialogResult.No;
+                });
+
+                Assert.Equal("Walls 7 1", analysis);
+                using (var fs = File.OpenRead(file))
+                {
+                    var book = new XSSFWorkbook(fs);
+                    ISheet sheet = book.GetSheetAt(0);
+                    XSSFFormulaEvaluator.EvaluateAllFormulaCells(book);
+                    Assert.Equal("Walls", sheet.GetRow(0).GetCell(0).StringCellValue);
+                    // the length of the polyline, and the area it closes as a triangle, with their values
+                    Assert.Equal("LEN", sheet.GetRow(2).GetCell(0).StringCellValue);
+                    Assert.Equal("7", sheet.GetRow(2).GetCell(1).StringCellValue);
+                    Assert.Equal(7, sheet.GetRow(2).GetCell(2).NumericCellValue);
+                    Assert.Equal("1/2*3.00*4.00", sheet.GetRow(3).GetCell(1).StringCellValue);
+                    Assert.Equal(6, sheet.GetRow(3).GetCell(2).NumericCellValue);
+                }
+            }
+            finally
+            {
+                Close(main);
+                File.Delete(file);
             }
         }
     }

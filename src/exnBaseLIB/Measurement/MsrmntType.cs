@@ -7,9 +7,10 @@ namespace ObroRel
         mtCount = 1,
         Length = 2,
         Angle = 5,
-        Door = 6,
-        Window = 7,
-        HorzOpening = 8,
-        VertOpening = 9
+        // the four kinds that the 2d measurements tree loads (Msrmnts2dTree): count, length, area, volume
+        Door = 1,
+        Window = 2,
+        HorzOpening = 3,
+        VertOpening = 4
     }
 }
