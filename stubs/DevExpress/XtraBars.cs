@@ -628,7 +628,7 @@ namespace DevExpress.XtraBars
         public BarManagerCategoryCollection Categories { get; } = new BarManagerCategoryCollection();
         public BarDockControlCollection DockControls { get; }
         public Control Form { get; set; }
-        public object Images { get; set; }
+        public object Images { get; set; } = new ImageList();
         public BarItems Items { get; }
         public Bar MainMenu { get; set; }
         public Bar StatusBar { get; set; }

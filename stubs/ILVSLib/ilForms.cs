@@ -30,7 +30,14 @@ namespace ILVSLib
         {
             m_OperationId = operationId;
             LookAndFeel.SkinName = s_Skin;
+        }
+
+        // the layout version is set before the form's Load handlers restore a kept layout (not in the
+        // constructor: the overrides set it on controls that the derived form's InitializeComponent makes)
+        protected override void OnLoad(EventArgs e)
+        {
             SetControlsLayoutVersion();
+            base.OnLoad(e);
         }
 
         // The skin of the open forms and of those opened later
