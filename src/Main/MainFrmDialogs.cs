@@ -82,7 +82,8 @@ namespace ObroRel.Main
         {
             Label lblDatabase = new Label { Name = "lblDatabase", AutoSize = true, Dock = DockStyle.Bottom, Padding = new Padding(6) };
             lblDatabase.Text = string.Format("{0}: {1}", ResourceMngr.GetStrRsrc("Database"),
-                string.IsNullOrEmpty(dsSpec.Filename) ? string.Format("{0}:{1}", dsSpec.ServerName, dsSpec.DBName) : dsSpec.Filename);
+                !string.IsNullOrEmpty(dsSpec.Filename) ? dsSpec.Filename :
+                !string.IsNullOrEmpty(dsSpec.ServerName) ? string.Format("{0}:{1}", dsSpec.ServerName, dsSpec.DBName) : dsSpec.AppMode.ToString());
             Controls.Add(lblDatabase);
         }
     }
