@@ -16,6 +16,7 @@ namespace ObroRel
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             ilLIB.InitializeApplication(false, ilAppSettings.AppSettings.Lang);
+            Application.ThreadException += (s, e) => ilLIB.HandleExceptions(e.Exception, true, true);
 
             DatastoreSpec dsSpec = SQLServerDBSpecFrm.GetDBSpec(true);
             if (dsSpec == null || exnServices.Initialize(dsSpec) != string.Empty)

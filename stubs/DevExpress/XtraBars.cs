@@ -804,10 +804,12 @@ namespace DevExpress.XtraBars.Ribbon
         internal RibbonBarManager(RibbonControl ribbon) { Form = ribbon; }
     }
 
-    // The ribbon: a tab for each visible page, holding a tool strip with the items of its visible groups.
+    // The ribbon: a tab for each visible page, holding a tool strip with the items of its visible groups; the page
+    // header items stand at the right of the tabs' row.
     public class RibbonControl : Control, ISupportInitialize
     {
         readonly TabControl m_Tabs = new TabControl { Dock = DockStyle.Fill };
+        readonly ToolStrip m_Header = new ToolStrip { Dock = DockStyle.None, GripStyle = ToolStripGripStyle.Hidden, RenderMode = ToolStripRenderMode.System };
         bool m_Initialized;
 
         public RibbonControl()
@@ -817,7 +819,13 @@ namespace DevExpress.XtraBars.Ribbon
             Dock = DockStyle.Top;
             Height = 100;
             Controls.Add(m_Tabs);
+            Controls.Add(m_Header);
+            m_Header.BringToFront();
+            m_Header.SizeChanged += (s, e) => PlaceHeader();
+            Resize += (s, e) => PlaceHeader();
         }
+
+        void PlaceHeader() { m_Header.Location = new Point(Math.Max(0, ClientSize.Width - m_Header.Width), 0); }
 
         public RibbonBarManager Manager { get; }
         public BarItems Items { get { return Manager.Items; } }
@@ -836,6 +844,7 @@ namespace DevExpress.XtraBars.Ribbon
             if (!m_Initialized)
                 return;
             m_Tabs.TabPages.Clear();
+            BarManager.FillItems(m_Header.Items, PageHeaderItemLinks, Manager, false);
             foreach (RibbonPage page in Pages)
             {
                 if (!page.Visible)

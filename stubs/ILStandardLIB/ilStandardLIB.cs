@@ -1,8 +1,10 @@
 // Stands in for ILStandardLIB.ilStandardLIB (the maker's low-level helper library): tokens, settings, encryption, folders.
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using Microsoft.Win32;
@@ -107,26 +109,40 @@ namespace ILStandardLIB
             return false;
         }
 
-        static RegistryKey SettingsKey(string regKey)
+        // The user's settings ("key\name=value" lines, escaped) in the application's data folder, as the registry
+        // keeps them on Windows; Mono's registry would keep them in the home folder, outside the data folder.
+        static string SettingsFile { get { return AppDataFolder + "Settings.txt"; } }
+
+        static Dictionary<string, string> LoadSettings()
         {
-            return Registry.CurrentUser.CreateSubKey(@"Software\" + ApplicationName + (string.IsNullOrEmpty(regKey) ? "" : @"\" + regKey));
+            var settings = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            if (File.Exists(SettingsFile))
+                foreach (string line in File.ReadAllLines(SettingsFile))
+                {
+                    int eq = line.IndexOf('=');
+                    if (eq > 0) settings[Uri.UnescapeDataString(line.Substring(0, eq))] = Uri.UnescapeDataString(line.Substring(eq + 1));
+                }
+            return settings;
+        }
+
+        static string Escape(string s)
+        {
+            return s.Replace("%", "%25").Replace("=", "%3D").Replace("\r", "%0D").Replace("\n", "%0A");
         }
 
         public static void SaveSetting(string regKey, string name, object value, RegistryValueKind kind)
         {
-            using (RegistryKey key = SettingsKey(regKey))
-                key.SetValue(name, value, kind);
+            Dictionary<string, string> settings = LoadSettings();
+            settings[regKey + "\\" + name] = Convert.ToString(value, CultureInfo.InvariantCulture);
+            File.WriteAllLines(SettingsFile, settings.Select(p => Escape(p.Key) + "=" + Escape(p.Value)));
         }
 
         public static object ReadSetting(string regKey, string name, object defaultValue, RegistryValueKind kind)
         {
-            using (RegistryKey key = SettingsKey(regKey))
-            {
-                object val = key.GetValue(name, defaultValue);
-                if (kind == RegistryValueKind.DWord && !(val is int)) return Convert.ToInt32(val);
-                if (kind == RegistryValueKind.String) return Convert.ToString(val);
-                return val;
-            }
+            string val;
+            if (!LoadSettings().TryGetValue(regKey + "\\" + name, out val))
+                return kind == RegistryValueKind.DWord ? Convert.ToInt32(defaultValue) : kind == RegistryValueKind.String ? Convert.ToString(defaultValue) : defaultValue;
+            return kind == RegistryValueKind.DWord ? (object)Convert.ToInt32(val, CultureInfo.InvariantCulture) : val;
         }
 
         static byte[] KeyBytes(string key, int len)
