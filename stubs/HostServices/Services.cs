@@ -116,6 +116,8 @@ namespace HostServices
           userGID, DateTime.Now.AddMinutes(-2 * CommonInfo.userIsActiveLogInterval)).ExecuteScalar()) > 0)
           throw new InvalidOperationException("The user is already signed in on another station");
         Datastore.Exec(con, txn, "UPDATE alcAMUsers SET UserIsLogged = 1, UserLastAlive = @p1 WHERE UserGID = @p0", userGID, DateTime.Now);
+        // the signed-in user's rights
+        ILVSLib.ilLIB.AppFlags.UserIsAdmin = Convert.ToInt32(Datastore.Command(con, txn, "SELECT UserIsAdmin FROM alcAMUsers WHERE UserGID = @p0", userGID).ExecuteScalar()) != 0;
       });
       s_UserGID = userGID;
     }

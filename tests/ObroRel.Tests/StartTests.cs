@@ -1,7 +1,13 @@
 using System;
+using System.Configuration;
+using System.Data;
+using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
+using ILStandardLIB;
+using ILVSLib;
 using ObroRel.Main;
+using ObroRel.Main.Ribbon;
 using ObroRel.Project;
 using ObroRel.Utilities;
 using Xunit;
@@ -10,6 +16,62 @@ namespace ObroRel.Tests
 {
     public class StartTests
     {
+        // App.config's UseBarForm as ViewMode.Init reads it (the tests' configuration has none: the ribbon window), set
+        // in the configuration that Mono's ConfigurationManager has loaded
+        static void UseBarForm(string value)
+        {
+            object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var cfg = (Configuration)system.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(system);
+            cfg.AppSettings.Settings.Remove("UseBarForm");
+            if (value != null)
+                cfg.AppSettings.Settings.Add("UseBarForm", value);
+        }
+
+        // Program's main window shown: its Load lays it out, prepares the captions and posts AfterLoad, which asks for
+        // the sign-in (answered by answer); returns the dialogs seen
+        static System.Collections.Generic.List<string> Show(Form main, Func<Form, DialogResult> answer)
+        {
+            return TestEnv.WithDialogs(() =>
+            {
+                main.Show();
+                for (int i = 0; i < 3; i++)
+                    Application.DoEvents();
+            }, answer);
+        }
+
+        // fills SignInFrm with the user and password and presses its OK button, which signs in or shows the refusal
+        static DialogResult SignIn(Form f, string user, string password)
+        {
+            if (f.Name != "SignInFrm")
+                return DialogResult.OK;
+            f.Controls.Find("teUserId", true)[0].Text = user;
+            f.Controls.Find("tePassword", true)[0].Text = password;
+            Press(f, (Button)f.Controls.Find("btnOk", true)[0]);
+            return DialogResult.None;
+        }
+
+        // presses the button once the dialog's own loop runs (a dialog it opens is then answered too)
+        static void Press(Form f, Button b, Action then = null)
+        {
+            f.BeginInvoke((MethodInvoker)(() => { b.PerformClick(); then?.Invoke(); }));
+        }
+
+        static Button ButtonOf(Control c, string text)
+        {
+            foreach (Control child in c.Controls)
+            {
+                Button b = child as Button ?? ButtonOf(child, text);
+                if (b != null && b.Text == text)
+                    return b;
+            }
+            return null;
+        }
+
+        static DataTable Users(string where)
+        {
+            return exnServices.ExnAppServices.InstanceServices.AppMngmntHostServices.LoadUsers("User", "Select * From alcAMUsers Where " + where);
+        }
+
         // Program's start: datastore from the settings, services, the main window with its bar items routed by MainFrmActions.
         [Fact]
         public void StartMakesTheMainFormWithItsBarItemsRoutedToTheActions()
@@ -28,6 +90,140 @@ namespace ObroRel.Tests
             }
             finally
             {
+                main.Dispose();
+                exnServices.Terminate();
+            }
+        }
+
+        // Both main windows (UseBarForm 1: bars, 0: ribbon) load, sign admin in and set their items: captions from the
+        // strings file, the licence-gated items hidden, the project's items disabled until a project opens; Exit is
+        // shown on the ribbon only
+        [Theory]
+        [InlineData("1", typeof(ExnMainFrm))]
+        [InlineData("0", typeof(ExnMainRBFrm))]
+        public void TheMainWindowSignsAdminInAndSetsItsItems(string useBarForm, Type formType)
+        {
+            TestEnv.StartServices();
+            UseBarForm(useBarForm);
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            try
+            {
+                Assert.IsType(formType, main);
+                Show(main, f => SignIn(f, "admin", "admin"));
+                BarManager bm = ((IMainFrm)main).BarManager;
+                Assert.True(MainFrmOperations.MainFrmOps.UserIsLogged);
+                Assert.Equal(Users("UserId = 'admin'").Rows[0]["UserGID"].ToString(), ilLIB.AppFlags.UserGID);
+                Assert.Equal("ExtrAXION 6.2.402.21 (User=admin)", main.Text);
+                Assert.Equal("New project", bm.Items["bbiNewProject"].Caption);
+                Assert.True(bm.Items["bbiNewProject"].Enabled);
+                Assert.False(bm.Items["bbiEdit__ProjectInfo"].Enabled);
+                Assert.Equal(BarItemVisibility.Never, bm.Items["bbiWBSEdit"].Visibility);
+                Assert.Equal(BarItemVisibility.Never, bm.Items["bbiLibShapes"].Visibility);
+                Assert.Equal(BarItemVisibility.Always, bm.Items["bbiUsers"].Visibility);
+                Assert.Equal(useBarForm == "0" ? BarItemVisibility.Always : BarItemVisibility.Never, bm.Items["bbiExit"].Visibility);
+            }
+            finally
+            {
+                UseBarForm(null);
+                main.Close(); // its operations leave the notifications (a bar window's would not know the ribbon's ViewMode)
+                main.Dispose();
+                exnServices.Terminate();
+            }
+        }
+
+        // A wrong password is refused with WrongUserData; when the user then gives up, the program ends
+        [Fact]
+        public void AWrongPasswordIsRefusedAndGivingUpEndsTheProgram()
+        {
+            TestEnv.StartServices();
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            Form signIn = null;
+            try
+            {
+                string message = null;
+                Show(main, f =>
+                {
+                    if (f.Name == "SignInFrm")
+                        return SignIn(signIn = f, "admin", "nimda");
+                    // the message box (Mono's draws its text, kept in a field)
+                    message = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                    signIn.DialogResult = DialogResult.Cancel;
+                    return DialogResult.OK;
+                });
+                Assert.Equal("Wrong user data.", message);
+                Assert.False(MainFrmOperations.MainFrmOps.UserIsLogged);
+                Assert.True(main.IsDisposed);
+                Assert.Null(ilLIB.MainForm);
+            }
+            finally
+            {
+                Application.DoEvents(); // takes the quit message that Application.Exit posts
+                main.Dispose();
+                exnServices.Terminate();
+            }
+        }
+
+        // bbiUsers: a new user added in UserInfoFrm from UsersFrm signs in; not an administrator, the users' item is hidden
+        [Fact]
+        public void AUserAddedInUsersSignsInWithoutTheAdministratorsItems()
+        {
+            TestEnv.StartServices();
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            try
+            {
+                Show(main, f => SignIn(f, "admin", "admin"));
+                BarManager bm = ((IMainFrm)main).BarManager;
+                TestEnv.WithDialogs(() => bm.Items["bbiUsers"].PerformClick(), f =>
+                {
+                    if (f.Name == "UsersFrm")
+                        Press(f, ButtonOf(f, "New"), () => f.DialogResult = DialogResult.Cancel);
+                    else if (f.Name == "UserInfoFrm")
+                    {
+                        f.Controls.Find("teUserId", true)[0].Text = "maria";
+                        f.Controls.Find("teUserName", true)[0].Text = "Maria";
+                        f.Controls.Find("tePassword", true)[0].Text = "m1";
+                        f.Controls.Find("teConfirmPassword", true)[0].Text = "m1";
+                        Press(f, (Button)f.Controls.Find("btnOk", true)[0]);
+                    }
+                    return DialogResult.None;
+                });
+                Assert.False((bool)Users("UserId = 'maria'").Rows[0]["UserIsAdmin"]);
+
+                TestEnv.WithDialogs(MainFrmOperations.MainFrmOps.AfterLoad, f => SignIn(f, "maria", "m1"));
+                Assert.Equal("ExtrAXION 6.2.402.21 (User=maria)", main.Text);
+                Assert.Equal(BarItemVisibility.Never, bm.Items["bbiUsers"].Visibility);
+                Assert.Equal(BarItemVisibility.Always, bm.Items["bbiUserEdit"].Visibility);
+            }
+            finally
+            {
+                main.Dispose();
+                exnServices.Terminate();
+                ilLIB.AppFlags.UserIsAdmin = true;
+            }
+        }
+
+        // Exit (bbiExit on the ribbon): the window closes, keeping its layout; the services' end signs the user out
+        [Fact]
+        public void ExitClosesTheMainWindowAndTerminateSignsTheUserOut()
+        {
+            TestEnv.StartServices();
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            try
+            {
+                Show(main, f => SignIn(f, "admin", "admin"));
+                ((IMainFrm)main).BarManager.Items["bbiExit"].PerformClick();
+                Assert.True(main.IsDisposed);
+                Assert.Null(ilLIB.MainForm);
+                Assert.Equal("12D9F546-C048-4D97-A73D-8D163F6DBC98",
+                    ilStandardLIB.ReadSetting(@"Layout\Extraxion\ExnMainRBFrm", "$Version", "", Microsoft.Win32.RegistryValueKind.String));
+                Assert.True((bool)Users("UserId = 'admin'").Rows[0]["UserIsLogged"]);
+                exnServices.Terminate();
+                exnServices.Initialize(SQLServerDBSpecFrm.GetDBSpec(true), false);
+                Assert.False((bool)Users("UserId = 'admin'").Rows[0]["UserIsLogged"]);
+            }
+            finally
+            {
+                Application.DoEvents(); // takes the quit message that Application.Exit posts
                 main.Dispose();
                 exnServices.Terminate();
             }
