@@ -463,16 +463,19 @@ namespace ILVSLib
             return (T)new XmlSerializer(typeof(T), extraTypes ?? new Type[0]).Deserialize(stream);
         }
 
-        // One column per public property of T, except those marked [IncludeInTableIgnore]
+        // One column per public property of T, except those marked [IncludeInTableIgnore]; a colour is kept as its ARGB number
         public static DataTable ToDataTable<T>(this IEnumerable<T> items, string tableName)
         {
             DataTable t = new DataTable(tableName);
             List<PropertyInfo> props = typeof(T).GetProperties(BindingFlags.Public | BindingFlags.Instance)
                 .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && !p.IsDefined(typeof(IncludeInTableIgnore), true)).ToList();
             foreach (PropertyInfo p in props)
-                t.Columns.Add(p.Name, Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType);
+            {
+                Type type = Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType;
+                t.Columns.Add(p.Name, type == typeof(System.Drawing.Color) ? typeof(int) : type);
+            }
             foreach (T item in items)
-                t.Rows.Add(props.Select(p => p.GetValue(item, null) ?? DBNull.Value).ToArray());
+                t.Rows.Add(props.Select(p => p.GetValue(item, null)).Select(v => v is System.Drawing.Color ? ((System.Drawing.Color)v).ToArgb() : v ?? DBNull.Value).ToArray());
             return t;
         }
 
