@@ -132,7 +132,7 @@ namespace DevExpress.XtraEditors.Controls
         public RadioGroupItem(object value, string description) { Value = value; Description = description; }
         public RadioGroupItem(object value, string description, bool enabled, object tag) : this(value, description) { m_Enabled = enabled; }
         internal object Value { get; }
-        internal string Description { get; }
+        internal string Description { get; set; }
         internal Action Changed;
         public bool Enabled { get { return m_Enabled; } set { m_Enabled = value; Changed?.Invoke(); } }
     }

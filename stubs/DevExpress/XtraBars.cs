@@ -818,7 +818,7 @@ namespace DevExpress.XtraBars.Ribbon
     public class RibbonControl : Control, ISupportInitialize
     {
         readonly TabControl m_Tabs = new TabControl { Dock = DockStyle.Fill };
-        readonly ToolStrip m_Header = new ToolStrip { Dock = DockStyle.None, GripStyle = ToolStripGripStyle.Hidden, RenderMode = ToolStripRenderMode.System };
+        readonly ToolStrip m_Header = new ToolStrip { Dock = DockStyle.None, AutoSize = false, GripStyle = ToolStripGripStyle.Hidden, RenderMode = ToolStripRenderMode.System };
         bool m_Initialized;
 
         public RibbonControl()
@@ -830,11 +830,16 @@ namespace DevExpress.XtraBars.Ribbon
             Controls.Add(m_Tabs);
             Controls.Add(m_Header);
             m_Header.BringToFront();
-            m_Header.SizeChanged += (s, e) => PlaceHeader();
+            m_Header.Layout += (s, e) => PlaceHeader();
             Resize += (s, e) => PlaceHeader();
         }
 
-        void PlaceHeader() { m_Header.Location = new Point(Math.Max(0, ClientSize.Width - m_Header.Width), 0); }
+        // the header items' strip as wide as they are, at the right
+        void PlaceHeader()
+        {
+            Size size = m_Header.GetPreferredSize(Size.Empty);
+            m_Header.SetBounds(Math.Max(0, ClientSize.Width - size.Width), 0, size.Width, size.Height);
+        }
 
         public RibbonBarManager Manager { get; }
         public BarItems Items { get { return Manager.Items; } }

@@ -192,7 +192,8 @@ namespace ILVSLib
         }
 
         // Captions and hints of the controls and bar items from the strings file: category is the form's or
-        // control's name, plus the ";"-separated auxContainers; keys "<name>.Text", "<name>.Caption", "<name>.Hint"
+        // control's name, plus the ";"-separated auxContainers; keys "<name>.Text", "<name>.Caption", "<name>.Hint",
+        // and "<name>.Items<index>.Text" for the items of a radio group
         internal static void PrepareControls(Control root, BarManager bm, string auxContainers)
         {
             List<string> categs = new List<string> { root.Name };
@@ -200,7 +201,12 @@ namespace ILVSLib
             Func<string, string> find = key => categs.Select(c => ResourceMngr.RsrcMngr.Find(c, key)).FirstOrDefault(t => t != null);
             string text;
             foreach (Control c in WithChildren(root))
+            {
                 if ((text = find((c == root ? "$this" : c.Name) + ".Text")) != null) c.Text = text;
+                if (c is RadioGroup rg)
+                    for (int i = 0; i < rg.Properties.Items.Count; i++)
+                        if ((text = find(rg.Name + ".Items" + i + ".Text")) != null) rg.Properties.Items[i].Description = text;
+            }
             if (bm == null) return;
             // the bar manager gets the library's image list (the forms add their own images to it)
             if (bm.Images == null) bm.Images = new ImageList();

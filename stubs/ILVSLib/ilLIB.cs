@@ -341,6 +341,9 @@ namespace ILVSLib
 
         public static void HandleExceptions(Exception ex, bool showMessage = true, bool log = true)
         {
+            // the fault itself, not the wrapper of the reflection call (MainFrmActions.ItemClick) that met it
+            while (ex is TargetInvocationException && ex.InnerException != null)
+                ex = ex.InnerException;
             if (log)
                 File.AppendAllText(LogFile, string.Format("{0:u} {1}{2}", DateTime.Now, ex, Environment.NewLine));
             if (!showMessage) return;

@@ -1,9 +1,11 @@
 using System;
 using System.Configuration;
 using System.Data;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
+using DevExpress.XtraEditors;
 using ILStandardLIB;
 using ILVSLib;
 using ObroRel.Main;
@@ -224,6 +226,101 @@ namespace ObroRel.Tests
             finally
             {
                 Application.DoEvents(); // takes the quit message that Application.Exit posts
+                main.Dispose();
+                exnServices.Terminate();
+            }
+        }
+
+        // bbiSpecifyDB: a new database made in SQLServerDBSpecFrm (a server's database: a datastore of that name in the
+        // data folder) becomes the datastore, the user signs in to it anew, and the next start opens it
+        [Fact]
+        public void ANewDatabaseChosenInSpecifyDBIsSignedInToAndOpensAtTheNextStart()
+        {
+            TestEnv.StartServices();
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            try
+            {
+                Show(main, f => SignIn(f, "admin", "admin"));
+                var dialogs = TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiSpecifyDB"].PerformClick(), f =>
+                {
+                    if (f.Name != "SQLServerDBSpecFrm")
+                        return SignIn(f, "admin", "admin");
+                    f.Controls.Find("teServerName", true)[0].Text = "srv";
+                    ((RadioGroup)f.Controls.Find("rgAuthentication", true)[0]).SelectedIndex = 0;
+                    ((RadioGroup)f.Controls.Find("rgSelectDBMode", true)[0]).SelectedIndex = 0;
+                    f.Controls.Find("teDBName", true)[0].Text = "projdb";
+                    Press(f, (Button)f.Controls.Find("sbOK", true)[0]);
+                    return DialogResult.None;
+                });
+                Assert.Contains(dialogs, d => d.StartsWith("Sign in"));
+                Assert.Equal("projdb", exnServices.ExnAppServices.ExnDataStores.Proj.DBName);
+                Assert.True(MainFrmOperations.MainFrmOps.UserIsLogged);
+                Assert.True((bool)Users("UserId = 'admin'").Rows[0]["UserIsLogged"]);
+                Assert.Equal("projdb", SQLServerDBSpecFrm.GetDBSpec(true).DBName);
+            }
+            finally
+            {
+                main.Dispose();
+                exnServices.Terminate();
+                ilAppSettings.AppSettings.ConnectionString = "";
+            }
+        }
+
+        // bbiUserEdit: the signed-in user's own data in UserInfoFrm; the new password is the one the next sign-in takes
+        [Fact]
+        public void TheSignedInUserChangesHisPasswordInUserEdit()
+        {
+            ILVSLib.Datastores.DatastoreSpec dsSpec = TestEnv.StartServices();
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            try
+            {
+                Show(main, f => SignIn(f, "admin", "admin"));
+                string userId = null;
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiUserEdit"].PerformClick(), f =>
+                {
+                    userId = f.Controls.Find("teUserId", true)[0].Text;
+                    f.Controls.Find("tePassword", true)[0].Text = "s3cret";
+                    f.Controls.Find("teConfirmPassword", true)[0].Text = "s3cret";
+                    Press(f, (Button)f.Controls.Find("btnOk", true)[0]);
+                    return DialogResult.None;
+                });
+                Assert.Equal("admin", userId);
+                exnServices.Terminate();
+                exnServices.Initialize(dsSpec, false);
+                Assert.Equal(ilLIB.AppFlags.UserGID, Login.DoLogin("admin", "s3cret"));
+            }
+            finally
+            {
+                main.Dispose();
+                exnServices.Terminate();
+            }
+        }
+
+        // bbiSelectLanguage: the language chosen in SelectLangFrm is kept for the next start (LanguageChange says so)
+        [Fact]
+        public void TheLanguageChosenIsKeptForTheNextStart()
+        {
+            TestEnv.StartServices();
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            try
+            {
+                string message = null;
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiSelectLanguage"].PerformClick(), f =>
+                {
+                    if (f.Name == "SelectLangFrm")
+                    {
+                        ListBox languages = (ListBox)f.Controls.Find("lbLanguages", true)[0];
+                        languages.SelectedIndex = languages.FindStringExact("English");
+                        return DialogResult.OK;
+                    }
+                    message = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                    return DialogResult.OK;
+                });
+                Assert.Equal("The language will change the next time the application starts.", message);
+                Assert.Contains("Lang=en", File.ReadAllLines(ilStandardLIB.AppDataFolder + "AppSettings.txt"));
+            }
+            finally
+            {
                 main.Dispose();
                 exnServices.Terminate();
             }
