@@ -628,7 +628,8 @@ namespace DevExpress.XtraBars
         public BarManagerCategoryCollection Categories { get; } = new BarManagerCategoryCollection();
         public BarDockControlCollection DockControls { get; }
         public Control Form { get; set; }
-        public object Images { get; set; }
+        // the forms' designers give no image list here and the forms load their images into it: one from the start
+        public object Images { get; set; } = new ImageList();
         public BarItems Items { get; }
         public Bar MainMenu { get; set; }
         public Bar StatusBar { get; set; }

@@ -636,7 +636,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 if (v.Columns.Count > 0)
                     v.RowCount = m_Rows.Count + (ShowNewRow ? 1 : 0);
                 if (m_Focused >= m_Rows.Count)
-                    m_Focused = m_Rows.Count - 1;
+                    m_Focused = m_Rows.Count > 0 ? m_Rows.Count - 1 : GridControl.InvalidRowHandle;
                 if (m_Focused < 0 && m_Rows.Count > 0)
                     m_Focused = 0;
                 if (m_Focused >= 0 && v.Columns.Count > 0)

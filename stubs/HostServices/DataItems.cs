@@ -29,8 +29,11 @@ namespace HostServices
     NotSet = 0, None = 0, NA = 0,
     Measuring = 1, Quantity = 1, DrawingMeasurements2D = 1, domMakeMeasurements = 1, CreateMeasurements = 1,
     Rebars = 2, Reinforcement = 2, domRebars = 2,
-    Sheet = 3, Schematic = 4, Layout = 5, Vector = 6, Viewing = 7, Review = 8, CompareVersions = 9, Running = 10, Online = 11,
-    Predefined = 12, domWithoutDrawing = 13, domImportSheet = 14, domImportRebarSheet = 15, domImportDrawing = 16, ValidForAll = 99
+    // a sheet is stored with the mode it is made in: the drawings tree makes measuring sheets (domImportSheet, Sheet) and
+    // rebar sheets (domImportRebarSheet, Layout) and lists them by DrawingsTreeMode dtmMsrmntSheets = 1, dtmRebarSheets = 2
+    Sheet = 1, domImportSheet = 1, Layout = 2, domImportRebarSheet = 2,
+    Schematic = 4, Vector = 6, Viewing = 7, Review = 8, CompareVersions = 9, Running = 10, Online = 11,
+    Predefined = 12, domWithoutDrawing = 13, domImportDrawing = 16, ValidForAll = 99
   }
 
   public enum MsrmntClassType

@@ -30,7 +30,13 @@ namespace ILVSLib
         {
             m_OperationId = operationId;
             LookAndFeel.SkinName = s_Skin;
+        }
+
+        // The version is set when the form loads, once the derived form has made the controls it names
+        protected override void OnLoad(EventArgs e)
+        {
             SetControlsLayoutVersion();
+            base.OnLoad(e);
         }
 
         // The skin of the open forms and of those opened later

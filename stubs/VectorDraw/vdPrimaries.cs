@@ -592,7 +592,8 @@ namespace VectorDraw.Professional.vdPrimaries
         public vdBlock(vdDocument document, string name) : this() { SetUnRegisterDocument(document); Name = name; }
 
         public string Name { get; set; }
-        public vdEntities Entities { get { return mEntities; } }
+        /// <summary>The block's figures; for a loaded external reference, those of its model (as the callers read a sheet's drawing).</summary>
+        public vdEntities Entities { get { return mXref != null ? mXref.Model.Entities : mEntities; } }
         public gPoint Origin { get { return mOrigin; } set { SetValue(ref mOrigin, new gPoint(value), "Origin"); } }
         public bool IsXref { get { return !string.IsNullOrEmpty(mXrefPath); } }
         public string ExternalReferencePath { get { return mXrefPath; } set { mXrefPath = value; mXref = null; if (Document != null && IsXref) Document.LoadXref(this); } }
