@@ -546,8 +546,17 @@ namespace DevExpress.XtraBars
             FitToStrips();
         }
 
+        // the strips count as visible only once the form is shown: they are fitted then
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            FitToStrips();
+        }
+
         void FitToStrips()
         {
+            if (!Visible)
+                return;
             int size = 0;
             foreach (Control c in Controls)
                 if (c.Visible)
@@ -628,7 +637,6 @@ namespace DevExpress.XtraBars
         public BarManagerCategoryCollection Categories { get; } = new BarManagerCategoryCollection();
         public BarDockControlCollection DockControls { get; }
         public Control Form { get; set; }
-        // the forms' designers give no image list here and the forms load their images into it: one from the start
         public object Images { get; set; } = new ImageList();
         public BarItems Items { get; }
         public Bar MainMenu { get; set; }
@@ -805,10 +813,12 @@ namespace DevExpress.XtraBars.Ribbon
         internal RibbonBarManager(RibbonControl ribbon) { Form = ribbon; }
     }
 
-    // The ribbon: a tab for each visible page, holding a tool strip with the items of its visible groups.
+    // The ribbon: a tab for each visible page, holding a tool strip with the items of its visible groups; the page
+    // header items stand at the right of the tabs' row.
     public class RibbonControl : Control, ISupportInitialize
     {
         readonly TabControl m_Tabs = new TabControl { Dock = DockStyle.Fill };
+        readonly ToolStrip m_Header = new ToolStrip { Dock = DockStyle.None, GripStyle = ToolStripGripStyle.Hidden, RenderMode = ToolStripRenderMode.System };
         bool m_Initialized;
 
         public RibbonControl()
@@ -818,7 +828,13 @@ namespace DevExpress.XtraBars.Ribbon
             Dock = DockStyle.Top;
             Height = 100;
             Controls.Add(m_Tabs);
+            Controls.Add(m_Header);
+            m_Header.BringToFront();
+            m_Header.SizeChanged += (s, e) => PlaceHeader();
+            Resize += (s, e) => PlaceHeader();
         }
+
+        void PlaceHeader() { m_Header.Location = new Point(Math.Max(0, ClientSize.Width - m_Header.Width), 0); }
 
         public RibbonBarManager Manager { get; }
         public BarItems Items { get { return Manager.Items; } }
@@ -837,6 +853,7 @@ namespace DevExpress.XtraBars.Ribbon
             if (!m_Initialized)
                 return;
             m_Tabs.TabPages.Clear();
+            BarManager.FillItems(m_Header.Items, PageHeaderItemLinks, Manager, false);
             foreach (RibbonPage page in Pages)
             {
                 if (!page.Visible)

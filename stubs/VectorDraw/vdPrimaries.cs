@@ -592,7 +592,7 @@ namespace VectorDraw.Professional.vdPrimaries
         public vdBlock(vdDocument document, string name) : this() { SetUnRegisterDocument(document); Name = name; }
 
         public string Name { get; set; }
-        /// <summary>The block's figures; for a loaded external reference, those of its model (as the callers read a sheet's drawing).</summary>
+        /// <summary>The block's figures; for a loaded external reference, those of its model.</summary>
         public vdEntities Entities { get { return mXref != null ? mXref.Model.Entities : mEntities; } }
         public gPoint Origin { get { return mOrigin; } set { SetValue(ref mOrigin, new gPoint(value), "Origin"); } }
         public bool IsXref { get { return !string.IsNullOrEmpty(mXrefPath); } }
