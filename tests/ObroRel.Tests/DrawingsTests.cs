@@ -79,14 +79,19 @@ namespace ObroRel.Tests
 
         static void Run(Action<IMainFrm, ProjectDomain> test)
         {
-            DatastoreSpec ds = TestEnv.StartServices();
+            TestEnv.StartServices();
             Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
             try
             {
-                var proj = new ProjectDomain(Guid.NewGuid(), ds, Guid.NewGuid(), true);
-                Assert.True(proj.Services.ProjectsHostServices.SetupNewProject(proj.ProjGID, "", "P1", "Project 1", null));
-                NotificationsManager.SendNotification(new ApplicationNotificationMessage(ApplicationNotificationCode.NewProject, proj));
-                test((IMainFrm)main, proj);
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiNewProject"].PerformClick(), f =>
+                {
+                    if (f.Name != "ProjInfoFrm")
+                        return DialogResult.OK;
+                    f.Controls.Find("teProjCode", true)[0].Text = "P1";
+                    ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                    return DialogResult.None;
+                });
+                test((IMainFrm)main, MainFrmOperations.MainFrmOps.Proj);
             }
             finally
             {
