@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraGrid;
 using DevExpress.XtraVerticalGrid;
+using ObroRel.Actions.Library;
 using ObroRel.Main;
 using ObroRel.Project;
 using ObroRel.Utilities;
@@ -124,6 +125,125 @@ namespace ObroRel.Tests
                     return DialogResult.Cancel;
                 });
                 Assert.Equal(123, width);
+            });
+        }
+
+        static Control Find(Control f, string name)
+        {
+            return f.Controls.Find(name, true)[0];
+        }
+
+        // Runs what opens another dialog once the answer to this one is given (the dialogs are answered one at a time),
+        // then closes this one with OK
+        static void ThenClose(Form f, Action open)
+        {
+            f.BeginInvoke((Action)(() =>
+            {
+                open();
+                f.DialogResult = DialogResult.OK;
+            }));
+        }
+
+        static void Click(Control f, string text)
+        {
+            f.Controls.Find("pcTools", true)[0].Controls.OfType<Button>().First(b => b.Text == text).PerformClick();
+        }
+
+        // Library > Measurements (hidden: the licence refuses custom measurements); past that check, the action makes a new
+        // measurement with its parameters and functions in its form, and the library has it
+        [Fact]
+        public void LibraryMeasurementMadeInItsFormIsInTheLibrary()
+        {
+            WithMainForm(mainFrm =>
+            {
+                Assert.Equal(BarItemVisibility.Never, mainFrm.BarManager.Items["bbiLIBMeasurements"].Visibility);
+                TestEnv.WithDialogs(() => new LibCustomMeasurementsAction(null).PerformAction(null), f =>
+                {
+                    if (f is LibMeasurementFrm)
+                    {
+                        Find(f, "teDescr").Text = "Wall plaster";
+                        ((DevExpress.XtraEditors.RadioGroup)Find(f, "rbMeasurementType")).SelectedIndex = 2;
+                        ((DataTable)((GridControl)Find(f, "xgParams")).DataSource).Rows.Add("H", "Height", 2.5, 0);
+                        ((DataTable)((GridControl)Find(f, "xgFuncs")).DataSource).Rows.Add("Plaster", "L*H");
+                        ((Button)Find(f, "sbOK")).PerformClick();
+                        return DialogResult.None;
+                    }
+                    ThenClose(f, () => Click(f, "New"));
+                    return DialogResult.None;
+                });
+                var lib = exnServices.ExnAppServices.Lib;
+                DataRow m = lib.Measurements.Select("MSRMNTDescr = 'Wall plaster'").Single();
+                Assert.Equal(2, Convert.ToInt32(m["MSRMNTType"]));
+                DataRow h = lib.CustomMeasurementTable(m["MSRMNTGID"], "MSRMNTParams", "").Rows[0];
+                Assert.Equal("H", h["Code"]);
+                Assert.Equal(2.5, Convert.ToDouble(h["Value"]));
+                Assert.Equal("L*H", ILVSLib.ilLIB.Func2View(lib.CustomMeasurementTable(m["MSRMNTGID"], "MSRMNTFuncs", "").Rows[0]["Func"].ToString()));
+            });
+        }
+
+        // Library > Parameters (hidden: the licence refuses custom measurements); past that check, parameters added in the
+        // form's grid are numbered in turn, saved, and given to the library measurements' formulae as P1, P2
+        [Fact]
+        public void LibraryParametersAddedInTheFormAreNumberedAndInTheLibrary()
+        {
+            WithMainForm(mainFrm =>
+            {
+                Assert.Equal(BarItemVisibility.Never, mainFrm.BarManager.Items["bbiLIBMeasurementsParams"].Visibility);
+                TestEnv.WithDialogs(() => new LibParamsAction(null).PerformAction(null), f =>
+                {
+                    DataTable t = GridTable(f);
+                    foreach (double v in new[] { 0.2, 0.25 })
+                    {
+                        DataRow r = t.NewRow();
+                        r["MPDescr"] = "Thickness";
+                        r["MPValue"] = v;
+                        t.Rows.Add(r);
+                    }
+                    return DialogResult.OK;
+                });
+                Assert.Equal(new[] { "1 0.2", "2 0.25" }, exnServices.ExnAppServices.Lib.MeasurementsParams.Rows.Cast<DataRow>().Select(r => r["MPNo"] + " " + r["MPValue"]));
+                Assert.Contains("P2 = 0.25", exnServices.ExnAppServices.Lib.GetParamsHelp(3, null));
+            });
+        }
+
+        // Library > Rebar sizes (hidden: the licence refuses the rebars module); past that check, a size added in the form is saved
+        [Fact]
+        public void RebarSizeAddedInTheFormIsInTheLibrary()
+        {
+            WithMainForm(mainFrm =>
+            {
+                Assert.Equal(BarItemVisibility.Never, mainFrm.BarManager.Items["bbiRebarSizes"].Visibility);
+                TestEnv.WithDialogs(() => new LibRebarSizesAction(null).PerformAction(null), f =>
+                {
+                    GridTable(f).Rows.Add("D12", 0.888);
+                    return DialogResult.OK;
+                });
+                Assert.Equal(0.888, Convert.ToDouble(exnServices.ExnAppServices.Lib.RebarSizes.Select("RSCode = 'D12'").Single()["RSWeight"]));
+            });
+        }
+
+        // Library > Rebar data (hidden: the licence refuses the rebars module); past that check, a rebar type and a structural
+        // element added in the form get ids of their own and are saved
+        [Fact]
+        public void RebarTypeAndStructuralElementAddedInTheFormAreInTheLibrary()
+        {
+            WithMainForm(mainFrm =>
+            {
+                Assert.Equal(BarItemVisibility.Never, mainFrm.BarManager.Items["bbiRebarData"].Visibility);
+                TestEnv.WithDialogs(() => new LibRebarDataAction(null).PerformAction(null), f =>
+                {
+                    foreach (string grid in new[] { "xgalcLIBRebarTypes", "xgalcLIBStrctrlElmnts" })
+                    {
+                        DataTable t = GridTable(f, grid);
+                        DataRow r = t.NewRow();
+                        r[1] = "B500C " + grid;
+                        t.Rows.Add(r);
+                    }
+                    return DialogResult.OK;
+                });
+                var lib = exnServices.ExnAppServices.Lib;
+                Assert.NotEqual(Guid.Empty, new Guid(lib.RebarTypes.Rows.Cast<DataRow>().Single()["RTId"].ToString()));
+                Assert.Equal("B500C xgalcLIBStrctrlElmnts", lib.StrctrlElmnts.Rows.Cast<DataRow>().Single()["SEDescr"]);
             });
         }
 
