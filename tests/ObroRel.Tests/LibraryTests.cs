@@ -247,6 +247,67 @@ namespace ObroRel.Tests
             });
         }
 
+        // Answers the dialogs of the library operations: every table selected, the file given in the file dialog, OK to the rest
+        static DialogResult LibOpAnswer(Form f, string file, string table = null)
+        {
+            if (f is SelLibItemsFrm)
+            {
+                CheckedListBox clb = (CheckedListBox)Find(f, "clbItems");
+                for (int i = 0; i < clb.Items.Count; i++)
+                    clb.SetItemChecked(i, table == null || "alcLIB" + clb.Items[i] == table);
+                ((Button)f.AcceptButton).PerformClick();
+                return DialogResult.None;
+            }
+            if (f.Text == "Save As" || f.Text == "Open")
+            {
+                f.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && !c.Text.StartsWith("XML")).Text = file;
+                f.Controls.OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+                return DialogResult.None;
+            }
+            return f.Controls.OfType<Control>().SelectMany(c => c.Controls.OfType<Button>()).Any(b => b.Text == "Yes") ? DialogResult.Yes : DialogResult.OK;
+        }
+
+        // Library > Library operations > Clear, with the rebar sizes selected and the question answered Yes: the library has
+        // no rebar sizes then, and the tables not selected are kept
+        [Fact]
+        public void LibraryClearEmptiesTheSelectedTables()
+        {
+            WithMainForm(mainFrm =>
+            {
+                exnServices.ExnAppServices.Lib.LibDatastore.ExecScript("INSERT INTO alcLIBRebarSizes (RSCode, RSWeight) VALUES ('D16', 1.58)");
+                Assert.Single(exnServices.ExnAppServices.Lib.RebarSizes.Rows);
+                TestEnv.WithDialogs(() => mainFrm.BarManager.Items["bbiLibraryClear"].PerformClick(), f => LibOpAnswer(f, null, "alcLIBRebarSizes"));
+                Assert.Empty(exnServices.ExnAppServices.Lib.RebarSizes.Rows);
+                Assert.Equal(24, exnServices.ExnAppServices.Lib.UnitAliases.Rows.Count);
+            });
+        }
+
+        // Library > Library operations > Export, then Import on a new datastore: the rows exported are in its library
+        [Fact]
+        public void LibraryExportedIsImportedIntoAnotherDatastore()
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Lib_" + Guid.NewGuid().ToString("N") + ".xml");
+            try
+            {
+                WithMainForm(mainFrm =>
+                {
+                    exnServices.ExnAppServices.Lib.LibDatastore.ExecScript("INSERT INTO alcLIBRebarSizes (RSCode, RSWeight) VALUES ('D16', 1.58)");
+                    TestEnv.WithDialogs(() => mainFrm.BarManager.Items["bbiLibraryExport"].PerformClick(), f => LibOpAnswer(f, file));
+                });
+                WithMainForm(mainFrm =>
+                {
+                    Assert.Empty(exnServices.ExnAppServices.Lib.RebarSizes.Rows);
+                    TestEnv.WithDialogs(() => mainFrm.BarManager.Items["bbiLibraryImport"].PerformClick(), f => LibOpAnswer(f, file));
+                    Assert.Equal(1.58, Convert.ToDouble(exnServices.ExnAppServices.Lib.RebarSizes.Select("RSCode = 'D16'").Single()["RSWeight"]));
+                    Assert.Equal(24, exnServices.ExnAppServices.Lib.UnitAliases.Rows.Count);
+                });
+            }
+            finally
+            {
+                System.IO.File.Delete(file);
+            }
+        }
+
         // Library > Unit aliases: a new alias added in the form's grid is saved, and the library reads it at once
         [Fact]
         public void UnitAliasAddedInTheFormIsInTheLibrary()

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using ILVSLib.Datastores;
+using HostServices;
+using HostServices.Notifications;
 
 namespace ObroRel.DataLibrary.LibManagement
 {
@@ -47,10 +49,12 @@ namespace ObroRel.DataLibrary.LibManagement
 
     public class LibDataClear
     {
+        // the selected tables emptied; the library is read anew
         public void Clear(Datastore datastore, List<LibItem> items)
         {
             foreach (string table in LibItems.SelectedTables(items))
                 datastore.ExecScript("DELETE FROM " + table);
+            NotificationsManager.SendNotification(new LibraryNotificationMessage(LibraryNotificationCode.LibModified, null));
         }
     }
 
