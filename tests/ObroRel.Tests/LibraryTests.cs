@@ -128,6 +128,33 @@ namespace ObroRel.Tests
             });
         }
 
+        // Library > Tables spec > Rebars table spec (hidden: the licence refuses the rebars module); past that check, the
+        // specification filled in and saved is in the library and opens with what was saved
+        [Fact]
+        public void RebarsTableSpecSavedOpensAgain()
+        {
+            WithMainForm(mainFrm =>
+            {
+                Assert.Equal(BarItemVisibility.Never, mainFrm.BarManager.Items["bbiRebarTablesSpec"].Visibility);
+                TestEnv.WithDialogs(() => new LibRebarsTableSpecAction(null).PerformAction(null), f =>
+                {
+                    ((RebarTableParams)((PropertyGridControl)Find(f, "pgcParams")).SelectedObject).Code = "R1";
+                    ((System.Collections.Generic.IEnumerable<Msrmnts2dTableColumn>)((GridControl)Find(f, "xgRebarsTableSpec")).DataSource).First().Width = 77;
+                    ((Button)f.AcceptButton).PerformClick();
+                    return DialogResult.None;
+                });
+                DataRow spec = exnServices.ExnAppServices.Lib.RebarTablesSpecs.Rows.Cast<DataRow>().Single();
+                Assert.Equal("R1", spec["DSDescription"]);
+                int width = 0;
+                TestEnv.WithDialogs(() => new LibRebarsTableSpecAction(null).PerformAction(spec["DSId"].ToString()), f =>
+                {
+                    width = ((System.Collections.Generic.IEnumerable<Msrmnts2dTableColumn>)((GridControl)Find(f, "xgRebarsTableSpec")).DataSource).First().Width;
+                    return DialogResult.Cancel;
+                });
+                Assert.Equal(77, width);
+            });
+        }
+
         static Control Find(Control f, string name)
         {
             return f.Controls.Find(name, true)[0];
