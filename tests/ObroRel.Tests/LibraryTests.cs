@@ -9,6 +9,8 @@ using ObroRel.Actions.Library;
 using ObroRel.Main;
 using ObroRel.Project;
 using ObroRel.Utilities;
+using VectorDraw.Professional.vdFigures;
+using VectorDraw.Professional.vdPrimaries;
 using Xunit;
 
 namespace ObroRel.Tests
@@ -153,6 +155,59 @@ namespace ObroRel.Tests
                 });
                 Assert.Equal(77, width);
             });
+        }
+
+        // Library > Shapes (hidden: the licence refuses the rebars module); past that check, a new shape drawn in the shape
+        // form with its parameters and length formula is saved, listed in the shapes form, and loads with them
+        [Fact]
+        public void LibraryShapeDrawnWithParametersAndFormulaIsInTheLibrary()
+        {
+            WithMainForm(mainFrm =>
+            {
+                Assert.Equal(BarItemVisibility.Never, mainFrm.BarManager.Items["bbiLibShapes"].Visibility);
+                int listed = 0;
+                TestEnv.WithDialogs(() => new LibShapesAction(null).PerformAction(null), f =>
+                {
+                    if (f is LibShapeFrm)
+                    {
+                        DrawShape((LibShapeFrm)f, "S1", "A+2*B");
+                        return DialogResult.None;
+                    }
+                    ThenClose(f, () =>
+                    {
+                        MenuEntry(f, "New").PerformClick();
+                        listed = ((DataTable)((GridControl)Find(f, "xgLibShapes")).DataSource).Rows.Count;
+                    });
+                    return DialogResult.None;
+                });
+                Assert.Equal(1, listed);
+                LibShape shape = new LibShape(new Guid(exnServices.ExnAppServices.Lib.Shapes.Rows.Cast<DataRow>().Single(r => r["ShpCode"].ToString() == "S1")["ShpId"].ToString()));
+                Assert.Equal(new[] { "A 1", "B 0.5" }, shape.Parameters.Select(p => p.Code + " " + p.Value).OrderBy(x => x));
+                Assert.Equal("LEN A+2*B", shape.Formulae.Select(x => x.Code + " " + ILVSLib.ilLIB.Func2View(x.Formula)).Single());
+                Assert.Equal(2, shape.LibShpDoc.ActiveLayOut.Entities.Cast<vdFigure>().OfType<vdPolyline>().Single().VertexList.Count - 1);
+            });
+        }
+
+        // In the shape form: a polyline of two sides, parameters A = 1 and B = 0.5, the length formula LEN; then Save and close
+        static void DrawShape(LibShapeFrm f, string code, string formula)
+        {
+            vdPolyline pl = new vdPolyline(f.vdDoc);
+            pl.VertexList.AddRange(new VectorDraw.Geometry.gPoints { new VectorDraw.Geometry.gPoint(0, 0), new VectorDraw.Geometry.gPoint(1, 0), new VectorDraw.Geometry.gPoint(1, 0.5) });
+            f.vdDoc.ActiveLayOut.Entities.AddItem(pl);
+            Find(f, "teCode").Text = code;
+            Find(f, "teDescr").Text = "Hook";
+            LibShapeCtrl ctrl = (LibShapeCtrl)Find(f, "libShapeCtrl");
+            foreach (var p in new[] { Tuple.Create("A", 1.0), Tuple.Create("B", 0.5) })
+                ctrl.ShapeParams.Rows.Add(Guid.NewGuid(), ctrl.ShapeId, p.Item1, 2, p.Item2);
+            DataTable funcs = (DataTable)((GridControl)Find(f, "xgFuncs")).DataSource;
+            DataRow fr = funcs.NewRow();
+            fr["SFId"] = Guid.NewGuid();
+            fr["SFShpId"] = ctrl.ShapeId;
+            fr["SFCode"] = "LEN";
+            fr["SFDescr"] = "Length";
+            fr["SFFormula"] = formula;
+            funcs.Rows.Add(fr);
+            MenuEntry(f, "Save and close").PerformClick();
         }
 
         static Control Find(Control f, string name)
