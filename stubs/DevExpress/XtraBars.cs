@@ -637,7 +637,7 @@ namespace DevExpress.XtraBars
         public BarManagerCategoryCollection Categories { get; } = new BarManagerCategoryCollection();
         public BarDockControlCollection DockControls { get; }
         public Control Form { get; set; }
-        public object Images { get; set; }
+        public object Images { get; set; } = new ImageList();
         public BarItems Items { get; }
         public Bar MainMenu { get; set; }
         public Bar StatusBar { get; set; }
@@ -813,10 +813,12 @@ namespace DevExpress.XtraBars.Ribbon
         internal RibbonBarManager(RibbonControl ribbon) { Form = ribbon; }
     }
 
-    // The ribbon: a tab for each visible page, holding a tool strip with the items of its visible groups.
+    // The ribbon: a tab for each visible page, holding a tool strip with the items of its visible groups; the page
+    // header items stand at the right of the tabs' row.
     public class RibbonControl : Control, ISupportInitialize
     {
         readonly TabControl m_Tabs = new TabControl { Dock = DockStyle.Fill };
+        readonly ToolStrip m_Header = new ToolStrip { Dock = DockStyle.None, AutoSize = false, GripStyle = ToolStripGripStyle.Hidden, RenderMode = ToolStripRenderMode.System };
         bool m_Initialized;
 
         public RibbonControl()
@@ -826,6 +828,17 @@ namespace DevExpress.XtraBars.Ribbon
             Dock = DockStyle.Top;
             Height = 100;
             Controls.Add(m_Tabs);
+            Controls.Add(m_Header);
+            m_Header.BringToFront();
+            m_Header.Layout += (s, e) => PlaceHeader();
+            Resize += (s, e) => PlaceHeader();
+        }
+
+        // the header items' strip as wide as they are, at the right
+        void PlaceHeader()
+        {
+            Size size = m_Header.GetPreferredSize(Size.Empty);
+            m_Header.SetBounds(Math.Max(0, ClientSize.Width - size.Width), 0, size.Width, size.Height);
         }
 
         public RibbonBarManager Manager { get; }
@@ -845,6 +858,7 @@ namespace DevExpress.XtraBars.Ribbon
             if (!m_Initialized)
                 return;
             m_Tabs.TabPages.Clear();
+            BarManager.FillItems(m_Header.Items, PageHeaderItemLinks, Manager, false);
             foreach (RibbonPage page in Pages)
             {
                 if (!page.Visible)
