@@ -220,6 +220,11 @@ namespace HostServices.Notifications
       s_Clients.Remove(client);
     }
 
+    internal static void RemoveAllNotificationClients()
+    {
+      s_Clients.Clear();
+    }
+
     // hands the message to every client registered now (clients may come and go meanwhile); true when all of them return true;
     // force delivers it even while the manager is disabled
     public static bool SendNotification(INotificationMessage message, bool force = false)

@@ -420,6 +420,8 @@ namespace HostServices
       m_Projects = null;
       m_Lib = null;
       m_AppMngmnt = null;
+      // the host's services end: what listened to their messages (the windows of this session) is told nothing more
+      Notifications.NotificationsManager.RemoveAllNotificationClients();
     }
   }
 }

@@ -72,8 +72,9 @@ namespace VectorDraw.Professional.ActionUtilities
         }
     }
 
-    /// <summary>The polyline command's vertex input: rubber side (an arc tangent to the last side in arc mode).</summary>
-    class ActionPolyVertex : BaseAction
+    /// <summary>The polyline command's vertex input: rubber side (an arc tangent to the last side in arc mode). A point
+    /// action, as the program's mouse handling tells it from a click that selects (exnExtensions.HandleMouseDown).</summary>
+    class ActionPolyVertex : ActionGetPoint
     {
         readonly vdPolyline mPl;
         readonly bool mArc;

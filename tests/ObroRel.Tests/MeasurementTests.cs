@@ -31,8 +31,8 @@ namespace ObroRel.Tests
     // 2d measurements on a sheet: the figures drawn in code as the figure actions add them, the calculation, the work item values
     public class MeasurementTests
     {
-        // The main window with a new project that has one drawing (an image, metric units) and a measurement sheet of it,
-        // made by the program's own code.
+        // The main window, signed in, with a new project that has one drawing (an image, metric units) and a measurement
+        // sheet of it, made by the program's own code.
         internal static Form StartWithSheet(out ProjectDomain proj, out Guid sheetId, out vdDocument doc)
         {
             TestEnv.StartServices();
@@ -51,11 +51,14 @@ namespace ObroRel.Tests
             sheetId = new Guid(proj.ProjectDrawingsManagement.AddSheet("Sheet 1", drawingId, DrawingOperationMode.domImportSheet));
             NotificationsManager.SendNotification(new ApplicationNotificationMessage(ApplicationNotificationCode.ActivateProjDomain, proj));
             doc = proj.ProjectDrawingsManagement.SheetFromDB(null, sheetId.ToString());
+            ShowSignedIn(main);
             return main;
         }
 
+        // closes the main window as the user does (it closes the project and stops listening to the program's messages)
         internal static void Close(Form main)
         {
+            TestEnv.WithDialogs(() => main.Close(), f => DialogResult.OK);
             main.Dispose();
             exnServices.Terminate();
         }
@@ -256,10 +259,18 @@ namespace ObroRel.Tests
             return (BarManager)type.GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(c);
         }
 
-        // shows the main window and signs in as the new datastore's user
+        // shows the main window and signs in as the new datastore's user (the window asks once it has loaded)
         internal static void ShowSignedIn(Form main)
         {
-            TestEnv.WithDialogs(() => { main.Show(); Application.DoEvents(); }, f =>
+            TestEnv.WithDialogs(() =>
+            {
+                main.Show();
+                for (int i = 0; i < 500 && !MainFrmOperations.MainFrmOps.UserIsLogged; i++)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(20);
+                }
+            }, f =>
             {
                 if (f.Name != "SignInFrm")
                     return DialogResult.OK;
@@ -293,7 +304,6 @@ namespace ObroRel.Tests
                 Msrmnt2d walls = NewMeasurement(proj, sheetId, doc, 2, "Walls");
                 walls.NewMeasurementInstance(1, 1, 1, "", "", "");
                 AddFigure(walls, Polyline(doc, false, 0, 0, 0, 3, 0, 0, 3, 4, 0), 1);
-                ShowSignedIn(main);
                 // as PerformMeasurement ends a measurement: calculated, saved, told to the panel
                 TestEnv.WithDialogs(() => Msrmnt2d.Calc2d(walls, true, true, false));
 
@@ -341,6 +351,55 @@ namespace ObroRel.Tests
             {
                 Close(main);
                 File.Delete(file);
+            }
+        }
+        // Length on the sheet in the drawing view: the sheet opened from the panel, bbiLinear, the measurement form
+        // continued, then the points typed as the user would give them (the typed "x,y" of the command line, Enter ends
+        // the polyline, Enter on no point ends the measurement); the measurement is calculated, saved and in the panel.
+        [Fact]
+        public void LinearMeasuresThePolylineTheUserDraws()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                var panel = AllControls(main).OfType<Msrmnts2dTreeCtrl>().First();
+                TreeList tree = AllControls(panel).OfType<TreeList>().First();
+                tree.FocusedNode = tree.FindNodeByKeyID(sheetId);
+                // the sheet's drawing properties are asked for when it is first opened
+                TestEnv.WithDialogs(() => BarManagerOf(panel, typeof(MainCtrl), "bmMain").Items["bbiOpenDocument__Sheet"].PerformClick(), f => DialogResult.OK);
+                DocCtrl docCtrl = AllControls(main).OfType<DocCtrl>().Single();
+                vdDocument sheet = docCtrl.vdDoc;
+
+                var points = new Queue<string>(new[] { "0,0", "3,0", "3,4", "", "" });
+                var user = new Timer { Interval = 50 };
+                user.Tick += (s, e) =>
+                {
+                    if (points.Count > 0 && sheet.ActiveLayOut.ActiveAction is VectorDraw.Actions.ActionGetPoint)
+                        sheet.SendCommandActionString(points.Dequeue());
+                };
+                user.Start();
+                TestEnv.WithDialogs(() => docCtrl.bbiLinear.PerformClick(), f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                });
+                user.Stop();
+
+                Assert.Empty(points);
+                Msrmnt2dTreeNode node = proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(sheetId).Single();
+                Msrmnt2d saved = MsrmntBase.LoadMeasurement(proj.OperationId, proj, node.Id, MsrmntClassType.mctMsrmnt2d) as Msrmnt2d;
+                Assert.Equal(2, saved.MSRMNTType);
+                Assert.Equal(7, saved.MSRMNTValue);
+                Assert.True(docCtrl.bbiLinear.Enabled);
+            }
+            finally
+            {
+                Close(main);
             }
         }
     }

@@ -111,6 +111,9 @@ namespace ObroRel.Msrmnts2d
                 if (!done && isNew)
                     msrmnt.DeleteLayer();
                 DocCtrl.DocDraw();
+                // the buttons of the sheet and of the main window again, as after a rebars operation (OperationModeRebars)
+                DocCtrl.SetButtons();
+                HostServices.Notify.SetButtons(Proj.ProjGID);
             }
         }
 
@@ -159,17 +162,24 @@ namespace ObroRel.Msrmnts2d
             return c;
         }
 
-        // a polyline the user draws to measure the parameter: kept on the layer (tagged with spec) and its length returned
+        // the length the user draws to measure the parameter: kept on the layer as a dimension per side (tagged with spec,
+        // as GetInstanceParamValue sums them when they are edited) and its length returned
         private double MeasureParam(vdLayer layer, string spec, int decimalsNo)
         {
             vdPolyline pl = Doc.CommandAction.getUserPolyline();
             if (pl == null)
                 return 0;
             DeleteParamFigs(layer, spec, false);
-            pl.Layer = layer;
-            pl.SetXProp(xpropParamFig, spec);
-            Doc.Model.Entities.AddItem(pl);
-            return Math.Round(pl.Length() * Scale, decimalsNo);
+            double length = 0;
+            for (int i = 1; i < pl.VertexList.Count; i++)
+            {
+                vdDimension dim = Doc.LineDim4Scale(pl.VertexList[i - 1], pl.VertexList[i]);
+                dim.Layer = layer;
+                dim.SetXProp(xpropParamFig, spec);
+                Doc.Model.Entities.AddItem(dim);
+                length += exnExtensions.AdjustMeasurement(Doc, dim.DimLength, Proj);
+            }
+            return Math.Round(length, decimalsNo);
         }
 
         // while a figure is drawn: the length so far, from the points the user clicked, in the tooltip
@@ -243,19 +253,20 @@ namespace ObroRel.Msrmnts2d
             return pl;
         }
 
+        // as the first commit reads it back (OperationMode2d.IsParamFig, Msrmnt2d.DeleteInstance): code_instance
         public string ParamFigSpec(string paramCode, int instanceNo)
         {
-            return string.Format("{0}@{1}", paramCode, instanceNo);
+            return string.Format("{0}_{1}", paramCode, instanceNo);
         }
 
         // deletes the figures drawn to measure a parameter: those of spec, or with allInstances those of its parameter in every instance
         public void DeleteParamFigs(vdLayer layer, string spec, bool allInstances)
         {
-            string code = spec.Substring(0, Math.Max(0, spec.LastIndexOf('@')));
+            string code = spec.Substring(0, Math.Max(0, spec.LastIndexOf('_')));
             foreach (vdFigure fig in layer.GetReferenceObjects())
             {
                 string figSpec = fig.GetXPropStr(xpropParamFig);
-                if (figSpec == spec || (allInstances && figSpec.StartsWith(code + "@")))
+                if (figSpec == spec || (allInstances && figSpec.StartsWith(code + "_")))
                     fig.Deleted = true;
             }
         }

@@ -166,7 +166,7 @@ namespace ObroRel
     {
       get
       {
-        string pre=ilStandardLIB.exnFolder + "\\Images\\Count\\";
+        string pre=Path.Combine(ilStandardLIB.exnFolder, "Images", "Count") + Path.DirectorySeparatorChar;
         string current = pre + ilLIB.LanguageTwoLetters;
         if (Directory.Exists(current) && Directory.GetFiles(current).Length > 0)
           return current;
@@ -193,7 +193,7 @@ namespace ObroRel
         var exts = new string[] { "vdml", "vdcl", "dwg" };
 
         var path = (blocksPath == "") ? CountBlocksPath : blocksPath;
-        if (!path.EndsWith("\\")) path += "\\";
+        if (!path.EndsWith(Path.DirectorySeparatorChar.ToString())) path += Path.DirectorySeparatorChar;
         foreach (var ext in exts)
         {
           block = doc.Blocks.AddFromFile(path + blkName + "." + ext, true);
