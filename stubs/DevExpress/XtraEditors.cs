@@ -33,6 +33,17 @@ namespace DevExpress.XtraEditors
         public XtraForm() { IconOptions = new FormIconOptions(this); }
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
         public FormIconOptions IconOptions { get; }
+
+        // as on .NET, what a delegate run by BeginInvoke throws reaches Application.ThreadException (Mono keeps it for an EndInvoke)
+        public new IAsyncResult BeginInvoke(Delegate method) { return BeginInvoke(method, null); }
+        public new IAsyncResult BeginInvoke(Delegate method, params object[] args)
+        {
+            return base.BeginInvoke((MethodInvoker)(() =>
+            {
+                try { method.DynamicInvoke(args); }
+                catch (System.Reflection.TargetInvocationException ex) { Application.OnThreadException(ex.InnerException); }
+            }));
+        }
     }
 
     public class XtraUserControl : UserControl

@@ -5,12 +5,15 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraTreeList;
 using HostServices;
 using HostServices.Notifications;
+using ILVSLib;
 using ILVSLib.Datastores;
+using RsrcMngr;
 using ObroRel.Actions.Project;
 using ObroRel.Drawing;
 using ObroRel.Main;
@@ -32,23 +35,14 @@ namespace ObroRel.Tests
         {
             Run((main, proj) =>
             {
-                string png = TempFile(".png");
-                using (var bmp = new Bitmap(40, 30))
-                {
-                    using (var g = Graphics.FromImage(bmp)) g.FillRectangle(Brushes.Red, 5, 5, 10, 10);
-                    bmp.Save(png);
-                }
+                string png = Png();
                 AddDrawing(main, png);
                 DataRow drawing = Drawings(proj).Single();
                 Assert.Equal(Path.GetFileNameWithoutExtension(png), drawing["DRNGTitle"]);
                 Assert.Equal((int)DrawingType.dtImage, Convert.ToInt32(drawing["DRNGType"]));
 
                 Guid drawingId = new Guid(drawing["DRNGGID"].ToString());
-                InTree(proj, DrawingsTreeMode.dtmMsrmntSheets, (f, tl) =>
-                {
-                    tl.FocusedNode = tl.FindNodeByKeyID(drawingId);
-                    Item(f, "bbiAddSheet").PerformClick();
-                });
+                AddSheet(proj, drawingId);
                 DataRow sheet = Drawings(proj).Single(r => Convert.ToInt32(r["DRNGType"]) == (int)DrawingType.dtSheet);
                 Assert.Equal(drawingId.ToString(), sheet["DRNGDrawingGID"].ToString());
                 Assert.Equal((int)DrawingOperationMode.Measuring, Convert.ToInt32(sheet["DRNGOperationMode"]));
@@ -57,6 +51,39 @@ namespace ObroRel.Tests
                 vdImage img = Assert.IsType<vdImage>(doc.MainDrawing().Block.Entities[0]);
                 Assert.Equal(new Size(40, 30), img.ImageDefinition.Image.Image.Size);
                 Assert.False(doc.DrngOfSheetIsVector());
+            });
+        }
+
+        // Deleting from the drawings tree: a folder that holds a drawing is refused; a drawing goes with its sheets, once confirmed
+        [Fact]
+        public void ADrawingIsDeletedWithItsSheetsAndOnlyAnEmptyFolderIsDeleted()
+        {
+            Run((main, proj) =>
+            {
+                AddDrawing(main, Png());
+                DataRow drawing = Drawings(proj).Single();
+                Guid drawingId = new Guid(drawing["DRNGGID"].ToString()), folderId = new Guid(proj.Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("t",
+                    string.Format("SELECT FldrId FROM alcPMDrawingFolders WHERE FldrProjId = '{0}'", proj.ProjGID)).Rows[0][0].ToString());
+                AddSheet(proj, drawingId);
+                Assert.Equal(2, Drawings(proj).Length);
+
+                string refused = null;
+                var seen = InTree(proj, DrawingsTreeMode.dtmDrawings, (f, tl) =>
+                {
+                    tl.FocusedNode = tl.FindNodeByKeyID(folderId);
+                    refused = Assert.Throws<ApplicationException>(() => Item(f, "bbiDeleteX").PerformClick()).Message;
+                    tl.FocusedNode = tl.FindNodeByKeyID(drawingId);
+                    Item(f, "bbiDeleteX").PerformClick();
+                    Assert.Null(tl.FindNodeByKeyID(drawingId));
+                    tl.FocusedNode = tl.FindNodeByKeyID(folderId);
+                    Item(f, "bbiDeleteX").PerformClick();
+                    Assert.Null(tl.FindNodeByKeyID(folderId));
+                }, f => DialogResult.Yes);
+                Assert.Equal(ResourceMngr.GetStrRsrc("FolderCannotBeDeleted"), refused);
+                Assert.Single(seen, x => x.StartsWith(ResourceMngr.GetStrRsrc("ConfirmDelete")));
+                Assert.Empty(Drawings(proj));
+                Assert.Equal(0, Convert.ToInt32(proj.Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("t",
+                    string.Format("SELECT COUNT(*) FROM alcPMTrees WHERE ObjTreeRootGID = '{0}' AND ObjType LIKE 'DT%'", proj.ProjGID)).Rows[0][0]));
             });
         }
 
@@ -77,9 +104,44 @@ namespace ObroRel.Tests
             });
         }
 
+        // DWG, DGN and DWF files need the licence's dwg feature, which it refuses; DXF files are not read (the VectorDraw stand-in's message)
+        [Fact]
+        public void CadFilesAreRefusedWithAMessage()
+        {
+            Run((main, proj) =>
+            {
+                string dwg = TempFile(".dwg"), dxf = TempFile(".dxf");
+                File.WriteAllText(dwg, "AC1015");
+                File.WriteAllText(dxf, "0\nEOF\n");
+                string message = null;
+                AddDrawing(main, dwg, f =>
+                {
+                    if (f is AddDrawingExFrm)
+                        When(() => message != null, () => f.DialogResult = DialogResult.Cancel);
+                    else
+                        message = MessageOf(f);
+                    return f is AddDrawingExFrm ? DialogResult.None : DialogResult.OK;
+                });
+                Assert.Equal(ResourceMngr.GetStrRsrc("DocNotAvailableInVersion"), message);
+
+                AddDrawing(main, dxf, f =>
+                {
+                    var drawings = ((AddDrawingExFrm)f).m_Drawings;
+                    // OK leaves the drawing that does not open in the list, with the reason
+                    When(() => drawings.Count > 0 && drawings[0].Message != "", () => { message = drawings[0].Message; f.DialogResult = DialogResult.Cancel; });
+                    return DialogResult.None;
+                });
+                Assert.StartsWith("Reading DXF files is not rebuilt", message);
+                Assert.Empty(Drawings(proj));
+            });
+        }
+
         static void Run(Action<IMainFrm, ProjectDomain> test)
         {
             TestEnv.StartServices();
+            // as Program: what goes wrong in a form is shown to the user
+            ThreadExceptionEventHandler handler = (s, e) => ilLIB.HandleExceptions(e.Exception, true, false);
+            Application.ThreadException += handler;
             Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
             try
             {
@@ -95,6 +157,7 @@ namespace ObroRel.Tests
             }
             finally
             {
+                Application.ThreadException -= handler;
                 main.Dispose();
                 exnServices.Terminate();
             }
@@ -133,17 +196,49 @@ namespace ObroRel.Tests
         // The drawings tree of the project in the given mode: act runs on it once shown, then it closes
         static List<string> InTree(ProjectDomain proj, DrawingsTreeMode mode, Action<Form, TreeList> act, Func<Form, DialogResult> answer = null)
         {
-            return TestEnv.WithDialogs(() => new EditDrawingsTreeAction(proj.OperationId, proj, mode).PerformAction(null), f =>
+            Exception failed = null;
+            var seen = TestEnv.WithDialogs(() => new EditDrawingsTreeAction(proj.OperationId, proj, mode).PerformAction(null), f =>
             {
                 if (!(f is DrawingsTreeFrm))
                     return answer != null ? answer(f) : DialogResult.OK;
                 f.BeginInvoke((Action)(() =>
                 {
-                    act(f, All(f).OfType<TreeList>().First());
+                    try { act(f, All(f).OfType<TreeList>().First()); }
+                    catch (Exception ex) { failed = ex; }
                     f.DialogResult = DialogResult.Cancel;
                 }));
                 return DialogResult.None;
             });
+            if (failed != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failed).Throw();
+            return seen;
+        }
+
+        // the text of a message box (Mono's draws it, kept in a field)
+        static string MessageOf(Form f)
+        {
+            return (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(f);
+        }
+
+        // the measurement sheets tree makes a sheet of the drawing
+        static void AddSheet(ProjectDomain proj, Guid drawingId)
+        {
+            InTree(proj, DrawingsTreeMode.dtmMsrmntSheets, (f, tl) =>
+            {
+                tl.FocusedNode = tl.FindNodeByKeyID(drawingId);
+                Item(f, "bbiAddSheet").PerformClick();
+            });
+        }
+
+        static string Png()
+        {
+            string png = TempFile(".png");
+            using (var bmp = new Bitmap(40, 30))
+            {
+                using (var g = Graphics.FromImage(bmp)) g.FillRectangle(Brushes.Red, 5, 5, 10, 10);
+                bmp.Save(png);
+            }
+            return png;
         }
 
         static DataRow[] Drawings(ProjectDomain proj)
@@ -185,7 +280,7 @@ namespace ObroRel.Tests
         // runs act once ready() holds, polled on the UI thread
         static void When(Func<bool> ready, Action act)
         {
-            var t = new Timer { Interval = 150 };
+            var t = new System.Windows.Forms.Timer { Interval = 150 };
             t.Tick += (s, e) => { if (ready()) { t.Stop(); t.Dispose(); act(); } };
             t.Start();
         }
