@@ -240,7 +240,8 @@ namespace DevExpress.XtraVerticalGrid
             if (index < 0 || index >= m_Shown.Count)
                 return;
             BaseRow row = m_Shown[index];
-            if (row is CategoryRow || IsReadOnly(row))
+            // a read-only value keeps the buttons of its button editor (they take the value by other means)
+            if (row is CategoryRow || IsReadOnly(row) && EditorOf(row).GetType() != typeof(RepositoryItemButtonEdit))
                 return;
             Rectangle r = m_View.GetCellDisplayRectangle(1, index, true);
             RepositoryItem item = EditorOf(row);
