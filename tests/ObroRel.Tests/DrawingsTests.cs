@@ -87,6 +87,57 @@ namespace ObroRel.Tests
             });
         }
 
+        // Drawing properties from the drawings tree: the scale from two points picked on the drawing (DrawingOpFrm) and the
+        // real length between them, kept with the drawing
+        [Fact]
+        public void TheScaleIsTakenFromTwoPickedPointsAndTheirRealLength()
+        {
+            Run((main, proj) =>
+            {
+                AddDrawing(main, Png());
+                Guid drawingId = new Guid(Drawings(proj).Single()["DRNGGID"].ToString());
+                Exception failed = null;
+                InTree(proj, DrawingsTreeMode.dtmDrawings, (f, tl) =>
+                {
+                    tl.FocusedNode = tl.FindNodeByKeyID(drawingId);
+                    Item(f, "bbiEdit__DrawingProperties").PerformClick();
+                }, f =>
+                {
+                    if (f is DrawingPropertiesFrm)
+                    {
+                        f.BeginInvoke((Action)(() =>
+                        {
+                            try
+                            {
+                                // the user picks two points 200 pixels apart on the drawing shown, one after the other
+                                When(() => Application.OpenForms.OfType<DrawingOpFrm>().Any(x => x.Visible), () =>
+                                {
+                                    Control vd = All(Application.OpenForms.OfType<DrawingOpFrm>().First()).First(c => c is VectorDraw.Professional.Control.VDrawBaseControl);
+                                    var mouseDown = typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                                    mouseDown.Invoke(vd, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 50, 100, 0) });
+                                    When(() => true, () => mouseDown.Invoke(vd, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 250, 100, 0) }));
+                                });
+                                Items(f).Single(i => (-1).Equals(i.Tag)).PerformClick(); // SetScaleOnDrawing
+                                ((IButtonControl)All(f).First(c => c.Name == "btnOk")).PerformClick();
+                            }
+                            catch (Exception ex) { failed = ex; f.DialogResult = DialogResult.Cancel; }
+                        }));
+                        return DialogResult.None;
+                    }
+                    // the real length between the points
+                    All(f).OfType<TextBox>().Single().Text = "12";
+                    return DialogResult.OK;
+                });
+                Assert.Null(failed);
+
+                DrawingProperties props = DrawingProperties.Load(proj, drawingId.ToString());
+                double picked = props.ScaleSpecItem(ScaleSpecItems.XDimEndXCoord);
+                Assert.Equal(12, props.ScaleSpecItem(ScaleSpecItems.XDimLen));
+                Assert.True(picked > 0);
+                Assert.Equal(Math.Round(12 / picked, 4), props.ScaleX(proj.ProjectDrawingsManagement.DocFromDB(drawingId)));
+            });
+        }
+
         // A one-page PDF becomes an image drawing of its page (pdftoppm).
         [Fact]
         public void PdfPageIsAddedAsAnImageDrawing()
@@ -292,6 +343,14 @@ namespace ObroRel.Tests
                 if (fi.FieldType == typeof(BarManager))
                     return ((BarManager)fi.GetValue(f)).Items[name];
             return null;
+        }
+
+        static IEnumerable<BarItem> Items(Form f)
+        {
+            foreach (var fi in f.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
+                if (fi.FieldType == typeof(BarManager))
+                    foreach (BarItem i in ((BarManager)fi.GetValue(f)).Items)
+                        yield return i;
         }
 
         static IEnumerable<Control> All(Control c)
