@@ -26,14 +26,14 @@ namespace HostServices
 
   public enum DrawingOperationMode
   {
-    NotSet = 0, None = 0, NA = 0,
+    NotSet = 0, None = 0, NA = 0, Predefined = 0,   // a drawing (its sheets carry the modes below)
     // a measurement sheet (made in the drawings tree as domImportSheet, opened as Measuring, calculated when Running)
     Measuring = 1, Quantity = 1, DrawingMeasurements2D = 1, domMakeMeasurements = 1, CreateMeasurements = 1,
     domImportSheet = 1, Sheet = 1, Running = 1,
     // a rebar sheet
     Rebars = 2, Reinforcement = 2, domRebars = 2, domImportRebarSheet = 2, Layout = 2,
     Schematic = 4, Vector = 6, Viewing = 7, Review = 8, CompareVersions = 9, Online = 11,
-    Predefined = 12, domWithoutDrawing = 13, domImportDrawing = 16, ValidForAll = 99
+    domWithoutDrawing = 13, domImportDrawing = 16, ValidForAll = 99
   }
 
   public enum MsrmntClassType

@@ -27,23 +27,27 @@ namespace HostServices
     SetMeasurementVisibility, Warning, WindowsRefreshed, UpdatingData, SET_CTRLS_RDONLY, ProjectView_ElementSetVisibility, ProjViewInfoChanged,
     Msrmnts2dTreeFilter, MsrmntViewRefreshed, MeasurementsRefreshed, Busy, BackgroundRendering, pvncSheetsAdded, pvncSetTreeMeasurementVisibility,
     pvncRepositoryUpdated, pvncMeasurementModified, pvncMeasurementAdded, pvncFocusNode, pvncEditorModeChanged, pncUpdateTree, pncUpdateRow,
-    pncSheetAdded, pncProjectModeChanged, pncMsrmntInserted, pncMeasurementVisibility, pncFocusNode, pncDocOperationEnd, pncDocClosed,
+    pncProjectModeChanged, pncMsrmntInserted, pncMeasurementVisibility, pncFocusNode, pncDocOperationEnd, pncDocClosed,
     pdncOpenSheetInEditor, openListTab, e_ntfNavigatingViewReloadDrawings, e_ntfExplorerRefreshSheets, dlRefreshLock, WPSelected, WBSUpdate,
     UpdateReportsMsrmntCategs, UncheckPanelButton, TREE_VIEW, SheetsListChanged, SheetMade, SetMeasurementsColorFilter, SetDrawingNodeVisibility,
-    SHEETS_OPENED, RemoveDrngFromDrngsToView, RefreshView, RefreshRepositoryData, RefreshAll, REFRESH, ProjectDataChanged, NewSheetAdded,
+    SHEETS_OPENED, RemoveDrngFromDrngsToView, RefreshView, RefreshRepositoryData, RefreshAll, REFRESH, ProjectDataChanged,
     MultipleSelection, MsrmntChanged, MeasurementUpdated, MeasurementLockableStatusChanged, MEASUREMENT_FROZ, LaunchMeasurementDlg,
     HideButtonsUpdating, GoToRow, FormOnLoad, FocusToNode, FocusNode, FocusMsrmnt, EndEditMeasurements, EditMsrmnt, DrawingSheetModified,
     DrawingSelectedPageChanged, DrawingMsrmntVisibilityChanged, DrawingModelRefresh, CreateMsrmnt, BeginEditMeasurements, BeforePanelDockUndock,
-    AfterPanelDockUndock, ActiveViewChanged, ActivePanelChanged
+    AfterPanelDockUndock, ActiveViewChanged, ActivePanelChanged,
+    // the sheets just made (AddDrawingExFrm), for the measurement and rebar panels, which open a single one
+    NewSheetAdded = pvncSheetsAdded, pncSheetAdded = pvncSheetsAdded
   }
 
   public enum ProjectDomainNotificationCode
   {
-    ProjectStateChanged, e_ntfExplorerRefreshDrawing, RefreshPrjDomainProj, ProjectOpened, ProjectClosing, pdncSheetsChanged, pdncProjectExportBegin,
-    pdncProjStructModified, e_ntfExplorerSetDrawingSize, WPSRefreshed, UpdatePrjDomainProject, UpdateAssemblyParameters, StatusChanging,
+    ProjectStateChanged, e_ntfExplorerRefreshDrawing, RefreshPrjDomainProj, ProjectOpened, ProjectClosing, pdncProjectExportBegin,
+    e_ntfExplorerSetDrawingSize, WPSRefreshed, UpdatePrjDomainProject, UpdateAssemblyParameters, StatusChanging,
     SheetsRefreshed, RequestClose, RefreshDrawingTree, RefreshAll, RebarsRefreshedFromClient, ProjectSaved, ProjectGroupRefreshed, ProjectDeleted,
     ProjectDataRefreshed, PdNotifyScale, DrawingProperties, CloseProject, CheckPruneAllMeasurements, BackgroundRenderingCanceled,
-    AnalyzeMSRMNTForXLS, Altered
+    AnalyzeMSRMNTForXLS,
+    // drawings or sheets added or deleted: the project reloads its data (the sender may add "StoreSheets=0", as RefreshAll reads)
+    pdncSheetsChanged = RefreshAll, pdncProjStructModified = RefreshAll, Altered = RefreshAll
   }
 
   // one bit a code, so that a receiver can test a message's code against several (SheetNotificationCode)

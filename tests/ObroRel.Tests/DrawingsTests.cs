@@ -54,6 +54,33 @@ namespace ObroRel.Tests
             });
         }
 
+        // Drawings added from the measurement sheets tree get their sheets; a single one opens in the drawing view
+        // (DocCtrl), which asks the new drawing's properties
+        [Fact]
+        public void ADrawingAddedFromTheSheetsTreeOpensAsASheetInTheDrawingView()
+        {
+            Run((main, proj) =>
+            {
+                string png = Png();
+                var seen = InTree(proj, DrawingsTreeMode.dtmMsrmntSheets, (f, tl) =>
+                {
+                    Item(f, "bbiAddFolder").PerformClick();
+                    Item(f, "bbiAddDrawing").PerformClick();
+                    Assert.Equal(DialogResult.OK, f.DialogResult); // closed by the single sheet added
+                }, Adding(png));
+                Assert.Contains(seen, x => x.StartsWith("DrawingPropertiesFrm"));
+                Assert.Contains(seen, x => x.Contains(ResourceMngr.GetStrRsrc("NewImageDocMsg")));
+                DataRow sheet = Drawings(proj).Single(r => Convert.ToInt32(r["DRNGType"]) == (int)DrawingType.dtSheet);
+                Assert.Equal((int)DrawingOperationMode.Measuring, Convert.ToInt32(sheet["DRNGOperationMode"]));
+
+                DocCtrl view = proj.UIController.CurDocCtrl;
+                Assert.Equal(sheet["DRNGGID"].ToString(), view.SheetGID);
+                Assert.Equal(Path.GetFileNameWithoutExtension(png), view.Text);
+                Assert.IsType<vdImage>(view.vdDoc.MainDrawing().Block.Entities[0]);
+                Assert.True(DrawingProperties.AreSet(proj, sheet["DRNGDrawingGID"].ToString()));
+            });
+        }
+
         // Deleting from the drawings tree: a folder that holds a drawing is refused; a drawing goes with its sheets, once confirmed
         [Fact]
         public void ADrawingIsDeletedWithItsSheetsAndOnlyAnEmptyFolderIsDeleted()
@@ -219,16 +246,23 @@ namespace ObroRel.Tests
         {
             return TestEnv.WithDialogs(() => main.BarManager.Items["bbiFolderDrawing__DrawingsManagement"].PerformClick(), f =>
             {
-                if (f is DrawingsTreeFrm)
+                if (!(f is DrawingsTreeFrm))
+                    return Adding(file, answer)(f);
+                f.BeginInvoke((Action)(() =>
                 {
-                    f.BeginInvoke((Action)(() =>
-                    {
-                        Item(f, "bbiAddFolder").PerformClick();
-                        Item(f, "bbiAddDrawing").PerformClick();
-                        ((IButtonControl)All(f).First(c => c.Name == "btnOk")).PerformClick();
-                    }));
-                    return DialogResult.None;
-                }
+                    Item(f, "bbiAddFolder").PerformClick();
+                    Item(f, "bbiAddDrawing").PerformClick();
+                    ((IButtonControl)All(f).First(c => c.Name == "btnOk")).PerformClick();
+                }));
+                return DialogResult.None;
+            });
+        }
+
+        // AddDrawingExFrm takes the file from the file dialog and stores it (OK); other forms go to answer
+        static Func<Form, DialogResult> Adding(string file, Func<Form, DialogResult> answer = null)
+        {
+            return f =>
+            {
                 if (f is AddDrawingExFrm)
                 {
                     When(() => ((AddDrawingExFrm)f).m_Drawings.Count > 0, () => ((IButtonControl)All(f).First(c => c.Name == "btnOk")).PerformClick());
@@ -241,7 +275,7 @@ namespace ObroRel.Tests
                     return DialogResult.None;
                 }
                 return answer != null ? answer(f) : DialogResult.OK;
-            });
+            };
         }
 
         // The drawings tree of the project in the given mode: act runs on it once shown, then it closes
