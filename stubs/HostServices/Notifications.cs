@@ -37,13 +37,16 @@ namespace HostServices
     AfterPanelDockUndock, ActiveViewChanged, ActivePanelChanged
   }
 
+  // the codes the senders name for what ProjectDomain does: reload all (ProjectStateChanged, pdncSheetsChanged with "StoreSheets=0"
+  // are RefreshAll), the project row (RefreshPrjDomainProj is ProjectDataRefreshed), the categories (UpdatePrjDomainProject is ProjectGroupRefreshed)
   public enum ProjectDomainNotificationCode
   {
-    ProjectStateChanged, e_ntfExplorerRefreshDrawing, RefreshPrjDomainProj, ProjectOpened, ProjectClosing, pdncSheetsChanged, pdncProjectExportBegin,
-    pdncProjStructModified, e_ntfExplorerSetDrawingSize, WPSRefreshed, UpdatePrjDomainProject, UpdateAssemblyParameters, StatusChanging,
+    e_ntfExplorerRefreshDrawing, ProjectOpened, ProjectClosing, pdncProjectExportBegin,
+    pdncProjStructModified, e_ntfExplorerSetDrawingSize, WPSRefreshed, UpdateAssemblyParameters, StatusChanging,
     SheetsRefreshed, RequestClose, RefreshDrawingTree, RefreshAll, RebarsRefreshedFromClient, ProjectSaved, ProjectGroupRefreshed, ProjectDeleted,
     ProjectDataRefreshed, PdNotifyScale, DrawingProperties, CloseProject, CheckPruneAllMeasurements, BackgroundRenderingCanceled,
-    AnalyzeMSRMNTForXLS, Altered
+    AnalyzeMSRMNTForXLS, Altered,
+    ProjectStateChanged = RefreshAll, pdncSheetsChanged = RefreshAll, RefreshPrjDomainProj = ProjectDataRefreshed, UpdatePrjDomainProject = ProjectGroupRefreshed
   }
 
   // one bit a code, so that a receiver can test a message's code against several (SheetNotificationCode)
