@@ -38,15 +38,17 @@ namespace HostServices
   }
 
   // the codes the senders name for what ProjectDomain does: reload all (ProjectStateChanged, pdncSheetsChanged with "StoreSheets=0"
-  // are RefreshAll), the project row (RefreshPrjDomainProj is ProjectDataRefreshed), the categories (UpdatePrjDomainProject is ProjectGroupRefreshed)
+  // are RefreshAll), the project row (RefreshPrjDomainProj is ProjectDataRefreshed), the categories (UpdatePrjDomainProject is ProjectGroupRefreshed);
+  // the project view leaves on RequestClose, which is the ProjectClosing the main window sends
   public enum ProjectDomainNotificationCode
   {
     e_ntfExplorerRefreshDrawing, ProjectOpened, ProjectClosing, pdncProjectExportBegin,
     pdncProjStructModified, e_ntfExplorerSetDrawingSize, WPSRefreshed, UpdateAssemblyParameters, StatusChanging,
-    SheetsRefreshed, RequestClose, RefreshDrawingTree, RefreshAll, RebarsRefreshedFromClient, ProjectSaved, ProjectGroupRefreshed, ProjectDeleted,
+    SheetsRefreshed, RefreshDrawingTree, RefreshAll, RebarsRefreshedFromClient, ProjectSaved, ProjectGroupRefreshed, ProjectDeleted,
     ProjectDataRefreshed, PdNotifyScale, DrawingProperties, CloseProject, CheckPruneAllMeasurements, BackgroundRenderingCanceled,
     AnalyzeMSRMNTForXLS, Altered,
-    ProjectStateChanged = RefreshAll, pdncSheetsChanged = RefreshAll, RefreshPrjDomainProj = ProjectDataRefreshed, UpdatePrjDomainProject = ProjectGroupRefreshed
+    ProjectStateChanged = RefreshAll, pdncSheetsChanged = RefreshAll, RefreshPrjDomainProj = ProjectDataRefreshed, UpdatePrjDomainProject = ProjectGroupRefreshed,
+    RequestClose = ProjectClosing
   }
 
   // one bit a code, so that a receiver can test a message's code against several (SheetNotificationCode)

@@ -30,7 +30,6 @@ namespace ILVSLib
         {
             m_OperationId = operationId;
             LookAndFeel.SkinName = s_Skin;
-            SetControlsLayoutVersion();
         }
 
         // The skin of the open forms and of those opened later
@@ -45,7 +44,7 @@ namespace ILVSLib
 
         public Guid OperationId { get { return m_OperationId; } }
 
-        // Version of the controls' layout: a stored layout of another version is not restored
+        // Version of the controls' layout (set by SetControlsLayoutVersion when a layout is kept or restored): a stored layout of another version is not restored
         public string FrmLayoutVersion { get; set; }
         public bool FrmIsReadOnly { get; set; }
         public bool LayoutRestoredFromRegistry { get; set; }
@@ -87,7 +86,8 @@ namespace ILVSLib
             ilLIB.PrepareDXPopupMenuItem(tree, captionKey, HandleDXItemOnClick);
         }
 
-        // Shows the OK and Cancel buttons asked for, right-aligned at the middle of their panel of that height
+        // Shows the OK and Cancel buttons asked for, right-aligned at the bottom of their panel of that height
+        // (the middle of a panel of the standard height; below the other controls of a taller one)
         public void AdjustStandardButtonsPositions(SimpleButton ok, SimpleButton cancel, int height, bool showOk, bool showCancel)
         {
             ok.Visible = showOk;
@@ -95,10 +95,10 @@ namespace ILVSLib
             int x = ok.Parent.ClientSize.Width - 10;
             if (showCancel)
             {
-                cancel.Location = new Point(x - cancel.Width, (height - cancel.Height) / 2);
+                cancel.Location = new Point(x - cancel.Width, height - cancel.Height - 10);
                 x -= cancel.Width + 6;
             }
-            if (showOk) ok.Location = new Point(x - ok.Width, (height - ok.Height) / 2);
+            if (showOk) ok.Location = new Point(x - ok.Width, height - ok.Height - 10);
         }
 
         // Fits the form in the screen's working area; with pcnt > 0 it also takes that share of the area

@@ -84,6 +84,7 @@ namespace ILVSLib
         {
             string key = LayoutKey(root, app);
             ilForm f = root as ilForm;
+            f?.SetControlsLayoutVersion();
             ilStandardLIB.SaveSetting(key, "$Version", f?.FrmLayoutVersion ?? "", RegistryValueKind.String);
             f?.StoreLocation();
             foreach (Control c in WithChildren(root))
@@ -98,6 +99,7 @@ namespace ILVSLib
         {
             string key = LayoutKey(root, app);
             ilForm f = root as ilForm;
+            f?.SetControlsLayoutVersion();
             string version = (string)ilStandardLIB.ReadSetting(key, "$Version", "\u0001", RegistryValueKind.String);
             if (version != (f?.FrmLayoutVersion ?? "")) return false;
             foreach (Control c in WithChildren(root))
@@ -190,19 +192,28 @@ namespace ILVSLib
         }
 
         // Captions and hints of the controls and bar items from the strings file: category is the form's or
-        // control's name, plus the ";"-separated auxContainers; keys "<name>.Text", "<name>.Caption", "<name>.Hint"
+        // control's name, plus the ";"-separated auxContainers; keys "<name>.Text", "<name>.Caption", "<name>.Hint",
+        // and "<name>.Items<index>.Text" for the items of a radio group
         internal static void PrepareControls(Control root, BarManager bm, string auxContainers)
         {
             List<string> categs = new List<string> { root.Name };
             if (!string.IsNullOrEmpty(auxContainers)) categs.AddRange(auxContainers.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
             Func<string, string> find = key => categs.Select(c => ResourceMngr.RsrcMngr.Find(c, key)).FirstOrDefault(t => t != null);
+            string text;
             foreach (Control c in WithChildren(root))
-                c.Text = find((c == root ? "$this" : c.Name) + ".Text") ?? c.Text;
+            {
+                if ((text = find((c == root ? "$this" : c.Name) + ".Text")) != null) c.Text = text;
+                if (c is RadioGroup rg)
+                    for (int i = 0; i < rg.Properties.Items.Count; i++)
+                        if ((text = find(rg.Name + ".Items" + i + ".Text")) != null) rg.Properties.Items[i].Description = text;
+            }
             if (bm == null) return;
+            // the bar manager gets the library's image list (the forms add their own images to it)
+            if (bm.Images == null) bm.Images = new ImageList();
             foreach (BarItem item in bm.Items)
             {
-                item.Caption = find(item.Name + ".Caption") ?? item.Caption;
-                item.Hint = find(item.Name + ".Hint") ?? item.Hint;
+                if ((text = find(item.Name + ".Caption")) != null) item.Caption = text;
+                if ((text = find(item.Name + ".Hint")) != null) item.Hint = text;
             }
         }
 
