@@ -254,6 +254,26 @@ namespace ObroRel.Tests
             }
         }
 
+        // bbiEdit__ProjectInfo refuses the code of another project of the datastore
+        [Fact]
+        public void EditProjectInfoRefusesTheCodeOfAnotherProject()
+        {
+            TestEnv.StartServices();
+            Form main = MainWithNewProject("P001");
+            try
+            {
+                TestEnv.WithDialogs(() => Click(main, "bbiNewProject"), f => NewProjectAnswer(f, "P002", "Second"));
+                var msgs = new System.Collections.Generic.List<string>();
+                TestEnv.WithDialogs(() => Click(main, "bbiEdit__ProjectInfo"), Answers(msgs, f => NewProjectAnswer(f, "P001", "Second")));
+                Assert.Contains(msgs, d => d.Contains("the code already exists"));
+                Assert.Single(Query("SELECT * FROM alcPMProjects WHERE ProjCode = 'P001'").Rows);
+            }
+            finally
+            {
+                CloseMain(main);
+            }
+        }
+
         // a project another station holds opens read-only in bbiEdit__ProjectInfo, with the holder named
         [Fact]
         public void AProjectLockedByAnotherStationOpensReadOnly()
@@ -357,7 +377,7 @@ namespace ObroRel.Tests
                 Guid p2 = MainFrmOperations.MainFrmOps.Proj.ProjGID;
                 var msgs = new System.Collections.Generic.List<string>();
                 TestEnv.WithDialogs(() => Click(main, "bbiDeleteX__Project"), Answers(msgs, f => f.Text == "Projects" ? ProjectListAnswer(f, "P002") : DialogResult.Cancel));
-                Assert.Contains(msgs, d => d.Contains("The file is open"));
+                Assert.Contains(msgs, d => d.Contains("The project is open"));
                 Assert.Equal(2, Query("SELECT * FROM alcPMProjects").Rows.Count);
                 msgs.Clear();
                 TestEnv.WithDialogs(() => Click(main, "bbiDeleteX__Project"), Answers(msgs, f => f.Text == "Projects" ? ProjectListAnswer(f, "P001") : DialogResult.Cancel));
@@ -377,9 +397,14 @@ namespace ObroRel.Tests
             TestEnv.StartServices();
             string file = Path.Combine(Path.GetTempPath(), "ObroRelTests", Guid.NewGuid() + ".xml");
             Form main = MainWithNewProject("P001");
-            Guid projId = MainFrmOperations.MainFrmOps.Proj.ProjGID;
+            ProjectDomain exported = MainFrmOperations.MainFrmOps.Proj;
+            Guid projId = exported.ProjGID, drngId = Guid.NewGuid();
             try
             {
+                DataSet ds = exported.Services.LoadData(exported.OperationId, null, new[] { DataItem.Drawings }, new[] { projId.ToString() },
+                    new object[] { new DrawingsLoadParams { LoadEmpty = true, SelectAllFields = true } }, ObjectUseMode.Update);
+                ds.Tables[0].Rows.Add(drngId, projId, Guid.Empty, "Ground floor", new byte[] { 1, 2, 3 });
+                exported.Services.SaveData(exported.OperationId, ds);
                 var msgs = new System.Collections.Generic.List<string>();
                 TestEnv.WithDialogs(() => Click(main, "bbiExport__Project"), Answers(msgs, f => FileAnswer(f, file)));
                 Assert.Contains(msgs, d => d.Contains("export has been completed"));
@@ -404,6 +429,7 @@ namespace ObroRel.Tests
                 Assert.Equal(projId, proj.ProjGID);
                 Assert.Equal("P001 title", proj.ProjectData.Rows[0]["ProjTitle"]);
                 Assert.Single(proj.Categories.Rows);
+                Assert.Equal(new byte[] { 1, 2, 3 }, proj.Services.ProjectsHostServices.LoadDrawing(drngId, "*").Rows[0]["DRNGDoc"]);
             }
             finally
             {

@@ -32,6 +32,7 @@ namespace ObroRel
 		public ProjInfoFrm(Guid operationId, EditProjectDataAction action) : base(operationId)
 		{
 			InitializeComponent();
+			m_Services = action.Services;
 			m_ProjectRow = action.ProjectData.Rows[0];
 			teProjCode.Text = m_ProjectRow["ProjCode"].ToString();
 			teProjTitle.Text = m_ProjectRow["ProjTitle"].ToString();
@@ -64,7 +65,8 @@ namespace ObroRel
 				return;
 			}
 			if (m_Services != null && m_Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("temp",
-				string.Format("Select ProjGID From alcPMProjects Where ProjCode = N'{0}'", ProjCode.Replace("'", "''"))).Rows.Count > 0)
+				string.Format("Select ProjGID From alcPMProjects Where ProjCode = N'{0}' And ProjGID <> '{1}'", ProjCode.Replace("'", "''"),
+				m_ProjectRow == null ? Guid.Empty : m_ProjectRow["ProjGID"])).Rows.Count > 0)
 			{
 				ilLIB.MsgBoxRsrc("CodeExists", false);
 				return;

@@ -97,7 +97,7 @@ namespace ObroRel.Actions.Project
 				return false;
 			if (Proj != null && Proj.ProjGID == projId)
 			{
-				ilLIB.MsgBoxRsrc("FileIsOpen", false);
+				ilLIB.MsgBoxRsrc("ProjectIsOpen", false);
 				return false;
 			}
 			if (XtraMessageBox.Show(ResourceMngr.GetStrRsrc("DeleteRecord"), ResourceMngr.GetStrRsrc("ConfirmDelete"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
