@@ -69,6 +69,14 @@ namespace ObroRel.Tests
             return null;
         }
 
+        // the main window closed as the user closes it: its operations leave the notifications (another test's window
+        // would not be theirs), then disposed
+        static void Close(Form main)
+        {
+            main.Close();
+            main.Dispose();
+        }
+
         static DataTable Users(string where)
         {
             return exnServices.ExnAppServices.InstanceServices.AppMngmntHostServices.LoadUsers("User", "Select * From alcAMUsers Where " + where);
@@ -92,7 +100,7 @@ namespace ObroRel.Tests
             }
             finally
             {
-                main.Dispose();
+                Close(main);
                 exnServices.Terminate();
             }
         }
@@ -127,8 +135,7 @@ namespace ObroRel.Tests
             finally
             {
                 UseBarForm(null);
-                main.Close(); // its operations leave the notifications (a bar window's would not know the ribbon's ViewMode)
-                main.Dispose();
+                Close(main);
                 exnServices.Terminate();
             }
         }
@@ -198,7 +205,7 @@ namespace ObroRel.Tests
             }
             finally
             {
-                main.Dispose();
+                Close(main);
                 exnServices.Terminate();
                 ilLIB.AppFlags.UserIsAdmin = true;
             }
@@ -260,7 +267,7 @@ namespace ObroRel.Tests
             }
             finally
             {
-                main.Dispose();
+                Close(main);
                 exnServices.Terminate();
                 ilAppSettings.AppSettings.ConnectionString = "";
             }
@@ -291,7 +298,7 @@ namespace ObroRel.Tests
             }
             finally
             {
-                main.Dispose();
+                Close(main);
                 exnServices.Terminate();
             }
         }
@@ -321,7 +328,7 @@ namespace ObroRel.Tests
             }
             finally
             {
-                main.Dispose();
+                Close(main);
                 exnServices.Terminate();
             }
         }

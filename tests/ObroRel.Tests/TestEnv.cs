@@ -29,6 +29,7 @@ namespace ObroRel.Tests
         public static DatastoreSpec StartServices()
         {
             exnServices.Terminate(false);
+            ilLIB.MainForm = null; // no main window yet (another test's may be left disposed)
             NewDataFolder();
             ilLIB.InitializeApplication(false, ilAppSettings.AppSettings.Lang);
             DatastoreSpec dsSpec = SQLServerDBSpecFrm.GetDBSpec(true);
