@@ -769,7 +769,7 @@ namespace DevExpress.XtraBars.Ribbon
         public BarItemLinkCollection ItemLinks { get; } = new BarItemLinkCollection();
         public string Name { get; set; }
         public string Text { get; set; } = "";
-        public bool Visible { get { return m_Visible; } set { m_Visible = value; m_Ribbon?.Build(); } }
+        public bool Visible { get { return m_Visible; } set { if (m_Visible == value) return; m_Visible = value; m_Ribbon?.Build(); } }
     }
 
     public class RibbonPageGroupCollection : CollectionBase
@@ -788,7 +788,7 @@ namespace DevExpress.XtraBars.Ribbon
         public RibbonPageGroupCollection Groups { get; }
         public string Name { get; set; }
         public string Text { get; set; } = "";
-        public bool Visible { get { return m_Visible; } set { m_Visible = value; m_Ribbon?.Build(); } }
+        public bool Visible { get { return m_Visible; } set { if (m_Visible == value) return; m_Visible = value; m_Ribbon?.Build(); } }
     }
 
     public class RibbonPageCollection : CollectionBase
