@@ -170,10 +170,12 @@ namespace HostServices
     }
 
     // object ids are those of Services.GetObjectIds: "item:key"
+    // takes the objects for the user in the mode, refused when another user holds one of them
     public void SetObjectsMode(object ids, ObjectUseMode mode, object operation)
     {
       foreach (string id in (IEnumerable<string>)ids)
-        Locks.Take(Datastore, Guid.Empty, id, mode);
+        if (!Locks.Take(Datastore, Guid.Empty, id, mode))
+          throw new InvalidOperationException("The project is in use by " + Locks.Holder(Datastore, Guid.Empty, id, mode));
     }
 
     public void ClearProjectObjectsInUse(Guid projId)

@@ -300,6 +300,31 @@ namespace ObroRel.Tests
             }
         }
 
+        // a project another station has open is not opened by bbiOpenProject: the holder is named
+        [Fact]
+        public void AProjectOpenOnAnotherStationIsNotOpened()
+        {
+            TestEnv.StartServices();
+            Form main = MainWithNewProject("P001");
+            try
+            {
+                Guid projId = MainFrmOperations.MainFrmOps.Proj.ProjGID;
+                Assert.True(MainFrmOperations.MainFrmOps.CloseProject());
+                new Services(new ExnDataStores { Proj = exnServices.ExnAppServices.ExnDataStores.Proj }).AppMngmntHostServices.ExecScript(
+                    "INSERT INTO alcAMUsers (UserGID, UserId) VALUES ('" + Guid.NewGuid() + "', 'maria');" +
+                    "INSERT INTO alcAMObjectsInUse (OIUObjId, OIUOperationId, OIUUserGID, OIUMode) SELECT 'AppMngmntData:" + projId + "', '" + Guid.Empty +
+                    "', UserGID, 4 FROM alcAMUsers WHERE UserId = 'maria'");
+                var msgs = new System.Collections.Generic.List<string>();
+                TestEnv.WithDialogs(() => Click(main, "bbiOpenProject"), Answers(msgs, f => ProjectListAnswer(f, "P001")));
+                Assert.Contains(msgs, d => d.Contains("in use by maria"));
+                Assert.Null(MainFrmOperations.MainFrmOps.Proj);
+            }
+            finally
+            {
+                CloseMain(main);
+            }
+        }
+
         // bbiList__MeasurementCategs: the project starts with a default category; one added in the grid is saved and reloaded in the project
         [Fact]
         public void CategoriesAddedInTheGridAreSavedAndReloaded()

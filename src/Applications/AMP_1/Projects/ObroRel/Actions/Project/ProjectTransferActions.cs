@@ -67,7 +67,7 @@ namespace ObroRel.Actions.Project
 			ds.ReadXml(fileName, XmlReadMode.ReadSchema);
 			DataTable project = ds.Tables[DataItem.ProjectData.ToString()];
 			if (project == null || project.Rows.Count != 1)
-				ilLIB.MessageExceptionRsrc("WrongFormat_2");
+				ilLIB.MessageExceptionRsrc("NotAProjectExport");
 
 			Services services = new Services(new ExnDataStores { Proj = prms as DatastoreSpec });
 			if (services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("temp",
