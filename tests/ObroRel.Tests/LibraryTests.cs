@@ -7,6 +7,7 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraVerticalGrid;
 using ObroRel.Actions.Library;
 using ObroRel.Main;
+using ObroRel.Msrmnts2d.OperationsMode.Rebars.Data;
 using ObroRel.Project;
 using ObroRel.Utilities;
 using VectorDraw.Professional.vdFigures;
@@ -185,6 +186,37 @@ namespace ObroRel.Tests
                 Assert.Equal(new[] { "A 1", "B 0.5" }, shape.Parameters.Select(p => p.Code + " " + p.Value).OrderBy(x => x));
                 Assert.Equal("LEN A+2*B", shape.Formulae.Select(x => x.Code + " " + ILVSLib.ilLIB.Func2View(x.Formula)).Single());
                 Assert.Equal(2, shape.LibShpDoc.ActiveLayOut.Entities.Cast<vdFigure>().OfType<vdPolyline>().Single().VertexList.Count - 1);
+            });
+        }
+
+        // A rebar element of a library shape (as the rebars sheet makes it from the shape chosen; the rebars module is refused
+        // by the licence): its length is the shape's LEN formula on its parameters, its weight the length of all its bars
+        // times the weight of its size
+        [Fact]
+        public void RebarElementLengthAndWeightComeFromTheShapeFormulaAndSize()
+        {
+            WithMainForm(mainFrm =>
+            {
+                exnServices.ExnAppServices.Lib.LibDatastore.ExecScript("INSERT INTO alcLIBRebarSizes (RSCode, RSWeight) VALUES ('D12', 0.888)");
+                TestEnv.WithDialogs(() => new LibShapesAction(null).PerformAction(null), f =>
+                {
+                    if (f is LibShapeFrm)
+                        DrawShape((LibShapeFrm)f, "S1", "A+2*B");
+                    else
+                        ThenClose(f, () => MenuEntry(f, "New").PerformClick());
+                    return DialogResult.None;
+                });
+                LibShape shape = new LibShape(new Guid(exnServices.ExnAppServices.Lib.Shapes.Rows[0]["ShpId"].ToString()));
+                shape.StoreParamValues(new System.Collections.Generic.List<ILVSLib.ilNameValue> { new ILVSLib.ilNameValue { Name = "B", Value = 0.25 } });
+                RebarElmnt re = new RebarElmnt();
+                re.ShapeFromLib(shape, null);
+                new ShapeInLib(re, null).CalcLength();
+                Assert.Equal(1.5, re.MRELength);
+                Assert.Equal("1+2*0.25", re.MRELengthAnalysis);
+                re.MRERebarSizeCode = "D12";
+                re.MREBarsNo = 4;
+                Assert.Equal(4, re.MRETotalBarsNo);
+                Assert.Equal(5.33, re.MREWeight);
             });
         }
 
