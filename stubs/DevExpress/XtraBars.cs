@@ -853,9 +853,10 @@ namespace DevExpress.XtraBars.Ribbon
         public DefaultBoolean ShowApplicationButton { get; set; }
         public RibbonQuickAccessToolbarLocation ToolbarLocation { get; set; }
 
+        // (nothing to show once the ribbon is disposed with its form)
         internal void Build()
         {
-            if (!m_Initialized)
+            if (!m_Initialized || IsDisposed)
                 return;
             m_Tabs.TabPages.Clear();
             BarManager.FillItems(m_Header.Items, PageHeaderItemLinks, Manager, false);

@@ -45,6 +45,8 @@ namespace ObroRel.Tests
             }
             finally
             {
+                // closed as the user closes it: it leaves the notifications then
+                main.Close();
                 main.Dispose();
                 exnServices.Terminate();
             }

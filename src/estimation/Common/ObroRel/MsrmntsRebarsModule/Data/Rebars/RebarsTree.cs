@@ -35,7 +35,7 @@ namespace ObroRel.Data.Rebars
             try
             {
                 Cursor.Current = Cursors.WaitCursor;
-                DataSet ds = Proj.Services.LoadData(Guid.Empty, null, new DataItem[] { DataItem.Drawing, DataItem.Sheet, DataItem.Measurements, DataItem.RebarElements }, new string[] { Proj.ProjGID.ToString(), Proj.ProjGID.ToString(), Proj.ProjGID.ToString(), Proj.ProjGID.ToString() },
+                DataSet ds = Proj.Services.LoadData(Guid.Empty, null, new DataItem[] { DataItem.DrawingsFolders, DataItem.Drawings, DataItem.Measurements, DataItem.RebarElements }, new string[] { Proj.ProjGID.ToString(), Proj.ProjGID.ToString(), Proj.ProjGID.ToString(), Proj.ProjGID.ToString() },
                                        new object[] {
                                                         null,
                                                         new DrawingsLoadParams { OperationMode = new int[] { 0, 2 } },
