@@ -22,28 +22,32 @@ namespace HostServices
     public Guid ProjId { get; set; }
   }
 
+  // the project domain tells the views its tables were reloaded (WindowsRefreshed, MeasurementsRefreshed): the code the views read as RefreshAll / WBSUpdate
   public enum ProjectViewNotificationCode
   {
-    SetMeasurementVisibility, Warning, WindowsRefreshed, UpdatingData, SET_CTRLS_RDONLY, ProjectView_ElementSetVisibility, ProjViewInfoChanged,
-    Msrmnts2dTreeFilter, MsrmntViewRefreshed, MeasurementsRefreshed, Busy, BackgroundRendering, pvncSheetsAdded, pvncSetTreeMeasurementVisibility,
+    SetMeasurementVisibility, Warning, UpdatingData, SET_CTRLS_RDONLY, ProjectView_ElementSetVisibility, ProjViewInfoChanged,
+    Msrmnts2dTreeFilter, MsrmntViewRefreshed, Busy, BackgroundRendering, pvncSheetsAdded, pvncSetTreeMeasurementVisibility,
     pvncRepositoryUpdated, pvncMeasurementModified, pvncMeasurementAdded, pvncFocusNode, pvncEditorModeChanged, pncUpdateTree, pncUpdateRow,
     pncSheetAdded, pncProjectModeChanged, pncMsrmntInserted, pncMeasurementVisibility, pncFocusNode, pncDocOperationEnd, pncDocClosed,
-    pdncOpenSheetInEditor, openListTab, e_ntfNavigatingViewReloadDrawings, e_ntfExplorerRefreshSheets, dlRefreshLock, WPSelected, WBSUpdate,
+    pdncOpenSheetInEditor, openListTab, e_ntfNavigatingViewReloadDrawings, e_ntfExplorerRefreshSheets, dlRefreshLock, WPSelected,
     UpdateReportsMsrmntCategs, UncheckPanelButton, TREE_VIEW, SheetsListChanged, SheetMade, SetMeasurementsColorFilter, SetDrawingNodeVisibility,
     SHEETS_OPENED, RemoveDrngFromDrngsToView, RefreshView, RefreshRepositoryData, RefreshAll, REFRESH, ProjectDataChanged, NewSheetAdded,
     MultipleSelection, MsrmntChanged, MeasurementUpdated, MeasurementLockableStatusChanged, MEASUREMENT_FROZ, LaunchMeasurementDlg,
     HideButtonsUpdating, GoToRow, FormOnLoad, FocusToNode, FocusNode, FocusMsrmnt, EndEditMeasurements, EditMsrmnt, DrawingSheetModified,
     DrawingSelectedPageChanged, DrawingMsrmntVisibilityChanged, DrawingModelRefresh, CreateMsrmnt, BeginEditMeasurements, BeforePanelDockUndock,
-    AfterPanelDockUndock, ActiveViewChanged, ActivePanelChanged
+    AfterPanelDockUndock, ActiveViewChanged, ActivePanelChanged,
+    WindowsRefreshed = RefreshAll, MeasurementsRefreshed = RefreshAll, WBSUpdate = RefreshAll
   }
 
+  // Refresh and Recalculate (ProjectStateChanged) and the WBS editor (RefreshDrawingTree) ask the project domain to reload its data: the code it reads as RefreshAll
   public enum ProjectDomainNotificationCode
   {
-    ProjectStateChanged, e_ntfExplorerRefreshDrawing, RefreshPrjDomainProj, ProjectOpened, ProjectClosing, pdncSheetsChanged, pdncProjectExportBegin,
+    e_ntfExplorerRefreshDrawing, RefreshPrjDomainProj, ProjectOpened, ProjectClosing, pdncSheetsChanged, pdncProjectExportBegin,
     pdncProjStructModified, e_ntfExplorerSetDrawingSize, WPSRefreshed, UpdatePrjDomainProject, UpdateAssemblyParameters, StatusChanging,
-    SheetsRefreshed, RequestClose, RefreshDrawingTree, RefreshAll, RebarsRefreshedFromClient, ProjectSaved, ProjectGroupRefreshed, ProjectDeleted,
+    SheetsRefreshed, RequestClose, RefreshAll, RebarsRefreshedFromClient, ProjectSaved, ProjectGroupRefreshed, ProjectDeleted,
     ProjectDataRefreshed, PdNotifyScale, DrawingProperties, CloseProject, CheckPruneAllMeasurements, BackgroundRenderingCanceled,
-    AnalyzeMSRMNTForXLS, Altered
+    AnalyzeMSRMNTForXLS, Altered,
+    ProjectStateChanged = RefreshAll, RefreshDrawingTree = RefreshAll
   }
 
   // one bit a code, so that a receiver can test a message's code against several (SheetNotificationCode)

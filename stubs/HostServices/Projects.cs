@@ -104,7 +104,7 @@ namespace HostServices
       DataTable dt = null;
       ds.Run((con, txn) =>
       {
-        if (fields != null || !allFields)
+        if ((fields != null || !allFields) && s.Table != null)
         {
           var cols = fields != null ? fields.Split(',').Select(f => f.Trim()).Union(s.Keys.Split(',')).ToList()
             : Datastore.TableColumns(con, txn, s.Table).Where(c => !c.Equals("DRNGDoc", StringComparison.OrdinalIgnoreCase)).ToList();

@@ -1,5 +1,7 @@
 using System;
 using System.Data;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
@@ -7,22 +9,57 @@ using ObroRel.Actions.Project;
 using ObroRel.Main;
 using ObroRel.Project;
 using ObroRel.Utilities;
+using NPOI.SS.UserModel;
+using NPOI.XSSF.UserModel;
 using Xunit;
 
 namespace ObroRel.Tests
 {
     public class WBSTests
     {
+        // a new project through bbiNewProject, as the user makes it
         static Form StartWithProject(out ProjectDomain proj)
         {
             TestEnv.StartServices();
             Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
-            var dsSpec = exnServices.ExnAppServices.ExnDataStores.Proj;
-            Guid projId = Guid.NewGuid();
-            proj = new ProjectDomain(Guid.NewGuid(), dsSpec, projId, true);
-            proj.Services.ProjectsHostServices.SetupNewProject(projId, dsSpec.Filename, "P1", "Project 1", null);
-            HostServices.Notifications.NotificationsManager.SendNotification(new HostServices.ApplicationNotificationMessage(HostServices.ApplicationNotificationCode.ActivateProjDomain, proj));
+            TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiNewProject"].PerformClick(), f =>
+            {
+                if (f.Name != "ProjInfoFrm")
+                    return DialogResult.OK;
+                f.Controls.Find("teProjCode", true)[0].Text = "P1";
+                ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                return DialogResult.None;
+            });
+            proj = MainFrmOperations.MainFrmOps.Proj;
+            Assert.NotNull(proj);
             return main;
+        }
+
+        // the answer to the file dialog (Mono's): the file name typed in and Open pressed
+        static DialogResult OpenFile(Form f, string file)
+        {
+            foreach (Control c in f.Controls)
+                if (c is ComboBox && ((ComboBox)c).DropDownStyle == ComboBoxStyle.DropDown)
+                    c.Text = file;
+            foreach (Control c in f.Controls)
+                if (c is Button && c.Text == "Open")
+                    ((Button)c).PerformClick();
+            return DialogResult.None;
+        }
+
+        // the main window gone with the services, and with it the owner the library's dialogs take
+        static void Close(Form main)
+        {
+            main.Dispose();
+            ILVSLib.ilLIB.MainForm = null;
+            exnServices.Terminate();
+        }
+
+        // the WBS in the datastore, with each item's position and the code and description of its parent
+        static DataTable Saved(ProjectDomain proj)
+        {
+            return proj.Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("WBS", "SELECT w.WPCode, w.WPDescr, w.WPUnit, w.WPPrice, t.ObjPos, " +
+                "p.WPCode AS ParentCode, p.WPDescr AS Parent FROM alcPMWBS w JOIN alcPMTrees t ON t.ObjGID = w.WPGID LEFT JOIN alcPMWBS p ON p.WPGID = t.ObjParentGID ORDER BY w.WPCode, w.WPDescr");
         }
 
         static void Click(Form f, string item)
@@ -31,6 +68,87 @@ namespace ObroRel.Tests
             bm.Items[item].PerformClick();
         }
 
+        // WBSEditFrm's "Import WBS from Excel": groups and their work items from the rows of an .xlsx, saved with the WBS
+        [Fact]
+        public void ImportFromXlsxAddsGroupsAndWorkItems()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "WBS_" + Guid.NewGuid().ToString("N") + ".xlsx");
+            var book = new XSSFWorkbook();
+            ISheet sheet = book.CreateSheet("WBS");
+            string[][] rows = { new[] { "Code", "Description", "Unit", "Price" }, new[] { "A", "Concrete", "", "" },
+                new[] { "A.1", "Slabs", "m3", "95.5" }, new[] { "A.2", "Columns", "m3", "110" }, new[] { "B", "Masonry", "", "" }, new[] { "B.1", "Walls", "m2", "" } };
+            for (int r = 0; r < rows.Length; r++)
+            {
+                IRow row = sheet.CreateRow(r);
+                for (int c = 0; c < 4; c++)
+                    if (rows[r][c] != "")
+                        row.CreateCell(c).SetCellValue(rows[r][c]);
+            }
+            using (var fs = File.Create(file))
+                book.Write(fs);
+
+            ProjectDomain proj;
+            Form main = StartWithProject(out proj);
+            try
+            {
+                var seen = TestEnv.WithDialogs(() => EditWBSAction.EditWBS(Guid.NewGuid(), proj, null), f =>
+                {
+                    var wf = f as WBSEditFrm;
+                    if (wf == null)
+                        return f.Text == "Open" ? OpenFile(f, file) : DialogResult.OK;
+                    wf.BeginInvoke((Action)(() => { Click(wf, "bbiXLS"); Click(wf, "bbiSave"); }));
+                    return DialogResult.None;
+                });
+                DataTable wbs = Saved(proj);
+                Assert.Equal(new[] { "A//1/", "A.1/m3/1/A", "A.2/m3/2/A", "B//2/", "B.1/m2/1/B" },
+                    wbs.Rows.Cast<DataRow>().Select(r => r["WPCode"] + "/" + r["WPUnit"] + "/" + r["ObjPos"] + "/" + r["ParentCode"]));
+                Assert.Equal(95.5, Convert.ToDouble(wbs.Rows[1]["WPPrice"]));
+            }
+            finally
+            {
+                Close(main);
+                File.Delete(file);
+            }
+        }
+
+        // the WBS panel: the project has none, the licence refusing the WPs feature. Behind it, WBSTreeCtrl shows the work
+        // items as a tree, refreshed after the WBS is edited
+        [Fact]
+        public void WBSPanelShowsTheWorkItemsAndFollowsTheEdits()
+        {
+            ProjectDomain proj;
+            Form main = StartWithProject(out proj);
+            var host = new Form();
+            try
+            {
+                Assert.Null(proj.UIController.m_dmProj.Panels[ProjectPanel.dpWBS.ToString()]);
+                var ctrl = new WBSTreeCtrl(proj.UIController) { Dock = DockStyle.Fill };
+                host.Controls.Add(ctrl);
+                host.Show();
+                Application.DoEvents();
+                Assert.Equal(0, ctrl.TreeList.Nodes.Count);
+                TestEnv.WithDialogs(() => EditWBSAction.EditWBS(Guid.NewGuid(), proj, null), f =>
+                {
+                    var wf = f as WBSEditFrm;
+                    if (wf == null)
+                        return DialogResult.OK;
+                    Click(wf, "bbiAddGroup");
+                    Click(wf, "bbiAddWP");
+                    Click(wf, "bbiSave");
+                    return DialogResult.None;
+                });
+                Assert.Equal(1, ctrl.TreeList.Nodes.Count);
+                Assert.Equal("New work item", ctrl.TreeList.Nodes[0].Nodes[0].GetValue("WPDescr"));
+            }
+            finally
+            {
+                host.Dispose();
+                Close(main);
+            }
+        }
+
+        // bbiWBSEdit is hidden: the licence refuses the WPs feature. Behind it, EditWBSAction (the generic one for this
+        // licence) opens WBSEditFrm: a group and a work item added, saved, and shown again when the form opens again
         [Fact]
         public void EditWBSAddsGroupAndWorkItemAndSavesThem()
         {
@@ -38,6 +156,7 @@ namespace ObroRel.Tests
             Form main = StartWithProject(out proj);
             try
             {
+                Assert.Equal(BarItemVisibility.Never, ((IMainFrm)main).BarManager.Items["bbiWBSEdit"].Visibility);
                 TestEnv.WithDialogs(() => EditWBSAction.EditWBS(Guid.NewGuid(), proj, null), f =>
                 {
                     var wf = f as WBSEditFrm;
@@ -63,8 +182,81 @@ namespace ObroRel.Tests
             }
             finally
             {
-                main.Dispose();
-                exnServices.Terminate();
+                Close(main);
+            }
+        }
+
+        // the WBS as the tree shows it: description and position of each node, children in brackets
+        static string Tree(WBSEditFrm wf, DevExpress.XtraTreeList.Nodes.TreeListNodes nodes)
+        {
+            return string.Join(" ", nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Select(n => n.GetValue(wf.tlcObjPos) + ":" +
+                n.GetValue(wf.tlWPs.Columns.ColumnByName("tlcWPDescr")) + (n.Nodes.Count > 0 ? "[" + Tree(wf, n.Nodes) + "]" : "")));
+        }
+
+        // the node focused and selected alone, as a click on it leaves it
+        static void Focus(WBSEditFrm wf, DevExpress.XtraTreeList.Nodes.TreeListNode node)
+        {
+            wf.tlWPs.SetFocusedNode(node);
+            wf.tlWPs.Selection.Clear();
+            wf.tlWPs.Selection.SelectNode(node);
+        }
+
+        // the rules of the WBS editor: a group moves right under the group before it and left back after it, the positions
+        // renumbered each time; no work item under a group that holds groups, no group moved under one that holds work items;
+        // a deleted node renumbers those after it
+        [Fact]
+        public void EditorKeepsGroupsAndWorkItemsApartAndRenumbers()
+        {
+            ProjectDomain proj;
+            Form main = StartWithProject(out proj);
+            try
+            {
+                var trees = new System.Collections.Generic.List<string>();
+                var seen = TestEnv.WithDialogs(() => EditWBSAction.EditWBS(Guid.NewGuid(), proj, null), f =>
+                {
+                    var wf = f as WBSEditFrm;
+                    if (wf == null)
+                        return DialogResult.OK;
+                    wf.BeginInvoke((Action)(() =>
+                    {
+                        var nodes = wf.tlWPs.Nodes;
+                        foreach (string g in new[] { "G1", "G2", "G3" })
+                        {
+                            Click(wf, "bbiAddGroup");
+                            wf.tlWPs.FocusedNode.SetValue(wf.tlWPs.Columns.ColumnByName("tlcWPDescr"), g);
+                        }
+                        Focus(wf, nodes[1]);
+                        Click(wf, "bbiMoveRight");
+                        trees.Add(Tree(wf, nodes));
+                        Focus(wf, nodes[0]);
+                        Click(wf, "bbiAddWP");
+                        Focus(wf, nodes[1]);
+                        Click(wf, "bbiAddWP");
+                        trees.Add(Tree(wf, nodes));
+                        Focus(wf, nodes[0].Nodes[0]);
+                        Click(wf, "bbiMoveLeft");
+                        trees.Add(Tree(wf, nodes));
+                        Click(wf, "bbiAddGroup");
+                        Focus(wf, nodes[3]);
+                        Click(wf, "bbiMoveRight");
+                        trees.Add(Tree(wf, nodes));
+                        Focus(wf, nodes[0]);
+                        Click(wf, "bbiDeleteNode");
+                        trees.Add(Tree(wf, nodes));
+                        Click(wf, "bbiSave");
+                    }));
+                    return DialogResult.None;
+                });
+                Assert.Equal(new[] { "1:G1[1:G2] 2:G3", "1:G1[1:G2] 2:G3[1:New work item]", "1:G1 2:G2 3:G3[1:New work item]",
+                    "1:G1 2:G2 3:G3[1:New work item] 4:New group", "1:G2 2:G3[1:New work item] 3:New group" }, trees);
+                // the work item refused under G1 was told
+                Assert.Contains(seen, d => d.StartsWith("ExtrAXION"));
+                Assert.Equal(new[] { "G2/1/", "G3/2/", "New group/3/", "New work item/1/G3" },
+                    Saved(proj).Rows.Cast<DataRow>().Select(r => r["WPDescr"] + "/" + r["ObjPos"] + "/" + r["Parent"]));
+            }
+            finally
+            {
+                Close(main);
             }
         }
     }
