@@ -40,9 +40,9 @@ namespace HostServices
   {
     mctUnknown = 0,
     mctMsrmnt2d = 1, Msrmnt2d = 1, ctMeasurement2D = 1, msmMeasurement = 1, mctMeasurement = 1, Measurement = 1, Msrmnts2d = 1,
-    _2D = 1, MeasurementClassOperationStructure2d = 1, OperationMeasurement = 1,
+    _2D = 1, MeasurementClassOperationStructure2d = 1, OperationMeasurement = 1, mctShape2d = 1,
     mctRebars = 2, Rebar = 2, mcMsrmntStrctrlElmnt = 2,
-    mctShape2d = 3, MsrmntClassType_CustomTypes = 4, MeasurementRev = 5
+    MsrmntClassType_CustomTypes = 4, MeasurementRev = 5
   }
 
   // column names of a measurement row: each name stands for the column it is written to (the names of the second
@@ -229,9 +229,10 @@ namespace HostServices
       new ItemSpec { Names = "ProjectData,Prj,PROJECT", Table = "alcPMProjects", Keys = "ProjGID", ProjCol = "ProjGID" },
       new ItemSpec { Names = "Categories,Project", Table = "alcPMCategories", Keys = "MCGID", ProjCol = "MCProjGID" },
       new ItemSpec { Names = "Wbs,WBS,tblWBS,WbsSubset", Table = "alcPMWBS", Keys = "WPGID", ProjCol = "WPProjGID", ParamCol = "WPGID", Tree = true },
-      new ItemSpec { Names = "Drawings,Drawing,DRAWINGS,U_Drawings", Table = "alcPMDrawings", Keys = "DRNGGID", ProjCol = "DRNGProjGID", ParamCol = "DRNGGID", Tree = true },
-      new ItemSpec { Names = "DrawingsFolders,DRAWING_FOLDERS", Table = "alcPMDrawingFolders", Keys = "FldrId", ProjCol = "FldrProjId", Tree = true },
-      new ItemSpec { Names = "Sheets,Sheet,diSHEET", Keys = "SheetGID", ProjCol = "t.DRNGProjGID", ParamCol = "t.DRNGDrawingGID",
+      // the rebars tree loads the folders as Drawing and the drawings and sheets as Sheet
+      new ItemSpec { Names = "Drawings,DRAWINGS,U_Drawings,Sheet", Table = "alcPMDrawings", Keys = "DRNGGID", ProjCol = "DRNGProjGID", ParamCol = "DRNGGID", Tree = true },
+      new ItemSpec { Names = "DrawingsFolders,DRAWING_FOLDERS,Drawing", Table = "alcPMDrawingFolders", Keys = "FldrId", ProjCol = "FldrProjId", Tree = true },
+      new ItemSpec { Names = "Sheets,diSHEET", Keys = "SheetGID", ProjCol = "t.DRNGProjGID", ParamCol = "t.DRNGDrawingGID",
         Select = "SELECT t.DRNGGID AS SheetGID, t.DRNGGID AS SheetId, t.DRNGTitle AS SheetTitle, t.DRNGDrawingGID AS DrawingGID, t.DRNGOperationMode, t.DRNGType" + TreeCols +
           " FROM alcPMDrawings t LEFT JOIN alcPMTrees o ON o.ObjGID = t.DRNGGID WHERE t.DRNGDrawingGID <> '" + Guid.Empty + "'{W}" },
       new ItemSpec { Names = "Measurements,tblMeasurements", Table = "alcPMMeasurements", Keys = "MSRMNTGID", ProjCol = "MSRMNTProjGID", ParamCol = "MSRMNTGID", Tree = true },
@@ -248,8 +249,8 @@ namespace HostServices
         Select = "SELECT t.*, m.MSRMNTType FROM alcPMTrees t LEFT JOIN alcPMMeasurements m ON m.MSRMNTGID = t.ObjGID WHERE 1=1{W}" },
       new ItemSpec { Names = "WpMeasurementsTree", ProjCol = "WPProjGID", Keys = "ObjGID",
         Select = "SELECT * FROM (" + WPMsrmntRows + " UNION ALL SELECT w.WPGID, w.WPProjGID, w.WPId, w.WPCode, w.WPDescr, w.WPUnit, w.WPUIText, w.WPPrice," +
-          " (SELECT SUM(x.Value) FROM alcPMMeasurementWPs x WHERE x.WPGID = w.WPGID), NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL" + TreeCols + " FROM alcPMWBS w LEFT JOIN alcPMTrees o ON o.ObjGID = w.WPGID) WHERE 1=1{W}" },
-      new ItemSpec { Names = "UpdMeasurementWPs", ProjCol = "WPProjGID", ParamCol = "MSRMNTGID", Keys = "ObjGID", Select = "SELECT * FROM (" + WPMsrmntRows + ") WHERE 1=1{W}" },
+          " (SELECT SUM(x.Value) FROM alcPMMeasurementWPs x WHERE x.WPGID = w.WPGID), NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL" + TreeCols + " FROM alcPMWBS w LEFT JOIN alcPMTrees o ON o.ObjGID = w.WPGID" + WPMsrmntTypes + ") WHERE 1=1{W}" },
+      new ItemSpec { Names = "UpdMeasurementWPs", ProjCol = "WPProjGID", ParamCol = "MSRMNTGID", Keys = "ObjGID", Select = "SELECT * FROM (" + WPMsrmntRows + WPMsrmntTypes + ") WHERE 1=1{W}" },
       new ItemSpec { Names = "WpMeasurements", ProjCol = "MREProjId", Keys = "MREWBSId",
         Select = "SELECT MREWBSId, SUM(MREWeight) AS Qnt FROM alcPMRebarElmnts WHERE MREWBSId IS NOT NULL{W} GROUP BY MREWBSId" },
       new ItemSpec { Names = "MeasurementsItem", Keys = "MIId", ProjCol = "i.MIProjGID",
@@ -276,9 +277,19 @@ namespace HostServices
     // the measurement rows of the work items tree, under the work item they are linked to; a measurement is their key
     // (WPGID, ObjGID), since it is linked to one work item unless the licence allows more. First in the union, so that the
     // columns take their types from these.
-    const string WPMsrmntRows = "SELECT m.MSRMNTGID AS WPGID, w.WPProjGID, w.WPId, w.WPCode, m.MSRMNTDescr AS WPDescr, w.WPUnit, w.WPUIText, w.WPPrice, l.Value AS Qnt," +
-      " m.MSRMNTGID, m.MSRMNTDescr, m.MSRMNTLabel, m.MSRMNTColor, m.MSRMNTValue, m.MSRMNTType, m.MSRMNTUnit, m.MSRMNTDRNGGID AS SheetGID, NULL AS MREId," +
-      " m.MSRMNTGID AS ObjGID, l.WPGID AS ObjParentGID, o.ObjPos, 'EXMM' AS ObjType, w.WPProjGID AS ObjTreeRootGID, o.ObjTreeModificationCntr" +
-      " FROM alcPMMeasurementWPs l JOIN alcPMMeasurements m ON m.MSRMNTGID = l.MSRMNTGID JOIN alcPMWBS w ON w.WPGID = l.WPGID LEFT JOIN alcPMTrees o ON o.ObjGID = m.MSRMNTGID";
+    static string WPMsrmntRows { get { return WPMsrmnts(false); } }
+    // the columns of a subquery take their types from its last SELECT: one of the measurement rows that yields none, so that
+    // the tree has the same column types with or without measurements (the rows of a saved measurement merge into it)
+    static string WPMsrmntTypes { get { return " UNION ALL " + WPMsrmnts(true); } }
+
+    static string WPMsrmnts(bool typesOnly)
+    {
+      return "SELECT m.MSRMNTGID AS WPGID, w.WPProjGID, w.WPId, w.WPCode, m.MSRMNTDescr AS WPDescr, w.WPUnit, w.WPUIText, w.WPPrice, l.Value AS Qnt," +
+        " m.MSRMNTGID, m.MSRMNTDescr, m.MSRMNTLabel, m.MSRMNTColor, m.MSRMNTValue, m.MSRMNTType, m.MSRMNTUnit, m.MSRMNTDRNGGID AS SheetGID, NULL AS MREId," +
+        " m.MSRMNTMCGID, " + (typesOnly ? "m.MSRMNTType" : "0") + " AS MeasurementVisible, NULL AS WIType, m.MSRMNTGID AS ObjGID, l.WPGID AS ObjParentGID, o.ObjPos, " +
+        (typesOnly ? "o.ObjType" : "'EXMM'") + " AS ObjType, w.WPProjGID AS ObjTreeRootGID, o.ObjTreeModificationCntr" +
+        " FROM alcPMMeasurementWPs l JOIN alcPMMeasurements m ON m.MSRMNTGID = l.MSRMNTGID JOIN alcPMWBS w ON w.WPGID = l.WPGID LEFT JOIN alcPMTrees o ON o.ObjGID = m.MSRMNTGID" +
+        (typesOnly ? " WHERE 0" : "");
+    }
   }
 }

@@ -251,7 +251,7 @@ namespace HostServices
     {
       bool all = fields == "*";
       var prm = new DrawingsLoadParams { DrngId = drawingId, SelectAllFields = all, FieldsToLoad = all || fields.StartsWith("FieldsSpecId") ? null : fields };
-      return Loader.Load(Datastore, ItemSpec.Of(DataItem.Drawing), "Drawing", null, prm);
+      return Loader.Load(Datastore, ItemSpec.Of(DataItem.Drawings), "Drawing", null, prm);
     }
 
     public DataTable LoadSheetsOfDrawing(Guid drawingId, string fields)

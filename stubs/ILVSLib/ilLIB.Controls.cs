@@ -191,7 +191,7 @@ namespace ILVSLib
             }
         }
 
-        // Captions and hints of the controls and bar items from the strings file: category is the form's or
+        // Captions and hints of the controls, tree columns and bar items from the strings file: category is the form's or
         // control's name, plus the ";"-separated auxContainers; keys "<name>.Text", "<name>.Caption", "<name>.Hint"
         internal static void PrepareControls(Control root, BarManager bm, string auxContainers)
         {
@@ -201,6 +201,9 @@ namespace ILVSLib
             string text;
             foreach (Control c in WithChildren(root))
                 if ((text = find((c == root ? "$this" : c.Name) + ".Text")) != null) c.Text = text;
+            foreach (TreeList tl in WithChildren(root).OfType<TreeList>())
+                foreach (TreeListColumn col in tl.Columns)
+                    if ((text = find(col.Name + ".Caption")) != null) col.Caption = text;
             if (bm == null) return;
             // the bar manager gets the library's image list (the forms add their own images to it)
             if (bm.Images == null) bm.Images = new ImageList();

@@ -91,7 +91,7 @@ namespace ObroRel.Tests
             Form main = StartWithProject(out proj);
             try
             {
-                var seen = TestEnv.WithDialogs(() => EditWBSAction.EditWBS(Guid.NewGuid(), proj, null), f =>
+                TestEnv.WithDialogs(() => EditWBSAction.EditWBS(Guid.NewGuid(), proj, null), f =>
                 {
                     var wf = f as WBSEditFrm;
                     if (wf == null)
@@ -122,23 +122,10 @@ namespace ObroRel.Tests
             try
             {
                 Assert.Null(proj.UIController.m_dmProj.Panels[ProjectPanel.dpWBS.ToString()]);
-                var ctrl = new WBSTreeCtrl(proj.UIController) { Dock = DockStyle.Fill };
-                host.Controls.Add(ctrl);
-                host.Show();
-                Application.DoEvents();
+                WBSTreeCtrl ctrl = Panel(proj, host);
                 Assert.Equal(0, ctrl.TreeList.Nodes.Count);
-                TestEnv.WithDialogs(() => EditWBSAction.EditWBS(Guid.NewGuid(), proj, null), f =>
-                {
-                    var wf = f as WBSEditFrm;
-                    if (wf == null)
-                        return DialogResult.OK;
-                    Click(wf, "bbiAddGroup");
-                    Click(wf, "bbiAddWP");
-                    Click(wf, "bbiSave");
-                    return DialogResult.None;
-                });
-                Assert.Equal(1, ctrl.TreeList.Nodes.Count);
-                Assert.Equal("New work item", ctrl.TreeList.Nodes[0].Nodes[0].GetValue("WPDescr"));
+                AddGroupAndWorkItem(proj);
+                Assert.Equal("New group=[New work item=]", Quantities(ctrl.TreeList.Nodes));
             }
             finally
             {
@@ -157,17 +144,7 @@ namespace ObroRel.Tests
             try
             {
                 Assert.Equal(BarItemVisibility.Never, ((IMainFrm)main).BarManager.Items["bbiWBSEdit"].Visibility);
-                TestEnv.WithDialogs(() => EditWBSAction.EditWBS(Guid.NewGuid(), proj, null), f =>
-                {
-                    var wf = f as WBSEditFrm;
-                    if (wf == null)
-                        return DialogResult.OK;
-                    Click(wf, "bbiAddGroup");
-                    Click(wf, "bbiAddWP");
-                    wf.tlWPs.FocusedNode.SetValue(wf.tlWPs.Columns.ColumnByName("tlcUnit"), "m2");
-                    Click(wf, "bbiSave");
-                    return DialogResult.None;
-                });
+                AddGroupAndWorkItem(proj);
                 // opened again, the form shows the group with its work item under it
                 string shown = null;
                 TestEnv.WithDialogs(() => EditWBSAction.EditWBS(Guid.NewGuid(), proj, null), f =>
@@ -256,6 +233,155 @@ namespace ObroRel.Tests
             }
             finally
             {
+                Close(main);
+            }
+        }
+
+        // a WBS of one group with one work item (unit m2), made in WBSEditFrm
+        static void AddGroupAndWorkItem(ProjectDomain proj)
+        {
+            TestEnv.WithDialogs(() => EditWBSAction.EditWBS(Guid.NewGuid(), proj, null), f =>
+            {
+                var wf = f as WBSEditFrm;
+                if (wf == null)
+                    return DialogResult.OK;
+                Click(wf, "bbiAddGroup");
+                Click(wf, "bbiAddWP");
+                wf.tlWPs.FocusedNode.SetValue(wf.tlWPs.Columns.ColumnByName("tlcUnit"), "m2");
+                Click(wf, "bbiSave");
+                return DialogResult.None;
+            });
+        }
+
+        // a sheet of a new drawing (an image), as the drawings manager adds them
+        static Guid NewSheet(ProjectDomain proj, out VectorDraw.Professional.vdObjects.vdDocument doc)
+        {
+            string png = Path.Combine(Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ".png");
+            using (var bmp = new System.Drawing.Bitmap(200, 100))
+                bmp.Save(png);
+            string drawingId = proj.ProjectDrawingsManagement.AddDrawing(proj.ProjGID, "Plan", png, DrawingType.dtNone, true, 1);
+            var props = new DrawingProperties(drawingId);
+            props.SetDefaultValues(proj, DrawingType.dtImage);
+            props.Save(proj);
+            Guid sheetId = new Guid(proj.ProjectDrawingsManagement.AddSheet("Sheet 1", drawingId, HostServices.DrawingOperationMode.domImportSheet));
+            doc = proj.ProjectDrawingsManagement.SheetFromDB(null, sheetId.ToString());
+            return sheetId;
+        }
+
+        // a count measurement of three columns on the sheet, linked to work item wp and saved as the sheet's editor saves it
+        static Msrmnt2d CountMeasurement(ProjectDomain proj, Guid sheetId, VectorDraw.Professional.vdObjects.vdDocument doc, Guid wp)
+        {
+            Msrmnt2d columns = MeasurementTests.NewMeasurement(proj, sheetId, doc, 1, "Columns");
+            columns.NewMeasurementInstance(1, 1, 1, "", "", "");
+            foreach (double x in new[] { 1.0, 2.0, 3.0 })
+            {
+                var c = new VectorDraw.Professional.vdFigures.vdCircle();
+                c.SetUnRegisterDocument(doc);
+                c.setDocumentDefaults();
+                c.Center = new VectorDraw.Geometry.gPoint(x, 5, 0);
+                c.Radius = 0.1;
+                MeasurementTests.AddFigure(columns, c, 1);
+            }
+            columns.AddWP(wp.ToString(), false, false);
+            columns.Save(new ObroRel.Msrmnts2d.Common.MsrmntSaveParams { NotifyAfterSave = true });
+            proj.ProjectDrawingsManagement.DocToDB(sheetId, doc);
+            return columns;
+        }
+
+        // the WBS panel of the project, as ProjectUIController docks it (the licence leaves the project without it)
+        static WBSTreeCtrl Panel(ProjectDomain proj, Form host)
+        {
+            var ctrl = new WBSTreeCtrl(proj.UIController) { Dock = DockStyle.Fill };
+            host.Controls.Add(ctrl);
+            host.Show();
+            Application.DoEvents();
+            return ctrl;
+        }
+
+        // the tree as it shows: description and quantity of each node, children in brackets
+        static string Quantities(DevExpress.XtraTreeList.Nodes.TreeListNodes nodes)
+        {
+            return string.Join(" ", nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Select(n => n.GetValue("WPDescr") + "=" + n.GetValue("Qnt") +
+                (n.Nodes.Count > 0 ? "[" + Quantities(n.Nodes) + "]" : "")));
+        }
+
+        // the answer to WPsSelFrm: the node chosen and Select pressed
+        static DialogResult Choose(WPsSelFrm sf, Func<DevExpress.XtraTreeList.Nodes.TreeListNodes, DevExpress.XtraTreeList.Nodes.TreeListNode> node)
+        {
+            var n = node(sf.tlWPs.Nodes);
+            sf.tlWPs.SetFocusedNode(n);
+            sf.tlWPs.Selection.Clear();
+            sf.tlWPs.Selection.SelectNode(n);
+            ((Button)sf.Controls.Find("sbSelect", true)[0]).PerformClick();
+            return DialogResult.None;
+        }
+
+        // a measurement linked to a work item: Recalculate (bbiRecalc2d) gives it its value, and the WBS panel shows it
+        // under the work item, whose quantity is the sum of its measurements
+        [Fact]
+        public void WorkItemQuantityComesFromTheLinkedMeasurements()
+        {
+            ProjectDomain proj;
+            Form main = StartWithProject(out proj);
+            var host = new Form();
+            try
+            {
+                VectorDraw.Professional.vdObjects.vdDocument doc;
+                Guid sheetId = NewSheet(proj, out doc);
+                AddGroupAndWorkItem(proj);
+                CountMeasurement(proj, sheetId, doc, (Guid)proj.WBS.Select("ObjType = 'EX03'")[0]["WPGID"]);
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiRecalc2d"].PerformClick(), f => DialogResult.OK);
+                Assert.Equal("New group=[New work item=3[Columns=3]]", Quantities(Panel(proj, host).TreeList.Nodes));
+                Assert.Equal(3.0, proj.Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("WBS", "SELECT WPValue FROM alcPMWBS WHERE WPUnit = 'm2'").Rows[0][0]);
+            }
+            finally
+            {
+                host.Dispose();
+                Close(main);
+            }
+        }
+
+        // the work items of a measurement chosen in WPsSelFrm: the WBS panel moves the selected measurement to the work
+        // item chosen (bbiMoveSelectedMsrmnts); MeasurementWPsFrm (behind the licence's WPs feature) links it to one more
+        [Fact]
+        public void MeasurementGoesToTheWorkItemsChosen()
+        {
+            ProjectDomain proj;
+            Form main = StartWithProject(out proj);
+            var host = new Form();
+            try
+            {
+                VectorDraw.Professional.vdObjects.vdDocument doc;
+                Guid sheetId = NewSheet(proj, out doc);
+                AddGroupAndWorkItem(proj);
+                AddGroupAndWorkItem(proj);
+                Msrmnt2d columns = CountMeasurement(proj, sheetId, doc, (Guid)proj.WBS.Select("ObjType = 'EX03'")[0]["WPGID"]);
+                WBSTreeCtrl ctrl = Panel(proj, host);
+                var node = ctrl.TreeList.Nodes[0].Nodes[0].Nodes[0];
+                ctrl.TreeList.SetFocusedNode(node);
+                ctrl.TreeList.Selection.Clear();
+                ctrl.TreeList.Selection.SelectNode(node);
+                var bm = (BarManager)typeof(MainCtrl).GetField("bmMain", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ctrl);
+                TestEnv.WithDialogs(() => bm.Items["bbiMoveSelectedMsrmnts"].PerformClick(), f => Choose((WPsSelFrm)f, nodes => nodes[1].Nodes[0]));
+                Assert.Equal("New group=[New work item=] New group=[New work item=[Columns=0]]", Quantities(ctrl.TreeList.Nodes));
+
+                TestEnv.WithDialogs(() => Msrmnts2dTreeCtrl.AssignMsrmntToItems(proj.OperationId, ctrl, columns.MSRMNTGID), f =>
+                {
+                    if (f is WPsSelFrm)
+                        return Choose((WPsSelFrm)f, nodes => nodes[0].Nodes[0]);
+                    f.BeginInvoke((Action)(() =>
+                    {
+                        var bmf = (BarManager)f.GetType().GetField("bmMeasurementWPs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                        bmf.Items["bbiLinkToWorkItem"].PerformClick();
+                        ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                    }));
+                    return DialogResult.None;
+                });
+                Assert.Equal("New group=[New work item=[Columns=0]] New group=[New work item=[Columns=0]]", Quantities(ctrl.TreeList.Nodes));
+            }
+            finally
+            {
+                host.Dispose();
                 Close(main);
             }
         }
