@@ -22,33 +22,36 @@ namespace HostServices
     public Guid ProjId { get; set; }
   }
 
+  // the project domain tells the views its tables were reloaded (WindowsRefreshed, MeasurementsRefreshed): the code the views read as RefreshAll / WBSUpdate
   public enum ProjectViewNotificationCode
   {
-    SetMeasurementVisibility, Warning, WindowsRefreshed, UpdatingData, SET_CTRLS_RDONLY, ProjectView_ElementSetVisibility, ProjViewInfoChanged,
-    Msrmnts2dTreeFilter, MsrmntViewRefreshed, MeasurementsRefreshed, Busy, BackgroundRendering, pvncSheetsAdded, pvncSetTreeMeasurementVisibility,
+    SetMeasurementVisibility, Warning, UpdatingData, SET_CTRLS_RDONLY, ProjectView_ElementSetVisibility, ProjViewInfoChanged,
+    Msrmnts2dTreeFilter, MsrmntViewRefreshed, Busy, BackgroundRendering, pvncSheetsAdded, pvncSetTreeMeasurementVisibility,
     pvncRepositoryUpdated, pvncMeasurementModified, pvncMeasurementAdded, pvncFocusNode, pvncEditorModeChanged, pncUpdateTree, pncUpdateRow,
     pncSheetAdded, pncProjectModeChanged, pncMsrmntInserted, pncMeasurementVisibility, pncFocusNode, pncDocOperationEnd, pncDocClosed,
-    pdncOpenSheetInEditor, openListTab, e_ntfNavigatingViewReloadDrawings, e_ntfExplorerRefreshSheets, dlRefreshLock, WPSelected, WBSUpdate,
+    pdncOpenSheetInEditor, openListTab, e_ntfNavigatingViewReloadDrawings, e_ntfExplorerRefreshSheets, dlRefreshLock, WPSelected,
     UpdateReportsMsrmntCategs, UncheckPanelButton, TREE_VIEW, SheetsListChanged, SheetMade, SetMeasurementsColorFilter, SetDrawingNodeVisibility,
     SHEETS_OPENED, RemoveDrngFromDrngsToView, RefreshView, RefreshRepositoryData, RefreshAll, REFRESH, ProjectDataChanged, NewSheetAdded,
     MultipleSelection, MsrmntChanged, MeasurementUpdated, MeasurementLockableStatusChanged, MEASUREMENT_FROZ, LaunchMeasurementDlg,
     HideButtonsUpdating, GoToRow, FormOnLoad, FocusToNode, FocusNode, FocusMsrmnt, EndEditMeasurements, EditMsrmnt, DrawingSheetModified,
     DrawingSelectedPageChanged, DrawingMsrmntVisibilityChanged, DrawingModelRefresh, CreateMsrmnt, BeginEditMeasurements, BeforePanelDockUndock,
-    AfterPanelDockUndock, ActiveViewChanged, ActivePanelChanged
+    AfterPanelDockUndock, ActiveViewChanged, ActivePanelChanged,
+    WindowsRefreshed = RefreshAll, MeasurementsRefreshed = RefreshAll, WBSUpdate = RefreshAll
   }
 
-  // the codes the senders name for what ProjectDomain does: reload all (ProjectStateChanged, pdncSheetsChanged with "StoreSheets=0"
+  // the codes the senders name for what ProjectDomain does: reload all (ProjectStateChanged, pdncSheetsChanged with "StoreSheets=0",
+  // the WBS editor's RefreshDrawingTree
   // are RefreshAll), the project row (RefreshPrjDomainProj is ProjectDataRefreshed), the categories (UpdatePrjDomainProject is ProjectGroupRefreshed);
   // the project view leaves on RequestClose, which is the ProjectClosing the main window sends
   public enum ProjectDomainNotificationCode
   {
     e_ntfExplorerRefreshDrawing, ProjectOpened, ProjectClosing, pdncProjectExportBegin,
     pdncProjStructModified, e_ntfExplorerSetDrawingSize, WPSRefreshed, UpdateAssemblyParameters, StatusChanging,
-    SheetsRefreshed, RefreshDrawingTree, RefreshAll, RebarsRefreshedFromClient, ProjectSaved, ProjectGroupRefreshed, ProjectDeleted,
+    SheetsRefreshed, RefreshAll, RebarsRefreshedFromClient, ProjectSaved, ProjectGroupRefreshed, ProjectDeleted,
     ProjectDataRefreshed, PdNotifyScale, DrawingProperties, CloseProject, CheckPruneAllMeasurements, BackgroundRenderingCanceled,
     AnalyzeMSRMNTForXLS, Altered,
     ProjectStateChanged = RefreshAll, pdncSheetsChanged = RefreshAll, RefreshPrjDomainProj = ProjectDataRefreshed, UpdatePrjDomainProject = ProjectGroupRefreshed,
-    RequestClose = ProjectClosing
+    RequestClose = ProjectClosing, RefreshDrawingTree = RefreshAll
   }
 
   // one bit a code, so that a receiver can test a message's code against several (SheetNotificationCode)
