@@ -236,6 +236,7 @@ namespace ObroRel.Tests
             finally
             {
                 Application.ThreadException -= handler;
+                TestEnv.WithDialogs(() => main.Close(), f => DialogResult.OK); // as the user closes it: the project and its sheets close
                 main.Dispose();
                 exnServices.Terminate();
             }
