@@ -22,30 +22,42 @@ namespace HostServices
     public Guid ProjId { get; set; }
   }
 
+  // the project domain tells the views its tables were reloaded (WindowsRefreshed, MeasurementsRefreshed): the code the views read as RefreshAll / WBSUpdate
   public enum ProjectViewNotificationCode
   {
-    SetMeasurementVisibility, Warning, WindowsRefreshed, UpdatingData, SET_CTRLS_RDONLY, ProjectView_ElementSetVisibility, ProjViewInfoChanged,
-    Msrmnts2dTreeFilter, MsrmntViewRefreshed, MeasurementsRefreshed, Busy, BackgroundRendering, pvncSheetsAdded, pvncSetTreeMeasurementVisibility,
+    SetMeasurementVisibility, Warning, UpdatingData, SET_CTRLS_RDONLY, ProjectView_ElementSetVisibility, ProjViewInfoChanged,
+    Msrmnts2dTreeFilter, MsrmntViewRefreshed, Busy, BackgroundRendering, pvncSheetsAdded, pvncSetTreeMeasurementVisibility,
     pvncRepositoryUpdated, pvncMeasurementModified, pvncMeasurementAdded, pvncFocusNode, pvncEditorModeChanged, pncUpdateTree, pncUpdateRow,
-    pncSheetAdded, pncProjectModeChanged, pncMsrmntInserted, pncMeasurementVisibility, pncFocusNode, pncDocOperationEnd, pncDocClosed,
-    pdncOpenSheetInEditor, openListTab, e_ntfNavigatingViewReloadDrawings, e_ntfExplorerRefreshSheets, dlRefreshLock, WPSelected, WBSUpdate,
+    pncProjectModeChanged, pncMsrmntInserted, pncMeasurementVisibility, pncFocusNode, pncDocOperationEnd, pncDocClosed,
+    pdncOpenSheetInEditor, openListTab, e_ntfNavigatingViewReloadDrawings, e_ntfExplorerRefreshSheets, dlRefreshLock, WPSelected,
     UpdateReportsMsrmntCategs, UncheckPanelButton, SheetsListChanged, SheetMade, SetMeasurementsColorFilter, SetDrawingNodeVisibility,
-    SHEETS_OPENED, RemoveDrngFromDrngsToView, RefreshView, RefreshRepositoryData, RefreshAll, REFRESH, ProjectDataChanged, NewSheetAdded,
+    SHEETS_OPENED, RemoveDrngFromDrngsToView, RefreshView, RefreshRepositoryData, RefreshAll, REFRESH, ProjectDataChanged,
     MultipleSelection, MsrmntChanged, MeasurementLockableStatusChanged, LaunchMeasurementDlg,
     HideButtonsUpdating, GoToRow, FormOnLoad, FocusToNode, FocusNode, FocusMsrmnt, EndEditMeasurements, EditMsrmnt, DrawingSheetModified,
     DrawingSelectedPageChanged, DrawingMsrmntVisibilityChanged, DrawingModelRefresh, CreateMsrmnt, BeginEditMeasurements, BeforePanelDockUndock,
     AfterPanelDockUndock, ActiveViewChanged, ActivePanelChanged,
+    WindowsRefreshed = RefreshAll, MeasurementsRefreshed = RefreshAll, WBSUpdate = RefreshAll,
     // what a saved measurement tells (MsrmntBase, Msrmnt2d) under the names the measurements panel handles
-    TREE_VIEW = pvncFocusNode, MeasurementUpdated = pvncMeasurementModified, MEASUREMENT_FROZ = pvncSetTreeMeasurementVisibility
+    TREE_VIEW = pvncFocusNode, MeasurementUpdated = pvncMeasurementModified, MEASUREMENT_FROZ = pvncSetTreeMeasurementVisibility,
+    // the sheets just made (AddDrawingExFrm), for the measurement and rebar panels, which open a single one
+    NewSheetAdded = pvncSheetsAdded, pncSheetAdded = pvncSheetsAdded
   }
 
+  // the codes the senders name for what ProjectDomain does: reload all (ProjectStateChanged, pdncSheetsChanged with "StoreSheets=0",
+  // the WBS editor's RefreshDrawingTree
+  // are RefreshAll), the project row (RefreshPrjDomainProj is ProjectDataRefreshed), the categories (UpdatePrjDomainProject is ProjectGroupRefreshed);
+  // the project view leaves on RequestClose, which is the ProjectClosing the main window sends
   public enum ProjectDomainNotificationCode
   {
-    ProjectStateChanged, e_ntfExplorerRefreshDrawing, RefreshPrjDomainProj, ProjectOpened, ProjectClosing, pdncSheetsChanged, pdncProjectExportBegin,
-    pdncProjStructModified, e_ntfExplorerSetDrawingSize, WPSRefreshed, UpdatePrjDomainProject, UpdateAssemblyParameters, StatusChanging,
-    SheetsRefreshed, RequestClose, RefreshDrawingTree, RefreshAll, RebarsRefreshedFromClient, ProjectSaved, ProjectGroupRefreshed, ProjectDeleted,
+    e_ntfExplorerRefreshDrawing, ProjectOpened, ProjectClosing, pdncProjectExportBegin,
+    e_ntfExplorerSetDrawingSize, WPSRefreshed, UpdateAssemblyParameters, StatusChanging,
+    SheetsRefreshed, RefreshAll, RebarsRefreshedFromClient, ProjectSaved, ProjectGroupRefreshed, ProjectDeleted,
     ProjectDataRefreshed, PdNotifyScale, DrawingProperties, CloseProject, CheckPruneAllMeasurements, BackgroundRenderingCanceled,
-    AnalyzeMSRMNTForXLS, Altered
+    AnalyzeMSRMNTForXLS,
+    ProjectStateChanged = RefreshAll, pdncSheetsChanged = RefreshAll, RefreshPrjDomainProj = ProjectDataRefreshed, UpdatePrjDomainProject = ProjectGroupRefreshed,
+    RequestClose = ProjectClosing, RefreshDrawingTree = RefreshAll,
+    // drawings or sheets added or deleted (drawings tree, AddDrawingExFrm): the project reloads its data
+    pdncProjStructModified = RefreshAll, Altered = RefreshAll
   }
 
   // one bit a code, so that a receiver can test a message's code against several (SheetNotificationCode)

@@ -67,7 +67,7 @@ namespace ObroRel.Actions.Project
 			ds.ReadXml(fileName, XmlReadMode.ReadSchema);
 			DataTable project = ds.Tables[DataItem.ProjectData.ToString()];
 			if (project == null || project.Rows.Count != 1)
-				ilLIB.MessageExceptionRsrc("WrongFormat_2");
+				ilLIB.MessageExceptionRsrc("NotAProjectExport");
 
 			Services services = new Services(new ExnDataStores { Proj = prms as DatastoreSpec });
 			if (services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("temp",
@@ -97,7 +97,7 @@ namespace ObroRel.Actions.Project
 				return false;
 			if (Proj != null && Proj.ProjGID == projId)
 			{
-				ilLIB.MsgBoxRsrc("FileIsOpen", false);
+				ilLIB.MsgBoxRsrc("ProjectIsOpen", false);
 				return false;
 			}
 			if (XtraMessageBox.Show(ResourceMngr.GetStrRsrc("DeleteRecord"), ResourceMngr.GetStrRsrc("ConfirmDelete"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
