@@ -233,7 +233,8 @@ namespace HostServices
       new ItemSpec { Names = "Drawings,DRAWINGS,U_Drawings,Sheet", Table = "alcPMDrawings", Keys = "DRNGGID", ProjCol = "DRNGProjGID", ParamCol = "DRNGGID", Tree = true },
       new ItemSpec { Names = "DrawingsFolders,DRAWING_FOLDERS,Drawing", Table = "alcPMDrawingFolders", Keys = "FldrId", ProjCol = "FldrProjId", Tree = true },
       new ItemSpec { Names = "Sheets,diSHEET", Keys = "SheetGID", ProjCol = "t.DRNGProjGID", ParamCol = "t.DRNGDrawingGID",
-        Select = "SELECT t.DRNGGID AS SheetGID, t.DRNGGID AS SheetId, t.DRNGTitle AS SheetTitle, t.DRNGDrawingGID AS DrawingGID, t.DRNGOperationMode, t.DRNGType" + TreeCols +
+        Select = "SELECT t.DRNGGID AS SheetGID, t.DRNGGID AS SheetId, t.DRNGTitle AS SheetTitle, t.DRNGDrawingGID AS DrawingGID, t.DRNGOperationMode, t.DRNGType" +
+          ", (SELECT d.DRNGTitle FROM alcPMDrawings d WHERE d.DRNGGID = t.DRNGDrawingGID) AS DRNGTitle" + TreeCols +
           " FROM alcPMDrawings t LEFT JOIN alcPMTrees o ON o.ObjGID = t.DRNGGID WHERE t.DRNGDrawingGID <> '" + Guid.Empty + "'{W}" },
       new ItemSpec { Names = "Measurements,tblMeasurements", Table = "alcPMMeasurements", Keys = "MSRMNTGID", ProjCol = "MSRMNTProjGID", ParamCol = "MSRMNTGID", Tree = true },
       new ItemSpec { Names = "MeasurementWps,MeasurementWPs,DrawingWorkPackLinks", Table = "alcPMMeasurementWPs", Keys = "MSRMNTGID,WPGID", ProjCol = "t.ProjGID", ParamCol = "t.MSRMNTGID",

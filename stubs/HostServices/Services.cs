@@ -39,9 +39,11 @@ namespace HostServices
 
   public static class Notify
   {
+    // the main window, the panels and the sheet in view set their buttons (DocCtrl after loading its drawing, for one)
     public static void SetButtons(Guid projId)
     {
       Notifications.NotificationsManager.SendNotification(new ApplicationNotificationMessage(ApplicationNotificationCode.SetButtons, projId));
+      Notifications.NotificationsManager.SendNotification(new SheetNotificationMessage(SheetNotificationCode.SetButtons, projId, null));
     }
   }
 

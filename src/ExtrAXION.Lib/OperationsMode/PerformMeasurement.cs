@@ -112,7 +112,6 @@ namespace ObroRel.Msrmnts2d
                     msrmnt.DeleteLayer();
                 DocCtrl.DocDraw();
                 // the buttons of the sheet and of the main window again, as after a rebars operation (OperationModeRebars)
-                DocCtrl.SetButtons();
                 HostServices.Notify.SetButtons(Proj.ProjGID);
             }
         }
