@@ -307,7 +307,7 @@ namespace ObroRel.Tests
                 // as PerformMeasurement ends a measurement: calculated, saved, told to the panel
                 TestEnv.WithDialogs(() => Msrmnt2d.Calc2d(walls, true, true, false));
 
-                var panel = AllControls(main).OfType<Msrmnts2dTreeCtrl>().First();
+                var panel = AllControls(main).OfType<Msrmnts2dTreeCtrl>().Single();
                 TreeList tree = AllControls(panel).OfType<TreeList>().First();
                 tree.FocusedNode = tree.FindNodeByKeyID(walls.MSRMNTGID);
                 Assert.Equal("Sheet 1", tree.FocusedNode.ParentNode.GetValue("Descr"));
@@ -365,7 +365,7 @@ namespace ObroRel.Tests
             Form main = StartWithSheet(out proj, out sheetId, out doc);
             try
             {
-                var panel = AllControls(main).OfType<Msrmnts2dTreeCtrl>().First();
+                var panel = AllControls(main).OfType<Msrmnts2dTreeCtrl>().Single();
                 TreeList tree = AllControls(panel).OfType<TreeList>().First();
                 tree.FocusedNode = tree.FindNodeByKeyID(sheetId);
                 // the sheet's drawing properties are asked for when it is first opened
@@ -396,6 +396,80 @@ namespace ObroRel.Tests
                 Assert.Equal(2, saved.MSRMNTType);
                 Assert.Equal(7, saved.MSRMNTValue);
                 Assert.True(docCtrl.bbiLinear.Enabled);
+            }
+            finally
+            {
+                Close(main);
+            }
+        }
+        // opens the sheet from the panel (its drawing properties are asked for the first time) and returns its view
+        static DocCtrl OpenSheet(Form main, Guid sheetId)
+        {
+            var panel = AllControls(main).OfType<Msrmnts2dTreeCtrl>().Single();
+            TreeList tree = AllControls(panel).OfType<TreeList>().First();
+            tree.FocusedNode = tree.FindNodeByKeyID(sheetId);
+            TestEnv.WithDialogs(() => BarManagerOf(panel, typeof(MainCtrl), "bmMain").Items["bbiOpenDocument__Sheet"].PerformClick(), f => DialogResult.OK);
+            return AllControls(main).OfType<DocCtrl>().Single();
+        }
+
+        // opens the menus of the strips under c until the one that shows item (it is filled as it opens), and closes them again
+        static bool OpenMenuOf(Control c, BarItem item)
+        {
+            foreach (Control x in AllControls(c))
+                if (x is ToolStrip && OpenMenuOf(((ToolStrip)x).Items, item))
+                    return true;
+            return false;
+        }
+
+        static bool OpenMenuOf(ToolStripItemCollection items, BarItem item)
+        {
+            foreach (ToolStripItem i in items)
+            {
+                var dd = i as ToolStripDropDownItem;
+                if (dd == null || !dd.Available)
+                    continue;
+                dd.ShowDropDown();
+                bool found = dd.Tag == item || OpenMenuOf(dd.DropDownItems, item);
+                dd.HideDropDown();
+                if (found)
+                    return true;
+            }
+            return false;
+        }
+
+        // Build tables on the sheet: a measurements table of the specification added in the library (bbiAddMsrmnt2dTableSpec)
+        // lists the sheet's count measurement with its quantity (a sheet with length or area measurements needs their legend
+        // blocks, DWG files of the product that are not here).
+        [Fact]
+        public void BuildTablesDrawsTheMeasurementsTableOnTheSheet()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiAddMsrmnt2dTableSpec"].PerformClick(), f =>
+                {
+                    ((Msrmnts2dTableParams)((DevExpress.XtraVerticalGrid.PropertyGridControl)f.Controls.Find("pgcParams", true)[0]).SelectedObject).Code = "T1";
+                    ((Button)f.AcceptButton).PerformClick();
+                    return DialogResult.None;
+                });
+                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                vdDocument sheet = docCtrl.vdDoc;
+                Msrmnt2d columns = NewMeasurement(proj, sheetId, sheet, 1, "Columns");
+                columns.NewMeasurementInstance(1, 1, 1, "", "", "");
+                foreach (double x in new[] { 1.0, 2.0, 3.0 })
+                    AddFigure(columns, new vdCircle(sheet, new gPoint(x, 5, 0), 0.1), 1);
+                TestEnv.WithDialogs(() => Msrmnt2d.Calc2d(columns, true, true, false));
+
+                Assert.True(OpenMenuOf(docCtrl, docCtrl.bbiTableV1__Msrmnts2dTables));
+                TestEnv.WithDialogs(() => docCtrl.bbiTableV1__Msrmnts2dTables.ItemLinks[0].Item.PerformClick());
+
+                // a row for the measurement, its quantity with the specification's decimals
+                vdAlcTable table = sheet.ActiveLayOut.Entities.OfType<vdAlcTable>().Single();
+                Assert.Equal(1, table.Rows);
+                Assert.Contains("3.00", Enumerable.Range(0, 5).Select(c => table.GetCell(0, c)).Where(c => c != null).Select(c => c.TextString));
             }
             finally
             {
