@@ -47,9 +47,12 @@ namespace ObroRel.Tests
             return DialogResult.None;
         }
 
-        // the main window gone with the services, and with it the owner the library's dialogs take
+        // the project closed and the main window closed as its FormClosing closes it (no longer told of anything), gone
+        // with the services, and with them the owner the library's dialogs take
         static void Close(Form main)
         {
+            TestEnv.WithDialogs(() => MainFrmOperations.MainFrmOps.CloseProject(), f => DialogResult.No);
+            MainFrmOperations.MainFrmOps.ClosingProjectForm(false);
             main.Dispose();
             ILVSLib.ilLIB.MainForm = null;
             exnServices.Terminate();
@@ -112,7 +115,7 @@ namespace ObroRel.Tests
         }
 
         // the WBS panel: the project has none, the licence refusing the WPs feature. Behind it, WBSTreeCtrl shows the work
-        // items as a tree, refreshed after the WBS is edited
+        // items as a tree, refreshed after the WBS is edited, with the buttons the licence allows
         [Fact]
         public void WBSPanelShowsTheWorkItemsAndFollowsTheEdits()
         {
@@ -124,6 +127,10 @@ namespace ObroRel.Tests
                 Assert.Null(proj.UIController.m_dmProj.Panels[ProjectPanel.dpWBS.ToString()]);
                 WBSTreeCtrl ctrl = Panel(proj, host);
                 Assert.Equal(0, ctrl.TreeList.Nodes.Count);
+                // its buttons: those the licence refuses hidden (WPs, NonDrgnMeasurement), the others shown
+                Assert.Equal(BarItemVisibility.Never, Bars(ctrl).Items["bbiAssignMeasurementToItems"].Visibility);
+                Assert.Equal(BarItemVisibility.Never, Bars(ctrl).Items["bbiNew__NonDrawingMeasurement"].Visibility);
+                Assert.Equal(BarItemVisibility.Always, Bars(ctrl).Items["bbiMoveSelectedMsrmnts"].Visibility);
                 AddGroupAndWorkItem(proj);
                 Assert.Equal("New group=[New work item=]", Quantities(ctrl.TreeList.Nodes));
             }
@@ -298,6 +305,11 @@ namespace ObroRel.Tests
             return ctrl;
         }
 
+        static BarManager Bars(WBSTreeCtrl ctrl)
+        {
+            return (BarManager)typeof(MainCtrl).GetField("bmMain", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ctrl);
+        }
+
         // the tree as it shows: description and quantity of each node, children in brackets
         static string Quantities(DevExpress.XtraTreeList.Nodes.TreeListNodes nodes)
         {
@@ -361,8 +373,7 @@ namespace ObroRel.Tests
                 ctrl.TreeList.SetFocusedNode(node);
                 ctrl.TreeList.Selection.Clear();
                 ctrl.TreeList.Selection.SelectNode(node);
-                var bm = (BarManager)typeof(MainCtrl).GetField("bmMain", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ctrl);
-                TestEnv.WithDialogs(() => bm.Items["bbiMoveSelectedMsrmnts"].PerformClick(), f => Choose((WPsSelFrm)f, nodes => nodes[1].Nodes[0]));
+                TestEnv.WithDialogs(() => Bars(ctrl).Items["bbiMoveSelectedMsrmnts"].PerformClick(), f => Choose((WPsSelFrm)f, nodes => nodes[1].Nodes[0]));
                 Assert.Equal("New group=[New work item=] New group=[New work item=[Columns=0]]", Quantities(ctrl.TreeList.Nodes));
 
                 TestEnv.WithDialogs(() => Msrmnts2dTreeCtrl.AssignMsrmntToItems(proj.OperationId, ctrl, columns.MSRMNTGID), f =>
