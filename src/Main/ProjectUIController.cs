@@ -745,6 +745,9 @@ namespace ObroRel.Main
                         case ProjectViewNotificationCode.MsrmntChanged:
                             RefreshLocked(false);
                             break;
+                        case ProjectViewNotificationCode.pdncOpenSheetInEditor:
+                            OpenSheet(pvNotificationMessage.Data.ToString(), true);
+                            break;
                     }
                 }
             }

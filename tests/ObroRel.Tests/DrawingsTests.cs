@@ -29,7 +29,8 @@ namespace ObroRel.Tests
     public class DrawingsTests
     {
         // Drawings manager from the main form's bar item: a new folder, a PNG added into it through AddDrawingExFrm;
-        // then the measurement sheets tree makes a sheet of it, which reads back from the datastore with the image.
+        // then the measurement sheets tree makes a sheet of it, which opens in the drawing view and reads back from the
+        // datastore with the image.
         [Fact]
         public void ImageDrawingGetsASheetThatReadsBackWithTheImage()
         {
@@ -46,6 +47,7 @@ namespace ObroRel.Tests
                 DataRow sheet = Drawings(proj).Single(r => Convert.ToInt32(r["DRNGType"]) == (int)DrawingType.dtSheet);
                 Assert.Equal(drawingId.ToString(), sheet["DRNGDrawingGID"].ToString());
                 Assert.Equal((int)DrawingOperationMode.Measuring, Convert.ToInt32(sheet["DRNGOperationMode"]));
+                Assert.Equal(sheet["DRNGGID"].ToString(), proj.UIController.CurDocCtrl.SheetGID);
 
                 vdDocument doc = proj.ProjectDrawingsManagement.SheetFromDB(null, sheet["DRNGGID"].ToString());
                 vdImage img = Assert.IsType<vdImage>(doc.MainDrawing().Block.Entities[0]);

@@ -7,6 +7,7 @@ using ILVSLib;
 using RsrcMngr;
 using HostServices;
 using HostServices.Notifications;
+using ObroRel.Main;
 
 namespace ObroRel.Actions.Project
 {
@@ -30,9 +31,12 @@ namespace ObroRel.Actions.Project
 
 			try
 			{
-				// the sheets of the drawing go with it
+				// the sheets of the drawing go with it, closed first in the view as the drawings tree closes a sheet it deletes
 				foreach (DataRow sheet in Services.ProjectsHostServices.LoadSheetsOfDrawing(m_DrawingGID, "DRNGGID,DRNGTitle").Rows)
+				{
+					MainFrmOperations.MainFrmOps.ClosePage(MainFrmOperations.MainFrmOps.DocsContainer.FormIsOpen(sheet["DRNGGID"].ToString()));
 					Services.ProjectsHostServices.DeleteSheet(OperationId, new Guid(sheet["DRNGGID"].ToString()), null, null);
+				}
 
 				DataTable drawing = Proj.ProjectDrawingsManagement.LoadDoc(m_DrawingGID, false);
 				foreach (DataRow row in drawing.Rows)
