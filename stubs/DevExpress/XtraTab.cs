@@ -111,6 +111,15 @@ namespace DevExpress.XtraTab
 
         public XtraTabPageCollection TabPages { get; }
         public PageAppearance AppearancePage { get; } = new PageAppearance();
+
+        // Enabled as on Windows, where a modal dialog leaves the windows behind it enabled: Mono turns their forms off
+        // meanwhile, which a caller would read (and keep) as the tab control's own state
+        bool m_Enabled = true;
+        public new bool Enabled
+        {
+            get { return base.Enabled || m_Enabled && FindForm() is Form f && !f.Enabled && Application.OpenForms.Cast<Form>().Any(x => x.Modal && x.Visible); }
+            set { m_Enabled = value; base.Enabled = value; }
+        }
         public ClosePageButtonShowMode ClosePageButtonShowMode { get; set; }
         public DefaultBoolean ShowTabHeader { get { return m_ShowTabHeader; } set { m_ShowTabHeader = value; m_Header.Visible = value != DefaultBoolean.False; } }
 

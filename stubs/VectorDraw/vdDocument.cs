@@ -389,7 +389,7 @@ namespace VectorDraw.Professional.vdObjects
         public void Prompt(string text)
         {
             string s = text;
-            if (OnPrompt != null) OnPrompt(this, ref s);
+            if (OnPrompt != null && s != null) OnPrompt(this, ref s); // null puts back the command line's own prompt: no message
             mPrompt = s;
             VectorDraw.Professional.Control.VDrawBaseControl c = mControl as VectorDraw.Professional.Control.VDrawBaseControl;
             if (c != null) c.ShowPrompt(s);

@@ -262,7 +262,7 @@ namespace ObroRel.Tests
         }
 
         // AddDrawingExFrm takes the file from the file dialog and stores it (OK); other forms go to answer
-        static Func<Form, DialogResult> Adding(string file, Func<Form, DialogResult> answer = null)
+        internal static Func<Form, DialogResult> Adding(string file, Func<Form, DialogResult> answer = null)
         {
             return f =>
             {
@@ -318,7 +318,7 @@ namespace ObroRel.Tests
             });
         }
 
-        static string Png()
+        internal static string Png()
         {
             string png = TempFile(".png");
             using (var bmp = new Bitmap(40, 30))
@@ -374,7 +374,7 @@ namespace ObroRel.Tests
         }
 
         // a bar item of a form's bar manager
-        static BarItem Item(Form f, string name)
+        internal static BarItem Item(Form f, string name)
         {
             foreach (var fi in f.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance))
                 if (fi.FieldType == typeof(BarManager))

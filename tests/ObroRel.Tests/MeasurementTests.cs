@@ -476,5 +476,41 @@ namespace ObroRel.Tests
                 Close(main);
             }
         }
+
+        // A drawing added from the panel's drawings tree opens as a sheet while the tree is still open (the dialog turns
+        // the main window off meanwhile): once the tree closes, the sheet's view and its toolbar are enabled
+        [Fact]
+        public void ASheetOpenedFromTheDrawingsTreeHasItsToolbarEnabled()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                var panel = AllControls(main).OfType<Msrmnts2dTreeCtrl>().Single();
+                string png = DrawingsTests.Png();
+                TestEnv.WithDialogs(() => BarManagerOf(panel, typeof(MainCtrl), "bmMain").Items["bbiFolderDrawing"].PerformClick(), f =>
+                {
+                    if (!(f is DrawingsTreeFrm))
+                        return DrawingsTests.Adding(png)(f);
+                    f.BeginInvoke((Action)(() =>
+                    {
+                        DrawingsTests.Item(f, "bbiAddFolder").PerformClick();
+                        DrawingsTests.Item(f, "bbiAddDrawing").PerformClick();
+                    }));
+                    return DialogResult.None;
+                });
+
+                DocCtrl docCtrl = proj.UIController.CurDocCtrl;
+                Assert.Equal(Path.GetFileNameWithoutExtension(png), docCtrl.Text);
+                Assert.True(docCtrl.Enabled);
+                Assert.True(docCtrl.bbiCount.Enabled);
+            }
+            finally
+            {
+                Close(main);
+            }
+        }
     }
 }
