@@ -512,5 +512,122 @@ namespace ObroRel.Tests
                 Close(main);
             }
         }
+
+        // runs click while the user types the points asked for ("" is Enter); every dialog goes to answer
+        static List<string> Typing(vdDocument sheet, Action click, Func<Form, DialogResult> answer, params string[] points)
+        {
+            var queue = new Queue<string>(points);
+            var user = new Timer { Interval = 50 };
+            user.Tick += (s, e) =>
+            {
+                if (queue.Count > 0 && sheet.ActiveLayOut.ActiveAction is VectorDraw.Actions.ActionGetPoint)
+                    sheet.SendCommandActionString(queue.Dequeue());
+            };
+            user.Start();
+            try { return TestEnv.WithDialogs(click, answer); }
+            finally { user.Stop(); }
+        }
+
+        // Information msrmnt, Linear: the polyline the user draws is told in MsrmntInfoFrm (length, segments, nodes), then
+        // taken off the sheet
+        [Fact]
+        public void MeasurementInfoTellsTheLengthsOfThePolylineDrawn()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                string info = null;
+                Typing(docCtrl.vdDoc, () => docCtrl.BarManager.Items["bbiMsrmntInfoLinear"].PerformClick(), f =>
+                {
+                    info = f.Controls.Find("teInfo", true)[0].Text;
+                    return DialogResult.OK;
+                }, "0,0", "3,0", "3,4", "");
+
+                Assert.Equal("Length : 7", info.Split('\n')[0].Trim());
+                Assert.Contains("1 : 3", info);
+                Assert.Contains("2 : 4", info);
+                Assert.Contains("3 : 3/4", info);
+                Assert.True(docCtrl.vdDoc.Model.Entities.OfType<vdPolyline>().All(p => p.Deleted));
+                Assert.True(docCtrl.bbiMsrmntInfo.Enabled);
+            }
+            finally
+            {
+                Close(main);
+            }
+        }
+
+        // Annotations, Mark measured region: MeasuredRegionFrm's colour and description, then the region drawn: a closed
+        // polyline of that colour and the description at its middle, kept with the sheet
+        [Fact]
+        public void AMeasuredRegionIsDrawnWithItsDescriptionAndKept()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                Typing(docCtrl.vdDoc, () => docCtrl.bbiMeasurementRegion.PerformClick(), f =>
+                {
+                    var frm = (MeasuredRegionFrm)f;
+                    frm.MeasuredRegionDescr = "Kitchen";
+                    frm.MeasuredRegionColor = Color.Green;
+                    return DialogResult.OK;
+                }, "0,0", "4,0", "4,2", "");
+
+                vdDocument saved = proj.ProjectDrawingsManagement.SheetFromDB(null, sheetId.ToString());
+                vdPolyline region = saved.Model.Entities.OfType<vdPolyline>().Single(p => p.Layer.Name == docCtrl.vdDoc.GetLayer(SpecialLayers.MeasuredRegions, true).Name);
+                vdText text = saved.Model.Entities.OfType<vdText>().Single();
+                Assert.Equal(VdConstPlineFlag.PlFlagCLOSE, region.Flag);
+                Assert.Equal(Color.Green.ToArgb(), region.PenColor.SystemColor.ToArgb());
+                Assert.Equal("Kitchen", text.TextString);
+                Assert.Equal(2, text.InsertionPoint.x);
+                Assert.Equal(1, text.InsertionPoint.y);
+            }
+            finally
+            {
+                Close(main);
+            }
+        }
+
+        // Closing the sheet's tab (its ×) and opening it again from the panel: the measurement drawn is on the sheet again
+        [Fact]
+        public void ASheetClosedAndOpenedAgainShowsItsMeasurements()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                }, "0,0", "3,0", "3,4", "", "");
+                var tabs = (DevExpress.XtraTab.XtraTabControl)docCtrl.Parent.Parent;
+                var close = (EventHandler)typeof(DevExpress.XtraTab.XtraTabControl).GetField("CloseButtonClick", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tabs);
+                close(tabs, (EventArgs)Activator.CreateInstance(typeof(DevExpress.XtraTab.ViewInfo.ClosePageButtonEventArgs), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { docCtrl.Parent }, null));
+                Assert.True(docCtrl.IsDisposed);
+                Assert.Null(proj.UIController.CurDocCtrl);
+
+                vdDocument sheet = OpenSheet(main, sheetId).vdDoc;
+                vdPolyline pl = sheet.Model.Entities.OfType<vdPolyline>().Single(p => p.Layer.IsMeasurementLayer());
+                Assert.False(pl.Layer.Frozen);
+                Assert.Equal(7, pl.Length());
+            }
+            finally
+            {
+                Close(main);
+            }
+        }
     }
 }
