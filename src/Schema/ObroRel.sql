@@ -29,6 +29,9 @@ CREATE TABLE alcPMDrawings (
   DRNGDoc IMAGE, DRNGType INT, DRNGOperationMode INT, DRNGOriginalPath NVARCHAR(1000), DRNGImportParams IMAGE, DRNGProperties IMAGE,
   DRNGAddedDate DATETIME, DrngInDB INT);
 CREATE INDEX alcPMDrawingsProj ON alcPMDrawings (DRNGProjGID);
+-- how a sheet shows its drawing's layers (SheetFlags; the row with an empty SFLayer is the sheet's own BW mode)
+CREATE TABLE alcPMSheetFlags (SFSheetGID UNIQUEIDENTIFIER NOT NULL, SFLayer NVARCHAR(255) NOT NULL,
+  SFColor INT, SFColorBW INT, SFVisible INT, SFVisibleBW INT, PRIMARY KEY (SFSheetGID, SFLayer));
 
 CREATE TABLE alcPMMeasurements (
   MSRMNTGID UNIQUEIDENTIFIER PRIMARY KEY, MSRMNTProjGID UNIQUEIDENTIFIER, MSRMNTDRNGGID UNIQUEIDENTIFIER, MSRMNTOwnerGID UNIQUEIDENTIFIER,
@@ -84,6 +87,10 @@ CREATE TABLE alcPMRebarElmnts (
   MRELength FLOAT, MRELengthAnalysis NVARCHAR(1000), MRETotalLen FLOAT, MREAllctnLen FLOAT, MRESpacing FLOAT, MREBarsNo INT,
   MRETotalBarsNo INT, MREElmntsNo INT, MRERotation INT, MREFigType INT, MREMarkingFig NVARCHAR(255), MREMarkingFigSize FLOAT, MREShpImage IMAGE,
   MRELibShapeId UNIQUEIDENTIFIER, MRETblLibShapeId UNIQUEIDENTIFIER, MREVisibilityMode INT);
+
+-- named groups of project items (ProjectGroup), to which a load of measurements can be limited
+CREATE TABLE alcPMGroups (GroupId INT PRIMARY KEY, GroupProjGID UNIQUEIDENTIFIER, GroupName NVARCHAR(255), GroupType INT, GroupIsTemp INT);
+CREATE TABLE alcPMGroupItems (GIGroupId INT NOT NULL, GIItemGID UNIQUEIDENTIFIER NOT NULL, PRIMARY KEY (GIGroupId, GIItemGID));
 
 CREATE TABLE alcPMWPsInterfaceToACE (WPGID UNIQUEIDENTIFIER PRIMARY KEY, aceWPId NVARCHAR(50), Value FLOAT);
 

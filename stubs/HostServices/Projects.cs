@@ -63,6 +63,7 @@ namespace HostServices
         if (mp.MsrmntId != Guid.Empty) w.Append(" AND t.MSRMNTGID = " + arg(mp.MsrmntId));
         if (mp.RootMsrmntId != Guid.Empty) w.Append(string.Format(" AND (t.MSRMNTGID = {0} OR o.ObjParentGID = {0})", arg(mp.RootMsrmntId)));
         if (mp.WPId != Guid.Empty) w.Append(" AND t.MSRMNTGID IN (SELECT MSRMNTGID FROM alcPMMeasurementWPs WHERE WPGID = " + arg(mp.WPId) + ")");
+        if (mp.MsrmntsGroupId != 0) w.Append(" AND t.MSRMNTGID IN (SELECT GIItemGID FROM alcPMGroupItems WHERE GIGroupId = " + arg(mp.MsrmntsGroupId) + ")");
         if (mp.MsrmntType != null) w.Append(" AND t.MSRMNTType IN (" + string.Join(",", mp.MsrmntType.Select(i => i.ToString())) + ")");
         if (mp.LoadEmpty) w.Append(" AND 1 = 0");
         fields = mp.FieldsToLoad;

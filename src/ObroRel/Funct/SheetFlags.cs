@@ -13,9 +13,6 @@ namespace ObroRel.Drawing
     // and whether the sheet is in BW mode; kept in the project's database per sheet
     public class SheetFlags
     {
-        const string CreateTable =
-            "CREATE TABLE IF NOT EXISTS alcPMSheetFlags (SFSheetGID UNIQUEIDENTIFIER NOT NULL, SFLayer NVARCHAR(255) NOT NULL, " +
-            "SFColor INT, SFColorBW INT, SFVisible INT, SFVisibleBW INT, PRIMARY KEY (SFSheetGID, SFLayer));";
         // the row of the sheet itself (its BW mode in SFVisibleBW)
         const string SheetRow = "";
 
@@ -27,7 +24,6 @@ namespace ObroRel.Drawing
         public static SheetFlags Load(IProjectDomain proj, Guid sheetId, vdDocument doc)
         {
             SheetFlags flags = new SheetFlags() { m_Datastore = proj.Services.ProjectsHostServices.Datastore, m_SheetId = sheetId, m_Doc = doc };
-            flags.m_Datastore.ExecScript(CreateTable);
             DataTable dt = flags.m_Datastore.CreateAndLoadDatatable("alcPMSheetFlags", string.Format("SELECT * FROM alcPMSheetFlags WHERE SFSheetGID = '{0}'", sheetId));
             foreach (DataRow dr in dt.Rows)
             {

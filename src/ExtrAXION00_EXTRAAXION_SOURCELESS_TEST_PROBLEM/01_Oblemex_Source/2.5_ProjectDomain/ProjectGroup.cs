@@ -10,16 +10,11 @@ namespace ObroRel
     // (MeasurementsLoadParams.MsrmntsGroupId = Id)
     public class ProjectGroup
     {
-        const string CreateTables =
-            "CREATE TABLE IF NOT EXISTS alcPMGroups (GroupId INT PRIMARY KEY, GroupProjGID UNIQUEIDENTIFIER, GroupName NVARCHAR(255), GroupType INT, GroupIsTemp INT);" +
-            "CREATE TABLE IF NOT EXISTS alcPMGroupItems (GIGroupId INT NOT NULL, GIItemGID UNIQUEIDENTIFIER NOT NULL, PRIMARY KEY (GIGroupId, GIItemGID));";
-
         private Datastore m_Datastore;
 
         public ProjectGroup(IProjectDomain proj, HostServices.ProjectHostServices.ProjectGroupAddParams prms)
         {
             m_Datastore = proj.Services.ProjectsHostServices.Datastore;
-            m_Datastore.ExecScript(CreateTables);
             DataTable dt = m_Datastore.CreateAndLoadDatatable("alcPMGroups", "SELECT MAX(GroupId) AS MaxId FROM alcPMGroups");
             Id = dt.Rows.Count == 0 || dt.Rows[0][0] == DBNull.Value ? 1 : Convert.ToInt32(dt.Rows[0][0]) + 1;
             m_Datastore.ExecScript(string.Format("INSERT INTO alcPMGroups (GroupId, GroupProjGID, GroupName, GroupType, GroupIsTemp) VALUES ({0}, '{1}', '{2}', {3}, {4})",
