@@ -211,9 +211,12 @@ namespace HostServices
         foreach (DataRow r in dt.Rows)
           lb.Items.Add(r["ProjCode"] + " - " + r["ProjTitle"]);
         var ok = new Button { Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
+        var cancel = new Button { Text = "Cancel", Dock = DockStyle.Bottom, DialogResult = DialogResult.Cancel };
         f.Controls.Add(lb);
         f.Controls.Add(ok);
+        f.Controls.Add(cancel);
         f.AcceptButton = ok;
+        f.CancelButton = cancel;
         lb.DoubleClick += (o, e) => f.DialogResult = DialogResult.OK;
         if (f.ShowDialog() != DialogResult.OK || lb.SelectedIndex < 0)
           return Guid.Empty;

@@ -210,6 +210,10 @@ namespace ILVSLib
             foreach (TreeList tl in WithChildren(root).OfType<TreeList>())
                 foreach (TreeListColumn col in tl.Columns)
                     if ((text = find(col.Name + ".Caption")) != null) col.Caption = text;
+            foreach (GridControl g in WithChildren(root).OfType<GridControl>())
+                if (g.MainView is GridView gv)
+                    foreach (GridColumn col in gv.Columns)
+                        if ((text = find(col.Name + ".Caption")) != null) col.Caption = text;
             if (bm == null) return;
             // the bar manager gets the library's image list (the forms add their own images to it)
             if (bm.Images == null) bm.Images = new ImageList();
@@ -278,6 +282,8 @@ namespace ILVSLib
                 {
                     object val = v.GetRowCellValue(r, cols[i]);
                     if (IsNull(val)) continue;
+                    // a lookup column as the grid shows it (its display member)
+                    if (cols[i].ColumnEdit is RepositoryItemLookUpEditBase) val = cols[i].ColumnEdit.GetDisplayText(val);
                     xls.SetCellValue(r + 2, i + 1, IsEqual(cols[i].FieldName, exprField) ? Func2View(val.ToString()) : val);
                 }
             xls.Save(xlsFile);

@@ -357,8 +357,14 @@ namespace ILVSLib
 
         #region Files
 
+        // the file in the program the system opens it with; a file that is not here is refused with its name
         public static void OpenFile(string file)
         {
+            if (!File.Exists(file))
+            {
+                MsgBox(string.Format(ResourceMngr.GetStrRsrc("FileNotFound"), file));
+                return;
+            }
             Process.Start(file);
         }
 

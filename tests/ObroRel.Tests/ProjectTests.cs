@@ -461,5 +461,49 @@ namespace ObroRel.Tests
                 CloseMain(main);
             }
         }
+
+        // bbiExportA__Measurements of the measurements panel: MeasurementsFrm lists the project's measurements, and its
+        // Export to Excel (bbiXLS) writes them with the captions of the grid and the titles of the sheet and category
+        [Fact]
+        public void ExportMeasurementsWritesTheListToExcel()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            VectorDraw.Professional.vdObjects.vdDocument doc;
+            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
+            string file = Path.Combine(Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ".xlsx");
+            try
+            {
+                Msrmnt2d walls = MeasurementTests.NewMeasurement(proj, sheetId, doc, 2, "Walls");
+                walls.NewMeasurementInstance(1, 1, 1, "", "", "");
+                MeasurementTests.AddFigure(walls, MeasurementTests.Polyline(doc, false, 0, 0, 0, 3, 0, 0, 3, 4, 0), 1);
+                TestEnv.WithDialogs(() => Msrmnt2d.Calc2d(walls, true, true, false));
+                MainCtrl panel = AllControls(main).OfType<MainCtrl>().Single();
+                var bm = (BarManager)typeof(MainCtrl).GetField("bmMain", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel);
+                TestEnv.WithDialogs(() => bm.Items["bbiExportA__Measurements"].PerformClick(), f =>
+                {
+                    if (f is MeasurementsFrm)
+                    {
+                        var fbm = (BarManager)typeof(MeasurementsFrm).GetField("bmMeasurements", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
+                        f.BeginInvoke(new Action(() => { fbm.Items["bbiXLS"].PerformClick(); f.DialogResult = DialogResult.OK; }));
+                        return DialogResult.None;
+                    }
+                    // the file to save, then no to opening it
+                    return f.Text == "Save As" ? MeasurementTests.SaveAs(f, file) : DialogResult.No;
+                });
+                using (var fs = File.OpenRead(file))
+                {
+                    var sheet = new NPOI.XSSF.UserModel.XSSFWorkbook(fs).GetSheetAt(0);
+                    Assert.Equal("Drawing Sheet Category Description Unit Quantity", string.Join(" ", sheet.GetRow(0).Cells.Take(6).Select(c => c.StringCellValue)));
+                    Assert.Equal("Plan Sheet 1 Category 1 Walls m", string.Join(" ", sheet.GetRow(1).Cells.Take(5).Select(c => c.StringCellValue)));
+                    Assert.Equal(7, sheet.GetRow(1).GetCell(5).NumericCellValue);
+                }
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+                File.Delete(file);
+            }
+        }
     }
 }

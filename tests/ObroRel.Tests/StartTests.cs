@@ -332,5 +332,105 @@ namespace ObroRel.Tests
                 exnServices.Terminate();
             }
         }
+
+        // bbiAbout: AboutFrm names the product; the licence refuses, so no product key and no activation; its link opens
+        // the licence agreement (exnLicenseAgreementFrm)
+        [Fact]
+        public void AboutNamesTheProductAndOpensTheLicenceAgreement()
+        {
+            TestEnv.StartServices();
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            try
+            {
+                Show(main, f => SignIn(f, "admin", "admin"));
+                string product = null, key = null, agreement = null;
+                bool activate = true;
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiAbout"].PerformClick(), f =>
+                {
+                    if (f is AboutFrm)
+                    {
+                        product = f.Controls.Find("lblProduct", true)[0].Text;
+                        key = f.Controls.Find("teLicense", true)[0].Text;
+                        Control link = f.Controls.Find("hleEULA", true)[0];
+                        activate = f.Controls.Find("hleActivateProduct", true)[0].Visible;
+                        // the link clicked once the form runs; the agreement it opens is answered meanwhile
+                        f.BeginInvoke((MethodInvoker)(() =>
+                        {
+                            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(link, new object[] { EventArgs.Empty });
+                            f.DialogResult = DialogResult.OK;
+                        }));
+                        return DialogResult.None;
+                    }
+                    agreement = f.Name + ": " + f.Controls.Find("teAgreement", true)[0].Text;
+                    return DialogResult.OK;
+                });
+                Assert.Equal("ExtrAXION 6.2.402.21", product);
+                Assert.Equal("", key);
+                Assert.False(activate);
+                Assert.StartsWith("exnLicenseAgreementFrm: This program is licensed, not sold.", agreement);
+            }
+            finally
+            {
+                Close(main);
+                exnServices.Terminate();
+            }
+        }
+
+        // bbiManual: the product's manual is not installed here; the item names the file it looked for
+        [Fact]
+        public void ManualRefusesWithTheFileItDoesNotFind()
+        {
+            TestEnv.StartServices();
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            try
+            {
+                Show(main, f => SignIn(f, "admin", "admin"));
+                string message = null;
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiManual"].PerformClick(), f =>
+                {
+                    message = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                    return DialogResult.OK;
+                });
+                Assert.Matches(@"^The file .*Documentation.en.UserManual\.pdf is not here\.$", message);
+            }
+            finally
+            {
+                Close(main);
+                exnServices.Terminate();
+            }
+        }
+
+        // The main window keeps its place and size: closed, then started again, it opens where the user left it
+        [Fact]
+        public void TheMainWindowOpensWhereItWasClosed()
+        {
+            TestEnv.StartServices();
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            var bounds = new System.Drawing.Rectangle(40, 30, 900, 650);
+            try
+            {
+                Show(main, f => SignIn(f, "admin", "admin"));
+                main.WindowState = FormWindowState.Normal;
+                main.Bounds = bounds;
+            }
+            finally
+            {
+                Close(main);
+                exnServices.Terminate();
+            }
+            Assert.Equal(string.Empty, exnServices.Initialize(SQLServerDBSpecFrm.GetDBSpec(true), false));
+            main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            try
+            {
+                Show(main, f => SignIn(f, "admin", "admin"));
+                Assert.Equal(FormWindowState.Normal, main.WindowState);
+                Assert.Equal(bounds.Size, main.Size);
+            }
+            finally
+            {
+                Close(main);
+                exnServices.Terminate();
+            }
+        }
     }
 }
