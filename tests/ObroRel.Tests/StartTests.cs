@@ -400,6 +400,36 @@ namespace ObroRel.Tests
             }
         }
 
+        // bbiExportExnLog: the events log, with the fault the program has logged, copied to the file the user names
+        [Fact]
+        public void ExportEventsLogCopiesTheLoggedFaultsToTheFileChosen()
+        {
+            TestEnv.StartServices();
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            string file = Path.Combine(Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ".log");
+            try
+            {
+                Show(main, f => SignIn(f, "admin", "admin"));
+                ilLIB.HandleExceptions(new InvalidOperationException("Logged fault"), false);
+                string message = null;
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiExportExnLog"].PerformClick(), f =>
+                {
+                    if (f.Text == "Save As")
+                        return MeasurementTests.SaveAs(f, file);
+                    message = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                    return DialogResult.OK;
+                });
+                Assert.Equal("The log file has been exported.", message);
+                Assert.Contains("System.InvalidOperationException: Logged fault", File.ReadAllText(file));
+            }
+            finally
+            {
+                Close(main);
+                exnServices.Terminate();
+                File.Delete(file);
+            }
+        }
+
         // The main window keeps its place and size: closed, then started again, it opens where the user left it
         [Fact]
         public void TheMainWindowOpensWhereItWasClosed()
