@@ -376,22 +376,26 @@ namespace ObroRel.Tests
             }
         }
 
-        // bbiManual: the product's manual is not installed here; the item names the file it looked for
+        // bbiHelp and bbiManual: the product's help and manual (DocNamePath: Documentation\<language> of the program's
+        // folder) are not installed here; each item names the file it looked for
         [Fact]
-        public void ManualRefusesWithTheFileItDoesNotFind()
+        public void HelpAndManualNameTheFilesTheyDoNotFind()
         {
             TestEnv.StartServices();
             Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
             try
             {
                 Show(main, f => SignIn(f, "admin", "admin"));
-                string message = null;
-                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiManual"].PerformClick(), f =>
-                {
-                    message = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
-                    return DialogResult.OK;
-                });
-                Assert.Matches(@"^The file .*Documentation.en.UserManual\.pdf is not here\.$", message);
+                var messages = new System.Collections.Generic.List<string>();
+                foreach (string item in new[] { "bbiHelp", "bbiManual" })
+                    TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items[item].PerformClick(), f =>
+                    {
+                        messages.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
+                        return DialogResult.OK;
+                    });
+                // the help viewer's own message (Mono's Help.ShowHelp), then the program's
+                Assert.Matches(@"Documentation.en.HelpManual\.chm", messages[0]);
+                Assert.Matches(@"^The file .*Documentation.en.UserManual\.pdf is not here\.$", messages[1]);
             }
             finally
             {
