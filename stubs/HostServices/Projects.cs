@@ -63,6 +63,7 @@ namespace HostServices
         if (mp.MsrmntId != Guid.Empty) w.Append(" AND t.MSRMNTGID = " + arg(mp.MsrmntId));
         if (mp.RootMsrmntId != Guid.Empty) w.Append(string.Format(" AND (t.MSRMNTGID = {0} OR o.ObjParentGID = {0})", arg(mp.RootMsrmntId)));
         if (mp.WPId != Guid.Empty) w.Append(" AND t.MSRMNTGID IN (SELECT MSRMNTGID FROM alcPMMeasurementWPs WHERE WPGID = " + arg(mp.WPId) + ")");
+        if (mp.MsrmntsGroupId != 0) w.Append(" AND t.MSRMNTGID IN (SELECT GIItemGID FROM alcPMGroupItems WHERE GIGroupId = " + arg(mp.MsrmntsGroupId) + ")");
         if (mp.MsrmntType != null) w.Append(" AND t.MSRMNTType IN (" + string.Join(",", mp.MsrmntType.Select(i => i.ToString())) + ")");
         if (mp.LoadEmpty) w.Append(" AND 1 = 0");
         fields = mp.FieldsToLoad;
@@ -210,9 +211,12 @@ namespace HostServices
         foreach (DataRow r in dt.Rows)
           lb.Items.Add(r["ProjCode"] + " - " + r["ProjTitle"]);
         var ok = new Button { Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
+        var cancel = new Button { Text = "Cancel", Dock = DockStyle.Bottom, DialogResult = DialogResult.Cancel };
         f.Controls.Add(lb);
         f.Controls.Add(ok);
+        f.Controls.Add(cancel);
         f.AcceptButton = ok;
+        f.CancelButton = cancel;
         lb.DoubleClick += (o, e) => f.DialogResult = DialogResult.OK;
         if (f.ShowDialog() != DialogResult.OK || lb.SelectedIndex < 0)
           return Guid.Empty;

@@ -332,5 +332,139 @@ namespace ObroRel.Tests
                 exnServices.Terminate();
             }
         }
+
+        // bbiAbout: AboutFrm names the product; the licence refuses, so no product key and no activation; its link opens
+        // the licence agreement (exnLicenseAgreementFrm)
+        [Fact]
+        public void AboutNamesTheProductAndOpensTheLicenceAgreement()
+        {
+            TestEnv.StartServices();
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            try
+            {
+                Show(main, f => SignIn(f, "admin", "admin"));
+                string product = null, key = null, agreement = null;
+                bool activate = true;
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiAbout"].PerformClick(), f =>
+                {
+                    if (f is AboutFrm)
+                    {
+                        product = f.Controls.Find("lblProduct", true)[0].Text;
+                        key = f.Controls.Find("teLicense", true)[0].Text;
+                        Control link = f.Controls.Find("hleEULA", true)[0];
+                        activate = f.Controls.Find("hleActivateProduct", true)[0].Visible;
+                        // the link clicked once the form runs; the agreement it opens is answered meanwhile
+                        f.BeginInvoke((MethodInvoker)(() =>
+                        {
+                            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(link, new object[] { EventArgs.Empty });
+                            f.DialogResult = DialogResult.OK;
+                        }));
+                        return DialogResult.None;
+                    }
+                    agreement = f.Name + ": " + f.Controls.Find("teAgreement", true)[0].Text;
+                    return DialogResult.OK;
+                });
+                Assert.Equal("ExtrAXION 6.2.402.21", product);
+                Assert.Equal("", key);
+                Assert.False(activate);
+                Assert.StartsWith("exnLicenseAgreementFrm: This program is licensed, not sold.", agreement);
+            }
+            finally
+            {
+                Close(main);
+                exnServices.Terminate();
+            }
+        }
+
+        // bbiHelp and bbiManual: the product's help and manual (DocNamePath: Documentation\<language> of the program's
+        // folder) are not installed here; each item names the file it looked for
+        [Fact]
+        public void HelpAndManualNameTheFilesTheyDoNotFind()
+        {
+            TestEnv.StartServices();
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            try
+            {
+                Show(main, f => SignIn(f, "admin", "admin"));
+                var messages = new System.Collections.Generic.List<string>();
+                foreach (string item in new[] { "bbiHelp", "bbiManual" })
+                    TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items[item].PerformClick(), f =>
+                    {
+                        messages.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
+                        return DialogResult.OK;
+                    });
+                // the help viewer's own message (Mono's Help.ShowHelp), then the program's
+                Assert.Matches(@"Documentation.en.HelpManual\.chm", messages[0]);
+                Assert.Matches(@"^The file .*Documentation.en.UserManual\.pdf is not here\.$", messages[1]);
+            }
+            finally
+            {
+                Close(main);
+                exnServices.Terminate();
+            }
+        }
+
+        // bbiExportExnLog: the events log, with the fault the program has logged, copied to the file the user names
+        [Fact]
+        public void ExportEventsLogCopiesTheLoggedFaultsToTheFileChosen()
+        {
+            TestEnv.StartServices();
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            string file = Path.Combine(Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ".log");
+            try
+            {
+                Show(main, f => SignIn(f, "admin", "admin"));
+                ilLIB.HandleExceptions(new InvalidOperationException("Logged fault"), false);
+                string message = null;
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiExportExnLog"].PerformClick(), f =>
+                {
+                    if (f.Text == "Save As")
+                        return MeasurementTests.SaveAs(f, file);
+                    message = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                    return DialogResult.OK;
+                });
+                Assert.Equal("The log file has been exported.", message);
+                Assert.Contains("System.InvalidOperationException: Logged fault", File.ReadAllText(file));
+            }
+            finally
+            {
+                Close(main);
+                exnServices.Terminate();
+                File.Delete(file);
+            }
+        }
+
+        // The main window keeps its place and size: closed, then started again, it opens where the user left it
+        [Fact]
+        public void TheMainWindowOpensWhereItWasClosed()
+        {
+            TestEnv.StartServices();
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            var bounds = new System.Drawing.Rectangle(40, 30, 900, 650);
+            try
+            {
+                Show(main, f => SignIn(f, "admin", "admin"));
+                main.WindowState = FormWindowState.Normal;
+                main.Bounds = bounds;
+            }
+            finally
+            {
+                Close(main);
+                exnServices.Terminate();
+            }
+            Assert.Equal(string.Empty, exnServices.Initialize(SQLServerDBSpecFrm.GetDBSpec(true), false));
+            main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            try
+            {
+                Show(main, f => SignIn(f, "admin", "admin"));
+                Assert.Equal(FormWindowState.Normal, main.WindowState);
+                Assert.Equal(bounds.Size, main.Size);
+            }
+            finally
+            {
+                Close(main);
+                exnServices.Terminate();
+            }
+        }
     }
 }
