@@ -560,7 +560,7 @@ namespace ObroRel.Tests
             }
         }
 
-        // Annotations, Mark measured region: MeasuredRegionFrm's colour and description, then the region drawn: a closed
+        // Annotations, Mark measured region (its caption from the strings): MeasuredRegionFrm's colour and description, then the region drawn: a closed
         // polyline of that colour and the description at its middle, kept with the sheet
         [Fact]
         public void AMeasuredRegionIsDrawnWithItsDescriptionAndKept()
@@ -572,6 +572,7 @@ namespace ObroRel.Tests
             try
             {
                 DocCtrl docCtrl = OpenSheet(main, sheetId);
+                Assert.Equal("Mark measured region", docCtrl.bbiMeasurementRegion.Caption);
                 Typing(docCtrl.vdDoc, () => docCtrl.bbiMeasurementRegion.PerformClick(), f =>
                 {
                     var frm = (MeasuredRegionFrm)f;
