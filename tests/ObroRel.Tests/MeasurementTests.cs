@@ -596,6 +596,72 @@ namespace ObroRel.Tests
             }
         }
 
+        // Add note: the text, height and colour of EditDrawingNoteFrm placed at the point the user picks, on the notes layer;
+        // Search label: a label that no figure has is told as not found
+        [Fact]
+        public void ANoteIsPlacedWhereTheUserPicksAndAMissingLabelIsTold()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                Typing(docCtrl.vdDoc, () => docCtrl.bbiNote__Add.PerformClick(), f =>
+                {
+                    f.Controls.Find("meComments", true)[0].Text = "Check the beam";
+                    return DialogResult.OK;
+                }, "5,6");
+                vdMText note = proj.ProjectDrawingsManagement.SheetFromDB(null, sheetId.ToString()).Model.Entities.OfType<vdMText>().Single();
+                Assert.Equal("Check the beam", note.TextString);
+                Assert.Equal(5, note.InsertionPoint.x);
+                Assert.Equal(6, note.InsertionPoint.y);
+                Assert.Equal(docCtrl.vdDoc.GetLayer(SpecialLayers.Notes, true).Name, note.Layer.Name);
+
+                string message = null;
+                TestEnv.WithDialogs(() => docCtrl.bbiSearchText__Label.PerformClick(), f =>
+                {
+                    foreach (TextBoxBase label in AllControls(f).OfType<TextBoxBase>().Take(1))
+                        label.Text = "W1";
+                    // the message box (Mono's draws its text, kept in a field)
+                    message = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f) ?? message;
+                    return DialogResult.OK;
+                });
+                Assert.Equal(RsrcMngr.ResourceMngr.GetStrRsrc("LabelNotFound"), message);
+            }
+            finally
+            {
+                Close(main);
+            }
+        }
+
+        // ZmIn and ZmOut halve and double the view's size, ZmExtends shows the whole drawing again
+        [Fact]
+        public void ZoomInOutAndExtentsChangeTheView()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                double whole = docCtrl.vdDoc.ViewSize;
+                docCtrl.bbiZoomIn.PerformClick();
+                Assert.Equal(whole / 2, docCtrl.vdDoc.ViewSize);
+                docCtrl.bbiZoomOut.PerformClick();
+                docCtrl.bbiZoomOut.PerformClick();
+                Assert.Equal(whole * 2, docCtrl.vdDoc.ViewSize);
+                docCtrl.bbiZoomExtents.PerformClick();
+                Assert.Equal(whole, docCtrl.vdDoc.ViewSize);
+            }
+            finally
+            {
+                Close(main);
+            }
+        }
+
         // Closing the sheet's tab (its ×) and opening it again from the panel: the measurement drawn is on the sheet again
         [Fact]
         public void ASheetClosedAndOpenedAgainShowsItsMeasurements()
