@@ -520,7 +520,7 @@ namespace ObroRel.Tests
             var user = new Timer { Interval = 50 };
             user.Tick += (s, e) =>
             {
-                if (queue.Count > 0 && sheet.ActiveLayOut.ActiveAction is VectorDraw.Actions.ActionGetPoint)
+                if (queue.Count > 0 && sheet.ActiveLayOut.ActiveAction.GetType() != typeof(VectorDraw.Actions.BaseAction))
                     sheet.SendCommandActionString(queue.Dequeue());
             };
             user.Start();
@@ -693,6 +693,38 @@ namespace ObroRel.Tests
             }
             finally
             {
+                Close(main);
+            }
+        }
+
+        // Grid (a developer's item, shown in development mode): lines at the steps of GridDimensionsFrm over the rectangle
+        // the user picks, kept with the sheet
+        [Fact]
+        public void TheGridIsDrawnAtItsStepsOverThePickedRectangle()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            ILVSLib.ilLIB.AppFlags.Development = true;
+            try
+            {
+                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                Assert.Equal(BarItemVisibility.Always, docCtrl.BarManager.Items["bbiDrawingGrid"].Visibility);
+                Typing(docCtrl.vdDoc, () => docCtrl.BarManager.Items["bbiDrawingGrid"].PerformClick(), f =>
+                {
+                    ((NumericUpDown)f.Controls.Find("seXDirLength", true)[0]).Value = 2;
+                    return DialogResult.OK;
+                }, "0,0", "10,5");
+
+                vdDocument saved = proj.ProjectDrawingsManagement.SheetFromDB(null, sheetId.ToString());
+                var lines = saved.Model.Entities.OfType<vdLine>().Where(l => l.Layer.Name == docCtrl.vdDoc.GetLayer(SpecialLayers.Grid, true).Name).ToList();
+                Assert.Equal(new[] { 0.0, 2, 4, 6, 8, 10 }, lines.Where(l => l.StartPoint.x == l.EndPoint.x).Select(l => l.StartPoint.x).OrderBy(x => x));
+                Assert.Equal(new[] { 0.0, 1, 2, 3, 4, 5 }, lines.Where(l => l.StartPoint.y == l.EndPoint.y).Select(l => l.StartPoint.y).OrderBy(y => y));
+            }
+            finally
+            {
+                ILVSLib.ilLIB.AppFlags.Development = false;
                 Close(main);
             }
         }
