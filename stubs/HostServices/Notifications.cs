@@ -27,8 +27,8 @@ namespace HostServices
   {
     SetMeasurementVisibility, Warning, UpdatingData, SET_CTRLS_RDONLY, ProjectView_ElementSetVisibility, ProjViewInfoChanged,
     Msrmnts2dTreeFilter, MsrmntViewRefreshed, Busy, BackgroundRendering, pvncSheetsAdded, pvncSetTreeMeasurementVisibility,
-    pvncRepositoryUpdated, pvncMeasurementModified, pvncMeasurementAdded, pvncFocusNode, pvncEditorModeChanged, pncUpdateTree, pncUpdateRow,
-    pncProjectModeChanged, pncMsrmntInserted, pncMeasurementVisibility, pncFocusNode, pncDocOperationEnd, pncDocClosed,
+    pvncRepositoryUpdated, pvncMeasurementModified, pvncFocusNode, pvncEditorModeChanged, pncUpdateTree, pncUpdateRow,
+    pncProjectModeChanged, pncMeasurementVisibility, pncFocusNode, pncDocOperationEnd, pncDocClosed,
     pdncOpenSheetInEditor, openListTab, e_ntfNavigatingViewReloadDrawings, e_ntfExplorerRefreshSheets, dlRefreshLock, WPSelected,
     UpdateReportsMsrmntCategs, UncheckPanelButton, SheetsListChanged, SheetMade, SetMeasurementsColorFilter, SetDrawingNodeVisibility,
     SHEETS_OPENED, RemoveDrngFromDrngsToView, RefreshView, RefreshRepositoryData, RefreshAll, REFRESH, ProjectDataChanged,
@@ -39,6 +39,8 @@ namespace HostServices
     WindowsRefreshed = RefreshAll, MeasurementsRefreshed = RefreshAll, WBSUpdate = RefreshAll,
     // what a saved measurement tells (MsrmntBase, Msrmnt2d) under the names the measurements panel handles
     TREE_VIEW = pvncFocusNode, MeasurementUpdated = pvncMeasurementModified, MEASUREMENT_FROZ = pvncSetTreeMeasurementVisibility,
+    // the project's 2d and rebar trees reloaded ("Is2d=1" / "IsRebar=1"), under the names the measurement and rebar panels update on
+    pvncMeasurementAdded = Msrmnts2dTreeFilter, pncMsrmntInserted = Msrmnts2dTreeFilter,
     // the sheets just made (AddDrawingExFrm), for the measurement and rebar panels, which open a single one
     NewSheetAdded = pvncSheetsAdded, pncSheetAdded = pvncSheetsAdded
   }

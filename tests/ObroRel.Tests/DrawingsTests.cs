@@ -57,7 +57,7 @@ namespace ObroRel.Tests
         }
 
         // Drawings added from the measurement sheets tree get their sheets; a single one opens in the drawing view
-        // (DocCtrl), which asks the new drawing's properties
+        // (DocCtrl), which asks the new drawing's properties, and shows in the measurements panel
         [Fact]
         public void ADrawingAddedFromTheSheetsTreeOpensAsASheetInTheDrawingView()
         {
@@ -80,6 +80,9 @@ namespace ObroRel.Tests
                 Assert.Equal(Path.GetFileNameWithoutExtension(png), view.Text);
                 Assert.IsType<vdImage>(view.vdDoc.MainDrawing().Block.Entities[0]);
                 Assert.True(DrawingProperties.AreSet(proj, sheet["DRNGDrawingGID"].ToString()));
+                // and the measurements panel lists it, as the project's reload tells it
+                TreeList panel = All((Control)main).OfType<Msrmnts2dTreeCtrl>().Single().Controls.Find("tlMain", true).OfType<TreeList>().Single();
+                Assert.NotNull(panel.FindNodeByKeyID(new Guid(sheet["DRNGGID"].ToString())));
             });
         }
 
