@@ -728,5 +728,51 @@ namespace ObroRel.Tests
                 Close(main);
             }
         }
+        // Edit selected measurements (panel): only the measurement selected in the panel is loaded into MsrmntsEditFrm; the
+        // description changed there is saved and shows in the panel
+        [Fact]
+        public void EditSelectedMeasurementsEditsOnlyTheSelectedOne()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                var ms = new[] { "Walls", "Beams" }.Select(d =>
+                {
+                    Msrmnt2d m = NewMeasurement(proj, sheetId, doc, 2, d);
+                    m.NewMeasurementInstance(1, 1, 1, "", "", "");
+                    AddFigure(m, Polyline(doc, false, 0, 0, 0, 3, 0, 0), 1);
+                    m.Save(new MsrmntSaveParams { NotifyAfterSave = true });
+                    return m;
+                }).ToList();
+                proj.ProjectDrawingsManagement.DocToDB(sheetId, doc);
+                var panel = AllControls(main).OfType<Msrmnts2dTreeCtrl>().Single();
+                TreeList tree = AllControls(panel).OfType<TreeList>().First();
+                tree.FocusedNode = tree.FindNodeByKeyID(ms[1].MSRMNTGID);
+                tree.Selection.SelectNode(tree.FocusedNode);
+
+                bool[] inForm = null;
+                TestEnv.WithDialogs(() => BarManagerOf(panel, typeof(MainCtrl), "bmMain").Items["bbiEditSelectedMsrmnts"].PerformClick(), f =>
+                {
+                    // the form's tree: the selected measurement's row edited in place, then Save and close
+                    TreeList edit = (TreeList)f.Controls.Find("tlMsrmntsEdit", true)[0];
+                    inForm = ms.Select(m => edit.FindNodeByKeyID(m.MSRMNTGID) != null).ToArray();
+                    edit.FindNodeByKeyID(ms[1].MSRMNTGID).SetValue(edit.Columns.ColumnByName("tlcDescr"), "Lintels");
+                    BarManagerOf(f, f.GetType(), "bmMsrmntsEdit").Items["bbiSave__AndClose"].PerformClick();
+                    return DialogResult.None;
+                });
+
+                Assert.Equal(new[] { false, true }, inForm);
+                Assert.Equal("Lintels", Reload(proj, ms[1]).MSRMNTDescr);
+                Assert.Equal("Walls", Reload(proj, ms[0]).MSRMNTDescr);
+                Assert.Equal("Lintels", tree.FindNodeByKeyID(ms[1].MSRMNTGID).GetValue("Descr"));
+            }
+            finally
+            {
+                Close(main);
+            }
+        }
     }
 }
