@@ -774,5 +774,48 @@ namespace ObroRel.Tests
                 Close(main);
             }
         }
+        // Compare (drawing view): a second image chosen in SelectDrawingToCompareFrm is laid over the sheet, and
+        // ShowDrawingsComparison shows it in DrawingsCompareFrm: its red square, missing on the sheet, marked blue in the
+        // overlay. (The answer opens the file dialog with BeginInvoke: a modal form opened inside the answer itself is not
+        // answered, as the answering timer does not tick again until its tick returns.)
+        [Fact]
+        public void ComparingWithAnotherImageShowsTheComparison()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                string png = DrawingsTests.Png();
+                TestEnv.WithDialogs(() => docCtrl.bbiCompare.PerformClick(), f =>
+                {
+                    if (!(f is SelectDrawingToCompareFrm))
+                        return DrawingsTests.Adding(png)(f);
+                    f.BeginInvoke((Action)(() =>
+                    {
+                        ((Button)f.Controls.Find("sbSelectFromFolder", true)[0]).PerformClick();
+                        ((Button)f.AcceptButton).PerformClick();
+                    }));
+                    return DialogResult.None;
+                });
+                Assert.True(docCtrl.bbiCompare.Down);
+
+                Bitmap overlay = null;
+                TestEnv.WithDialogs(() => docCtrl.bbiBinoculars__ShowDrawingsComparison.PerformClick(), f =>
+                {
+                    overlay = new Bitmap(((DrawingsCompareFrm)f).Overlay.Model.Entities.OfType<vdImage>().Single().ImageDefinition.Image.Image);
+                    return DialogResult.Cancel;
+                });
+                var pixels = Enumerable.Range(0, overlay.Width).SelectMany(x => Enumerable.Range(0, overlay.Height).Select(y => overlay.GetPixel(x, y).ToArgb()));
+                Assert.Contains(Color.Blue.ToArgb(), pixels);
+                Assert.DoesNotContain(Color.Red.ToArgb(), pixels);
+            }
+            finally
+            {
+                Close(main);
+            }
+        }
     }
 }
