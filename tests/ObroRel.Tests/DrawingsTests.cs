@@ -221,22 +221,14 @@ namespace ObroRel.Tests
 
         static void Run(Action<IMainFrm, ProjectDomain> test)
         {
-            TestEnv.StartServices();
             // as Program: what goes wrong in a form is shown to the user
             ThreadExceptionEventHandler handler = (s, e) => ilLIB.HandleExceptions(e.Exception, true, false);
             Application.ThreadException += handler;
-            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            ProjectDomain proj;
+            Form main = WBSTests.StartWithProject(out proj);
             try
             {
-                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiNewProject"].PerformClick(), f =>
-                {
-                    if (f.Name != "ProjInfoFrm")
-                        return DialogResult.OK;
-                    f.Controls.Find("teProjCode", true)[0].Text = "P1";
-                    ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
-                    return DialogResult.None;
-                });
-                test((IMainFrm)main, MainFrmOperations.MainFrmOps.Proj);
+                test((IMainFrm)main, proj);
             }
             finally
             {

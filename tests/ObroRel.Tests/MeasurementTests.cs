@@ -122,14 +122,7 @@ namespace ObroRel.Tests
                 Msrmnt2d columns = NewMeasurement(proj, sheetId, doc, 1, "Columns");
                 columns.NewMeasurementInstance(1, 1, 1, "", "", "");
                 foreach (double x in new[] { 1.0, 2.0, 3.0 })
-                {
-                    var c = new vdCircle();
-                    c.SetUnRegisterDocument(doc);
-                    c.setDocumentDefaults();
-                    c.Center = new gPoint(x, 5, 0);
-                    c.Radius = 0.1;
-                    AddFigure(columns, c, 1);
-                }
+                    AddFigure(columns, new vdCircle(doc, new gPoint(x, 5, 0), 0.1), 1);
                 columns.Save(new MsrmntSaveParams());
                 proj.ProjectDrawingsManagement.DocToDB(sheetId, doc);
 

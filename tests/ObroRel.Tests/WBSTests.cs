@@ -18,7 +18,7 @@ namespace ObroRel.Tests
     public class WBSTests
     {
         // a new project through bbiNewProject, as the user makes it
-        static Form StartWithProject(out ProjectDomain proj)
+        internal static Form StartWithProject(out ProjectDomain proj)
         {
             TestEnv.StartServices();
             Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
@@ -281,14 +281,7 @@ namespace ObroRel.Tests
             Msrmnt2d columns = MeasurementTests.NewMeasurement(proj, sheetId, doc, 1, "Columns");
             columns.NewMeasurementInstance(1, 1, 1, "", "", "");
             foreach (double x in new[] { 1.0, 2.0, 3.0 })
-            {
-                var c = new VectorDraw.Professional.vdFigures.vdCircle();
-                c.SetUnRegisterDocument(doc);
-                c.setDocumentDefaults();
-                c.Center = new VectorDraw.Geometry.gPoint(x, 5, 0);
-                c.Radius = 0.1;
-                MeasurementTests.AddFigure(columns, c, 1);
-            }
+                MeasurementTests.AddFigure(columns, new VectorDraw.Professional.vdFigures.vdCircle(doc, new VectorDraw.Geometry.gPoint(x, 5, 0), 0.1), 1);
             columns.AddWP(wp.ToString(), false, false);
             columns.Save(new ObroRel.Msrmnts2d.Common.MsrmntSaveParams { NotifyAfterSave = true });
             proj.ProjectDrawingsManagement.DocToDB(sheetId, doc);
