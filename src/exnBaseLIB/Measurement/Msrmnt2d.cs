@@ -665,7 +665,7 @@ namespace ObroRel
         void UpdataMeasurementAuxRes()
         {
             if(MSRMNTLayer != null)
-                MsrmntRow[MsrmntFields.MSRMNTUnit.ToString()] = MSRMNTLayer.Document.DrngUnit(Proj);
+                MSRMNTUnit = MSRMNTType == (int)MsrmntType.mtCount ? ResourceMngr.GetStrRsrc("Items") : UnitsLIB.StandardUnit(ExnAppServices.Lib.UnitAliases, ExnAppServices.Lib.BaseToDisplayUnit, (int)MSRMNTLayer.Document.UnitType(Proj), MSRMNTLayer.Document.DrngUnit(Proj), MSRMNTType);
 
             MSRMNTCount = GetResult(MsrmntInstncFields.MICount);
             MSRMNTLength = GetResult(MsrmntInstncFields.MILength);
