@@ -119,7 +119,7 @@ namespace ObroRel.Main
                 bm = BarButton.ManagerOf(bar);
             List<LinkPersistInfo> infos = new List<LinkPersistInfo>();
 
-            foreach (ButtonLink link in links)
+            foreach (ButtonLink link in Expand(links, bm))
             {
                 BarItem item = link.GetItem(bm);
                 if (item != null)
@@ -131,12 +131,26 @@ namespace ObroRel.Main
 
         public static void AddToPopup(PopupMenu popup, List<ButtonLink> links)
         {
-            foreach (ButtonLink link in links)
+            foreach (ButtonLink link in Expand(links, popup.Manager))
             {
                 BarItem item = link.GetItem(popup.Manager);
                 if (item != null)
                     popup.AddItem(item).BeginGroup = link.BeginGroup;
             }
+        }
+
+        // the links, each followed by its own links when its item has no drop down to hold them (a check item)
+        private static List<ButtonLink> Expand(List<ButtonLink> links, BarManager bm)
+        {
+            List<ButtonLink> res = new List<ButtonLink>();
+            foreach (ButtonLink link in links)
+            {
+                res.Add(link);
+                BarItem item = link.GetItem(bm);
+                if (link.Items != null && !(item is BarSubItem) && !(item is BarButtonItem && (item as BarButtonItem).DropDownControl is PopupMenu))
+                    res.AddRange(link.Items);
+            }
+            return res;
         }
 
         // finds the button's item and fills its drop down with the links' items

@@ -734,6 +734,7 @@ namespace ObroRel.Main
                 {
                     switch (pvNotificationMessage.Code)
                     {
+                        case ProjectViewNotificationCode.LaunchMeasurementDlg:
                         case ProjectViewNotificationCode.EditMsrmnt:
                             if (CurOperationModeBase != null)
                                 CurOperationModeBase.EditMeasurement(pvNotificationMessage.Data.ToString(), null);

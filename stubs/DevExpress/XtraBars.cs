@@ -661,12 +661,20 @@ namespace DevExpress.XtraBars
             if (control == null)
                 return;
             if (!m_ContextMenus.ContainsKey(control))
-                control.MouseUp += (s, e) =>
-                {
-                    if (e.Button == MouseButtons.Right && m_ContextMenus.TryGetValue(control, out PopupMenuBase m))
-                        (m as PopupMenu)?.ShowPopup(control.PointToScreen(e.Location));
-                };
+                HookRightClick(control, control);
             m_ContextMenus[control] = menu;
+        }
+
+        // a right click on the control or on one of its parts (Windows hands a part's context menu on to its parent)
+        void HookRightClick(Control control, Control part)
+        {
+            part.MouseUp += (s, e) =>
+            {
+                if (e.Button == MouseButtons.Right && m_ContextMenus.TryGetValue(control, out PopupMenuBase m))
+                    (m as PopupMenu)?.ShowPopup(part.PointToScreen(e.Location));
+            };
+            foreach (Control c in part.Controls)
+                HookRightClick(control, c);
         }
 
         public PopupMenuBase GetPopupContextMenu(Control control)

@@ -910,8 +910,27 @@ namespace DevExpress.XtraEditors
         void ISupportInitialize.EndInit() { OnPropertiesChanged(); }
     }
 
+    // a list bound to its data selects its first item, as the DevExpress list does (Mono's list clears the selection
+    // again when the display member is set after the data)
     public class BaseListBoxControl : ListBox
     {
+        protected override void OnDataSourceChanged(EventArgs e)
+        {
+            base.OnDataSourceChanged(e);
+            SelectFirst();
+        }
+
+        protected override void OnDisplayMemberChanged(EventArgs e)
+        {
+            base.OnDisplayMemberChanged(e);
+            SelectFirst();
+        }
+
+        void SelectFirst()
+        {
+            if (DataSource != null && SelectedIndex < 0 && Items.Count > 0)
+                SelectedIndex = 0;
+        }
     }
 
     public class ListBoxControl : BaseListBoxControl, ISupportInitialize

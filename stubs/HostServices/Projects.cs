@@ -57,6 +57,15 @@ namespace HostServices
       Guid? g = AsGuid(prm);
       if (g != null && s.ParamCol != null)
         w.Append(" AND " + Col(s, s.ParamCol) + " = " + arg(g.Value));
+      // a filter text "WPGID=…;MSRMNTGID=…" (empty ids filter nothing): the rows of the measurement, of the work item's measurements
+      if (prm is string && s.ParamCol != null)
+        foreach (string token in ((string)prm).Split(';'))
+        {
+          Guid? v = AsGuid(token.Substring(token.IndexOf('=') + 1));
+          if (v == null || v == Guid.Empty) continue;
+          if (token.StartsWith("MSRMNTGID=")) w.Append(" AND " + Col(s, s.ParamCol) + " = " + arg(v.Value));
+          else if (token.StartsWith("WPGID=")) w.Append(" AND " + Col(s, s.ParamCol) + " IN (SELECT MSRMNTGID FROM alcPMMeasurementWPs WHERE WPGID = " + arg(v.Value) + ")");
+        }
       var mp = prm as MeasurementsLoadParams;
       if (mp != null)
       {

@@ -162,6 +162,8 @@ namespace VectorDraw.Professional.Control
                     mOver = f;
                 }
                 else if (f != null) mDoc.RaiseFigureMouseOver(f, vdFigure.FigureMouseEventArgs.FigureMouseAction.MouseMove);
+                // the pointer on the figure: its hover (the sheet's popup works on the figure hovered)
+                if (f != null) mDoc.RaiseFigureMouseOver(f, vdFigure.FigureMouseEventArgs.FigureMouseAction.MouseHover);
             }
             Invalidate();
             base.OnMouseMove(e);

@@ -259,7 +259,8 @@ namespace VectorDraw.Professional.vdFigures
             return true;
         }
         public bool IsClockwise() { return vdGeom.SignedArea(mVertexes) < 0; }
-        public void InsertVertex(int index, Vertex v) { mVertexes.InsertAt(index, v); Update(); }
+        /// <summary>Inserts v after vertex index (on side index), as VectorDraw does.</summary>
+        public void InsertVertex(int index, Vertex v) { mVertexes.InsertAt(index + 1, v); Update(); }
 
         /// <summary>Side i (from vertex i to the next) as a vdLine or a vdArc, in world coordinates.</summary>
         public vdCurve GetFigureAtSegmentIndex(int i)

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraTreeList;
+using DevExpress.XtraTreeList.Nodes;
 using HostServices;
 using ObroRel.Drawing;
 using ObroRel.Main;
@@ -47,15 +48,21 @@ namespace ObroRel.Tests
             return AllControls(main).OfType<DocCtrl>().Single();
         }
 
-        // runs click while the user types the points asked for ("" is Enter); every dialog goes to answer
+        // runs click while the user types the points asked for ("" is Enter), each to a new action (the one typed to
+        // ends with it); every dialog goes to answer
         static List<string> Typing(vdDocument sheet, Action click, Func<Form, DialogResult> answer, params string[] points)
         {
             var queue = new Queue<string>(points);
             var user = new Timer { Interval = 50 };
+            object typedTo = null;
             user.Tick += (s, e) =>
             {
-                if (queue.Count > 0 && sheet.ActiveLayOut.ActiveAction.GetType() != typeof(VectorDraw.Actions.BaseAction))
+                object action = sheet.ActiveLayOut.ActiveAction;
+                if (queue.Count > 0 && action.GetType() != typeof(VectorDraw.Actions.BaseAction) && action != typedTo)
+                {
+                    typedTo = action;
                     sheet.SendCommandActionString(queue.Dequeue());
+                }
             };
             user.Start();
             try { return TestEnv.WithDialogs(click, answer); }
@@ -70,7 +77,7 @@ namespace ObroRel.Tests
                 if (f.Name != "Msrmnt2dFrm")
                     return DialogResult.OK;
                 if (descr != null)
-                    f.Controls.Find("teDescr", true)[0].Text = descr;
+                    Field<Control>(f, f.GetType(), "teDescr").Text = descr;
                 ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
                 return DialogResult.None;
             };
@@ -125,5 +132,129 @@ namespace ObroRel.Tests
                 MeasurementTests.Close(main);
             }
         }
+        // The sheet's popup on a measurement's figure: Edit measurement opens its measurement form, and the description
+        // changed there is saved; Add node to polyline puts the node picked on a side between that side's ends
+        [Fact]
+        public void TheSheetPopupEditsTheMeasurementAndAddsANodeOnTheSide()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                Msrmnt2d walls = Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "3,4", "", "");
+
+                RightClickAt(docCtrl, 1, 0);
+                Assert.True(docCtrl.bbiEditMeasurement.Enabled);
+                TestEnv.WithDialogs(() => docCtrl.bbiEditMeasurement.PerformClick(), MsrmntFrmOK("Lintels"));
+                Assert.Equal("Lintels", SheetMeasurements(proj, sheetId).Single().MSRMNTDescr);
+
+                RightClickAt(docCtrl, 1, 0);
+                Typing(docCtrl.vdDoc, () => docCtrl.bbiAddNodeToPolyline.PerformClick(), f => DialogResult.OK, "1.5,0");
+                vdPolyline pl = docCtrl.vdDoc.Model.Entities.OfType<vdPolyline>().Single(p => !p.Deleted && p.Layer.IsMeasurementLayer());
+                Assert.Equal("0,0 1.5,0 3,0 3,4", string.Join(" ", pl.VertexList.Cast<Vertex>().Select(v => v.x + "," + v.y)));
+                Assert.Equal(7, SheetMeasurements(proj, sheetId).Single().MSRMNTValue);
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+            }
+        }
+
+        // The panel's Sum visible (on its bar and its popup, beside Calculate) tells the total of the measurements shown
+        // on the sheet
+        [Fact]
+        public void SumVisibleTellsTheTotalOfTheVisibleMeasurements()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                Draw(proj, docCtrl, docCtrl.bbiCount, "1,1", "2,2", "3,3", "", "");
+                Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "3,4", "", "");
+                var panel = AllControls(main).OfType<Msrmnts2dTreeCtrl>().Single();
+                BarManager bm = Field<BarManager>(panel, typeof(MainCtrl), "bmMain");
+                BarItem sum = bm.Items["bbiSumVisibleMeasurements__Drawings"];
+                Assert.Contains(sum, AllControls(panel).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Select(i => i.Tag));
+                Assert.Contains(sum, Field<PopupMenu>(panel, typeof(MainCtrl), "ppMain").ItemLinks.Cast<BarItemLink>().Select(l => l.Item));
+
+                string message = null;
+                TestEnv.WithDialogs(() => sum.PerformClick(), f =>
+                {
+                    message = (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f);
+                    return DialogResult.OK;
+                });
+                Assert.Equal("Total=10", message);
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+            }
+        }
+
+        // The sheet's measurements analysis shows, for each measurement chosen, that measurement alone with its instances
+        [Fact]
+        public void TheSheetAnalysisShowsOnlyTheChosenMeasurement()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "", "");
+                Draw(proj, docCtrl, docCtrl.bbiArea, "0,0", "3,0", "3,4", "", "");
+
+                var shown = new List<string>();
+                TestEnv.WithDialogs(() => docCtrl.bbiMeasurementsAnalysis.PerformClick(), f =>
+                {
+                    var list = (ListBox)f.Controls.Find("lbMeasurements", true)[0];
+                    TreeList t = AllControls(f).OfType<TreeList>().First();
+                    for (int i = 0; i < list.Items.Count; i++)
+                    {
+                        list.SelectedIndex = i;
+                        shown.Add(string.Join(" ", t.Nodes.Cast<TreeListNode>().Select(n => n.GetValue("Value") + "/" + n.Nodes.Count)));
+                    }
+                    return DialogResult.OK;
+                });
+                Assert.Equal(new[] { "3/1", "6/1" }, shown);
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+            }
+        }
+
+        // Copy figure (sheet popup): OK in SelectMsrmntFrm as it opens copies the figure to a new measurement (its first
+        // choice), which is then in the panel
+        [Fact]
+        public void CopyFigureToTheFirstChoiceMakesANewMeasurement()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "", "");
+
+                RightClickAt(docCtrl, 1, 0);
+                Typing(docCtrl.vdDoc, () => docCtrl.bbiCopyFigure.PerformClick(), MsrmntFrmOK(), "0,0", "0,5");
+
+                Assert.Equal(new[] { 3.0, 3.0 }, SheetMeasurements(proj, sheetId).Select(m => m.MSRMNTValue));
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+            }
+        }
     }
 }
+
