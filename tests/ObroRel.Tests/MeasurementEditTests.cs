@@ -197,7 +197,8 @@ namespace ObroRel.Tests
             }
         }
 
-        // The sheet's measurements analysis shows, for each measurement chosen, that measurement alone with its instances
+        // The sheet's Measurements analysis (a developer's item, shown in development mode) shows, for each measurement
+        // chosen, that measurement alone with its instances
         [Fact]
         public void TheSheetAnalysisShowsOnlyTheChosenMeasurement()
         {
