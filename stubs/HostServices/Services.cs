@@ -424,8 +424,10 @@ namespace HostServices
       m_Projects = null;
       m_Lib = null;
       m_AppMngmnt = null;
-      // the host's services end: what listened to their messages (the windows of this session) is told nothing more
-      Notifications.NotificationsManager.RemoveAllNotificationClients();
+      // the host's services end with the session's main window: what listened to their messages (the windows of this session)
+      // is told nothing more; another datastore chosen in the main window keeps its listeners
+      if (ILVSLib.ilLIB.MainForm == null || ILVSLib.ilLIB.MainForm.IsDisposed)
+        Notifications.NotificationsManager.RemoveAllNotificationClients();
     }
   }
 }
