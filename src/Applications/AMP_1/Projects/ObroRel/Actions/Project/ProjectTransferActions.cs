@@ -108,6 +108,7 @@ namespace ObroRel.Actions.Project
 				foreach (DataRow row in dt.Rows)
 					row.Delete();
 			services.SaveData(OperationId, ds);
+			services.AppMngmntHostServices.ClearProjectObjectsInUse(projId);
 
 			NotificationsManager.SendNotification(new ProjectDomainNotificationMessage(ProjectDomainNotificationCode.ProjectDeleted, projId, null));
 			return true;
