@@ -135,9 +135,11 @@ namespace ILVSLib.Datastores
       }
     }
 
+    // the database of that name, or with no name the one the connection names; a connection that names none has none
     public bool DBExists(string dbName)
     {
-      return File.Exists(string.IsNullOrEmpty(dbName) ? FilePath : DBFile(dbName));
+      string file = string.IsNullOrEmpty(dbName) ? FileOf(conString) : DBFile(dbName);
+      return file != "" && File.Exists(file);
     }
 
     public void CreateDB()
