@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
@@ -19,16 +18,10 @@ namespace ObroRel.Tests
     // Projects in a datastore chosen by a server (localhost) and a database name in Settings › Select database, and the locks of a deleted project
     public class DatastoreTests
     {
-        // a helper of ProjectTests (the main window signed in and closed, its bar items, the answers to its dialogs)
-        static T Of<T>(string helper, params object[] args)
-        {
-            return (T)typeof(ProjectTests).GetMethod(helper, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, args);
-        }
-
         static List<string> Click(Form main, string item, Func<Form, DialogResult> answer)
         {
             var msgs = new List<string>();
-            TestEnv.WithDialogs(() => Of<object>("Click", main, item), Of<Func<Form, DialogResult>>("Answers", msgs, answer));
+            TestEnv.WithDialogs(() => ProjectTests.Click(main, item), ProjectTests.Answers(msgs, answer));
             return msgs;
         }
 
@@ -43,7 +36,7 @@ namespace ObroRel.Tests
                 {
                     f.Controls.Find("teUserId", true)[0].Text = "admin";
                     f.Controls.Find("tePassword", true)[0].Text = "admin";
-                    Of<object>("Press", f, (Button)f.Controls.Find("btnOk", true)[0]);
+                    ProjectTests.Press(f, (Button)f.Controls.Find("btnOk", true)[0]);
                     return DialogResult.None;
                 }
                 f.Controls.Find("teServerName", true)[0].Text = "localhost";
@@ -76,21 +69,21 @@ namespace ObroRel.Tests
         {
             TestEnv.StartServices();
             string file = Path.Combine(Path.GetTempPath(), "ObroRelTests", Guid.NewGuid() + ".xml");
-            Form main = Of<Form>("StartMain");
+            Form main = ProjectTests.StartMain();
             try
             {
                 SelectDatabase(main, "srvdb1");
                 Assert.Equal("srvdb1", exnServices.ExnAppServices.ExnDataStores.Proj.DBName);
                 Assert.Equal(BarItemVisibility.Always, ((IMainFrm)main).BarManager.Items["bbiImport__Project"].Visibility);
-                Click(main, "bbiNewProject", f => Of<DialogResult>("NewProjectAnswer", f, "P009", "Ninth"));
+                Click(main, "bbiNewProject", f => ProjectTests.NewProjectAnswer(f, "P009", "Ninth"));
                 Guid projId = MainFrmOperations.MainFrmOps.Proj.ProjGID;
                 Assert.Contains("(Ninth)", main.Text);
-                Assert.Contains(Click(main, "bbiExport__Project", f => Of<DialogResult>("FileAnswer", f, file)), m => m.Contains("export has been completed"));
+                Assert.Contains(Click(main, "bbiExport__Project", f => ProjectTests.FileAnswer(f, file)), m => m.Contains("export has been completed"));
 
                 SelectDatabase(main, "srvdb2");
                 Assert.Null(MainFrmOperations.MainFrmOps.Proj);
-                Assert.Contains(Click(main, "bbiImport__Project", f => Of<DialogResult>("FileAnswer", f, file)), m => m.Contains("import has been completed"));
-                Click(main, "bbiOpenProject", f => Of<DialogResult>("ProjectListAnswer", f, "P009"));
+                Assert.Contains(Click(main, "bbiImport__Project", f => ProjectTests.FileAnswer(f, file)), m => m.Contains("import has been completed"));
+                Click(main, "bbiOpenProject", f => ProjectTests.ProjectListAnswer(f, "P009"));
                 Assert.Equal(projId, MainFrmOperations.MainFrmOps.Proj.ProjGID);
                 Assert.NotNull(MainFrmOperations.MainFrmOps.Proj.UIController);
                 Assert.Contains("(Ninth)", main.Text);
@@ -99,7 +92,7 @@ namespace ObroRel.Tests
             }
             finally
             {
-                Of<object>("CloseMain", main);
+                ProjectTests.CloseMain(main);
                 ilAppSettings.AppSettings.ConnectionString = "";
             }
         }
@@ -109,7 +102,7 @@ namespace ObroRel.Tests
         public void SelectDatabaseWithoutADatabaseChosenKeepsTheDatastore()
         {
             DatastoreSpec dsSpec = TestEnv.StartServices();
-            Form main = Of<Form>("StartMain");
+            Form main = ProjectTests.StartMain();
             try
             {
                 Assert.Empty(SelectDatabase(main, null));
@@ -118,7 +111,7 @@ namespace ObroRel.Tests
             }
             finally
             {
-                Of<object>("CloseMain", main);
+                ProjectTests.CloseMain(main);
             }
         }
 
@@ -127,20 +120,20 @@ namespace ObroRel.Tests
         public void DeleteProjectLeavesNoLockOfTheDeletedProject()
         {
             TestEnv.StartServices();
-            Form main = Of<Form>("MainWithNewProject", "P001");
+            Form main = ProjectTests.MainWithNewProject("P001");
             try
             {
                 Guid p1 = MainFrmOperations.MainFrmOps.Proj.ProjGID;
-                Click(main, "bbiNewProject", f => Of<DialogResult>("NewProjectAnswer", f, "P002", "Second"));
+                Click(main, "bbiNewProject", f => ProjectTests.NewProjectAnswer(f, "P002", "Second"));
                 Guid p2 = MainFrmOperations.MainFrmOps.Proj.ProjGID;
-                Click(main, "bbiDeleteX__Project", f => f.Text == "Projects" ? Of<DialogResult>("ProjectListAnswer", f, "P001") : DialogResult.Cancel);
-                Assert.Empty(Of<DataTable>("Query", "Select * From alcPMProjects Where ProjGID = '" + p1 + "'").Rows);
-                Assert.Empty(Of<DataTable>("Query", "Select * From alcAMObjectsInUse Where OIUObjId Like '%" + p1 + "%'").Rows);
-                Assert.NotEmpty(Of<DataTable>("Query", "Select * From alcAMObjectsInUse Where OIUObjId Like '%" + p2 + "%'").Rows);
+                Click(main, "bbiDeleteX__Project", f => f.Text == "Projects" ? ProjectTests.ProjectListAnswer(f, "P001") : DialogResult.Cancel);
+                Assert.Empty(ProjectTests.Query("Select * From alcPMProjects Where ProjGID = '" + p1 + "'").Rows);
+                Assert.Empty(ProjectTests.Query("Select * From alcAMObjectsInUse Where OIUObjId Like '%" + p1 + "%'").Rows);
+                Assert.NotEmpty(ProjectTests.Query("Select * From alcAMObjectsInUse Where OIUObjId Like '%" + p2 + "%'").Rows);
             }
             finally
             {
-                Of<object>("CloseMain", main);
+                ProjectTests.CloseMain(main);
             }
         }
     }

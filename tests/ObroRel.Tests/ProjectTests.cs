@@ -17,7 +17,7 @@ namespace ObroRel.Tests
     public class ProjectTests
     {
         // fills the code and title of ProjInfoFrm and presses its OK button (which checks them); cancels the form when it stays open
-        static DialogResult NewProjectAnswer(Form f, string code, string title)
+        internal static DialogResult NewProjectAnswer(Form f, string code, string title)
         {
             if (f.Name != "ProjInfoFrm")
                 return DialogResult.OK;
@@ -28,7 +28,7 @@ namespace ObroRel.Tests
         }
 
         // presses the button once the answer has returned (the message boxes it opens get answered too); the form is cancelled if it stays open
-        static void Press(Form f, Button b)
+        internal static void Press(Form f, Button b)
         {
             f.BeginInvoke(new Action(() =>
             {
@@ -46,7 +46,7 @@ namespace ObroRel.Tests
         }
 
         // answers the message boxes Yes (an OK box closes on it too), keeping their texts, and the other forms by answer
-        static Func<Form, DialogResult> Answers(System.Collections.Generic.List<string> messages, Func<Form, DialogResult> answer)
+        internal static Func<Form, DialogResult> Answers(System.Collections.Generic.List<string> messages, Func<Form, DialogResult> answer)
         {
             return f =>
             {
@@ -59,7 +59,7 @@ namespace ObroRel.Tests
         }
 
         // the main window as the program shows it: made, shown, signed in as admin when it has loaded (MainFrmOperations.AfterLoad)
-        static Form StartMain()
+        internal static Form StartMain()
         {
             Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
             TestEnv.WithDialogs(() =>
@@ -79,14 +79,14 @@ namespace ObroRel.Tests
         }
 
         // the main window closed as the user closes it (the project closes with it), and the services ended as Program ends them
-        static void CloseMain(Form main)
+        internal static void CloseMain(Form main)
         {
             main.Close();
             main.Dispose();
             exnServices.Terminate();
         }
 
-        static void Click(Form main, string item)
+        internal static void Click(Form main, string item)
         {
             ((IMainFrm)main).BarManager.Items[item].PerformClick();
         }
@@ -113,7 +113,7 @@ namespace ObroRel.Tests
         }
 
         // picks the project of that code in the project list of the datastore
-        static DialogResult ProjectListAnswer(Form f, string code)
+        internal static DialogResult ProjectListAnswer(Form f, string code)
         {
             ListBox lb = FindList(f);
             lb.SelectedIndex = lb.FindString(code);
@@ -177,7 +177,7 @@ namespace ObroRel.Tests
         }
 
         // a main window with a new project of that code open in it
-        static Form MainWithNewProject(string code)
+        internal static Form MainWithNewProject(string code)
         {
             Form main = StartMain();
             TestEnv.WithDialogs(() => Click(main, "bbiNewProject"), f => NewProjectAnswer(f, code, code + " title"));
@@ -185,14 +185,14 @@ namespace ObroRel.Tests
         }
 
 
-        static DataTable Query(string sql)
+        internal static DataTable Query(string sql)
         {
             return MainFrmOperations.MainFrmOps.Proj != null ? MainFrmOperations.MainFrmOps.Proj.Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("t", sql)
                 : new Services(new ExnDataStores { Proj = exnServices.ExnAppServices.ExnDataStores.Proj }).ProjectsHostServices.Datastore.CreateAndLoadDatatable("t", sql);
         }
 
         // answers Mono's file dialog with a path (typed in the file name box, then its Open/Save button)
-        static DialogResult FileAnswer(Form f, string path)
+        internal static DialogResult FileAnswer(Form f, string path)
         {
             ComboBox name = AllControls(f).OfType<ComboBox>().FirstOrDefault(c => c.DropDownStyle == ComboBoxStyle.DropDown);
             if (name == null)
