@@ -44,6 +44,20 @@ namespace ObroRel.InterfacesToApps
 
         public virtual DatastoreSpec GetDsSpec() { return null; }
 
+        // the host's datastore as its parameter string names it
+        protected DatastoreSpec GetDsSpec(ApplicationMode appMode)
+        {
+            return new DatastoreSpec
+            {
+                AppMode = appMode,
+                ServerName = ilLIB.ReadToken("Data Source", Param, ";"),
+                DBName = ilLIB.ReadToken("Initial catalog", Param, ";"),
+                ServerUserId = ilLIB.ReadToken("User Id", Param, ";"),
+                ServerPassword = ilLIB.ReadToken("Password", Param, ";"),
+                ServiceSpecificFlags = Param
+            };
+        }
+
         public virtual bool CheckLicense()
         {
             GetExternalAppAvailableModules(AppSpec.Intfc.Param);

@@ -91,6 +91,7 @@ namespace ObroRel.InterfacesToApps
             if (orgId * newId == 0)
             {
                 ilLIB.MsgBox("OriginalId and/or NewId not given");
+                return false;
             }
                 
 

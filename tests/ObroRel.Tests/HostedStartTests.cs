@@ -1,0 +1,99 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using HostServices;
+using ILStandardLIB;
+using ILVSLib;
+using ILVSLib.Datastores;
+using ObroRel.InterfacesToApps;
+using ObroRel.Main;
+using ObroRel.Utilities;
+using Xunit;
+
+namespace ObroRel.Tests
+{
+    // The program started by a host: the hosted window (Program.Main with the host's parameter string, AppInterfaceBase)
+    public class HostedStartTests
+    {
+        // the text of a message box (Mono's draws it, kept in a field), else the form's caption
+        static string MessageOf(Form f)
+        {
+            return (string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f) ?? f.Text;
+        }
+
+        // what a host's start changes for the whole program put back as a stand-alone start has it
+        internal static void Unhost()
+        {
+            var fresh = new AppSpec.AppSpecFlags();
+            foreach (PropertyInfo p in typeof(AppSpec.AppSpecFlags).GetProperties().Where(p => p.CanWrite))
+                p.SetValue(AppSpec.Flags, p.GetValue(fresh));
+            AppSpec.Intfc = null;
+            ilStandardLIB.ApplicationName = "Extraxion";
+            ilLIB.EnableGarbageCollection = true;
+            ilLIB.AppFlags.EnableWPs = true;
+            ilLIB.AppFlags.ShowWPCodeOnMainForm = false;
+        }
+
+        // a project made in the host's datastore, as the host keeps one there for the program to open
+        static void HostProject(DatastoreSpec ds, string code)
+        {
+            Assert.True(new Services(new ExnDataStores { Proj = ds }).ProjectsHostServices.SetupNewProject(Guid.NewGuid(), "", code, "Host's project", null));
+        }
+
+        // Program.Main with ace's parameter string goes the hosted way and ends at the licence check (the stand-in
+        // refuses): "Licensing problem" goes to the host through the named pipe, whose error Mono's WCF shows; no window
+        [Fact]
+        public void AceStartEndsAtTheLicenceCheck()
+        {
+            TestEnv.NewDataFolder();
+            exnServices.Terminate(false);
+            try
+            {
+                string message = null;
+                MethodInfo main = typeof(MainFrmOperations).Assembly.GetType("ObroRel.Program").GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static);
+                var seen = TestEnv.WithDialogs(() => main.Invoke(null, new object[] { new[] { "Host=Ace;Data Source=localhost;Initial catalog=AceTry;User Id=u;Password=p" } }),
+                    f => { message = MessageOf(f); return DialogResult.OK; });
+                Assert.IsType<aceInterfaceV2>(AppSpec.Intfc);
+                Assert.StartsWith("CreateExnServiceClient error", message);
+                Assert.Single(seen);
+                Assert.False(CommonInfo.exnServicesInitialized);
+            }
+            finally { Unhost(); }
+        }
+
+        // Behind the licence check, Program.Main's hosted sequence for ace and Bizprac: flags, no non-UI call, the host's
+        // datastore, and the hosted window, which opens the host's project once signed in (the pipe's errors answered)
+        [Theory]
+        [InlineData("Host=Ace;Data Source=localhost;Initial catalog=AceTry;Lang=en")]
+        [InlineData("Host=Bizprac;Data Source=localhost;Initial catalog=BzTry;EstimateCode=E7")]
+        public void HostedWindowOpensTheHostsProject(string prm)
+        {
+            TestEnv.NewDataFolder();
+            exnServices.Terminate(false);
+            ilLIB.MainForm = null;
+            Form main = null;
+            try
+            {
+                Assert.True(AppInterfaceBase.InitAppInterface(prm));
+                AppSpec.Intfc.InitAppFlags();
+                Assert.False(AppSpec.Intfc.NonUICall());
+                DatastoreSpec ds = AppSpec.Intfc.GetDsSpec();
+                HostProject(ds, "H1");
+                Assert.Equal(string.Empty, exnServices.Initialize(ds, false));
+                TestEnv.WithDialogs(() => main = ViewMode.Init(Guid.NewGuid(), AppSpec.Intfc.ProjectUISpec, true), f => DialogResult.OK);
+                MeasurementTests.ShowSignedIn(main);
+                TestEnv.WithDialogs(() => { for (int i = 0; i < 20; i++) Application.DoEvents(); }, f => DialogResult.OK);
+                Assert.False(main.IsDisposed);
+                Assert.Equal("H1", MainFrmOperations.MainFrmOps.Proj.ProjCode);
+            }
+            finally
+            {
+                TestEnv.WithDialogs(() => { main?.Close(); main?.Dispose(); }, f => DialogResult.OK);
+                ilLIB.MainForm = null;
+                exnServices.Terminate();
+                Unhost();
+            }
+        }
+    }
+}
