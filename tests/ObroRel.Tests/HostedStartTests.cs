@@ -95,5 +95,61 @@ namespace ObroRel.Tests
                 Unhost();
             }
         }
+
+        // cxn, amp and prjv hand their datastore in the parameter string: GetDsSpec gives it, and the services start on it
+        [Theory]
+        [InlineData("Host=Cxn;Data Source=localhost;Initial catalog=CxnTry")]
+        [InlineData("Host=Amp;Data Source=localhost;Initial catalog=AmpTry")]
+        [InlineData("Host=Prjv;Data Source=localhost;Initial catalog=PrjvTry")]
+        public void HostsGiveTheirDatastore(string prm)
+        {
+            TestEnv.NewDataFolder();
+            try
+            {
+                Assert.True(AppInterfaceBase.InitAppInterface(prm));
+                Assert.Equal(string.Empty, exnServices.Initialize(AppSpec.Intfc.GetDsSpec(), false));
+                Assert.Equal(ilLIB.ReadToken("Initial catalog", prm, ";"), exnServices.ExnAppServices.ExnDataStores.Proj.DBName);
+            }
+            finally
+            {
+                exnServices.Terminate();
+                Unhost();
+            }
+        }
+
+        // the cxn host's calls through IcxnInterface: PrepareMeasurements starts the services on the host's datastore
+        [Fact]
+        public void CxnPreparesTheMeasurements()
+        {
+            TestEnv.NewDataFolder();
+            try
+            {
+                IcxnInterface cxn = new cxnInterfaceV2();
+                Assert.True(cxn.PrepareMeasurements("Host=Cxn;Data Source=localhost;Initial catalog=CxnHost"));
+                Assert.Equal("", cxn.flag);
+                Assert.Equal("CxnHost", exnServices.ExnAppServices.ExnDataStores.Proj.DBName);
+            }
+            finally
+            {
+                exnServices.Terminate();
+                Unhost();
+            }
+        }
+
+        // Bizprac's non-UI call CopyProject without OriginalId/NewId says so and stops (no import is tried)
+        [Fact]
+        public void BizpracCopyWithoutIdsStops()
+        {
+            TestEnv.NewDataFolder();
+            exnServices.Terminate(false);
+            try
+            {
+                Assert.True(AppInterfaceBase.InitAppInterface("Host=Bizprac;Data Source=localhost;Initial catalog=BzTry;CopyProject=1;NewId=5"));
+                var seen = new System.Collections.Generic.List<string>();
+                TestEnv.WithDialogs(() => Assert.False(AppSpec.Intfc.NonUICall()), f => { seen.Add(MessageOf(f)); return DialogResult.OK; });
+                Assert.Equal(new[] { "OriginalId and/or NewId not given" }, seen);
+            }
+            finally { Unhost(); }
+        }
     }
 }
