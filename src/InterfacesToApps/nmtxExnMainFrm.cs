@@ -99,6 +99,19 @@ namespace ObroRel.InterfacesToApps
             (Proj.UIController as nmtx.nmtxProjectUIController).FocuseSelecteditems();
         }
 
+        // the window made the plug-in's main window as ViewMode.Init makes the program's (a classic one): its operations and
+        // its load (bars, captions, the host's project opened after the sign-in), then the nmtx settings of the panels and the
+        // sheets to open; closing, it keeps its open sheets and hands itself to the host's closing
+        public void InitMainFrm(ProjectUISpec uiSpec)
+        {
+            ViewMode.ViewModeId = ViewModeEnum.Classic;
+            ilLIB.MainForm = this;
+            MainFrmOperations.Init(OperationId, this, uiSpec);
+            FormClosing += (s, e) => { ClosingProjectForm4Nmtx(); m_ClosingForm?.Invoke(this); };
+            MainFrmOperations.MainFrmOps.MainFrmSpecialOperations.OnCreate();
+            Load += (s, e) => BeginInvoke(new MethodInvoker(() => { if (Proj != null) { OnOpenProject4Nmtx(Proj); OpenSheets(); } }));
+        }
+
         public nmtxPluginDefinitions.WindowEventsCallback WdwEvents 
         { get; set; }
 

@@ -363,7 +363,7 @@ namespace ObroRel
             {
                 DrawingType newDrawingType = exnExtensions.FileIsDWF(FileName) ? DrawingType.dtDWF : exnExtensions.FileIsVector(FileName) ? DrawingType.dtVector : exnExtensions.FileIsImage(FileName) ? DrawingType.dtImage : DrawingType.dtPdfImage;
                 newDrawingTitle = pagesInPDF == 1 ? DrawingTitle : DrawingTitle + "_" + pgNo;
-                rVal.Add(AddDrawing(Guid.Empty, newDrawingTitle, FileName, newDrawingType, SaveInDB, pgNo,null,null));
+                rVal.Add(AddDrawing(m_Proj.ProjGID, newDrawingTitle, FileName, newDrawingType, SaveInDB, pgNo,null,null));
             }
             return rVal;
         }
@@ -402,21 +402,21 @@ namespace ObroRel
                     if (pagesInPdf == 1)
                     {
                         drawingsTitles.Add(GetDrawingUniqueName(fileName));
-                        rVal.Add(AddDrawing(Guid.Empty, drawingsTitles[drawingsTitles.Count - 1], fname, DrawingType.dtPdfImage, true, 1));
+                        rVal.Add(AddDrawing(m_Proj.ProjGID, drawingsTitles[drawingsTitles.Count - 1], fname, DrawingType.dtPdfImage, true, 1));
                     }
                     else 
                     {
                         for (int pg = 1; pg <= pagesInPdf; pg++)
                         {
                             drawingsTitles.Add(GetDrawingUniqueName(fileName + "_" + pg));
-                            rVal.Add(AddDrawing(Guid.Empty, drawingsTitles[drawingsTitles.Count - 1], fname, DrawingType.dtPdfImage, true, pg));
+                            rVal.Add(AddDrawing(m_Proj.ProjGID, drawingsTitles[drawingsTitles.Count - 1], fname, DrawingType.dtPdfImage, true, pg));
                         }
                     }
                 }
                 else
                 {
                     drawingsTitles.Add(GetDrawingUniqueName(fileName));
-                    rVal.Add(AddDrawing(Guid.Empty, drawingsTitles[drawingsTitles.Count - 1], fname, exnExtensions.FileIsVector(fname) ? DrawingType.dtVector : DrawingType.dtImage, saveInDB, 1));
+                    rVal.Add(AddDrawing(m_Proj.ProjGID, drawingsTitles[drawingsTitles.Count - 1], fname, exnExtensions.FileIsVector(fname) ? DrawingType.dtVector : DrawingType.dtImage, saveInDB, 1));
                 }
             }
             return rVal;

@@ -114,7 +114,8 @@ namespace HostServices
     {
       Datastore.Run((con, txn) =>
       {
-        if (single && Convert.ToInt32(Datastore.Command(con, txn, "SELECT COUNT(*) FROM alcAMUsers WHERE UserGID = @p0 AND UserIsLogged = 1 AND UserLastAlive > @p1",
+        // signed in again by this program (another window of the plug-in) is not another station
+        if (single && userGID != s_UserGID && Convert.ToInt32(Datastore.Command(con, txn, "SELECT COUNT(*) FROM alcAMUsers WHERE UserGID = @p0 AND UserIsLogged = 1 AND UserLastAlive > @p1",
           userGID, DateTime.Now.AddMinutes(-2 * CommonInfo.userIsActiveLogInterval)).ExecuteScalar()) > 0)
           throw new InvalidOperationException("The user is already signed in on another station");
         Datastore.Exec(con, txn, "UPDATE alcAMUsers SET UserIsLogged = 1, UserLastAlive = @p1 WHERE UserGID = @p0", userGID, DateTime.Now);

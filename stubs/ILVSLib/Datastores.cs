@@ -14,9 +14,10 @@ namespace ILVSLib.Datastores
   public enum ApplicationMode
   {
     NotRecognized = 0, exnSingleUser = 1, exnClient = 2, SERVER = 3, Professional = 4, CostOS = 5, Project = 6, KDA = 7, ACE = 8, AMP = 9,
-    MMS = 10, MERC = 11, PORTIS = 12, REBAR3D = 13, WS = 14, amHost = 15, nmtxBulkPrint = 18,
-    // the modes the hosted interfaces name for their host's datastore: ace's client is ACE, Bizprac's estimate database a SERVER one
-    amExtraxionClient = ACE, amBizpracExtraxion = SERVER
+    MMS = 10, MERC = 11, PORTIS = 12, REBAR3D = 13, WS = 14, nmtxBulkPrint = 18,
+    // the modes the hosted interfaces name for their host's datastore: ace's client is ACE; Bizprac's estimate database and the
+    // nmtx host's (amHost) are SERVER ones
+    amExtraxionClient = ACE, amBizpracExtraxion = SERVER, amHost = SERVER
   }
 
   public enum ConnectionType { ctServer, SqlServer = ctServer }

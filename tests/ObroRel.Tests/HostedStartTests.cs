@@ -7,6 +7,7 @@ using ILStandardLIB;
 using ILVSLib;
 using ILVSLib.Datastores;
 using ObroRel.InterfacesToApps;
+using ObroRel.InterfacesToApps.nmtxPluginInterface;
 using ObroRel.Main;
 using ObroRel.Utilities;
 using Xunit;
@@ -150,6 +151,114 @@ namespace ObroRel.Tests
                 Assert.Equal(new[] { "OriginalId and/or NewId not given" }, seen);
             }
             finally { Unhost(); }
+        }
+
+        // The nmtx host's start of the plug-in: InitPlugin refuses (the licence stand-in); behind the check, as InitPlugin
+        // goes on when the licence allows, the host's project (made here in the plug-in's datastore) is opened by its code
+        static nmtxPluginInterface NmtxWithProject(string code)
+        {
+            TestEnv.NewDataFolder();
+            exnServices.Terminate(false);
+            ilLIB.MainForm = null;
+            var plugin = new nmtxPluginInterface();
+            Assert.False(plugin.InitPlugin("admin", null));
+            Assert.Equal("Licensing problem", plugin.flag);
+            ilLIB.InitializeApplication(true, "", -1);
+            Assert.False(plugin.ProjectExists(code, "Data Source=localhost"));
+            HostProject(new DatastoreSpec { AppMode = ApplicationMode.amHost, ServerName = "localhost", DBName = "exnCostosDB" }, code);
+            Assert.True(plugin.ProjectExists(code, "Data Source=localhost"));
+            Assert.True(plugin.OpenProject(code, "Data Source=localhost"));
+            Assert.True(plugin.IsProjectOpen(code));
+            return plugin;
+        }
+
+        static void CloseNmtx(nmtxPluginInterface plugin, string code)
+        {
+            Assert.True(plugin.CloseProject(code));
+            Assert.False(plugin.IsProjectOpen(code));
+            exnServices.Terminate();
+            Unhost();
+        }
+
+        // nmtx's AddDrawings adds the host's files to its project, in the drawings tree's root
+        [Fact]
+        public void NmtxAddsDrawings()
+        {
+            nmtxPluginInterface plugin = NmtxWithProject("N1");
+            try
+            {
+                string png = DrawingsTests.Png();
+                Assert.True(plugin.AddDrawings("N1", new[] { png, " " }), plugin.flag);
+                System.Data.DataTable dt = new Services(new ExnDataStores { Proj = exnServices.ExnAppServices.ExnDataStores.Proj }).ProjectsHostServices.Datastore
+                    .CreateAndLoadDatatable("d", "SELECT d.DRNGTitle, t.ObjParentGID, p.ProjGID FROM alcPMDrawings d JOIN alcPMTrees t ON t.ObjGID = d.DRNGGID JOIN alcPMProjects p ON p.ProjGID = d.DRNGProjGID");
+                Assert.Single(dt.Rows);
+                Assert.Equal(System.IO.Path.GetFileNameWithoutExtension(png), dt.Rows[0]["DRNGTitle"]);
+                Assert.Equal(dt.Rows[0]["ProjGID"].ToString(), dt.Rows[0]["ObjParentGID"].ToString());
+            }
+            finally { CloseNmtx(plugin, "N1"); }
+        }
+
+        // the controls of c, all levels down
+        static System.Collections.Generic.IEnumerable<Control> All(Control c)
+        {
+            return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+        }
+
+        // nmtx's measuring windows, MeasureQunatitiesOnBOQItems (modal) and AddMeasurementsToBOQTable, open the host's project
+        // with their nmtx panels under the host's title once signed in; closed, they hand themselves to the host's closing
+        [Fact]
+        public void NmtxWindowsShowTheHostsProject()
+        {
+            nmtxPluginInterface plugin = NmtxWithProject("N2");
+            var host = new Form { Text = "nmtx host" };
+            try
+            {
+                host.Show();
+                var seen = new System.Collections.Generic.List<string>();
+                var events = new System.Collections.Generic.List<int>();
+                nmtxPluginDefinitions.WindowEventsCallback wdwEvents = (id, ev, spec) => events.Add(ev);
+                var timer = new Timer { Interval = 100 };
+                timer.Tick += (s, e) =>
+                {
+                    var f = Application.OpenForms.OfType<nmtxExnMainFrm>().FirstOrDefault(x => x.Visible);
+                    if (f == null || MainFrmOperations.MainFrmOps.Proj?.UIController == null)
+                        return;
+                    seen.Add(f.GetType().Name + ": " + f.Text + ", " + MainFrmOperations.MainFrmOps.Proj.ProjCode + ", " +
+                        string.Join(" ", All(f).Select(c => c.GetType().Name).Where(n => n.StartsWith("nmtx"))));
+                    f.Close();
+                };
+                timer.Start();
+                TestEnv.WithDialogs(() =>
+                {
+                    Assert.True(plugin.MeasureQunatitiesOnBOQItems("N2", (int)host.Handle, "ViewName=Items", new nmtxPluginDefinitions.BOQItem[0], new int[0],
+                        new nmtxPluginDefinitions.WindowSpec { WdwTitle = "Measure N2" }, null, wdwEvents), plugin.flag);
+                    Assert.True(plugin.AddMeasurementsToBOQTable("N2", (int)host.Handle, "ViewName=Items", new nmtxPluginDefinitions.WindowSpec { WdwTitle = "To BOQ N2" },
+                        wdwEvents, null, null, false), plugin.flag);
+                    for (int i = 0; i < 200 && seen.Count < 2; i++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(20);
+                    }
+                }, f =>
+                {
+                    if (f is nmtxExnMainFrm)
+                        return DialogResult.None;
+                    if (f.Name != "SignInFrm")
+                        return DialogResult.OK;
+                    f.Controls.Find("teUserId", true)[0].Text = "admin";
+                    f.Controls.Find("tePassword", true)[0].Text = "admin";
+                    ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                    return DialogResult.None;
+                });
+                timer.Dispose();
+                Assert.Equal(new[] { "nmtxExnMainFrm: Measure N2, N2, nmtxMsrmntsTreeCtrl nmtxWBSTreeCtrl", "nmtxMeasurementsToBOQTableFrm: To BOQ N2, N2, nmtxMsrmntToBOQMsrmntsTreeCtrl" }, seen);
+                Assert.Equal(new[] { 0, 1, 0, 1 }, events);
+            }
+            finally
+            {
+                host.Dispose();
+                CloseNmtx(plugin, "N2");
+            }
         }
     }
 }

@@ -52,6 +52,8 @@ namespace ObroRel.InterfacesToApps.nmtx
             DockPanel wpPanel = ((projPanels & ProjectPanel.dpWBS) == ProjectPanel.dpWBS ?
                 AddPanel(ProjectPanel.dpWBS.ToString(), msrmntsPanel) : null);
             DockPanel docPanel = null;
+            msrmntsPanel?.Controls.Add(new nmtxMsrmntsTreeCtrl(this) { Dock = DockStyle.Fill });
+            wpPanel?.Controls.Add(new nmtxAssemblyWBSTreeCtrl(this) { Dock = DockStyle.Fill });
 
             SetTabtexts();
             SetActivePanel(wpPanel != null ? wpPanel : msrmntsPanel != null ?

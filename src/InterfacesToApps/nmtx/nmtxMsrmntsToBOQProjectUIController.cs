@@ -65,6 +65,8 @@ namespace ObroRel.InterfacesToApps.nmtx
 
             DockPanel msrmntsPanel = ((ProjectPanelsLib.PanelExists(projPanels, ProjectPanel.dpMsrmnts)) ?
                 AddPanel(ProjectPanel.dpMsrmnts.ToString(), null) : null);
+            m_tlMsrmnts.Dock = DockStyle.Fill;
+            msrmntsPanel?.Controls.Add(m_tlMsrmnts);
             DockPanel wpPanel = null;
             DockPanel docPanel = null;
 

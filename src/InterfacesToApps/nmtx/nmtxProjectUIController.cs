@@ -85,6 +85,9 @@ namespace ObroRel.InterfacesToApps.nmtx
             DockPanel wpPanel = ((ProjectPanelsLib.PanelExists(projPanels, ProjectPanel.dpWBS)) ?
                 AddPanel(ProjectPanel.dpWBS.ToString(), msrmntsPanel) : null);
             DockPanel docPanel = null;
+            // the nmtx controls in the panels (SetActivePanel makes the standard ones for an empty panel only)
+            msrmntsPanel?.Controls.Add(new nmtxMsrmntsTreeCtrl(this) { Dock = DockStyle.Fill });
+            wpPanel?.Controls.Add(new nmtxWBSTreeCtrl(this) { Dock = DockStyle.Fill });
             SetActivePanel(wpPanel != null ? wpPanel : msrmntsPanel != null ?
                 msrmntsPanel : docPanel, true);
         }

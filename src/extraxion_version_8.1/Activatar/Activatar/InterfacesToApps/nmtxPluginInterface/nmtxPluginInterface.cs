@@ -504,6 +504,7 @@ namespace ObroRel.InterfacesToApps.nmtxPluginInterface
                     ObroRel.Project.ProjectUISpec.uiNmtxBoqItems))
                 {
                     pSpec.ExnMainFrm = qForm;
+                    qForm.InitMainFrm(ObroRel.Project.ProjectUISpec.uiNmtxBoqItems);
                     qForm.WindowState = System.Windows.Forms.FormWindowState.Normal;
                     qForm.StartPosition = FormStartPosition.Manual;
                     AppSpec.Flags.UnitsSystem = pSpec.DefaultUnitsSystem;
@@ -554,6 +555,7 @@ namespace ObroRel.InterfacesToApps.nmtxPluginInterface
                 formParams.WPsViewName = ilLIB.ReadToken("ViewName",param,";");
                 Guid OpId = InitOperation(desc, new nmtxPluginParams(projectCode, nmtxOperationType.otAddMeasurementsToBOQTable, null, updtMeasurement, null, null));                
                 pSpec.MeasurementsToBOQTableFrm = new nmtxMeasurementsToBOQTableFrm(OpId, formParams, getMeasurementBOQs, OnClosingExnMainFrm, wdwEvents, isAssign, pSpec.MeasurementsToBOQTableFrmOpenSheets, param);
+                pSpec.MeasurementsToBOQTableFrm.InitMainFrm(ObroRel.Project.ProjectUISpec.uiNmtxMsrmnts);
                 pSpec.MeasurementsToBOQTableFrm.WindowState = System.Windows.Forms.FormWindowState.Normal;
                 pSpec.MeasurementsToBOQTableFrm.StartPosition = FormStartPosition.Manual;
                 AppSpec.Flags.UnitsSystem = pSpec.DefaultUnitsSystem;
@@ -600,6 +602,7 @@ namespace ObroRel.InterfacesToApps.nmtxPluginInterface
                 OperationSpec opData = Operations.GetOperationData(OpId);
                 opData.Flags.HideWPsMeasurementFuncs = true;
                 pSpec.MeasurementsOfAssemblyFrm = new nmtxMeasurementsOfAssemblyFrm(OpId, formParams, OnClosingExnMainFrm, wdwEvents, pSpec.MeasurementsOfAssemblyFrmOpenSheets, selectedParameter, param);
+                pSpec.MeasurementsOfAssemblyFrm.InitMainFrm(ObroRel.Project.ProjectUISpec.uiNmtxAssembly);
                 pSpec.MeasurementsOfAssemblyFrm.WindowState = System.Windows.Forms.FormWindowState.Normal;
                 pSpec.MeasurementsOfAssemblyFrm.StartPosition = FormStartPosition.Manual;
                 AppSpec.Flags.UnitsSystem = pSpec.DefaultUnitsSystem;
