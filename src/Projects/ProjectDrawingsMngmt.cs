@@ -345,6 +345,27 @@ namespace ObroRel
             return drawingGid.ToString();
         }
 
+        // the folder of the drawings added without one: the project's first, else a new one, as the drawings tree adds it
+        private Guid DrawingsFolder()
+        {
+            DataSet ds = m_Proj.Services.LoadData(m_Proj.OperationId, null, new DataItem[] { DataItem.DRAWING_FOLDERS }, new string[] { m_Proj.ProjGID.ToString() }, new object[1]);
+            DataRow[] folders = ds.Tables[0].Select(string.Format("ObjParentGID = '{0}'", m_Proj.ProjGID), "ObjPos");
+            if (folders.Length > 0)
+                return new Guid(folders[0]["ObjGID"].ToString());
+
+            Guid folderId = Guid.NewGuid();
+            DataRow dr = ds.Tables[0].NewRow();
+            dr["ObjTreeRootGID"] = dr["ObjParentGID"] = dr["FldrProjId"] = m_Proj.ProjGID;
+            dr["ObjGID"] = dr["FldrId"] = folderId;
+            dr["ObjType"] = CommonInfo.GetDrawingTreeNodeTypeStr(DrawingTreeNodeType.folder);
+            dr["ObjTreeModificationCntr"] = 1;
+            dr["ObjPos"] = 1;
+            dr["FldrDescr"] = ResourceMngr.rsrcGetMessage("NewFolder");
+            ds.Tables[0].Rows.Add(dr);
+            m_Proj.Services.SaveData(m_Proj.OperationId, ds, null, null, null, false, false);
+            return folderId;
+        }
+
         public List<string> AddDrawings(string DrawingTitle, string FileName, bool SaveInDB, int pageNo)
         {
             int pagesInPDF = 1;
@@ -363,7 +384,7 @@ namespace ObroRel
             {
                 DrawingType newDrawingType = exnExtensions.FileIsDWF(FileName) ? DrawingType.dtDWF : exnExtensions.FileIsVector(FileName) ? DrawingType.dtVector : exnExtensions.FileIsImage(FileName) ? DrawingType.dtImage : DrawingType.dtPdfImage;
                 newDrawingTitle = pagesInPDF == 1 ? DrawingTitle : DrawingTitle + "_" + pgNo;
-                rVal.Add(AddDrawing(m_Proj.ProjGID, newDrawingTitle, FileName, newDrawingType, SaveInDB, pgNo,null,null));
+                rVal.Add(AddDrawing(DrawingsFolder(), newDrawingTitle, FileName, newDrawingType, SaveInDB, pgNo,null,null));
             }
             return rVal;
         }
@@ -402,21 +423,21 @@ namespace ObroRel
                     if (pagesInPdf == 1)
                     {
                         drawingsTitles.Add(GetDrawingUniqueName(fileName));
-                        rVal.Add(AddDrawing(m_Proj.ProjGID, drawingsTitles[drawingsTitles.Count - 1], fname, DrawingType.dtPdfImage, true, 1));
+                        rVal.Add(AddDrawing(DrawingsFolder(), drawingsTitles[drawingsTitles.Count - 1], fname, DrawingType.dtPdfImage, true, 1));
                     }
                     else 
                     {
                         for (int pg = 1; pg <= pagesInPdf; pg++)
                         {
                             drawingsTitles.Add(GetDrawingUniqueName(fileName + "_" + pg));
-                            rVal.Add(AddDrawing(m_Proj.ProjGID, drawingsTitles[drawingsTitles.Count - 1], fname, DrawingType.dtPdfImage, true, pg));
+                            rVal.Add(AddDrawing(DrawingsFolder(), drawingsTitles[drawingsTitles.Count - 1], fname, DrawingType.dtPdfImage, true, pg));
                         }
                     }
                 }
                 else
                 {
                     drawingsTitles.Add(GetDrawingUniqueName(fileName));
-                    rVal.Add(AddDrawing(m_Proj.ProjGID, drawingsTitles[drawingsTitles.Count - 1], fname, exnExtensions.FileIsVector(fname) ? DrawingType.dtVector : DrawingType.dtImage, saveInDB, 1));
+                    rVal.Add(AddDrawing(DrawingsFolder(), drawingsTitles[drawingsTitles.Count - 1], fname, exnExtensions.FileIsVector(fname) ? DrawingType.dtVector : DrawingType.dtImage, saveInDB, 1));
                 }
             }
             return rVal;

@@ -180,20 +180,22 @@ namespace ObroRel.Tests
             Unhost();
         }
 
-        // nmtx's AddDrawings adds the host's files to its project, in the drawings tree's root
+        // nmtx's AddDrawings adds the host's files to its project, into the project's folder (a new one when it has none)
         [Fact]
         public void NmtxAddsDrawings()
         {
             nmtxPluginInterface plugin = NmtxWithProject("N1");
             try
             {
-                string png = DrawingsTests.Png();
-                Assert.True(plugin.AddDrawings("N1", new[] { png, " " }), plugin.flag);
+                string png = DrawingsTests.Png(), png2 = DrawingsTests.Png();
+                Assert.True(plugin.AddDrawings("N1", new[] { png, " ", png2 }), plugin.flag);
                 System.Data.DataTable dt = new Services(new ExnDataStores { Proj = exnServices.ExnAppServices.ExnDataStores.Proj }).ProjectsHostServices.Datastore
-                    .CreateAndLoadDatatable("d", "SELECT d.DRNGTitle, t.ObjParentGID, p.ProjGID FROM alcPMDrawings d JOIN alcPMTrees t ON t.ObjGID = d.DRNGGID JOIN alcPMProjects p ON p.ProjGID = d.DRNGProjGID");
-                Assert.Single(dt.Rows);
-                Assert.Equal(System.IO.Path.GetFileNameWithoutExtension(png), dt.Rows[0]["DRNGTitle"]);
-                Assert.Equal(dt.Rows[0]["ProjGID"].ToString(), dt.Rows[0]["ObjParentGID"].ToString());
+                    .CreateAndLoadDatatable("d", "SELECT d.DRNGTitle, f.FldrId, f.FldrDescr, ft.ObjParentGID, d.DRNGProjGID FROM alcPMDrawings d JOIN alcPMTrees t ON t.ObjGID = d.DRNGGID " +
+                    "JOIN alcPMDrawingFolders f ON f.FldrId = t.ObjParentGID JOIN alcPMTrees ft ON ft.ObjGID = f.FldrId ORDER BY t.ObjPos");
+                Assert.Equal(new[] { png, png2 }.Select(System.IO.Path.GetFileNameWithoutExtension), dt.Rows.Cast<System.Data.DataRow>().Select(r => r["DRNGTitle"].ToString()));
+                Assert.All(dt.Rows.Cast<System.Data.DataRow>(), r => Assert.Equal(r["DRNGProjGID"].ToString(), r["ObjParentGID"].ToString()));
+                Assert.Single(dt.Rows.Cast<System.Data.DataRow>().Select(r => r["FldrId"].ToString()).Distinct());
+                Assert.Equal(RsrcMngr.ResourceMngr.rsrcGetMessage("NewFolder"), dt.Rows[0]["FldrDescr"]);
             }
             finally { CloseNmtx(plugin, "N1"); }
         }
