@@ -140,7 +140,22 @@ namespace DevExpress.XtraBars
         internal Image Glyph(bool enabled)
         {
             int index = !enabled && ImageOptions.DisabledImageIndex >= 0 ? ImageOptions.DisabledImageIndex : ImageOptions.ImageIndex;
-            return m_Manager?.ImageAt(index);
+            Image image = m_Manager?.ImageAt(index);
+            return image != null && !IsBlank(image) ? image : null;
+        }
+
+        // a blank placeholder (one colour all over) shows nothing: the item is shown by its caption instead
+        static bool IsBlank(Image image)
+        {
+            Bitmap bmp = image as Bitmap;
+            if (bmp == null)
+                return false;
+            Color first = bmp.GetPixel(0, 0);
+            for (int y = 0; y < bmp.Height; y++)
+                for (int x = 0; x < bmp.Width; x++)
+                    if (bmp.GetPixel(x, y).ToArgb() != first.ToArgb())
+                        return false;
+            return true;
         }
 
         // Makes the strip item for one link, in a menu (drop-down) or on a bar.
@@ -533,7 +548,7 @@ namespace DevExpress.XtraBars
     // The strip area on one side of the form (or a stand-alone place) where the manager's bars are shown.
     public class BarDockControl : Control
     {
-        public BarDockControl() { TabStop = false; }
+        public BarDockControl() { TabStop = false; BackColor = SystemColors.Control; } // the bars' colour, not the parent's
         public BarManager Manager { get; set; }
 
         internal void AddStrip(ToolStrip strip)
@@ -661,12 +676,22 @@ namespace DevExpress.XtraBars
             if (control == null)
                 return;
             if (!m_ContextMenus.ContainsKey(control))
-                control.MouseUp += (s, e) =>
-                {
-                    if (e.Button == MouseButtons.Right && m_ContextMenus.TryGetValue(control, out PopupMenuBase m))
-                        (m as PopupMenu)?.ShowPopup(control.PointToScreen(e.Location));
-                };
+                HookRightClick(control, control);
             m_ContextMenus[control] = menu;
+        }
+
+        // a right click on the control or on a child of it without a menu of its own (the context menu message goes up
+        // to the parents on Windows) shows the control's menu
+        void HookRightClick(Control control, Control clicked)
+        {
+            clicked.MouseUp += (s, e) =>
+            {
+                if (e.Button == MouseButtons.Right && m_ContextMenus.TryGetValue(control, out PopupMenuBase m))
+                    (m as PopupMenu)?.ShowPopup(clicked.PointToScreen(e.Location));
+            };
+            foreach (Control child in clicked.Controls)
+                if (child.ContextMenuStrip == null)
+                    HookRightClick(control, child);
         }
 
         public PopupMenuBase GetPopupContextMenu(Control control)

@@ -976,6 +976,9 @@ namespace DevExpress.XtraGrid.Views.Grid
             SetListValue(i, column, value);
             if (rowHandle == m_Focused)
                 m_Modified = true;
+            // the cell being edited shows the new value, which its editor then posts
+            if (rowHandle == m_Focused && column == m_FocusedColumn && ActiveEditor != null)
+                ActiveEditor.LoadValue(value);
             GridControl?.m_View.InvalidateRow(rowHandle);
             CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(rowHandle, column, value));
         }

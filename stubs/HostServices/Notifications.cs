@@ -72,7 +72,7 @@ namespace HostServices
     SheetOpened = 1L << 14, SheetMadeCurrent = 1L << 15, SheetClosed = 1L << 16, SetFigureExtendedData = 1L << 17, ScaleSpecChg = 1L << 18,
     SAVE_FAULTED = 1L << 19, RotationAngleChg = 1L << 20, RequireSaveAllSheets = 1L << 21, ProjectClosing = 1L << 22, OriginChg = 1L << 23,
     MeasurementsSettingsChanged = 1L << 24, MeasurementSetInstanceFigures = 1L << 25, MeasurementFig2Data = 1L << 26, DrngSpecEditStarted = 1L << 27,
-    DrngNotifySheetChanged = 1L << 28, DrawingReloaded = 1L << 29, DeleteSheet = 1L << 30, DecPlacesChg = 1L << 31, CloseSheet = 1L << 32,
+    DrngNotifySheetChanged = 1L << 28, DrawingReloaded = 1L << 29, DeleteSheet = 1L << 30 | CloseSheet, DecPlacesChg = 1L << 31, CloseSheet = 1L << 32,
     CloseDependantOperations = 1L << 33, BackgroundColorChg = 1L << 34
   }
 
@@ -81,7 +81,8 @@ namespace HostServices
   {
     public const DrawingNotificationCode MeasurementSettings = DrawingNotificationCode.MeasurementsSettingsChanged;
     public const DrawingNotificationCode Abort = DrawingNotificationCode.CloseDependantOperations;
-    public const DrawingNotificationCode RemoveSheet = DrawingNotificationCode.CloseSheet | DrawingNotificationCode.DeleteSheet;
+    // a sheet closed or deleted (DeleteSheet holds CloseSheet's bit) is taken off the view and unlocked
+    public const DrawingNotificationCode RemoveSheet = DrawingNotificationCode.CloseSheet;
     public const DrawingNotificationCode Save = DrawingNotificationCode.SheetStoreAll;
     public const DrawingNotificationCode SetButtons = DrawingNotificationCode.SheetMadeCurrent;
     public const DrawingNotificationCode NewBW = DrawingNotificationCode.DrawingReloaded;

@@ -28,6 +28,7 @@ namespace VectorDraw.Professional.Control
         readonly vdDocument mDoc = new vdDocument();
         bool mInitialized;
         Point? mPan;
+        bool mRightTaken;
         vdFigure mOver;
         string mTip;
         internal string mTyped = "";
@@ -124,14 +125,21 @@ namespace VectorDraw.Professional.Control
             Focus();
             bool cancel = false;
             if (vdMouseDown != null) vdMouseDown(e, ref cancel);
+            mRightTaken = false;
             if (cancel || mDoc.FreezeActions) return;
             BaseAction a = mDoc.ActiveLayOut.Waiting;
             if (e.Button == MouseButtons.Middle) mPan = e.Location;
             else if (a != null && e.Button == MouseButtons.Left) a.TakePoint(World(e.Location), true);
-            else if (a != null && e.Button == MouseButtons.Right) a.OnEnter();
+            else if (a != null && e.Button == MouseButtons.Right) { mRightTaken = true; a.OnEnter(); }
             base.OnMouseDown(e);
         }
-        protected override void OnMouseUp(MouseEventArgs e) { if (e.Button == MouseButtons.Middle) mPan = null; base.OnMouseUp(e); }
+        /// <summary>A right button taken by a waiting action (its Enter) raises no MouseUp: no context menu.</summary>
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            if (e.Button == MouseButtons.Middle) mPan = null;
+            if (e.Button == MouseButtons.Right && mRightTaken) { mRightTaken = false; return; }
+            base.OnMouseUp(e);
+        }
         protected override void OnMouseMove(MouseEventArgs e)
         {
             vdLayout l = mDoc.ActiveLayOut;
@@ -159,6 +167,8 @@ namespace VectorDraw.Professional.Control
                 {
                     if (mOver != null) mDoc.RaiseFigureMouseOver(mOver, vdFigure.FigureMouseEventArgs.FigureMouseAction.MouseLeave);
                     if (f != null) mDoc.RaiseFigureMouseOver(f, vdFigure.FigureMouseEventArgs.FigureMouseAction.MouseEnter);
+                    // the mouse resting on the figure: the program takes it as the figure under the mouse (clicks select it)
+                    if (f != null) mDoc.RaiseFigureMouseOver(f, vdFigure.FigureMouseEventArgs.FigureMouseAction.MouseHover);
                     mOver = f;
                 }
                 else if (f != null) mDoc.RaiseFigureMouseOver(f, vdFigure.FigureMouseEventArgs.FigureMouseAction.MouseMove);
@@ -239,6 +249,7 @@ namespace vdControls
 
         public vdCommandLine()
         {
+            BackColor = SystemColors.Window; // the command line's own colours, not its parent's
             Controls.Add(mHistory);
             Controls.Add(mInput);
             Controls.Add(mCoords);

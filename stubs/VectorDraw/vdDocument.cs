@@ -495,7 +495,9 @@ namespace VectorDraw.Professional.vdObjects
             ZoomExtents();
             return true;
         }
-        /// <summary>Saves as .vdcl/.vdml; other formats go to OnSaveUnknownFileName.</summary>
+        static readonly string[] sPictures = { ".bmp", ".gif", ".jpg", ".jpeg", ".tif", ".tiff", ".png", ".ico" };
+        /// <summary>Saves as .vdcl/.vdml, or as a picture of the drawing (BMP, GIF, JPG, TIF, PNG, ICO); SVG and PDF are
+        /// refused; other formats go to OnSaveUnknownFileName.</summary>
         public bool SaveAs(string fileName)
         {
             string ext = Path.GetExtension(fileName).ToLowerInvariant();
@@ -505,10 +507,46 @@ namespace VectorDraw.Professional.vdObjects
                 using (MemoryStream ms = ToStream(true)) File.WriteAllBytes(fileName, ms.ToArray());
                 ok = true;
             }
+            else if (Array.IndexOf(sPictures, ext) >= 0) ok = SavePicture(fileName, ext);
+            else if (ext == ".svg" || ext == ".pdf")
+                throw new NotSupportedException("Writing " + ext.Substring(1).ToUpperInvariant() + " files is not rebuilt in this program; the drawing saves as a picture (BMP, GIF, JPG, TIF, PNG, ICO): " + fileName);
             else if (OnSaveUnknownFileName != null) OnSaveUnknownFileName(this, fileName, out ok);
             else RaiseError("SaveAs", "Saving " + ext + " files is not rebuilt in this program; .vdcl and .vdml save.");
             if (ok) FileName = fileName;
             return ok;
+        }
+        /// <summary>The active layout's figures drawn on the background colour, ImageSaveSize pixels on the longer side
+        /// (an icon: 256, kept as PNG inside the .ico).</summary>
+        bool SavePicture(string fileName, string ext)
+        {
+            vdLayout l = ActiveLayOut;
+            Box b = l.Entities.GetBoundingBox(true, true);
+            if (b.IsEmpty) b = new Box(new gPoint(), new gPoint(1, 1, 0));
+            b.TransformBy(l.World2ViewMatrix);
+            int max = ext == ".ico" ? 256 : ImageSaveSize;
+            double w = Math.Max(b.Width, 1e-9), h = Math.Max(b.Height, 1e-9);
+            int pw = w >= h ? max : Math.Max(1, (int)(max * w / h)), ph = h >= w ? max : Math.Max(1, (int)(max * h / w));
+            using (Bitmap bmp = new Bitmap(pw, ph))
+            {
+                using (Graphics g = Graphics.FromImage(bmp)) l.RenderToGraphics(g, b, pw, ph);
+                if (ext != ".ico")
+                {
+                    System.Drawing.Imaging.ImageFormat[] formats = { System.Drawing.Imaging.ImageFormat.Bmp, System.Drawing.Imaging.ImageFormat.Gif, System.Drawing.Imaging.ImageFormat.Jpeg,
+                        System.Drawing.Imaging.ImageFormat.Jpeg, System.Drawing.Imaging.ImageFormat.Tiff, System.Drawing.Imaging.ImageFormat.Tiff, System.Drawing.Imaging.ImageFormat.Png };
+                    bmp.Save(fileName, formats[Array.IndexOf(sPictures, ext)]);
+                    return true;
+                }
+                using (MemoryStream png = new MemoryStream())
+                using (BinaryWriter bw = new BinaryWriter(File.Create(fileName)))
+                {
+                    bmp.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+                    bw.Write((short)0); bw.Write((short)1); bw.Write((short)1);
+                    bw.Write((byte)(pw % 256)); bw.Write((byte)(ph % 256)); bw.Write((short)0); bw.Write((short)1); bw.Write((short)32);
+                    bw.Write((int)png.Length); bw.Write(22);
+                    bw.Write(png.ToArray());
+                }
+            }
+            return true;
         }
         /// <summary>Opens the external reference's drawing (its path as given, or found in the support path).</summary>
         internal void LoadXref(vdBlock b)

@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraBars;
+using DevExpress.XtraGrid.Columns;
+using DevExpress.XtraGrid.Views.Grid;
+using DevExpress.XtraTab;
+using DevExpress.XtraTreeList;
+using HostServices;
+using ObroRel.Actions.Project;
+using ObroRel.Drawing;
+using ObroRel.Main;
+using ObroRel.Project;
+using VectorDraw.Geometry;
+using VectorDraw.Professional.vdObjects;
+using VectorDraw.Render;
+using Xunit;
+
+namespace ObroRel.Tests
+{
+    // The drawing view of a sheet (DocCtrl) and the drawings manager, as a user meets them
+    public class SheetViewTests
+    {
+        // A right click on a figure of the sheet (it lands on the framed control's drawing control, the mouse resting on
+        // the figure) opens the sheet's popup menu
+        [Fact]
+        public void ARightClickOnAFigureOpensTheSheetsPopupMenu()
+        {
+            InSheet((main, proj, sheetId, view) =>
+            {
+                Control drawing = view.vdfcDoc.BaseControl;
+                Point at = new Point(drawing.Width / 2, drawing.Height / 2);
+                vdRender r = view.vdDoc.ActiveLayOut.Render;
+                gPoint p = r.View2Worldmatrix.Transform(r.Pixel2View(at));
+                view.vdDoc.Model.Entities.AddItem(MeasurementTests.Polyline(view.vdDoc, false, p.x - 50, p.y, 0, p.x + 50, p.y, 0));
+                foreach (string on in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
+                    typeof(Control).GetMethod(on, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(drawing, new object[] { new MouseEventArgs(on == "OnMouseMove" ? MouseButtons.None : MouseButtons.Right, 1, at.X, at.Y, 0) });
+                Assert.True(view.ppRightClick.Visible);
+                view.ppRightClick.HidePopup();
+            });
+        }
+
+        // Closing the sheet's tab (MainFrmOperations.ClosePage) releases the sheet's lock taken when it opened
+        [Fact]
+        public void ClosingTheSheetsTabReleasesItsLock()
+        {
+            InSheet((main, proj, sheetId, view) =>
+            {
+                Func<int> locks = () => proj.Services.AppMngmntHostServices.Datastore.CreateAndLoadDatatable("t",
+                    "SELECT * FROM alcAMObjectsInUse WHERE OIUObjId LIKE '%" + sheetId + "%'").Rows.Count;
+                Assert.Equal(1, locks());
+                Assert.True(MainFrmOperations.MainFrmOps.ClosePage((XtraTabPage)view.Parent));
+                Assert.Equal(0, locks());
+            });
+        }
+
+        // Export drawing (drawings manager) and Export of the sheet (behind the licence's ExportDrgn) write pictures of the
+        // drawing, 2048 pixels on its longer side; PDF and SVG are refused with a message
+        [Fact]
+        public void TheDrawingAndTheSheetExportAsPicturesAndSvgOrPdfIsRefused()
+        {
+            InSheet((main, proj, sheetId, view) =>
+            {
+                string png = TempFile(".png"), pdf = TempFile(".pdf"), bmp = TempFile(".bmp"), svg = TempFile(".svg");
+                Guid drawingId = new Guid(view.vdDoc.DrawingGID());
+                string file = png;
+                InDrawingsTree(proj, (f, tl) =>
+                {
+                    tl.FocusedNode = tl.FindNodeByKeyID(drawingId);
+                    DrawingsTests.Item(f, "bbiExport").PerformClick();
+                    file = pdf;
+                    Assert.Contains("PDF files is not rebuilt", Assert.Throws<NotSupportedException>(() => DrawingsTests.Item(f, "bbiExport").PerformClick()).Message);
+                }, d => MeasurementTests.SaveAs(d, file));
+                using (Image picture = Image.FromFile(png))
+                {
+                    Assert.Equal(ImageFormat.Png, picture.RawFormat);
+                    Assert.Equal(new Size(2048, 1024), picture.Size);
+                }
+
+                TestEnv.WithDialogs(() => view.bbiExport.PerformClick(), d => MeasurementTests.SaveAs(d, bmp));
+                using (Image picture = Image.FromFile(bmp))
+                {
+                    Assert.Equal(ImageFormat.Bmp, picture.RawFormat);
+                    Assert.Equal(2048, picture.Width);
+                }
+                Assert.Contains("SVG files is not rebuilt", Assert.Throws<NotSupportedException>(() =>
+                    TestEnv.WithDialogs(() => view.bbiExport.PerformClick(), d => MeasurementTests.SaveAs(d, svg))).Message);
+                Assert.False(File.Exists(pdf) || File.Exists(svg));
+            });
+        }
+
+        // Items whose picture is a blank placeholder (Delete and Export drawing in the drawings manager) show their captions
+        [Fact]
+        public void ItemsWithBlankPicturesShowTheirCaptions()
+        {
+            InSheet((main, proj, sheetId, view) =>
+            {
+                InDrawingsTree(proj, (f, tl) =>
+                {
+                    foreach (string name in new[] { "bbiDeleteX", "bbiExport" })
+                    {
+                        BarItem item = DrawingsTests.Item(f, name);
+                        ToolStripItem shown = All(f).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Tag == item);
+                        Assert.Null(shown.Image);
+                        Assert.Equal(ToolStripItemDisplayStyle.ImageAndText, shown.DisplayStyle);
+                        Assert.Equal(item.Caption, shown.Text);
+                    }
+                });
+            });
+        }
+
+        // The sheet's tab page is red (toXtraTab.AddUserControl); the command line and the bars keep their own colours
+        [Fact]
+        public void NoRedBandUnderTheSheet()
+        {
+            InSheet((main, proj, sheetId, view) =>
+            {
+                Assert.Equal(Color.Red.ToArgb(), view.Parent.BackColor.ToArgb());
+                Control commandLine = view.vdfcDoc.CommandLine;
+                foreach (Control c in All(commandLine).Concat(new[] { commandLine }).Concat(All(view).OfType<BarDockControl>()))
+                    Assert.NotEqual(Color.Red.ToArgb(), c.BackColor.ToArgb());
+            });
+        }
+
+        // Add drawings: the scale picked in the Scale cell's popup (its ... button) stays in the cell when its editor closes
+        [Fact]
+        public void TheScalePickedInAddDrawingsIsKept()
+        {
+            InSheet((main, proj, sheetId, view) =>
+            {
+                object scale = null;
+                Exception failed = null;
+                List<string> sheets = null;
+                TestEnv.WithDialogs(() => AddDrawingExFrm.AddDrawingsEx(proj, DrawingOperationMode.domImportSheet, Guid.Empty, ref sheets), f =>
+                {
+                    var frm = f as AddDrawingExFrm;
+                    if (frm == null)
+                        return DrawingsTests.Adding(DrawingsTests.Png())(f);
+                    var t = new Timer { Interval = 100 };
+                    t.Tick += (s, e) =>
+                    {
+                        if (frm.m_Drawings.Count == 0)
+                            return;
+                        t.Dispose();
+                        try
+                        {
+                            GridView gv = Field<GridView>(frm, "xgvDrawings");
+                            GridColumn column = Field<GridColumn>(frm, "gcScale");
+                            DataGridView grid = All(frm).OfType<DataGridView>().First();
+                            grid.CurrentCell = grid.Rows[0].Cells[column.VisibleIndex];
+                            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new KeyEventArgs(Keys.F2) });
+                            All(gv.ActiveEditor).OfType<Button>().First().PerformClick();
+                            PopupMenu menu = Field<PopupMenu>(frm, "pmSetScale");
+                            Assert.True(menu.Visible);
+                            menu.ItemLinks.Cast<BarItemLink>().First(l => l.Item.Caption == "1:100").Item.PerformClick();
+                            gv.CloseEditor();
+                            scale = gv.GetRowCellValue(0, column);
+                        }
+                        catch (Exception ex) { failed = ex; }
+                        frm.DialogResult = DialogResult.Cancel;
+                    };
+                    t.Start();
+                    return DialogResult.None;
+                });
+                if (failed != null)
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failed).Throw();
+                Assert.Equal("1:100", scale);
+            });
+        }
+
+        // a project with an image drawing and its sheet (MeasurementTests.StartWithSheet), the sheet open in its view
+        static void InSheet(Action<Form, ProjectDomain, Guid, DocCtrl> test)
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                var panel = All(main).OfType<Msrmnts2dTreeCtrl>().Single();
+                TreeList tree = All(panel).OfType<TreeList>().First();
+                tree.FocusedNode = tree.FindNodeByKeyID(sheetId);
+                TestEnv.WithDialogs(() => Field<BarManager>(panel, "bmMain").Items["bbiOpenDocument__Sheet"].PerformClick(), f => DialogResult.OK);
+                test(main, proj, sheetId, All(main).OfType<DocCtrl>().Single());
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+            }
+        }
+
+        // the drawings manager (as Drawings on the main window opens it): act runs on it once shown, then it closes; the
+        // dialogs opened meanwhile go to answer
+        static void InDrawingsTree(ProjectDomain proj, Action<Form, TreeList> act, Func<Form, DialogResult> answer = null)
+        {
+            Exception failed = null;
+            TestEnv.WithDialogs(() => new EditDrawingsTreeAction(proj.OperationId, proj, DrawingsTreeMode.dtmDrawings).PerformAction(null), f =>
+            {
+                if (!(f is DrawingsTreeFrm))
+                    return answer != null ? answer(f) : DialogResult.OK;
+                f.BeginInvoke((Action)(() =>
+                {
+                    try { act(f, All(f).OfType<TreeList>().First()); }
+                    catch (Exception ex) { failed = ex; }
+                    f.DialogResult = DialogResult.Cancel;
+                }));
+                return DialogResult.None;
+            });
+            if (failed != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failed).Throw();
+        }
+
+        static T Field<T>(object o, string name)
+        {
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo fi = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+                if (fi != null)
+                    return (T)fi.GetValue(o);
+            }
+            return default(T);
+        }
+
+        static string TempFile(string ext)
+        {
+            return Path.Combine(Path.GetTempPath(), "ObroRelTests", "export" + Guid.NewGuid().ToString("N").Substring(0, 8) + ext);
+        }
+
+        static IEnumerable<Control> All(Control c)
+        {
+            foreach (Control x in c.Controls)
+            {
+                yield return x;
+                foreach (Control y in All(x))
+                    yield return y;
+            }
+        }
+    }
+}
