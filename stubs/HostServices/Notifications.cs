@@ -99,11 +99,12 @@ namespace HostServices
 
   public enum LibraryNotificationCode { RefreshLibData, ObjectChanged, RsrcChanged, LibModified }
 
-  // the actions hand the project they made to the host as OpenProjDomain / ActivateProjDomain, the codes the host reads as OpenProject / NewProject
+  // the actions hand the project they made to the host as OpenProjDomain / ActivateProjDomain, the codes the host reads as OpenProject / NewProject;
+  // an undo list tells its changes as reeApplicationUpdateActionsList, the code the sheet reads as CanUndoRedo
   public enum ApplicationNotificationCode
   {
     reeApplicationUpdateActionsList, ProjectOpened, ancExtranetUploadRequested, UpdateDatabaseSpec, SetButtons, ProjectSaved, OpenProject,
-    OpenProjDomain = OpenProject, NewProject, MemoryLow, ExitApp, CloseProject, CanUndoRedo, ActivateProjDomain = NewProject
+    OpenProjDomain = OpenProject, NewProject, MemoryLow, ExitApp, CloseProject, CanUndoRedo = reeApplicationUpdateActionsList, ActivateProjDomain = NewProject
   }
 
   public enum NotificationManagerNotificationCode { SenderRemoved, SenderAdded, RemoveFormAndData }

@@ -72,6 +72,7 @@ namespace ObroRel.Msrmnts2d
 
             bool done = false;
             ActiveMeasurement = msrmnt;
+            HostServices.Notify.SetButtons(Proj.ProjGID);
             try
             {
                 using (Msrmnt2dFrm frm = new Msrmnt2dFrm(Proj, msrmnt))

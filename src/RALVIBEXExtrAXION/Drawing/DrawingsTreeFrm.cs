@@ -471,8 +471,11 @@ namespace ObroRel.Drawing
                 drawingOrSheetGID = new Guid(tlDrawings.FocusedNode.ParentNode.GetValue(tlcId).ToString());
 
             string actionParams = string.Format("DrawingGID={0}", drawingOrSheetGID.ToString());
+            m_DrawingsTree.Save();
             EditDrawingPropertiesAction action = new EditDrawingPropertiesAction(OperationId, m_Action.Proj);
             action.PerformAction(actionParams);
+            m_DrawingsTree.Refresh(m_DrawingsTreeMode, false);
+            RefreshTree();
         }
 
         private void bbiReplace_ItemClick(object sender, ItemClickEventArgs e)

@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraBars;
+using DevExpress.XtraEditors;
+using ObroRel.Actions.Project;
+using ObroRel.Drawing;
+using ObroRel.Main;
+using ObroRel.Project;
+using VectorDraw.Geometry;
+using VectorDraw.Professional.vdObjects;
+using Xunit;
+
+namespace ObroRel.Tests
+{
+    // The drawing view's tools and the drawings tree: what the user edits or draws stays, the bar items follow it
+    public class SheetToolsTests
+    {
+        // Drawing properties from the drawings tree: the title changed there is what the tree's OK keeps
+        [Fact]
+        public void ATitleChangedInDrawingPropertiesIsKeptByTheTreesOk()
+        {
+            Sheet((main, proj, sheetId, doc) =>
+            {
+                Guid drawingId = new Guid(doc.DrawingGID());
+                TestEnv.WithDialogs(() => new EditDrawingsTreeAction(proj.OperationId, proj, DrawingsTreeMode.dtmDrawings).PerformAction(null), f =>
+                {
+                    if (f is DrawingsTreeFrm)
+                        f.BeginInvoke((Action)(() =>
+                        {
+                            var tl = f.Controls.Find("tlDrawings", true).OfType<DevExpress.XtraTreeList.TreeList>().Single();
+                            tl.FocusedNode = tl.FindNodeByKeyID(drawingId);
+                            DrawingsTests.Item(f, "bbiEdit__DrawingProperties").PerformClick();
+                            ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                        }));
+                    else if (f is DrawingPropertiesFrm)
+                    {
+                        ((DrawingProperties)((DevExpress.XtraVerticalGrid.PropertyGridControl)f.Controls.Find("pgcDrawingProperties", true)[0]).SelectedObject).Title = "Ground floor";
+                        ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                    }
+                    else
+                        return DialogResult.OK;
+                    return DialogResult.None;
+                });
+                Assert.Equal("Ground floor", proj.Services.ProjectsHostServices.LoadDrawing(drawingId, "DRNGTitle").Rows[0][0]);
+            });
+        }
+
+        // Length on the sheet: the magnifier is there while the points are asked; once the measurement is made the bar's
+        // Undo is enabled, until it has undone it
+        [Fact]
+        public void MagnifierWhileMeasuringAndUndoOnceMeasured()
+        {
+            Sheet((main, proj, sheetId, doc) =>
+            {
+                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                vdDocument sheet = docCtrl.vdDoc;
+                bool magnifier = false;
+                var watch = new Timer { Interval = 20 };
+                watch.Tick += (s, e) => { if (sheet.ActiveLayOut.ActiveAction is VectorDraw.Actions.ActionGetPoint) magnifier |= docCtrl.bbiMagnifier.Enabled; };
+                watch.Start();
+                Typing(sheet, () => docCtrl.bbiLinear.PerformClick(), f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                }, "0,0", "3,0", "3,4", "", "");
+                watch.Stop();
+
+                Assert.True(magnifier);
+                Assert.False(docCtrl.bbiMagnifier.Enabled);
+                Assert.Single(proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(sheetId));
+                Assert.True(docCtrl.bbiUndo.Enabled);
+                TestEnv.WithDialogs(() => docCtrl.bbiUndo.PerformClick(), f => DialogResult.Yes);
+                Assert.False(docCtrl.bbiUndo.Enabled);
+            });
+        }
+
+        // Object snaps (shown when the licence allows the drawing tools): OSnapsFrm opens with the sheet's snaps and sets those checked
+        [Fact]
+        public void ObjectSnapsOpenAndSetTheSnapsChecked()
+        {
+            Sheet((main, proj, sheetId, doc) =>
+            {
+                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                docCtrl.bbiOsnaps.Visibility = BarItemVisibility.Always; // as DocCtrl shows it behind the licence check
+                docCtrl.vdDoc.osnapMode = OsnapMode.END;
+                bool endShown = false;
+                TestEnv.WithDialogs(() => docCtrl.bbiOsnaps.PerformClick(), f =>
+                {
+                    endShown = ((CheckEdit)f.Controls.Find("cbEND", true)[0]).Checked;
+                    ((CheckEdit)f.Controls.Find("cbCEN", true)[0]).Checked = true;
+                    ((SimpleButton)f.Controls.Find("sbOk", true)[0]).PerformClick();
+                    return DialogResult.None;
+                });
+                Assert.True(endShown);
+                Assert.Equal(OsnapMode.END | OsnapMode.CEN, docCtrl.vdDoc.osnapMode);
+            });
+        }
+
+        // a project with a drawing and its sheet (MeasurementTests.StartWithSheet), closed after the test
+        static void Sheet(Action<Form, ProjectDomain, Guid, vdDocument> test)
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
+            try { test(main, proj, sheetId, doc); }
+            finally { MeasurementTests.Close(main); }
+        }
+
+        static DocCtrl OpenSheet(Form main, Guid sheetId)
+        {
+            return (DocCtrl)Helper("OpenSheet").Invoke(null, new object[] { main, sheetId });
+        }
+
+        static List<string> Typing(vdDocument sheet, Action click, Func<Form, DialogResult> answer, params string[] points)
+        {
+            return (List<string>)Helper("Typing").Invoke(null, new object[] { sheet, click, answer, points });
+        }
+
+        // MeasurementTests' own helpers of the drawing view
+        static MethodInfo Helper(string name)
+        {
+            return typeof(MeasurementTests).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static);
+        }
+    }
+}
