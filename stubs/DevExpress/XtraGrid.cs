@@ -451,6 +451,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             v.CellMouseClick += View_CellMouseClick;
             v.CellMouseDoubleClick += (s, e) => { if (GridControl?.MainView == this && e.RowIndex >= 0) DoubleClick?.Invoke(this, EventArgs.Empty); };
             v.ColumnHeaderMouseClick += View_ColumnHeaderMouseClick;
+            v.MouseDown += View_MouseDown;
             v.KeyDown += View_KeyDown;
             DataSourceChanged();
         }
@@ -764,6 +765,14 @@ namespace DevExpress.XtraGrid.Views.Grid
                 RowCellClick?.Invoke(this, new RowCellClickEventArgs(e, e.RowIndex, column, GetRowCellValue(e.RowIndex, column)));
             if (e.Button == MouseButtons.Left)
                 ShowEditorAt(e.RowIndex, column, true);
+        }
+
+        // a row's header focuses its row (Mono's grid only selects it)
+        void View_MouseDown(object sender, MouseEventArgs e)
+        {
+            DataGridView.HitTestInfo hit = GridControl?.MainView == this ? GridControl.m_View.HitTest(e.X, e.Y) : DataGridView.HitTestInfo.Nowhere;
+            if (hit.Type == DataGridViewHitTestType.RowHeader && hit.RowIndex < m_Rows.Count)
+                SetFocus(hit.RowIndex, true);
         }
 
         void View_KeyDown(object sender, KeyEventArgs e)

@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
+using DevExpress.XtraGrid;
+using DevExpress.XtraGrid.Views.Grid;
 using ObroRel.Actions.Project;
 using ObroRel.Drawing;
 using ObroRel.Main;
@@ -99,6 +103,52 @@ namespace ObroRel.Tests
                 Assert.True(endShown);
                 Assert.Equal(OsnapMode.END | OsnapMode.CEN, docCtrl.vdDoc.osnapMode);
             });
+        }
+
+        // Measurement categories: a click on a row's header focuses that row, and Ctrl+Delete deletes it
+        [Fact]
+        public void CtrlDeleteDeletesTheRowWhoseHeaderWasClicked()
+        {
+            ProjectDomain proj;
+            Form main = WBSTests.StartWithProject(out proj);
+            try
+            {
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiList__MeasurementCategs"].PerformClick(), f =>
+                {
+                    GridControl grid = All(f).OfType<GridControl>().Single();
+                    DataTable categories = (DataTable)grid.DataSource;
+                    foreach (string name in new[] { "Concrete", "Steel" })
+                    {
+                        DataRow r = categories.NewRow();
+                        r["MCDescr"] = name;
+                        categories.Rows.Add(r);
+                    }
+                    ((GridView)grid.MainView).FocusedRowHandle = 1;
+                    DataGridView rows = All(grid).OfType<DataGridView>().Single();
+                    Rectangle header = rows.GetCellDisplayRectangle(-1, 0, false);
+                    var click = new MouseEventArgs(MouseButtons.Left, 1, header.X + 5, header.Y + header.Height / 2, 0);
+                    Call(rows, "OnMouseDown", click);
+                    Call(rows, "OnMouseUp", click);
+                    Call(rows, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.Delete));
+                    return DialogResult.OK;
+                });
+                Assert.Equal(new object[] { "Steel" }, proj.Categories.Select("MCDescr IN ('Concrete', 'Steel')").Select(r => r["MCDescr"]));
+            }
+            finally { MeasurementTests.Close(main); }
+        }
+
+        static void Call(Control c, string method, EventArgs e)
+        {
+            typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
+        }
+
+        static IEnumerable<Control> All(Control c)
+        {
+            foreach (Control x in c.Controls)
+            {
+                yield return x;
+                foreach (var y in All(x)) yield return y;
+            }
         }
 
         // a project with a drawing and its sheet (MeasurementTests.StartWithSheet), closed after the test
