@@ -85,6 +85,7 @@ namespace VectorDraw.Professional.Control
                 r.Width = s.Width; r.Height = s.Height;
                 mDoc.Redraw(false);
             }
+            else if (mDoc.mStale) mDoc.Redraw(false);
             return r;
         }
         protected override void OnResize(EventArgs e) { base.OnResize(e); if (ClientSize.Width > 0 && ClientSize.Height > 0) { ScreenRender(); Invalidate(); } }

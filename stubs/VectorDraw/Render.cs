@@ -34,6 +34,8 @@ namespace VectorDraw.Render
         internal int mBlockDepth;
         internal bool Nested { get { return mMatrices.Count > mBlockDepth; } }
         internal Matrix mWorld2View = new Matrix();
+        // the layout a screen render shows: it is the layout's action render too, which starts from the layout's picture
+        internal vdLayout mLayout;
         bool mScreen;
 
         public vdRender()
@@ -86,6 +88,7 @@ namespace VectorDraw.Render
             if (graphics != null) graphics.SmoothingMode = SmoothingMode.AntiAlias;
             Started = true;
             if (clear) Clear(BkColor);
+            if (clear && mLayout != null) mLayout.DrawAll(this);
         }
         public void EndDraw()
         {

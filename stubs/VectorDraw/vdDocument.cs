@@ -101,6 +101,7 @@ namespace VectorDraw.Professional.vdObjects
         vdLayer mActiveLayer;
         bool mFreezeModify, mFreezeDraw, mFreezeActions;
         internal Control mControl;
+        internal bool mStale;
         internal string mPrompt;
         internal string[] mAccepted;
 
@@ -365,12 +366,14 @@ namespace VectorDraw.Professional.vdObjects
         {
             vdRender r = mActiveLayout.Render;
             r.BkColor = Palette.Background;
+            mStale = false;
             r.StartDraw(true);
-            mActiveLayout.DrawAll(r);
             r.EndDraw();
             if (now && mControl != null) mControl.Update();
         }
         internal void InvalidateControl() { if (mControl != null) mControl.Invalidate(); }
+        // an object changed: the picture is drawn again before it is next shown
+        internal void InvalidatePicture() { mStale = true; InvalidateControl(); }
         public void Invalidate(Rectangle rect) { if (mControl != null) mControl.Invalidate(rect); }
         public void Invalidate(Box box, double margin) { Redraw(false); }
         /// <summary>Draws a figure now over the picture (while an action runs).</summary>

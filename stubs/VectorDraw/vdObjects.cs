@@ -83,7 +83,7 @@ namespace VectorDraw.Professional.vdObjects
         public virtual void setDocumentDefaults() { }
         public virtual void InitializeProperties() { }
         public virtual void Update() { }
-        public virtual void Invalidate() { if (mDocument != null) mDocument.InvalidateControl(); }
+        public virtual void Invalidate() { if (mDocument != null) mDocument.InvalidatePicture(); }
         public virtual void MatchProperties(vdPrimary from, vdDocument document) { }
         public virtual void Serialize(Serializer serializer)
         {

@@ -373,7 +373,7 @@ namespace VectorDraw.Professional.vdPrimaries
         internal BaseAction mIdle;
         internal Stack<KeyValuePair<gPoint, double>> mPreviousViews = new Stack<KeyValuePair<gPoint, double>>();
 
-        public vdLayout() { mEntities.mOwner = this; mIdle = new BaseAction(null, this); mActions.Add(mIdle); }
+        public vdLayout() { mEntities.mOwner = this; mIdle = new BaseAction(null, this); mActions.Add(mIdle); mRender.mLayout = this; }
 
         public string Name { get; set; }
         public vdEntities Entities { get { return mEntities; } }

@@ -105,6 +105,38 @@ namespace ObroRel.Tests
             });
         }
 
+        // A window selection on the sheet (the mouse pressed on no figure, the other corner given) shows the figures
+        // selected with their grips, the drawing still drawn
+        [Fact]
+        public void AWindowSelectionKeepsTheDrawingDrawn()
+        {
+            Sheet((main, proj, sheetId, doc) =>
+            {
+                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                vdDocument sheet = docCtrl.vdDoc;
+                var line = MeasurementTests.Polyline(sheet, false, 20, 50, 0, 180, 50, 0);
+                line.PenColor = new vdColor(Color.Red);
+                var walls = MeasurementTests.NewMeasurement(proj, sheetId, sheet, 2, "Walls");
+                walls.NewMeasurementInstance(1, 1, 1, "", "", "");
+                MeasurementTests.AddFigure(walls, line, 1);
+                sheet.ActiveLayOut.ViewSize *= 4; // the corner pressed out of the drawing
+                sheet.Redraw(true);
+                VectorDraw.Render.vdRender r = sheet.ActiveLayOut.Render;
+                VectorDraw.Geometry.gPoint mid = r.World2Pixelmatrix.Transform(new VectorDraw.Geometry.gPoint(100, 50, 0));
+                Color drawn = r.MemoryBitmap.GetPixel((int)mid.x, (int)mid.y);
+                Assert.NotEqual(sheet.Palette.Background.ToArgb(), drawn.ToArgb());
+
+                Control view = All(docCtrl).OfType<VectorDraw.Professional.Control.VDrawBaseControl>().Single();
+                Application.DoEvents();
+                var corner = new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0);
+                Call(view, "OnMouseMove", corner);
+                Typing(sheet, () => Call(view, "OnMouseDown", corner), f => DialogResult.OK, "100000,-100000");
+
+                Assert.True(line.ShowGrips);
+                Assert.Equal(drawn.ToArgb(), r.MemoryBitmap.GetPixel((int)mid.x, (int)mid.y).ToArgb());
+            });
+        }
+
         // Measurement categories: a click on a row's header focuses that row, and Ctrl+Delete deletes it
         [Fact]
         public void CtrlDeleteDeletesTheRowWhoseHeaderWasClicked()
