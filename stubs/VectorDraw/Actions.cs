@@ -67,6 +67,8 @@ namespace VectorDraw.Actions
             Control c = mDoc == null ? null : mDoc.mControl;
             if (c == null || c.IsDisposed) { Finish(StatusCode.Cancel, null); return mStatus; }
             if (mLayout.mActions.IndexOf(this) < 0) mLayout.mActions.Add(this);
+            // the mouse held by the control whose click started the action (a bar's button) is let go: the next click is the user's point
+            if (c.IsHandleCreated) { c.Capture = true; c.Capture = false; }
             MessageWatch watch = new MessageWatch();
             Application.AddMessageFilter(watch);
             try
