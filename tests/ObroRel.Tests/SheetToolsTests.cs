@@ -122,12 +122,12 @@ namespace ObroRel.Tests
                 sheet.ActiveLayOut.ViewSize *= 4; // the corner pressed out of the drawing
                 sheet.Redraw(true);
                 VectorDraw.Render.vdRender r = sheet.ActiveLayOut.Render;
-                VectorDraw.Geometry.gPoint mid = r.World2Pixelmatrix.Transform(new VectorDraw.Geometry.gPoint(100, 50, 0));
+                gPoint mid = r.World2Pixelmatrix.Transform(new gPoint(100, 50, 0));
                 Color drawn = r.MemoryBitmap.GetPixel((int)mid.x, (int)mid.y);
                 Assert.NotEqual(sheet.Palette.Background.ToArgb(), drawn.ToArgb());
 
                 Control view = All(docCtrl).OfType<VectorDraw.Professional.Control.VDrawBaseControl>().Single();
-                Application.DoEvents();
+                Application.DoEvents(); // what the new measurement told the sheet is done before the user starts
                 var corner = new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0);
                 Call(view, "OnMouseMove", corner);
                 Typing(sheet, () => Call(view, "OnMouseDown", corner), f => DialogResult.OK, "100000,-100000");
