@@ -548,7 +548,7 @@ namespace DevExpress.XtraBars
     // The strip area on one side of the form (or a stand-alone place) where the manager's bars are shown.
     public class BarDockControl : Control
     {
-        public BarDockControl() { TabStop = false; BackColor = SystemColors.Control; } // the bars' colour, not the parent's
+        public BarDockControl() { TabStop = false; }
         public BarManager Manager { get; set; }
 
         internal void AddStrip(ToolStrip strip)

@@ -48,6 +48,8 @@ namespace DevExpress.XtraEditors
 
     public class XtraUserControl : UserControl
     {
+        // painted in the skin's control colour, not in its parent's (a sheet's tab page is red)
+        public XtraUserControl() { BackColor = SystemColors.Control; }
     }
 
     public static class XtraMessageBox

@@ -249,7 +249,6 @@ namespace vdControls
 
         public vdCommandLine()
         {
-            BackColor = SystemColors.Window; // the command line's own colours, not its parent's
             Controls.Add(mHistory);
             Controls.Add(mInput);
             Controls.Add(mCoords);

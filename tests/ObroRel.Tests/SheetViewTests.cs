@@ -115,7 +115,8 @@ namespace ObroRel.Tests
             });
         }
 
-        // The sheet's tab page is red (toXtraTab.AddUserControl); the command line and the bars keep their own colours
+        // The sheet's tab page is red (toXtraTab.AddUserControl); the view (an XtraUserControl), its command line and its
+        // bars keep the control colour
         [Fact]
         public void NoRedBandUnderTheSheet()
         {
@@ -123,7 +124,7 @@ namespace ObroRel.Tests
             {
                 Assert.Equal(Color.Red.ToArgb(), view.Parent.BackColor.ToArgb());
                 Control commandLine = view.vdfcDoc.CommandLine;
-                foreach (Control c in All(commandLine).Concat(new[] { commandLine }).Concat(All(view).OfType<BarDockControl>()))
+                foreach (Control c in All(commandLine).Concat(new[] { commandLine, view }).Concat(All(view).OfType<BarDockControl>()))
                     Assert.NotEqual(Color.Red.ToArgb(), c.BackColor.ToArgb());
             });
         }
