@@ -460,14 +460,16 @@ namespace VectorDraw.Professional.vdObjects
             return true;
         }
         static readonly string[] sRaster = { ".png", ".jpg", ".jpeg", ".bmp", ".tif", ".tiff", ".gif" };
-        /// <summary>Opens a .vdcl/.vdml drawing, or a raster image as an image drawing; other formats go to
+        /// <summary>Opens a .vdcl/.vdml drawing (or a file of any other name in that form, as the blocks and templates the
+        /// program ships under .dwg names), or a raster image as an image drawing; other formats go to
         /// OnIsValidOpenFormat/OnLoadUnknownFileName.</summary>
         public bool Open(string fileName)
         {
             string ext = Path.GetExtension(fileName).ToLowerInvariant();
             if (!File.Exists(fileName)) { RaiseError("Open", "File not found: " + fileName); return false; }
             bool ok;
-            if (ext == ".vdcl" || ext == ".vdml") ok = LoadFromMemory(new MemoryStream(File.ReadAllBytes(fileName)), true);
+            byte[] head = File.ReadAllBytes(fileName);
+            if (ext == ".vdcl" || ext == ".vdml" || (head.Length > 2 && head[0] == 0x1f && head[1] == 0x8b)) ok = LoadFromMemory(new MemoryStream(head), true);
             else if (Array.IndexOf(sRaster, ext) >= 0) ok = OpenImage(fileName);
             else
             {

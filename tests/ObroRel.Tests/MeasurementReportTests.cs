@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraBars;
+using DevExpress.XtraTreeList;
+using ObroRel.Main;
+using ObroRel.MeasurementsLabelling;
+using ObroRel.Msrmnts2d;
+using ObroRel.Project;
+using VectorDraw.Professional.vdFigures;
+using VectorDraw.Professional.vdObjects;
+using VectorDraw.Professional.vdPrimaries;
+using VectorDraw.Professional.vdCollections;
+using Xunit;
+using static ObroRel.Tests.MeasurementTests;
+
+namespace ObroRel.Tests
+{
+    // What the sheet makes of its measurements: labels, legend tables, reports, copies to other sheets, the panel's ticks
+    public class MeasurementReportTests
+    {
+        static IEnumerable<Control> All(Control c)
+        {
+            foreach (Control x in c.Controls)
+            {
+                yield return x;
+                foreach (Control y in All(x))
+                    yield return y;
+            }
+        }
+
+        // the sheet opened from the measurements panel (its drawing properties asked for the first time), and its view
+        static DocCtrl OpenSheet(Form main, Guid sheetId)
+        {
+            TestEnv.WithDialogs(() => PanelItem(main, sheetId, "bbiOpenDocument__Sheet").PerformClick(), f => DialogResult.OK);
+            return All(main).OfType<DocCtrl>().Last();
+        }
+
+        // the item of the measurements panel's bar, with the node of id focused
+        static BarItem PanelItem(Form main, Guid id, string name)
+        {
+            var panel = All(main).OfType<Msrmnts2dTreeCtrl>().Single();
+            TreeList tree = All(panel).OfType<TreeList>().First();
+            tree.FocusedNode = tree.FindNodeByKeyID(id);
+            return ((BarManager)typeof(MainCtrl).GetField("bmMain", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel)).Items[name];
+        }
+
+        // opens the menus of the view's strips (each filled as it opens) until the one that holds item
+        static bool OpenMenuOf(ToolStripItemCollection items, BarItem item)
+        {
+            foreach (ToolStripDropDownItem dd in items.OfType<ToolStripDropDownItem>().Where(i => i.Available))
+            {
+                dd.ShowDropDown();
+                bool found = dd.Tag == item || OpenMenuOf(dd.DropDownItems, item);
+                dd.HideDropDown();
+                if (found)
+                    return true;
+            }
+            return false;
+        }
+
+        // a measurement of the sheet with one instance and its figure, calculated and saved as PerformMeasurement ends one
+        static Msrmnt2d Measured(ProjectDomain proj, Guid sheetId, vdDocument sheet, int type, string descr, vdFigure fig)
+        {
+            Msrmnt2d m = NewMeasurement(proj, sheetId, sheet, type, descr);
+            m.NewMeasurementInstance(1, 1, 1, "", "", "");
+            AddFigure(m, fig, 1);
+            TestEnv.WithDialogs(() => Msrmnt2d.Calc2d(m, true, true, false));
+            return m;
+        }
+
+        static void OnSheet(Action<Form, ProjectDomain, Guid, DocCtrl> test)
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                test(main, proj, sheetId, OpenSheet(main, sheetId));
+            }
+            finally
+            {
+                Close(main);
+            }
+        }
+
+        // Build tables on a sheet with length, area and volume measurements: a row for each, with its legend block
+        // (Images/DrawingTable/MsrmntBlockL|A|V.dwg) drawn in the table.
+        [Fact]
+        public void BuildTablesListsLengthAreaAndVolumeWithTheirLegendBlocks()
+        {
+            OnSheet((main, proj, sheetId, docCtrl) =>
+            {
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiAddMsrmnt2dTableSpec"].PerformClick(), f =>
+                {
+                    ((Msrmnts2dTableParams)((DevExpress.XtraVerticalGrid.PropertyGridControl)f.Controls.Find("pgcParams", true)[0]).SelectedObject).Code = "T1";
+                    ((Button)f.AcceptButton).PerformClick();
+                    return DialogResult.None;
+                });
+                vdDocument sheet = docCtrl.vdDoc;
+                Measured(proj, sheetId, sheet, 2, "Walls", Polyline(sheet, false, 0, 0, 0, 3, 0, 0, 3, 4, 0));
+                Measured(proj, sheetId, sheet, 3, "Floors", Polyline(sheet, true, 5, 0, 0, 7, 0, 0, 7, 2, 0, 5, 2, 0));
+                Measured(proj, sheetId, sheet, 4, "Slabs", Polyline(sheet, true, 9, 0, 0, 10, 0, 0, 10, 1, 0, 9, 1, 0));
+
+                Assert.True(All(docCtrl).OfType<ToolStrip>().Any(s => OpenMenuOf(s.Items, docCtrl.bbiTableV1__Msrmnts2dTables)));
+                TestEnv.WithDialogs(() => docCtrl.bbiTableV1__Msrmnts2dTables.ItemLinks[0].Item.PerformClick());
+
+                vdAlcTable table = sheet.ActiveLayOut.Entities.OfType<vdAlcTable>().Single();
+                Assert.Equal(3, table.Rows);
+                foreach (string block in new[] { "MsrmntBlockL", "MsrmntBlockA", "MsrmntBlockV" })
+                    Assert.NotEmpty(sheet.Blocks.FindName(block).Entities.Cast<vdFigure>());
+            });
+        }
+
+        // Label figures (behind its licence check) on the selected polyline: its sides get the labels of the
+        // Images/Labels blocks numbered 1.1 and 1.2, the area not selected gets none; Clear labels removes them.
+        [Fact]
+        public void LabelFiguresLabelsTheSelectionAndClearLabelsRemovesThem()
+        {
+            OnSheet((main, proj, sheetId, docCtrl) =>
+            {
+                vdDocument sheet = docCtrl.vdDoc;
+                vdPolyline wall = Polyline(sheet, false, 0, 0, 0, 3, 0, 0, 3, 4, 0);
+                Measured(proj, sheetId, sheet, 2, "Walls", wall);
+                Measured(proj, sheetId, sheet, 3, "Floors", Polyline(sheet, true, 5, 0, 0, 7, 0, 0, 7, 2, 0, 5, 2, 0));
+                Func<IEnumerable<vdInsert>> labels = () => sheet.Model.Entities.OfType<vdInsert>().Where(i => !i.Deleted && MlLabelSheet.FigLabelType(i) != 0);
+                sheet.GetGripsCollection().AddItem(wall, true, vdSelection.AddItemCheck.Nochecking);
+
+                // as SetButtons leaves the items when the licence allows them
+                docCtrl.bbiLabelFigures.Enabled = docCtrl.bbiClearLabels.Enabled = true;
+                TestEnv.WithDialogs(() => docCtrl.bbiLabelFigures.PerformClick(), f => DialogResult.OK);
+                Assert.Equal(new[] { "1.1", "1.2" }, labels().Select(l => l.Attributes.FindTagName("No").ValueString).OrderBy(s => s));
+
+                TestEnv.WithDialogs(() => docCtrl.bbiClearLabels.PerformClick());
+                Assert.Empty(labels());
+            });
+        }
+    }
+}
