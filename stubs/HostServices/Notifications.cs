@@ -25,7 +25,7 @@ namespace HostServices
   // the project domain tells the views its tables were reloaded (WindowsRefreshed, MeasurementsRefreshed): the code the views read as RefreshAll / WBSUpdate
   public enum ProjectViewNotificationCode
   {
-    SetMeasurementVisibility, Warning, UpdatingData, SET_CTRLS_RDONLY, ProjectView_ElementSetVisibility, ProjViewInfoChanged,
+    Warning, UpdatingData, SET_CTRLS_RDONLY, ProjectView_ElementSetVisibility, ProjViewInfoChanged,
     Msrmnts2dTreeFilter, MsrmntViewRefreshed, Busy, BackgroundRendering, pvncSheetsAdded, pvncSetTreeMeasurementVisibility,
     pvncRepositoryUpdated, pvncMeasurementModified, pvncFocusNode, pvncEditorModeChanged, pncUpdateTree, pncUpdateRow,
     pncProjectModeChanged, pncMeasurementVisibility, pncFocusNode, pncDocOperationEnd, pncDocClosed,
@@ -39,6 +39,8 @@ namespace HostServices
     WindowsRefreshed = RefreshAll, MeasurementsRefreshed = RefreshAll, WBSUpdate = RefreshAll,
     // what a saved measurement tells (MsrmntBase, Msrmnt2d) under the names the measurements panel handles
     TREE_VIEW = pvncFocusNode, MeasurementUpdated = pvncMeasurementModified, MEASUREMENT_FROZ = pvncSetTreeMeasurementVisibility,
+    // what the open sheet tells of its layers' visibility ("MSRMNTGID=…;IsVisible=…", "SheetGID=…;IsVisible=…"), to the same panel
+    SetMeasurementVisibility = pvncSetTreeMeasurementVisibility,
     // the project's 2d and rebar trees reloaded ("Is2d=1" / "IsRebar=1"), under the names the measurement and rebar panels update on
     pvncMeasurementAdded = Msrmnts2dTreeFilter, pncMsrmntInserted = Msrmnts2dTreeFilter,
     // the sheets just made (AddDrawingExFrm), for the measurement and rebar panels, which open a single one

@@ -138,5 +138,22 @@ namespace ObroRel.Tests
                 Assert.Empty(labels());
             });
         }
+
+        // Refresh on the main bar reloads the project: the panel's Visible ticks stay as the open sheet shows its layers
+        [Fact]
+        public void RefreshKeepsTheVisibleTicksOfTheOpenSheet()
+        {
+            OnSheet((main, proj, sheetId, docCtrl) =>
+            {
+                Msrmnt2d walls = Measured(proj, sheetId, docCtrl.vdDoc, 2, "Walls", Polyline(docCtrl.vdDoc, false, 0, 0, 0, 3, 0, 0));
+                TreeList tree = All(All(main).OfType<Msrmnts2dTreeCtrl>().Single()).OfType<TreeList>().First();
+                Func<object> tick = () => tree.FindNodeByKeyID(walls.MSRMNTGID).GetValue("Visible");
+                Assert.Equal(1, Convert.ToInt32(tick()));
+
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiRefresh__Project"].PerformClick());
+                Assert.Equal(1, Convert.ToInt32(tick()));
+                Assert.False(walls.MSRMNTLayer.Frozen);
+            });
+        }
     }
 }
