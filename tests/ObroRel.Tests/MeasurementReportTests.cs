@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraTreeList;
+using HostServices;
 using ObroRel.Main;
 using ObroRel.MeasurementsLabelling;
 using ObroRel.Msrmnts2d;
@@ -35,7 +36,7 @@ namespace ObroRel.Tests
         static DocCtrl OpenSheet(Form main, Guid sheetId)
         {
             TestEnv.WithDialogs(() => PanelItem(main, sheetId, "bbiOpenDocument__Sheet").PerformClick(), f => DialogResult.OK);
-            return All(main).OfType<DocCtrl>().Last();
+            return MainFrmOperations.MainFrmOps.Proj.UIController.CurDocCtrl;
         }
 
         // the item of the measurements panel's bar, with the node of id focused
@@ -153,6 +154,26 @@ namespace ObroRel.Tests
                 TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiRefresh__Project"].PerformClick());
                 Assert.Equal(1, Convert.ToInt32(tick()));
                 Assert.False(walls.MSRMNTLayer.Frozen);
+            });
+        }
+
+        // Copy visible (behind its licence check) on sheet A, then sheet B of the same drawing (the panel shows it after
+        // Refresh) opened from the panel: B can paste, and Paste adds A's measurement to B
+        [Fact]
+        public void VisibleMeasurementsCopiedFromOneSheetArePastedIntoAnother()
+        {
+            OnSheet((main, proj, sheetId, docCtrl) =>
+            {
+                Measured(proj, sheetId, docCtrl.vdDoc, 2, "Walls", Polyline(docCtrl.vdDoc, false, 0, 0, 0, 3, 0, 0));
+                string drawingId = proj.Sheets.Select("SheetGID = '" + sheetId + "'")[0]["DrawingGID"].ToString();
+                Guid sheetB = new Guid(proj.ProjectDrawingsManagement.AddSheet("Sheet 2", drawingId, DrawingOperationMode.domImportSheet));
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiRefresh__Project"].PerformClick());
+                // the actions of bbiCopy__Visible and bbiPaste__Measurements, shown when the licence allows them
+                proj.UIController.CopyVisible();
+                OpenSheet(main, sheetB);
+                Assert.True(proj.UIController.CanPaste);
+                TestEnv.WithDialogs(() => proj.UIController.PasteMeasurements(false), f => DialogResult.OK);
+                Assert.Equal("Walls", proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(sheetB).Single().Descr);
             });
         }
     }
