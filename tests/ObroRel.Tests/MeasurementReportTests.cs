@@ -176,5 +176,49 @@ namespace ObroRel.Tests
                 Assert.Equal("Walls", proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(sheetB).Single().Descr);
             });
         }
+
+        // the report's pages (MeasurementsImagesFrm) exported to file (bbiXLS), not opened; the first sheet of the workbook
+        static NPOI.SS.UserModel.ISheet Report(Action run)
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ".xlsx");
+            List<string> seen = TestEnv.WithDialogs(run, f =>
+            {
+                if (f is MeasurementsImagesFrm)
+                {
+                    f.BeginInvoke((Action)(() =>
+                    {
+                        try { DrawingsTests.Item(f, "bbiXLS").PerformClick(); }
+                        finally { f.DialogResult = DialogResult.OK; }
+                    }));
+                    return DialogResult.None;
+                }
+                return f.Text == "Save As" ? SaveAs(f, file) : DialogResult.No;
+            });
+            Assert.Contains(seen, t => t.StartsWith("Save As"));
+            Assert.DoesNotContain(seen, t => t.Contains("Problem"));
+            using (var fs = System.IO.File.OpenRead(file))
+                return new NPOI.XSSF.UserModel.XSSFWorkbook(fs).GetSheetAt(0);
+        }
+
+        // the template items of a templates menu (filled as it opens from Templates/2d/en)
+        static BarItem Template(IEnumerable<Control> strips, BarSubItem menu)
+        {
+            Assert.True(strips.OfType<ToolStrip>().Any(s => OpenMenuOf(s.Items, menu)));
+            Assert.Equal("A4.dwg", System.IO.Path.GetFileName(menu.ItemLinks[0].Item.Tag.ToString()));
+            return menu.ItemLinks[0].Item;
+        }
+
+        // Regions report of the sheet (bbiDrawRegions): the shipped template is listed, and the report (no region drawn:
+        // the whole sheet) runs to its pages form and its Excel workbook
+        [Fact]
+        public void RegionsReportRunsWithTheShippedTemplateToExcel()
+        {
+            OnSheet((main, proj, sheetId, docCtrl) =>
+            {
+                Measured(proj, sheetId, docCtrl.vdDoc, 3, "Floors", Polyline(docCtrl.vdDoc, true, 5, 0, 0, 7, 0, 0, 7, 2, 0, 5, 2, 0));
+                BarItem template = Template(All(docCtrl), docCtrl.bbiDrawRegions);
+                Assert.NotNull(Report(() => template.PerformClick()));
+            });
+        }
     }
 }
