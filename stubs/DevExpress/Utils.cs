@@ -197,11 +197,71 @@ namespace DevExpress.LookAndFeel
 {
     public enum LookAndFeelStyle { Flat, UltraFlat, Style3D, Office2003, WindowsXP, Skin }
 
-    // Skins are not drawn: the settings are kept and have no visible effect.
+    // A skin is a plain colour set: windows and panels, and bars, each a back and a text colour. A form's skin colours
+    // the form and what it holds, and what is added to it later; editors and drawings keep their own colours.
     public class UserLookAndFeel
     {
+        static readonly Dictionary<string, Color[]> s_Skins = new Dictionary<string, Color[]>
+        {
+            { "DevExpress Style", new[] { Color.FromArgb(240, 240, 240), Color.Black, Color.FromArgb(214, 219, 233), Color.Black } },
+            { "Office 2019 Dark Gray", new[] { Color.FromArgb(102, 102, 102), Color.White, Color.FromArgb(68, 68, 68), Color.White } },
+            { "Office 2019 Black", new[] { Color.FromArgb(50, 50, 50), Color.White, Color.FromArgb(20, 20, 20), Color.White } },
+            { "Office 2019 Colorful", new[] { Color.FromArgb(243, 243, 243), Color.Black, Color.FromArgb(43, 87, 154), Color.White } },
+            { "Basic", new[] { Color.White, Color.Black, Color.FromArgb(225, 225, 225), Color.Black } },
+        };
+        readonly Control m_Owner;
+        string m_SkinName;
+
+        public UserLookAndFeel() { }
+        public UserLookAndFeel(Control owner) { m_Owner = owner; }
+
         public Color SkinMaskColor { get; set; }
-        public string SkinName { get; set; }
+        public string SkinName { get { return m_SkinName; } set { m_SkinName = value; Apply(m_Owner); } }
+
+        internal void Apply(Control c)
+        {
+            Color[] colors;
+            if (c == null || m_SkinName == null || !s_Skins.TryGetValue(m_SkinName, out colors))
+                return;
+            ToolStrip strip = c as ToolStrip;
+            if (strip != null)
+            {
+                strip.BackColor = colors[2];    // Mono's ToolStrip keeps colours of its own (new BackColor, ForeColor)
+                strip.ForeColor = colors[3];
+                strip.Renderer = new SkinRenderer();
+            }
+            if (strip != null || c is XtraBars.BarDockControl)
+            {
+                c.BackColor = colors[2];
+                c.ForeColor = colors[3];
+            }
+            else if (c is Form || c is Panel || c is XtraEditors.XtraUserControl || c is XtraBars.Docking.DockPanel
+                || c is XtraTab.XtraTabControl || c is XtraEditors.SplitContainerControl || c is XtraBars.Ribbon.RibbonControl)
+            {
+                c.BackColor = colors[0];
+                c.ForeColor = colors[1];
+            }
+            c.ControlAdded -= Control_ControlAdded;
+            c.ControlAdded += Control_ControlAdded;
+            foreach (Control child in c.Controls)
+                Apply(child);
+        }
+
+        void Control_ControlAdded(object sender, ControlEventArgs e)
+        {
+            Apply(e.Control);
+        }
+
+        // a bar drawn plain in its skin's colour
+        class SkinRenderer : ToolStripProfessionalRenderer
+        {
+            protected override void OnRenderToolStripBackground(ToolStripRenderEventArgs e)
+            {
+                using (Brush b = new SolidBrush(e.ToolStrip.BackColor))
+                    e.Graphics.FillRectangle(b, e.AffectedBounds);
+            }
+        }
+
         public LookAndFeelStyle Style { get; set; }
         public bool UseDefaultLookAndFeel { get; set; }
     }

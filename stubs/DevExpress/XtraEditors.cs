@@ -30,9 +30,12 @@ namespace DevExpress.XtraEditors
 
     public class XtraForm : Form
     {
-        public XtraForm() { IconOptions = new FormIconOptions(this); }
-        public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel();
+        public XtraForm() { IconOptions = new FormIconOptions(this); LookAndFeel = new UserLookAndFeel(this); }
+        public UserLookAndFeel LookAndFeel { get; }
         public FormIconOptions IconOptions { get; }
+
+        // as on Windows, a caption that the text brings (ControlBox off) keeps the client size (Mono keeps the window's size)
+        public override string Text { get { return base.Text; } set { Size client = ClientSize; base.Text = value; if (!ControlBox) ClientSize = client; } }
 
         // as on .NET, what a delegate run by BeginInvoke throws reaches Application.ThreadException (Mono keeps it for an EndInvoke)
         public new IAsyncResult BeginInvoke(Delegate method) { return BeginInvoke(method, null); }
