@@ -461,6 +461,7 @@ namespace DevExpress.XtraBars
         public BarOptions OptionsBar { get; } = new BarOptions();
         public StandaloneBarDockControl StandaloneBarDockControl { get; set; }
         public bool Visible { get { return m_Visible; } set { m_Visible = value; if (m_Strip != null) m_Strip.Visible = value; } }
+        public BarItemLink AddItem(BarItem item) { return ItemLinks.Add(item); }
 
         internal void Fill()
         {

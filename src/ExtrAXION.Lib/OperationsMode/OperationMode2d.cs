@@ -79,6 +79,8 @@ namespace ObroRel.OperationsMode
       Buttons.Add(m_DocCtrl.bbiLinear, bbiMeasure_ItemClick);
       Buttons.Add(m_DocCtrl.bbiArea, bbiMeasure_ItemClick);
       Buttons.Add(m_DocCtrl.bbiVolume, bbiMeasure_ItemClick);
+      Buttons.Add(AutoCountItem("AutoCountVector"), bbiAutoCountVector_ItemClick);
+      Buttons.Add(AutoCountItem("AutoCountImage"), bbiAutoCountImage_ItemClick);
       Buttons.Add(m_DocCtrl.bbiAddNodeToPolyline, PopupOnFigure_ItemClick);
       Buttons.Add(m_DocCtrl.bbiDeleteNodeFromPolyline, PopupOnFigure_ItemClick);
       Buttons.Add(m_DocCtrl.bbiEditMeasurement, PopupOnFigure_ItemClick);
@@ -369,6 +371,46 @@ namespace ObroRel.OperationsMode
     private void bbiMeasure_ItemClick(object sender, ItemClickEventArgs e)
     {
       AddMeasurement((int)e.Item.Tag, Guid.Empty, Guid.Empty, "");
+    }
+
+    // an auto-count item, on the drawing toolbar
+    private BarButtonItem AutoCountItem(string name)
+    {
+      BarButtonItem bi = new BarButtonItem(m_DocCtrl.bmDoc, ResourceMngr.GetStrRsrc(name)) { Name = "bbi" + name };
+      m_DocCtrl.bmDoc.Bars["tlbrDrawing"].AddItem(bi);
+      return bi;
+    }
+
+    // a count measurement whose figures mark the objects that the auto-count form locates
+    private void AutoCount(Func<vdEntities> locate)
+    {
+      try
+      {
+        m_PerformMeasurement.Locate = locate;
+        AddMeasurement(MeasurementType.Count, Guid.Empty, Guid.Empty, "");
+      }
+      finally
+      {
+        m_PerformMeasurement.Locate = null;
+      }
+    }
+
+    private void bbiAutoCountVector_ItemClick(object sender, ItemClickEventArgs e)
+    {
+      AutoCount(() =>
+      {
+        using (AutoCountVectorExFrm f = new AutoCountVectorExFrm(Proj, m_PerformMeasurement, vdDoc, m_DocCtrl.DocAL.PenColor.SystemColor))
+          return f.ShowDialog() == DialogResult.OK ? f.ObjectsLocated : null;
+      });
+    }
+
+    private void bbiAutoCountImage_ItemClick(object sender, ItemClickEventArgs e)
+    {
+      AutoCount(() =>
+      {
+        using (AutoCountImageFrm f = new AutoCountImageFrm(Proj, vdDoc))
+          return f.ShowDialog() == DialogResult.OK ? f.ObjectsLocated : null;
+      });
     }
 
     private void bbiDrawMeasuredRegion_ItemClick(object sender, ItemClickEventArgs e)

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using VectorDraw.Actions;
 using VectorDraw.Geometry;
 using VectorDraw.Professional.Constants;
+using VectorDraw.Professional.vdCollections;
 using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Professional.vdPrimaries;
@@ -43,6 +44,9 @@ namespace ObroRel.Msrmnts2d
         public Msrmnt2d ActiveMeasurement { get; private set; }
 
         public bool InMeasurement { get { return ActiveMeasurement != null; } }
+
+        // while set, a count's figures mark the objects it locates (the auto-count forms) instead of the user's points
+        public Func<vdEntities> Locate { get; set; }
 
         // measurement units per drawing unit
         private double Scale { get { return Doc.DrawingPropsOfSheet(Proj).ScaleX(Doc); } }
@@ -119,11 +123,14 @@ namespace ObroRel.Msrmnts2d
         // the figures of the instance, drawn by the user; false when none was drawn
         private bool DrawInstance(Msrmnt2d msrmnt, int instanceNo)
         {
+            vdEntities located = Locate == null ? null : Locate() ?? new vdEntities();
             int figs = 0;
             while (true)
             {
                 vdFigure fig;
-                if (msrmnt.MSRMNTType == MeasurementType.Count)
+                if (located != null)
+                    fig = figs < located.Count ? CountMark(msrmnt, located[figs].BoundingBox.MidPoint) : null;
+                else if (msrmnt.MSRMNTType == MeasurementType.Count)
                 {
                     gPoint pt = Doc.ActionUtility.getUserPoint() as gPoint;
                     fig = pt == null ? null : CountMark(msrmnt, pt);
