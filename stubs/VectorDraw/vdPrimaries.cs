@@ -604,8 +604,15 @@ namespace VectorDraw.Professional.vdPrimaries
             base.SetUnRegisterDocument(document);
             mEntities.SetUnRegisterDocument(document);
         }
-        /// <summary>The document of an external reference, null for a block of this document.</summary>
-        public vdDocument ToDocument() { return mXref; }
+        /// <summary>The document of an external reference; for a block of this document, a new document with copies of its figures.</summary>
+        public vdDocument ToDocument()
+        {
+            if (IsXref) return mXref;
+            vdDocument doc = new vdDocument();
+            doc.New();
+            foreach (vdFigure f in mEntities) if (!f.Deleted) doc.Model.Entities.AddItem((vdFigure)f.Clone(doc));
+            return doc;
+        }
         /// <summary>Bounding box of the block's figures (for an external reference, of its model).</summary>
         public Box BoundingBox()
         {

@@ -31,9 +31,9 @@ namespace ObroRel.Tests
             }
         }
 
-        // The main window signed in, with a project whose one drawing (file, of the type given) has a sheet, open in the
-        // drawing view: as MeasurementTests.StartWithSheet makes them, with the drawing given
-        static Form StartWithSheet(string file, DrawingType type, out ProjectDomain proj, out DocCtrl docCtrl)
+        // The main window signed in, with a project whose one drawing (an image file) has a sheet, open in the drawing view:
+        // as MeasurementTests.StartWithSheet makes them, with the image given
+        static Form StartWithSheet(string png, out ProjectDomain proj, out DocCtrl docCtrl)
         {
             TestEnv.StartServices();
             Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
@@ -41,11 +41,7 @@ namespace ObroRel.Tests
             Guid projId = Guid.NewGuid();
             proj = new ProjectDomain(Guid.NewGuid(), dsSpec, projId, true);
             Assert.True(proj.Services.ProjectsHostServices.SetupNewProject(projId, dsSpec.Filename, "P1", "Project 1", null));
-            string drawingId = proj.ProjectDrawingsManagement.AddDrawing(proj.ProjGID, "Plan", file, DrawingType.dtNone, true, 1);
-            var props = new DrawingProperties(drawingId);
-            props.SetDefaultValues(proj, type);
-            props.Save(proj);
-            Guid sheetId = new Guid(proj.ProjectDrawingsManagement.AddSheet("Sheet 1", drawingId, DrawingOperationMode.domImportSheet));
+            Guid sheetId = NewSheet(proj, png, DrawingType.dtImage);
             NotificationsManager.SendNotification(new ApplicationNotificationMessage(ApplicationNotificationCode.ActivateProjDomain, proj));
             MeasurementTests.ShowSignedIn(main);
             var panel = All(main).OfType<Msrmnts2dTreeCtrl>().Single();
@@ -56,12 +52,23 @@ namespace ObroRel.Tests
             return main;
         }
 
+        // a drawing of the file (its type given) and a sheet of it
+        static Guid NewSheet(ProjectDomain proj, string file, DrawingType type)
+        {
+            string drawingId = proj.ProjectDrawingsManagement.AddDrawing(proj.ProjGID, Path.GetFileName(file), file, DrawingType.dtNone, true, 1);
+            var props = new DrawingProperties(drawingId);
+            props.SetDefaultValues(proj, type);
+            props.Save(proj);
+            return new Guid(proj.ProjectDrawingsManagement.AddSheet("Sheet of " + Path.GetFileName(file), drawingId, DrawingOperationMode.domImportSheet));
+        }
+
         static BarItem MainCtrlItem(Control panel, string name)
         {
             return ((BarManager)typeof(MainCtrl).GetField("bmMain", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel)).Items[name];
         }
 
-        // the count measurement that the auto-count item (its name) saves on the sheet: the measurement form confirmed, then
+        // the count measurement that the auto-count item (its name) saves on the sheet: the measurement form confirmed with a
+        // mark, then
         // the auto-count form, which drive presses the items of once its drawing is loaded, saved and closed; other dialogs go to answer
         static Msrmnt2d AutoCount(ProjectDomain proj, DocCtrl docCtrl, string item, Action<Form> drive, Func<Form, DialogResult> answer)
         {
@@ -70,6 +77,8 @@ namespace ObroRel.Tests
             {
                 if (f.Name == "Msrmnt2dFrm")
                 {
+                    foreach (Control image in f.Controls.Find("cbImageName", true))    // the mark: the first count block
+                        ((DevExpress.XtraEditors.ComboBoxEdit)image).SelectedIndex = 0;
                     ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
                     return DialogResult.None;
                 }
@@ -118,7 +127,7 @@ namespace ObroRel.Tests
             }
             ProjectDomain proj;
             DocCtrl docCtrl;
-            Form main = StartWithSheet(png, DrawingType.dtImage, out proj, out docCtrl);
+            Form main = StartWithSheet(png, out proj, out docCtrl);
             try
             {
                 Msrmnt2d saved = AutoCount(proj, docCtrl, "bbiAutoCountImage", f =>
@@ -126,6 +135,45 @@ namespace ObroRel.Tests
                     DrawingsTests.Item(f, "bbiLoad__Template").PerformClick();
                     DrawingsTests.Item(f, "bbiBinocularsX__Objects").PerformClick();
                 }, DrawingsTests.Adding(template));
+                Assert.Equal(MeasurementType.Count, saved.MSRMNTType);
+                Assert.Equal(2, saved.MSRMNTValue);
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+            }
+        }
+
+        // Auto count (blocks) on a drawing in the VectorDraw stand-in's own format with two inserts of one block (and a
+        // line): the block chosen in the form's list is searched for, both inserts are found and saved as the count's figures
+        [Fact]
+        public void VectorAutoCountFindsBothInsertsOfTheBlockAndSavesThem()
+        {
+            string vdml = TempFile(".vdml");
+            var doc = new VectorDraw.Professional.Components.vdDocumentComponent().Document;
+            doc.New();
+            var block = new VectorDraw.Professional.vdPrimaries.vdBlock(doc, "Lamp");
+            block.Entities.AddItem(new VectorDraw.Professional.vdFigures.vdCircle(doc, new VectorDraw.Geometry.gPoint(0, 0), 1));
+            doc.Blocks.AddItem(block);
+            foreach (var pt in new[] { new VectorDraw.Geometry.gPoint(10, 10), new VectorDraw.Geometry.gPoint(40, 20) })
+                doc.Model.Entities.AddItem(new VectorDraw.Professional.vdFigures.vdInsert(doc, block, pt, 0, 1, 1, 1));
+            doc.Model.Entities.AddItem(new VectorDraw.Professional.vdFigures.vdLine(doc, new VectorDraw.Geometry.gPoint(0, 0), new VectorDraw.Geometry.gPoint(50, 30)));
+            Assert.True(doc.SaveAs(vdml));
+            ProjectDomain proj;
+            DocCtrl docCtrl;
+            Form main = StartWithSheet(DrawingsTests.Png(), out proj, out docCtrl);
+            try
+            {
+                // behind the licence check (a vector sheet opens with the DWG feature only): the view shows the vector
+                // drawing's sheet, loaded as ProjectDrawingsManagement.SheetFromDB loads it before the check
+                docCtrl.SheetGID = NewSheet(proj, vdml, DrawingType.dtVector).ToString();
+                proj.ProjectDrawingsManagement.m_Drawings.DocFromDataRow(proj.ProjectDrawingsManagement.LoadDoc(new Guid(docCtrl.SheetGID)).Rows[0],
+                    docCtrl.vdDoc, docCtrl.SheetGID, "DRNGDoc", "DRNGOriginalPath");
+                Msrmnt2d saved = AutoCount(proj, docCtrl, "bbiAutoCountVector", f =>
+                {
+                    var blocks = (DevExpress.XtraEditors.ListBoxControl)f.Controls.Find("lbBlocks", true)[0];
+                    blocks.SelectedIndex = blocks.FindString("Lamp");
+                }, d => DialogResult.OK);
                 Assert.Equal(MeasurementType.Count, saved.MSRMNTType);
                 Assert.Equal(2, saved.MSRMNTValue);
             }

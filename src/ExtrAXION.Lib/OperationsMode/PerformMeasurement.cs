@@ -96,6 +96,11 @@ namespace ObroRel.Msrmnts2d
                             frm.ParamValue = MeasureParam(msrmnt.MSRMNTLayer, ParamFigSpec(frm.GettingParamValueInDrawing, instanceNo), msrmnt.DecimalsNo);
                             continue;
                         }
+                        if (isNew && msrmnt.MSRMNTType == MeasurementType.Count)    // the count's mark, as chosen in the form
+                        {
+                            exnExtensions.UpdateXProp(msrmnt.MSRMNTLayer, "MSRMNTBlock4Count", frm.MeasurmentBlock4Count(null));
+                            exnExtensions.UpdateXProp(msrmnt.MSRMNTLayer, "MSRMNTBlock4CountSize", ilLIB.Num2Calc(frm.m_Msrmnt2DInputParams.MarkBlockSize2d.ToString()));
+                        }
                         msrmnt.NewMeasurementInstance(instanceNo, frm.MIJobType, sign, frm.MIData, frm.MeasurementParams, "");
                         done = DrawInstance(msrmnt, instanceNo);
                         if (!done)
