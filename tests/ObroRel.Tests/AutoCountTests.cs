@@ -109,7 +109,7 @@ namespace ObroRel.Tests
         }
 
         // Auto count (image) on an image sheet with two identical marks: the template (one mark, loaded from a file) is
-        // searched for, both marks are found and saved as the count measurement's two figures
+        // searched for, both marks are found and saved as the count measurement's two figures, where the marks are
         [Fact]
         public void ImageAutoCountFindsBothMarksAndSavesThem()
         {
@@ -137,6 +137,9 @@ namespace ObroRel.Tests
                 }, DrawingsTests.Adding(template));
                 Assert.Equal(MeasurementType.Count, saved.MSRMNTType);
                 Assert.Equal(2, saved.MSRMNTValue);
+                // the marks at the centres of the image's two circles (the image: 200 x 100 units from the origin, y up)
+                Assert.Equal(new[] { "150,40,0", "40,60,0" }, docCtrl.vdDoc.Model.Entities.Cast<VectorDraw.Professional.vdPrimaries.vdFigure>()
+                    .Where(fig => fig.Layer.IsMeasurementLayer()).Select(fig => fig.BoundingBox.MidPoint.ToString()).OrderBy(p => p));
             }
             finally
             {
@@ -145,7 +148,8 @@ namespace ObroRel.Tests
         }
 
         // Auto count (blocks) on a drawing in the VectorDraw stand-in's own format with two inserts of one block (and a
-        // line): the block chosen in the form's list is searched for, both inserts are found and saved as the count's figures
+        // line): the block chosen in the form's list is searched for, both inserts are found and saved as the count's figures, at
+        // the inserts' places
         [Fact]
         public void VectorAutoCountFindsBothInsertsOfTheBlockAndSavesThem()
         {
@@ -176,6 +180,8 @@ namespace ObroRel.Tests
                 }, d => DialogResult.OK);
                 Assert.Equal(MeasurementType.Count, saved.MSRMNTType);
                 Assert.Equal(2, saved.MSRMNTValue);
+                Assert.Equal(new[] { "10,10,0", "40,20,0" }, docCtrl.vdDoc.Model.Entities.Cast<VectorDraw.Professional.vdPrimaries.vdFigure>()
+                    .Where(fig => fig.Layer.IsMeasurementLayer()).Select(fig => fig.BoundingBox.MidPoint.ToString()).OrderBy(p => p));
             }
             finally
             {
