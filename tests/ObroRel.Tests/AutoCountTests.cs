@@ -108,12 +108,12 @@ namespace ObroRel.Tests
             return Path.Combine(Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ext);
         }
 
-        // Auto count (image) on an image sheet with two identical marks: the template (one mark, loaded from a file) is
-        // searched for, both marks are found and saved as the count measurement's two figures, where the marks are
+        // Auto count (image) on an image sheet with two identical marks: the template (drawn round one mark: Specify
+        // template on image) is searched for; both marks are found and saved as the count's two figures, where they are
         [Fact]
         public void ImageAutoCountFindsBothMarksAndSavesThem()
         {
-            string png = TempFile(".png"), template = TempFile(".png");
+            string png = TempFile(".png");
             using (var bmp = new Bitmap(200, 100))
             {
                 using (var g = Graphics.FromImage(bmp))
@@ -123,7 +123,6 @@ namespace ObroRel.Tests
                     g.FillEllipse(Brushes.Black, 140, 50, 20, 20);
                 }
                 bmp.Save(png);
-                bmp.Clone(new Rectangle(26, 26, 28, 28), bmp.PixelFormat).Save(template);
             }
             ProjectDomain proj;
             DocCtrl docCtrl;
@@ -132,9 +131,16 @@ namespace ObroRel.Tests
             {
                 Msrmnt2d saved = AutoCount(proj, docCtrl, "bbiAutoCountImage", f =>
                 {
-                    DrawingsTests.Item(f, "bbiLoad__Template").PerformClick();
+                    // the template: the rectangle round the first mark, its corners typed as the user picks them
+                    var doc = ((AutoCountImageFrm)f).Doc;
+                    var pts = new Queue<string>(new[] { "26,74", "54,46" });
+                    var user = new Timer { Interval = 50 };
+                    user.Tick += (s, e) => { if (pts.Count > 0 && doc.ActiveLayOut.ActiveAction.GetType() != typeof(VectorDraw.Actions.BaseAction)) doc.SendCommandActionString(pts.Dequeue()); };
+                    user.Start();
+                    DrawingsTests.Item(f, "bbiTemplate__Define").PerformClick();
+                    user.Stop();
                     DrawingsTests.Item(f, "bbiBinocularsX__Objects").PerformClick();
-                }, DrawingsTests.Adding(template));
+                }, d => DialogResult.OK);
                 Assert.Equal(MeasurementType.Count, saved.MSRMNTType);
                 Assert.Equal(2, saved.MSRMNTValue);
                 // the marks at the centres of the image's two circles (the image: 200 x 100 units from the origin, y up)
@@ -148,8 +154,8 @@ namespace ObroRel.Tests
         }
 
         // Auto count (blocks) on a drawing in the VectorDraw stand-in's own format with two inserts of one block (and a
-        // line): the block chosen in the form's list is searched for, both inserts are found and saved as the count's figures, at
-        // the inserts' places
+        // line): the block chosen in the form's list is searched for; both inserts are found and saved as the count's
+        // figures, at the inserts' places
         [Fact]
         public void VectorAutoCountFindsBothInsertsOfTheBlockAndSavesThem()
         {
