@@ -90,7 +90,7 @@ namespace ObroRel.Tests
         }
 
         // a measurement drawn with the sheet's item (count, length, area) at the points, the measurement form continued
-        static Msrmnt2d Draw(ProjectDomain proj, DocCtrl docCtrl, BarItem item, params string[] points)
+        internal static Msrmnt2d Draw(ProjectDomain proj, DocCtrl docCtrl, BarItem item, params string[] points)
         {
             Guid sheetId = new Guid(docCtrl.SheetGID);
             var before = SheetMeasurements(proj, sheetId).Select(m => m.MSRMNTGID).ToList();

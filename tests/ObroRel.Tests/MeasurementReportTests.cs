@@ -220,5 +220,32 @@ namespace ObroRel.Tests
                 Assert.NotNull(Report(() => template.PerformClick()));
             });
         }
+
+        // Analysis (behind its licence check) of a measurement drawn on the sheet › Export figures writes its figures'
+        // calculations, under the measurement's own row (the analysis holds that measurement's instances only)
+        [Fact]
+        public void ExportFiguresOfAMeasurementDrawnOnTheSheetWritesTheWorkbook()
+        {
+            OnSheet((main, proj, sheetId, docCtrl) =>
+            {
+                Measured(proj, sheetId, docCtrl.vdDoc, 3, "Floors", Polyline(docCtrl.vdDoc, true, 5, 0, 0, 7, 0, 0, 7, 2, 0, 5, 2, 0));
+                Msrmnt2d walls = MeasurementEditTests.Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "3,4", "", "");
+                string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ".xlsx");
+                List<string> seen = TestEnv.WithDialogs(() => PanelItem(main, walls.MSRMNTGID, "bbiSubMeasurements").PerformClick(), f =>
+                {
+                    if (f is MeasurementAnalysisFrm)
+                    {
+                        var ctrl = All(f).OfType<MeasurementAnalysisCtrl>().Single();
+                        var bm = (BarManager)typeof(MeasurementAnalysisCtrl).GetField("bmMeasurementsAnalysis", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ctrl);
+                        f.BeginInvoke((Action)(() => { bm.Items["bbiExportFigures"].PerformClick(); f.DialogResult = DialogResult.OK; }));
+                        return DialogResult.None;
+                    }
+                    return f.Text == "Save As" ? SaveAs(f, file) : DialogResult.No;
+                });
+                Assert.DoesNotContain(seen, t => t.Contains("Problem"));
+                using (var fs = System.IO.File.OpenRead(file))
+                    Assert.Equal(walls.MSRMNTDescr, new NPOI.XSSF.UserModel.XSSFWorkbook(fs).GetSheetAt(0).GetRow(0).GetCell(0).StringCellValue);
+            });
+        }
     }
 }
