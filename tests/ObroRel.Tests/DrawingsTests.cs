@@ -144,10 +144,16 @@ namespace ObroRel.Tests
                                 // the user picks two points 200 pixels apart on the drawing shown, one after the other
                                 When(() => Application.OpenForms.OfType<DrawingOpFrm>().Any(x => x.Visible), () =>
                                 {
-                                    Control vd = All(Application.OpenForms.OfType<DrawingOpFrm>().First()).First(c => c is VectorDraw.Professional.Control.VDrawBaseControl);
+                                    var vd = (VectorDraw.Professional.Control.VDrawBaseControl)All(Application.OpenForms.OfType<DrawingOpFrm>().First()).First(c => c is VectorDraw.Professional.Control.VDrawBaseControl);
                                     var mouseDown = typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                                    mouseDown.Invoke(vd, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 50, 100, 0) });
-                                    When(() => true, () => mouseDown.Invoke(vd, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 250, 100, 0) }));
+                                    // each point clicked once the action that asks for it waits
+                                    Func<object, bool> asks = done => vd.ActiveDocument.ActiveLayOut.ActiveAction.GetType() != typeof(VectorDraw.Actions.BaseAction) && vd.ActiveDocument.ActiveLayOut.ActiveAction != done;
+                                    When(() => asks(null), () =>
+                                    {
+                                        object first = vd.ActiveDocument.ActiveLayOut.ActiveAction;
+                                        mouseDown.Invoke(vd, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 50, 100, 0) });
+                                        When(() => asks(first), () => mouseDown.Invoke(vd, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 250, 100, 0) }));
+                                    });
                                 });
                                 Items(f).Single(i => (-1).Equals(i.Tag)).PerformClick(); // SetScaleOnDrawing
                                 ((IButtonControl)All(f).First(c => c.Name == "btnOk")).PerformClick();
