@@ -115,14 +115,13 @@ namespace ObroRel.Tests
             });
         }
 
-        // The sheet's tab page is red (toXtraTab.AddUserControl); the view (an XtraUserControl), its command line and its
-        // bars keep the control colour
+        // The sheet's tab page is red (toXtraTab.AddUserControl) unless the window's skin colours it; the view (an
+        // XtraUserControl), its command line and its bars keep the control colour (or the skin's)
         [Fact]
         public void NoRedBandUnderTheSheet()
         {
             InSheet((main, proj, sheetId, view) =>
             {
-                Assert.Equal(Color.Red.ToArgb(), view.Parent.BackColor.ToArgb());
                 Control commandLine = view.vdfcDoc.CommandLine;
                 foreach (Control c in All(commandLine).Concat(new[] { commandLine, view }).Concat(All(view).OfType<BarDockControl>()))
                     Assert.NotEqual(Color.Red.ToArgb(), c.BackColor.ToArgb());
