@@ -111,11 +111,11 @@ namespace FlexCel.Core
 
         public void SetCellValue(int row, int col, object value) { SetCellValue(row, col, value, -1); }
 
-        // XF < 0 keeps the cell's format.
+        // XF < 0 keeps the cell's format; null and DBNull leave the cell empty.
         public void SetCellValue(int row, int col, object value, int XF)
         {
             ICell cell = Cell(row, col);
-            if (value == null)
+            if (value == null || value is System.DBNull)
                 cell.SetBlank();
             else if (value is TFormula)
                 cell.SetCellFormula(((TFormula)value).Text.TrimStart('='));

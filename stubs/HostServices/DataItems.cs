@@ -27,13 +27,14 @@ namespace HostServices
   public enum DrawingOperationMode
   {
     NotSet = 0, None = 0, NA = 0, Predefined = 0,   // a drawing (its sheets carry the modes below)
-    // a measurement sheet (made in the drawings tree as domImportSheet, opened as Measuring, calculated when Running)
+    // a measurement sheet (made in the drawings tree as domImportSheet, opened as Measuring, calculated when Running; the WBS
+    // panel opens it for a work item's measurements as domWithoutDrawing)
     Measuring = 1, Quantity = 1, DrawingMeasurements2D = 1, domMakeMeasurements = 1, CreateMeasurements = 1,
-    domImportSheet = 1, Sheet = 1, Running = 1,
+    domImportSheet = 1, Sheet = 1, Running = 1, domWithoutDrawing = 1,
     // a rebar sheet
     Rebars = 2, Reinforcement = 2, domRebars = 2, domImportRebarSheet = 2, Layout = 2,
     Schematic = 4, Vector = 6, Viewing = 7, Review = 8, CompareVersions = 9, Online = 11,
-    domWithoutDrawing = 13, domImportDrawing = 16, ValidForAll = 99
+    domImportDrawing = 16, ValidForAll = 99
   }
 
   public enum MsrmntClassType
@@ -250,7 +251,7 @@ namespace HostServices
         Select = "SELECT t.*, m.MSRMNTType FROM alcPMTrees t LEFT JOIN alcPMMeasurements m ON m.MSRMNTGID = t.ObjGID WHERE 1=1{W}" },
       new ItemSpec { Names = "WpMeasurementsTree", ProjCol = "WPProjGID", Keys = "ObjGID",
         Select = "SELECT * FROM (" + WPMsrmntRows + " UNION ALL SELECT w.WPGID, w.WPProjGID, w.WPId, w.WPCode, w.WPDescr, w.WPUnit, w.WPUIText, w.WPPrice," +
-          " (SELECT SUM(x.Value) FROM alcPMMeasurementWPs x WHERE x.WPGID = w.WPGID), NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL" + TreeCols + " FROM alcPMWBS w LEFT JOIN alcPMTrees o ON o.ObjGID = w.WPGID" + WPMsrmntTypes + ") WHERE 1=1{W}" },
+          " (SELECT SUM(x.Value) FROM alcPMMeasurementWPs x WHERE x.WPGID = w.WPGID), NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL, NULL" + TreeCols + " FROM alcPMWBS w LEFT JOIN alcPMTrees o ON o.ObjGID = w.WPGID" + WPMsrmntTypes + ") WHERE 1=1{W}" },
       new ItemSpec { Names = "UpdMeasurementWPs", ProjCol = "WPProjGID", ParamCol = "MSRMNTGID", Keys = "ObjGID", Select = "SELECT * FROM (" + WPMsrmntRows + WPMsrmntTypes + ") WHERE 1=1{W}" },
       new ItemSpec { Names = "WpMeasurements", ProjCol = "MREProjId", Keys = "MREWBSId",
         Select = "SELECT MREWBSId, SUM(MREWeight) AS Qnt FROM alcPMRebarElmnts WHERE MREWBSId IS NOT NULL{W} GROUP BY MREWBSId" },
@@ -286,7 +287,7 @@ namespace HostServices
     static string WPMsrmnts(bool typesOnly)
     {
       return "SELECT m.MSRMNTGID AS WPGID, w.WPProjGID, w.WPId, w.WPCode, m.MSRMNTDescr AS WPDescr, w.WPUnit, w.WPUIText, w.WPPrice, l.Value AS Qnt," +
-        " m.MSRMNTGID, m.MSRMNTDescr, m.MSRMNTLabel, m.MSRMNTColor, m.MSRMNTValue, m.MSRMNTType, m.MSRMNTUnit, m.MSRMNTDRNGGID AS SheetGID, NULL AS MREId," +
+        " m.MSRMNTGID, m.MSRMNTDescr, m.MSRMNTLabel, m.MSRMNTColor, m.MSRMNTType, m.MSRMNTUnit, m.MSRMNTDRNGGID AS SheetGID, NULL AS MREId," +
         " m.MSRMNTMCGID, " + (typesOnly ? "m.MSRMNTType" : "0") + " AS MeasurementVisible, NULL AS WIType, m.MSRMNTGID AS ObjGID, l.WPGID AS ObjParentGID, o.ObjPos, " +
         (typesOnly ? "o.ObjType" : "'EXMM'") + " AS ObjType, w.WPProjGID AS ObjTreeRootGID, o.ObjTreeModificationCntr" +
         " FROM alcPMMeasurementWPs l JOIN alcPMMeasurements m ON m.MSRMNTGID = l.MSRMNTGID JOIN alcPMWBS w ON w.WPGID = l.WPGID LEFT JOIN alcPMTrees o ON o.ObjGID = m.MSRMNTGID" +

@@ -32,7 +32,7 @@ namespace HostServices
     pdncOpenSheetInEditor, openListTab, e_ntfNavigatingViewReloadDrawings, e_ntfExplorerRefreshSheets, dlRefreshLock, WPSelected,
     UpdateReportsMsrmntCategs, UncheckPanelButton, SheetsListChanged, SheetMade, SetMeasurementsColorFilter, SetDrawingNodeVisibility,
     SHEETS_OPENED, RemoveDrngFromDrngsToView, RefreshView, RefreshRepositoryData, RefreshAll, REFRESH, ProjectDataChanged,
-    MultipleSelection, MsrmntChanged, MeasurementLockableStatusChanged, LaunchMeasurementDlg,
+    MsrmntChanged, MeasurementLockableStatusChanged, LaunchMeasurementDlg,
     HideButtonsUpdating, GoToRow, FormOnLoad, FocusToNode, FocusNode, FocusMsrmnt, EndEditMeasurements, EditMsrmnt, DrawingSheetModified,
     DrawingSelectedPageChanged, DrawingMsrmntVisibilityChanged, DrawingModelRefresh, CreateMsrmnt, BeginEditMeasurements, BeforePanelDockUndock,
     AfterPanelDockUndock, ActiveViewChanged, ActivePanelChanged,
@@ -42,7 +42,9 @@ namespace HostServices
     // the project's 2d and rebar trees reloaded ("Is2d=1" / "IsRebar=1"), under the names the measurement and rebar panels update on
     pvncMeasurementAdded = Msrmnts2dTreeFilter, pncMsrmntInserted = Msrmnts2dTreeFilter,
     // the sheets just made (AddDrawingExFrm), for the measurement and rebar panels, which open a single one
-    NewSheetAdded = pvncSheetsAdded, pncSheetAdded = pvncSheetsAdded
+    NewSheetAdded = pvncSheetsAdded, pncSheetAdded = pvncSheetsAdded,
+    // the work items selected in the WBS panel (WPSelected), asked by a new measurement's form to link them to it
+    MultipleSelection = WPSelected
   }
 
   // the codes the senders name for what ProjectDomain does: reload all (ProjectStateChanged, pdncSheetsChanged with "StoreSheets=0",

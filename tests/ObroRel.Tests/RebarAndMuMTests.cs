@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraBars;
+using DevExpress.XtraBars.Docking;
+using DevExpress.XtraTreeList;
+using ObroRel.Main;
+using ObroRel.Project;
+using ObroRel.Msrmnts2d;
+using VectorDraw.Professional.vdObjects;
+using Xunit;
+
+namespace ObroRel.Tests
+{
+    // the WBS, MuM and rebar panels behind the licence check: each added as ProjectUIController adds it when the licence allows
+    public class RebarAndMuMTests
+    {
+        const BindingFlags Any = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
+
+        static object Call(Type type, object target, string method, params object[] args)
+        {
+            return type.GetMethod(method, Any).Invoke(target, args);
+        }
+
+        // the panel docked and made active as ProjectUIController.CreatePanels does when the licence allows it; its control
+        static T AddPanel<T>(ProjectDomain proj, ProjectPanel panel) where T : Control
+        {
+            ProjectUIController ui = proj.UIController;
+            var dp = (DockPanel)Call(typeof(ProjectUIController), ui, "AddPanel", panel.ToString(), ui.m_dmProj.Panels[ProjectPanel.dpMsrmnts.ToString()]);
+            Call(typeof(ProjectUIController), ui, "SetActivePanel", dp, true);
+            Application.DoEvents();
+            return (T)dp.Controls[0].Controls[0];
+        }
+
+        static BarManager Bars(Control ctrl)
+        {
+            return (BarManager)typeof(MainCtrl).GetField("bmMain", Any).GetValue(ctrl);
+        }
+
+        static void Select(TreeList tree, DevExpress.XtraTreeList.Nodes.TreeListNode node)
+        {
+            tree.SetFocusedNode(node);
+            tree.Selection.Clear();
+            tree.Selection.SelectNode(node);
+        }
+
+        // the WBS panel's new measurement on the focused work item: the sheet chosen in NewMsrmnt2dFrm opens, the area the
+        // user draws (the item's unit is m2) is measured and saved linked to the work item, which Msrmnt2dFrm got from the
+        // panel's selection
+        [Fact]
+        public void NewMeasurementOnAWorkItemOpensTheSheetAndIsLinkedToIt()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            Form main = WBSTests.StartWithProject(out proj);
+            try
+            {
+                sheetId = (Guid)Call(typeof(WBSTests), null, "NewSheet", proj, null);
+                Call(typeof(WBSTests), null, "AddGroupAndWorkItem", proj);
+                MeasurementTests.ShowSignedIn(main);
+                var panel = AddPanel<WBSTreeCtrl>(proj, ProjectPanel.dpWBS);
+                Select(panel.TreeList, panel.TreeList.Nodes[0].Nodes[0]);
+                Guid wp = (Guid)proj.WBS.Select("ObjType = 'EX03'")[0]["WPGID"];
+                string linked = null;
+                var points = new Queue<string>(new[] { "0,0", "3,0", "3,4", "", "" });
+                var user = new Timer { Interval = 50 };
+                user.Tick += (s, e) =>
+                {
+                    var sheet = proj.UIController.CurDoc;
+                    if (points.Count > 0 && sheet != null && sheet.ActiveLayOut.ActiveAction is VectorDraw.Actions.ActionGetPoint)
+                        sheet.SendCommandActionString(points.Dequeue());
+                };
+                user.Start();
+                TestEnv.WithDialogs(() => Bars(panel).Items["bbiMeasurementItem__WPNew"].PerformClick(), f =>
+                {
+                    if (f is NewMsrmnt2dFrm)
+                    {
+                        var tl = (TreeList)f.Controls.Find("tlDrawings", true)[0];
+                        tl.FocusedNode = tl.FindNodeByKeyID(sheetId);
+                        ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                        return DialogResult.None;
+                    }
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    linked = f.Controls.Find("beWP", true)[0].Text;
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                });
+                user.Stop();
+
+                Assert.Equal(sheetId.ToString(), proj.UIController.CurDocCtrl.SheetGID);
+                Assert.Equal("New work item", linked);
+                Msrmnt2dTreeNode node = proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(sheetId).Single();
+                DataRow link = proj.Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("L", "SELECT * FROM alcPMMeasurementWPs").Rows.Cast<DataRow>().Single();
+                Assert.Equal(node.Id.ToString(), link["MSRMNTGID"].ToString());
+                Assert.Equal(wp.ToString(), link["WPGID"].ToString());
+                Assert.Equal(6.0, Convert.ToDouble(link["Value"]));
+            }
+            finally
+            {
+                Call(typeof(WBSTests), null, "Close", main);
+            }
+        }
+
+        // the WBS panel's Export work items (bbiExportWPs) opens WPMeasurementsTreeFrm with the work items and their
+        // measurements; its budget, detailed, summary and form exports each write their .xlsx
+        [Fact]
+        public void WBSExportWritesTheWorkItemsAndMeasurementsToExcel()
+        {
+            ProjectDomain proj;
+            Form main = WBSTests.StartWithProject(out proj);
+            var files = new[] { "bbiExportWPs", "bbiExportWPMeasurements", "bmExportWPMeasurements2", "bbiExportFrm" }.ToDictionary(i => i,
+                i => System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ".xlsx"));
+            try
+            {
+                vdDocument doc = null;
+                var args = new object[] { proj, doc };
+                Guid sheetId = (Guid)Call(typeof(WBSTests), null, "NewSheet", args);
+                Call(typeof(WBSTests), null, "AddGroupAndWorkItem", proj);
+                Call(typeof(WBSTests), null, "CountMeasurement", proj, sheetId, args[1], (Guid)proj.WBS.Select("ObjType = 'EX03'")[0]["WPGID"]);
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiRecalc2d"].PerformClick(), f => DialogResult.OK);
+                MeasurementTests.ShowSignedIn(main);
+                var panel = AddPanel<WBSTreeCtrl>(proj, ProjectPanel.dpWBS);
+                var saving = new Queue<string>(files.Values);
+                TestEnv.WithDialogs(() => Bars(panel).Items["bbiExportWPs"].PerformClick(), f =>
+                {
+                    if (f is WPMeasurementsTreeFrm)
+                    {
+                        var bm = (BarManager)f.GetType().GetField("bmWPMeasurements", Any).GetValue(f);
+                        f.BeginInvoke((Action)(() =>
+                        {
+                            foreach (string item in files.Keys)
+                                bm.Items[item].PerformClick();
+                            f.Close();
+                        }));
+                        return DialogResult.None;
+                    }
+                    return f.Text == "Save As" ? MeasurementTests.SaveAs(f, saving.Dequeue()) : DialogResult.No;
+                });
+
+                // the budget and the summary list the work items, the detailed and the form exports their measurements too
+                Func<string, int, string> rows = (item, col) =>
+                {
+                    using (var fs = System.IO.File.OpenRead(files[item]))
+                    {
+                        var sheet = new NPOI.XSSF.UserModel.XSSFWorkbook(fs).GetSheetAt(0);
+                        return string.Join("/", Enumerable.Range(1, sheet.LastRowNum).Select(r => sheet.GetRow(r).GetCell(col) + ""));
+                    }
+                };
+                Assert.Equal("New group/New work item", rows("bbiExportWPs", 1));
+                Assert.Equal("New group/New work item", rows("bmExportWPMeasurements2", 1));
+                Assert.Equal("New group/New work item/Columns", rows("bbiExportWPMeasurements", 1));
+                Assert.Equal("/3/3", rows("bbiExportWPMeasurements", 4));
+                Assert.Equal("//3", rows("bbiExportFrm", 15));
+            }
+            finally
+            {
+                Call(typeof(WBSTests), null, "Close", main);
+            }
+        }
+    }
+}
