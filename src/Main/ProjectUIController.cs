@@ -384,7 +384,7 @@ namespace ObroRel.Main
             // дабы панели открывались в том же порядке, что и созданы
             foreach(ProjectPanel pg in Enum.GetValues(typeof(ProjectPanel)))
             {
-                if (pg == ProjectPanel.dpNone)
+                if (pg == ProjectPanel.dpNone || GetPanel(pg) == null)
                     continue;
 
                 if (pp.IndexOf(pg) >= 0)

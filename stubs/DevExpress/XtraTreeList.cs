@@ -233,7 +233,8 @@ namespace DevExpress.XtraTreeList
         internal readonly List<TreeListNode> m_List = new List<TreeListNode>();
         internal TreeListMultiSelection(TreeList tree) { m_Tree = tree; }
         public int Count { get { return m_List.Count; } }
-        public TreeListNode this[int index] { get { return m_List[index]; } }
+        // null past the selected nodes (Selection[0] of an empty selection), as DevExpress answers
+        public TreeListNode this[int index] { get { return index >= 0 && index < m_List.Count ? m_List[index] : null; } }
         public IEnumerator GetEnumerator() { return m_List.ToArray().GetEnumerator(); }
         public bool Contains(TreeListNode node) { return m_List.Contains(node); }
         public void Clear() { UnselectAll(); }

@@ -150,7 +150,14 @@ namespace HostServices
     public int ProjType { get { return m_ProjType; } }
     public object WBSRootGID { get { return m_ProjGID; } }
 
-    public void SetProjGID(Guid projGID) { m_ProjGID = projGID; }
+    // the project's type read back from its row (0 while the project has none)
+    public void SetProjGID(Guid projGID)
+    {
+      m_ProjGID = projGID;
+      object t = null;
+      Datastore.Run((con, txn) => t = Datastore.Command(con, txn, "SELECT ProjType FROM alcPMProjects WHERE ProjGID = @p0", projGID).ExecuteScalar());
+      m_ProjType = t == null || t == DBNull.Value ? 0 : Convert.ToInt32(t);
+    }
 
     public void SetProjType(int projType)
     {

@@ -9,6 +9,7 @@ using DevExpress.XtraBars.Docking;
 using DevExpress.XtraTreeList;
 using ObroRel.Main;
 using ObroRel.Project;
+using ObroRel.Project.PanelControls;
 using ObroRel.Msrmnts2d;
 using VectorDraw.Professional.vdObjects;
 using Xunit;
@@ -155,6 +156,46 @@ namespace ObroRel.Tests
                 Assert.Equal("New group/New work item/Columns", rows("bbiExportWPMeasurements", 1));
                 Assert.Equal("/3/3", rows("bbiExportWPMeasurements", 4));
                 Assert.Equal("//3", rows("bbiExportFrm", 15));
+            }
+            finally
+            {
+                Call(typeof(WBSTests), null, "Close", main);
+            }
+        }
+
+        // a MuM project (its type set as the MuM import does, ProjectDomain.SetProjType) shows the MuM WBS panel; its text view
+        // (bbiDockUndock) opens MuMTextFrm with the focused work item's text; opened again the project is still of MuM type,
+        // and the MuM import's Refresh is enabled
+        [Fact]
+        public void MuMProjectShowsTheWorkItemTextAndKeepsItsType()
+        {
+            // signed in before the project is made, so that it is the user's when closed and opened again
+            TestEnv.StartServices();
+            Form main = (Form)Call(typeof(ProjectTests), null, "StartMain");
+            try
+            {
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiNewProject"].PerformClick(), f => (DialogResult)Call(typeof(ProjectTests), null, "NewProjectAnswer", f, "P1", "MuM"));
+                ProjectDomain proj = MainFrmOperations.MainFrmOps.Proj;
+                Call(typeof(WBSTests), null, "AddGroupAndWorkItem", proj);
+                // the work item's text, as the MuM import brings it and tells the project
+                proj.Services.ProjectsHostServices.Datastore.ExecScript("UPDATE alcPMWBS SET WPUIText = CAST('Excavation in all soils' AS BLOB) WHERE WPUnit = 'm2'");
+                HostServices.Notifications.NotificationsManager.SendNotification(new HostServices.ProjectDomainNotificationMessage(HostServices.ProjectDomainNotificationCode.WPSRefreshed, proj.ProjGID, null));
+                proj.SetProjType(ProjectType.MassUnitManagement);
+                Application.DoEvents();
+                DockPanel dp = proj.UIController.m_dmProj.Panels[ProjectPanel.dpMuMWBS.ToString()];
+                var panel = (MuMWBSTreeCtrl)dp.Controls[0].Controls[0];
+                Assert.Equal(dp, proj.UIController.m_dmProj.ActivePanel);
+                Select(panel.TreeList, panel.TreeList.Nodes[0].Nodes[0]);
+                Bars(panel).Items["bbiDockUndock"].PerformClick();
+                MuMTextFrm text = Application.OpenForms.OfType<MuMTextFrm>().Single();
+                Assert.True(text.Visible);
+                Assert.Equal("1\r\nExcavation in all soils", text.BrowserCtrl.Controls.Find("teText", true)[0].Text);
+
+                Assert.True(MainFrmOperations.MainFrmOps.CloseProject());
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiOpenProject"].PerformClick(),
+                    f => (DialogResult)Call(typeof(ProjectTests), null, "ProjectListAnswer", f, "P1"));
+                Assert.Equal(ProjectType.MassUnitManagement, MainFrmOperations.MainFrmOps.Proj.ProjType);
+                Assert.True(((IMainFrm)main).BarManager.Items["bbiRefresh__MuMWBS"].Enabled);
             }
             finally
             {

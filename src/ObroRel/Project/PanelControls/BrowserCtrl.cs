@@ -1,30 +1,35 @@
+using System.Net;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 using ILVSLib;
 
 namespace ObroRel.Project.PanelControls
 {
-    // Shows the text (html) of the focused MuM work item
+    // Shows the text (html) of the focused MuM work item: its text read-only, a line for each heading, paragraph and line
+    // break (Mono's WebBrowser has no engine to show html)
     public class BrowserCtrl : ilUserControl
     {
-        private WebBrowser wbText;
+        private TextBox teText;
 
         public MuMWBSTreeCtrl m_MuMWBSTreeCtrl;
 
         public BrowserCtrl()
         {
-            wbText = new WebBrowser { Name = "wbText", Dock = DockStyle.Fill, AllowWebBrowserDrop = false, IsWebBrowserContextMenuEnabled = false };
-            Controls.Add(wbText);
+            teText = new TextBox { Name = "teText", Dock = DockStyle.Fill, Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Vertical };
+            Controls.Add(teText);
         }
 
+        // a blank page
         public void Navigate(string url)
         {
-            wbText.Navigate(url);
+            teText.Text = "";
         }
 
         public void UpdateBrowser(string htmlSource)
         {
-            wbText.DocumentText = htmlSource;
+            string text = Regex.Replace(htmlSource ?? "", @"<br\s*/?>|</(p|h\d)>", "\r\n", RegexOptions.IgnoreCase);
+            teText.Text = WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]*>", "")).Trim();
         }
     }
 
