@@ -39,8 +39,9 @@ namespace HostServices
 
   public enum MsrmntClassType
   {
-    mctUnknown = 0,
-    mctMsrmnt2d = 1, Msrmnt2d = 1, ctMeasurement2D = 1, msmMeasurement = 1, mctMeasurement = 1, Measurement = 1, Msrmnts2d = 1,
+    // a measurement of a sheet's layer (Measurement): its class told by its type, 2d or rebars, as for mctUnknown
+    mctUnknown = 0, Measurement = 0,
+    mctMsrmnt2d = 1, Msrmnt2d = 1, ctMeasurement2D = 1, msmMeasurement = 1, mctMeasurement = 1, Msrmnts2d = 1,
     _2D = 1, MeasurementClassOperationStructure2d = 1, OperationMeasurement = 1, mctShape2d = 1,
     mctRebars = 2, Rebar = 2, mcMsrmntStrctrlElmnt = 2,
     MsrmntClassType_CustomTypes = 4, MeasurementRev = 5

@@ -11,6 +11,7 @@ using ObroRel.Main;
 using ObroRel.Project;
 using ObroRel.Project.PanelControls;
 using ObroRel.Msrmnts2d;
+using ObroRel.Drawing;
 using VectorDraw.Professional.vdObjects;
 using Xunit;
 
@@ -196,6 +197,112 @@ namespace ObroRel.Tests
                     f => (DialogResult)Call(typeof(ProjectTests), null, "ProjectListAnswer", f, "P1"));
                 Assert.Equal(ProjectType.MassUnitManagement, MainFrmOperations.MainFrmOps.Proj.ProjType);
                 Assert.True(((IMainFrm)main).BarManager.Items["bbiRefresh__MuMWBS"].Enabled);
+            }
+            finally
+            {
+                Call(typeof(WBSTests), null, "Close", main);
+            }
+        }
+
+        // a project (the user signed in first) with a rebar sheet, a structural element and a rebar size in the library, and
+        // the rebars panel shown as ProjectUIController shows it when the licence allows rebars
+        static Form StartWithRebarSheet(out ProjectDomain proj, out Guid sheetId, out MsrmntsRebarsTreeCtrl panel)
+        {
+            TestEnv.StartServices();
+            Form main = (Form)Call(typeof(ProjectTests), null, "StartMain");
+            TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiNewProject"].PerformClick(), f => (DialogResult)Call(typeof(ProjectTests), null, "NewProjectAnswer", f, "P1", "Rebars"));
+            proj = MainFrmOperations.MainFrmOps.Proj;
+            ObroRel.Utilities.exnServices.ExnAppServices.Lib.LibDatastore.ExecScript("INSERT INTO alcLIBStrctrlElmnts VALUES ('" + Guid.NewGuid() +
+                "', 'Beam'); INSERT INTO alcLIBRebarSizes VALUES ('D12', 0.888, 1); INSERT INTO alcLIBRebarSizes VALUES ('#4', 0.668, 2)");
+            string drawingId = proj.ProjectDrawingsManagement.AddDrawing(proj.ProjGID, "Plan", DrawingsTests.Png(), DrawingType.dtNone, true, 1);
+            var props = new DrawingProperties(drawingId);
+            props.SetDefaultValues(proj, DrawingType.dtImage);
+            props.Save(proj);
+            sheetId = new Guid(proj.ProjectDrawingsManagement.AddSheet("Sheet 1", drawingId, HostServices.DrawingOperationMode.domImportRebarSheet));
+            HostServices.Notifications.NotificationsManager.SendNotification(new HostServices.ProjectDomainNotificationMessage(HostServices.ProjectDomainNotificationCode.RefreshAll, proj.ProjGID, null));
+            DockPanel dp = proj.UIController.m_dmProj.Panels[ProjectPanel.dpRebars.ToString()];
+            dp.Visibility = DockVisibility.Visible;
+            Call(typeof(ProjectUIController), proj.UIController, "SetActivePanel", dp, true);
+            Application.DoEvents();
+            panel = (MsrmntsRebarsTreeCtrl)dp.Controls[0].Controls[0];
+            return main;
+        }
+
+        // the nodes of the rebars tree: description and node type, children in brackets
+        static string Tree(DevExpress.XtraTreeList.Nodes.TreeListNodes nodes)
+        {
+            return string.Join(" ", nodes.Cast<DevExpress.XtraTreeList.Nodes.TreeListNode>().Select(n => n.GetValue("Descr") + "(" + n.GetValue("NodeType") + ")" +
+                (n.Nodes.Count > 0 ? "[" + Tree(n.Nodes) + "]" : "")));
+        }
+
+        // the library's structural element (its item under Add structural element) added on the sheet: the sheet opens, its
+        // drawing properties asked the first time, StructrlElmntFrm answered
+        static void AddBeam(MsrmntsRebarsTreeCtrl panel, Guid sheetId)
+        {
+            panel.TreeList.SetFocusedNode(panel.TreeList.FindNodeByKeyID(sheetId));
+            TestEnv.WithDialogs(() => Bars(panel).Items["bbiRebarsSE__101"].PerformClick(), f => DialogResult.OK);
+        }
+
+        // Measure bar on the structural element: the bar drawn from 0,0 to 5,0; the rebar sizes offered are those of the
+        // sheet's units (decimal: RSUnitType 1); D12 and 4 bars given as the properties control gives them: 17.76 saved
+        [Fact]
+        public void ARebarIsMeasuredSizedAndSaved()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            MsrmntsRebarsTreeCtrl panel;
+            Form main = StartWithRebarSheet(out proj, out sheetId, out panel);
+            try
+            {
+                AddBeam(panel, sheetId);
+                var sheet = proj.UIController.CurDoc;
+                var points = new Queue<string>(new[] { "0,0", "5,0", "", "" });
+                var user = new Timer { Interval = 50 };
+                user.Tick += (s, e) =>
+                {
+                    if (points.Count > 0 && sheet.ActiveLayOut.ActiveAction.GetType() != typeof(VectorDraw.Actions.BaseAction))
+                        sheet.SendCommandActionString(points.Dequeue());
+                };
+                user.Start();
+                TestEnv.WithDialogs(() => Bars(panel).Items["bbiMeasureBar"].PerformClick(), f => DialogResult.OK);
+                user.Stop();
+
+                var ctrl = (ObroRel.Msrmnts2d.OperationsMode.Rebars.Forms.RebarElmntCtrl)typeof(MsrmntsRebarsTreeCtrl).GetField("m_RebarElmntCtrl", Any).GetValue(panel);
+                Assert.True(ctrl.Visible);
+                var sizes = (DataView)((DevExpress.XtraEditors.Repository.RepositoryItemLookUpEdit)ctrl.pgcRebarElmnt.Rows["erMRERebarSizeCode"].Properties.RowEdit).DataSource;
+                Assert.Equal(new[] { "D12" }, sizes.Cast<DataRowView>().Select(r => r["RSCode"]));
+                var bar = ObroRel.Msrmnts2d.OperationsMode.Rebars.Data.GlobalRebarElmnt.RebarElmnt;
+                Assert.Equal(5, bar.MRELength);
+                bar.MRERebarSizeCode = "D12";
+                bar.MREBarsNo = 4;
+                ctrl.Save(false);
+                DataRow saved = proj.Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("R", "SELECT * FROM alcPMRebarElmnts WHERE MRERebarSizeCode IS NOT NULL").Rows[0];
+                Assert.Equal(17.76, Convert.ToDouble(saved["MREWeight"]));
+                Assert.Equal(4, Convert.ToInt32(saved["MREBarsNo"]));
+            }
+            finally
+            {
+                Call(typeof(WBSTests), null, "Close", main);
+            }
+        }
+
+        // Delete on a structural element of the rebars tree: confirmed, it leaves the datastore and the tree
+        [Fact]
+        public void ADeletedStructuralElementLeavesTheRebarsTree()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            MsrmntsRebarsTreeCtrl panel;
+            Form main = StartWithRebarSheet(out proj, out sheetId, out panel);
+            try
+            {
+                AddBeam(panel, sheetId);
+                Assert.Equal("Plan(1)[Sheet 1(2)[Beam(3)]]", Tree(panel.TreeList.Nodes));
+                Select(panel.TreeList, panel.TreeList.FocusedNode);
+                var seen = TestEnv.WithDialogs(() => Bars(panel).Items["bbiDeleteX__Measurement"].PerformClick(), f => DialogResult.Yes);
+                Assert.Equal(new[] { "Confirm deletion: " }, seen);
+                Assert.Equal("Plan(1)[Sheet 1(2)]", Tree(panel.TreeList.Nodes));
+                Assert.Equal(0, proj.Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("M", "SELECT * FROM alcPMMeasurements").Rows.Count);
             }
             finally
             {
