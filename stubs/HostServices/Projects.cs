@@ -289,9 +289,13 @@ namespace HostServices
       return Loader.Load(Datastore, ItemSpec.Of(DataItem.Sheets), "Sheets", m_ProjGID.ToString(), null);
     }
 
+    // the rebar elements of the sheet, each with the description of its structural element (MSRMNTDescr), as the rebar table shows them
     public DataTable GetSheetRebarElements(Guid sheetId)
     {
-      return Loader.Load(Datastore, ItemSpec.Of(DataItem.RebarElements), "RebarElements", m_ProjGID.ToString(), new RebarElmntsLoadParams { SheetId = sheetId });
+      DataTable dt = null;
+      Datastore.Run((con, txn) => dt = Datastore.Query(con, txn, "RebarElements", "SELECT t.*, m.MSRMNTDescr FROM alcPMRebarElmnts t JOIN alcPMMeasurements m ON m.MSRMNTGID = t.MREMsrmntId " +
+        "WHERE t.MREProjId = @p0 AND m.MSRMNTDRNGGID = @p1", m_ProjGID, sheetId));
+      return dt;
     }
 
     // filter: "MSRMNTGID=id" or null for the whole project

@@ -243,8 +243,38 @@ namespace ObroRel.Tests
             TestEnv.WithDialogs(() => Bars(panel).Items["bbiRebarsSE__101"].PerformClick(), f => DialogResult.OK);
         }
 
-        // Measure bar on the structural element: the bar drawn from 0,0 to 5,0; the rebar sizes offered are those of the
-        // sheet's units (decimal: RSUnitType 1); D12 and 4 bars given as the properties control gives them: 17.76 saved
+
+        // Measure bar on a new structural element: the bar drawn from 0,0 to 5,0, given D12 and 4 bars as the properties
+        // control gives them, and saved; offered gets the rebar sizes the control offers
+        static ObroRel.Msrmnts2d.OperationsMode.Rebars.Forms.RebarElmntCtrl MeasureBar(ProjectDomain proj, MsrmntsRebarsTreeCtrl panel, Guid sheetId, Action<DataView> offered)
+        {
+            AddBeam(panel, sheetId);
+            var sheet = proj.UIController.CurDoc;
+            var points = new Queue<string>(new[] { "0,0", "5,0", "", "" });
+            var user = new Timer { Interval = 50 };
+            user.Tick += (s, e) =>
+            {
+                if (points.Count > 0 && sheet.ActiveLayOut.ActiveAction.GetType() != typeof(VectorDraw.Actions.BaseAction))
+                    sheet.SendCommandActionString(points.Dequeue());
+            };
+            user.Start();
+            TestEnv.WithDialogs(() => Bars(panel).Items["bbiMeasureBar"].PerformClick(), f => DialogResult.OK);
+            user.Stop();
+
+            var ctrl = (ObroRel.Msrmnts2d.OperationsMode.Rebars.Forms.RebarElmntCtrl)typeof(MsrmntsRebarsTreeCtrl).GetField("m_RebarElmntCtrl", Any).GetValue(panel);
+            Assert.True(ctrl.Visible);
+            var sizes = (DataView)((DevExpress.XtraEditors.Repository.RepositoryItemLookUpEdit)ctrl.pgcRebarElmnt.Rows["erMRERebarSizeCode"].Properties.RowEdit).DataSource;
+            offered(sizes);
+            var bar = ObroRel.Msrmnts2d.OperationsMode.Rebars.Data.GlobalRebarElmnt.RebarElmnt;
+            Assert.Equal(5, bar.MRELength);
+            bar.MRERebarSizeCode = "D12";
+            bar.MREBarsNo = 4;
+            ctrl.Save(false);
+            return ctrl;
+        }
+
+        // Measure bar on a structural element: the rebar sizes offered are those of the sheet's units (decimal: RSUnitType 1);
+        // the bar 5 long, D12 (0.888) and 4 bars: 17.76 saved
         [Fact]
         public void ARebarIsMeasuredSizedAndSaved()
         {
@@ -254,28 +284,8 @@ namespace ObroRel.Tests
             Form main = StartWithRebarSheet(out proj, out sheetId, out panel);
             try
             {
-                AddBeam(panel, sheetId);
-                var sheet = proj.UIController.CurDoc;
-                var points = new Queue<string>(new[] { "0,0", "5,0", "", "" });
-                var user = new Timer { Interval = 50 };
-                user.Tick += (s, e) =>
-                {
-                    if (points.Count > 0 && sheet.ActiveLayOut.ActiveAction.GetType() != typeof(VectorDraw.Actions.BaseAction))
-                        sheet.SendCommandActionString(points.Dequeue());
-                };
-                user.Start();
-                TestEnv.WithDialogs(() => Bars(panel).Items["bbiMeasureBar"].PerformClick(), f => DialogResult.OK);
-                user.Stop();
-
-                var ctrl = (ObroRel.Msrmnts2d.OperationsMode.Rebars.Forms.RebarElmntCtrl)typeof(MsrmntsRebarsTreeCtrl).GetField("m_RebarElmntCtrl", Any).GetValue(panel);
-                Assert.True(ctrl.Visible);
-                var sizes = (DataView)((DevExpress.XtraEditors.Repository.RepositoryItemLookUpEdit)ctrl.pgcRebarElmnt.Rows["erMRERebarSizeCode"].Properties.RowEdit).DataSource;
-                Assert.Equal(new[] { "D12" }, sizes.Cast<DataRowView>().Select(r => r["RSCode"]));
-                var bar = ObroRel.Msrmnts2d.OperationsMode.Rebars.Data.GlobalRebarElmnt.RebarElmnt;
-                Assert.Equal(5, bar.MRELength);
-                bar.MRERebarSizeCode = "D12";
-                bar.MREBarsNo = 4;
-                ctrl.Save(false);
+                MeasureBar(proj, panel, sheetId, sizes =>
+                    Assert.Equal(new[] { "D12" }, sizes.Cast<DataRowView>().Select(r => r["RSCode"])));
                 DataRow saved = proj.Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("R", "SELECT * FROM alcPMRebarElmnts WHERE MRERebarSizeCode IS NOT NULL").Rows[0];
                 Assert.Equal(17.76, Convert.ToDouble(saved["MREWeight"]));
                 Assert.Equal(4, Convert.ToInt32(saved["MREBarsNo"]));
@@ -303,6 +313,38 @@ namespace ObroRel.Tests
                 Assert.Equal(new[] { "Confirm deletion: " }, seen);
                 Assert.Equal("Plan(1)[Sheet 1(2)]", Tree(panel.TreeList.Nodes));
                 Assert.Equal(0, proj.Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("M", "SELECT * FROM alcPMMeasurements").Rows.Count);
+            }
+            finally
+            {
+                Call(typeof(WBSTests), null, "Close", main);
+            }
+        }
+
+        // the sheet's rebar table (bbiRebarTables, a specification of the library): under the headers, a row for the bar with
+        // its size, number, lengths and weight, and its structural element
+        [Fact]
+        public void TheRebarTableIsDrawnWithTheBars()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            MsrmntsRebarsTreeCtrl panel;
+            Form main = StartWithRebarSheet(out proj, out sheetId, out panel);
+            try
+            {
+                TestEnv.WithDialogs(() => new ObroRel.Actions.Library.LibRebarsTableSpecAction(null).PerformAction(null), f =>
+                {
+                    ((RebarTableParams)((DevExpress.XtraVerticalGrid.PropertyGridControl)f.Controls.Find("pgcParams", true)[0]).SelectedObject).Code = "R1";
+                    ((Button)f.AcceptButton).PerformClick();
+                    return DialogResult.None;
+                });
+                MeasureBar(proj, panel, sheetId, sizes => { });
+                DocCtrl docCtrl = proj.UIController.CurDocCtrl;
+                Assert.True((bool)typeof(MeasurementTests).GetMethod("OpenMenuOf", Any, null, new[] { typeof(Control), typeof(BarItem) }, null).Invoke(null, new object[] { docCtrl, docCtrl.bbiRebarTables }));
+                TestEnv.WithDialogs(() => docCtrl.bbiRebarTables.ItemLinks[0].Item.PerformClick());
+
+                var table = docCtrl.vdDoc.ActiveLayOut.Entities.OfType<vdAlcTable>().Single();
+                Assert.Equal("S1|||5|D12|0.00|0.00|4|1|4|5.00|20.00|0.89|17.76|Beam",
+                    string.Join("|", Enumerable.Range(0, table.Columns).Select(c => table.GetCell(1, c)).Select(c => c == null ? "" : c.TextString)));
             }
             finally
             {
