@@ -290,10 +290,12 @@ namespace HostServices
     }
 
     // the rebar elements of the sheet, each with the description of its structural element (MSRMNTDescr), as the rebar table shows them
+    // (its structural element column, MREMsrmntId, as text: the table's cells show the description there)
     public DataTable GetSheetRebarElements(Guid sheetId)
     {
       DataTable dt = null;
-      Datastore.Run((con, txn) => dt = Datastore.Query(con, txn, "RebarElements", "SELECT t.*, m.MSRMNTDescr FROM alcPMRebarElmnts t JOIN alcPMMeasurements m ON m.MSRMNTGID = t.MREMsrmntId " +
+      Datastore.Run((con, txn) => dt = Datastore.Query(con, txn, "RebarElements", "SELECT " + string.Join(", ", Datastore.TableColumns(con, txn, "alcPMRebarElmnts").Select(c =>
+        c == "MREMsrmntId" ? "CAST(t.MREMsrmntId AS TEXT) AS MREMsrmntId" : "t." + c)) + ", m.MSRMNTDescr FROM alcPMRebarElmnts t JOIN alcPMMeasurements m ON m.MSRMNTGID = t.MREMsrmntId " +
         "WHERE t.MREProjId = @p0 AND m.MSRMNTDRNGGID = @p1", m_ProjGID, sheetId));
       return dt;
     }

@@ -1,10 +1,11 @@
 // Stands in for the host applications' service libraries (exnServer, exn, cxn, nmtx, nmtx plug-in, exnMdb, amp, ace,
 // ampSS, ampSASS, bzprc, prjv hosts). Each host's services are the data layer of HostServices under the host's name, so
 // the program runs the same whichever host a services spec names. What only the host application itself could do
-// (its bills of quantities, its report generator, its imports) fails with a message saying so.
+// (its bills of quantities, its imports) fails with a message saying so; its report generator fills Excel templates.
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Windows.Forms;
 using HostServices;
 using ILVSLib.Datastores;
@@ -127,14 +128,55 @@ namespace exnGenerateXLS
 
   public delegate void GetCellValue(CellValueInfo cvInfo);
 
-  // the host's template report generator
+  // the host's template report generator: the template's rows that hold FlexCel report tags (<#Table.Column>) are
+  // repeated for each row of that table of the data, the tags given the row's values (through NPOI)
   public class ReportToXLS
   {
-    public ReportToXLS(DataSet data, string templatePath, object prms, GetCellValue onGetCellValue) { }
+    readonly DataSet m_Data;
+    readonly string m_Template;
+
+    public ReportToXLS(DataSet data, string templatePath, object prms, GetCellValue onGetCellValue)
+    {
+      m_Data = data;
+      m_Template = templatePath;
+    }
 
     public void CreateXLS(string fileName)
     {
-      throw new NotSupportedException("Reports from Excel templates are not available in this version");
+      NPOI.SS.UserModel.IWorkbook book;
+      using (var fs = System.IO.File.OpenRead(m_Template))
+        book = new NPOI.XSSF.UserModel.XSSFWorkbook(fs);
+      var tag = new System.Text.RegularExpressions.Regex(@"<#(\w+)\.(\w+)>");
+      NPOI.SS.UserModel.ISheet sheet = book.GetSheetAt(0);
+      for (int r = sheet.LastRowNum; r >= 0; r--)
+      {
+        NPOI.SS.UserModel.IRow row = sheet.GetRow(r);
+        var m = row == null ? null : row.Cells.Select(c => tag.Match(c.ToString())).FirstOrDefault(x => x.Success);
+        if (m == null || !m_Data.Tables.Contains(m.Groups[1].Value))
+          continue;
+        DataTable dt = m_Data.Tables[m.Groups[1].Value];
+        if (dt.Rows.Count > 1 && r < sheet.LastRowNum)
+          sheet.ShiftRows(r + 1, sheet.LastRowNum, dt.Rows.Count - 1);
+        var tags = row.Cells.ToDictionary(c => c.ColumnIndex, c => c.ToString());
+        for (int i = 0; i < dt.Rows.Count; i++)
+        {
+          NPOI.SS.UserModel.IRow to = i == 0 ? row : sheet.CreateRow(r + i);
+          foreach (var t in tags)
+          {
+            var x = tag.Match(t.Value);
+            NPOI.SS.UserModel.ICell cell = to.GetCell(t.Key) ?? to.CreateCell(t.Key);
+            object v = x.Success && dt.Columns.Contains(x.Groups[2].Value) ? dt.Rows[i][x.Groups[2].Value] : null;
+            if (v is double || v is int || v is decimal)
+              cell.SetCellValue(Convert.ToDouble(v));
+            else
+              cell.SetCellValue(x.Success ? (v == null ? "" : v.ToString()) : t.Value);
+          }
+        }
+        if (dt.Rows.Count == 0)
+          sheet.RemoveRow(row);
+      }
+      using (var fs = System.IO.File.Create(fileName))
+        book.Write(fs);
     }
   }
 }

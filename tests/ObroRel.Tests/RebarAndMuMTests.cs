@@ -321,14 +321,16 @@ namespace ObroRel.Tests
         }
 
         // the sheet's rebar table (bbiRebarTables, a specification of the library): under the headers, a row for the bar with
-        // its size, number, lengths and weight, and its structural element
+        // its size, number, lengths and weight, and its structural element; Export table to XLS (the table's popup) writes
+        // its rows into the shipped template
         [Fact]
-        public void TheRebarTableIsDrawnWithTheBars()
+        public void TheRebarTableIsDrawnAndExported()
         {
             ProjectDomain proj;
             Guid sheetId;
             MsrmntsRebarsTreeCtrl panel;
             Form main = StartWithRebarSheet(out proj, out sheetId, out panel);
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ".xlsx");
             try
             {
                 TestEnv.WithDialogs(() => new ObroRel.Actions.Library.LibRebarsTableSpecAction(null).PerformAction(null), f =>
@@ -345,10 +347,24 @@ namespace ObroRel.Tests
                 var table = docCtrl.vdDoc.ActiveLayOut.Entities.OfType<vdAlcTable>().Single();
                 Assert.Equal("S1|||5|D12|0.00|0.00|4|1|4|5.00|20.00|0.89|17.76|Beam",
                     string.Join("|", Enumerable.Range(0, table.Columns).Select(c => table.GetCell(1, c)).Select(c => c == null ? "" : c.TextString)));
+
+                // the right-click on the table: its popup opens with the table under the mouse
+                var mode = panel.CurOperationModeBase;
+                typeof(ObroRel.OperationsMode.OperationModeBase).GetField("m_FigureOnMouse", Any).SetValue(mode, table);
+                Call(mode.GetType(), mode, "ppRightClick_BeforePopup", null, new System.ComponentModel.CancelEventArgs());
+                Assert.True(docCtrl.bbiExportTableToXls.Enabled);
+                TestEnv.WithDialogs(() => docCtrl.bbiExportTableToXls.PerformClick(), f => f.Text == "Save As" ? MeasurementTests.SaveAs(f, file) : DialogResult.No);
+                using (var fs = System.IO.File.OpenRead(file))
+                {
+                    var sheet = new NPOI.XSSF.UserModel.XSSFWorkbook(fs).GetSheetAt(0);
+                    Assert.Equal("Code|Size|Weight|Structural element", string.Join("|", new[] { 0, 3, 12, 13 }.Select(c => sheet.GetRow(0).GetCell(c))));
+                    Assert.Equal("S1|D12|17.76|Beam", string.Join("|", new[] { 0, 3, 12, 13 }.Select(c => sheet.GetRow(1).GetCell(c))));
+                }
             }
             finally
             {
                 Call(typeof(WBSTests), null, "Close", main);
+                System.IO.File.Delete(file);
             }
         }
     }
