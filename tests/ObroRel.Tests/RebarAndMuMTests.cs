@@ -367,5 +367,38 @@ namespace ObroRel.Tests
                 System.IO.File.Delete(file);
             }
         }
+
+        // Set side lengths of the measured bar (bbiSetSideLengths): its side typed in ShapeSidesFrm, 6 instead of 5, gives the
+        // bar's length and weight again (6 x 0.888 x 4), saved
+        [Fact]
+        public void SideLengthsTypedGiveTheBarItsLength()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            MsrmntsRebarsTreeCtrl panel;
+            Form main = StartWithRebarSheet(out proj, out sheetId, out panel);
+            try
+            {
+                var ctrl = MeasureBar(proj, panel, sheetId, sizes => { });
+                var bm = (BarManager)ctrl.GetType().GetField("bmRebarElmnt", Any).GetValue(ctrl);
+                string side = null;
+                TestEnv.WithDialogs(() => bm.Items["bbiSetSideLengths"].PerformClick(), f =>
+                {
+                    var edit = f.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).OfType<DevExpress.XtraEditors.TextEdit>().Single();
+                    side = edit.EditValue + "";
+                    edit.EditValue = "6";
+                    ((Button)f.AcceptButton).PerformClick();
+                    return DialogResult.None;
+                });
+                Assert.Equal("5", side);
+                DataRow saved = proj.Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("R", "SELECT * FROM alcPMRebarElmnts WHERE MRERebarSizeCode IS NOT NULL").Rows[0];
+                Assert.Equal(6, Convert.ToDouble(saved["MRELength"]));
+                Assert.Equal(21.31, Convert.ToDouble(saved["MREWeight"]));
+            }
+            finally
+            {
+                Call(typeof(WBSTests), null, "Close", main);
+            }
+        }
     }
 }
