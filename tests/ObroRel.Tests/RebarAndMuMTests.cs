@@ -400,5 +400,73 @@ namespace ObroRel.Tests
                 Call(typeof(WBSTests), null, "Close", main);
             }
         }
+
+        // Shape from library (bbiShapeFromLibrary): the library's shape S1 (LEN = A+2*B, A = 1, B = 0.5) of the structural
+        // element, chosen in ShapeSelectFrm, its parameters accepted, placed at 2,2: the bar is 2 long; its shape parameters
+        // (bbiLibShapeParams) with B = 0.25 make it 1.5, saved
+        [Fact]
+        public void ARebarFromALibraryShapeTakesItsParameters()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            MsrmntsRebarsTreeCtrl panel;
+            Form main = StartWithRebarSheet(out proj, out sheetId, out panel);
+            try
+            {
+                TestEnv.WithDialogs(() => new ObroRel.Actions.Library.LibShapesAction(null).PerformAction(null), f =>
+                {
+                    if (f is LibShapeFrm)
+                        Call(typeof(LibraryTests), null, "DrawShape", f, "S1", "A+2*B");
+                    else
+                        Call(typeof(LibraryTests), null, "ThenClose", f, (Action)(() => ((ToolStripItem)typeof(LibraryTests).GetMethod("MenuEntry", Any, null,
+                            new[] { typeof(Control), typeof(string) }, null).Invoke(null, new object[] { f, "New" })).PerformClick()));
+                    return DialogResult.None;
+                });
+                var lib = ObroRel.Utilities.exnServices.ExnAppServices.Lib;
+                lib.LibDatastore.ExecScript("INSERT INTO alcLIBShapesInStrctrlElmnts VALUES ('" + lib.StrctrlElmnts.Rows[0]["SEId"] + "', '" + lib.Shapes.Rows[0]["ShpId"] + "')");
+                AddBeam(panel, sheetId);
+                var sheet = proj.UIController.CurDoc;
+                var user = new Timer { Interval = 50 };
+                user.Tick += (s, e) =>
+                {
+                    if (sheet.ActiveLayOut.ActiveAction.GetType() != typeof(VectorDraw.Actions.BaseAction))
+                    {
+                        user.Stop();
+                        sheet.SendCommandActionString("2,2");
+                    }
+                };
+                user.Start();
+                // ShapeSelectFrm's OK, then the parameters accepted as they are
+                TestEnv.WithDialogs(() => Bars(panel).Items["bbiShapeFromLibrary"].PerformClick(), f =>
+                {
+                    var ok = f.Name == "ShapeSelectFrm" ? (Button)f.Controls.Find("sbOK", true)[0] : (Button)f.AcceptButton;
+                    f.BeginInvoke((Action)(() => ok.PerformClick()));
+                    return DialogResult.None;
+                });
+                user.Stop();
+                var bar = ObroRel.Msrmnts2d.OperationsMode.Rebars.Data.GlobalRebarElmnt.RebarElmnt;
+                Assert.Equal(2, bar.MRELength);
+                Assert.Equal("1+2*0.5", bar.MRELengthAnalysis);
+
+                var ctrl = (ObroRel.Msrmnts2d.OperationsMode.Rebars.Forms.RebarElmntCtrl)typeof(MsrmntsRebarsTreeCtrl).GetField("m_RebarElmntCtrl", Any).GetValue(panel);
+                var bm = (BarManager)ctrl.GetType().GetField("bmRebarElmnt", Any).GetValue(ctrl);
+                // the bar clicked in the tree again
+                var rebar = panel.TreeList.FocusedNode;
+                panel.TreeList.SetFocusedNode(rebar.ParentNode);
+                panel.TreeList.SetFocusedNode(rebar);
+                TestEnv.WithDialogs(() => bm.Items["bbiLibShapeParams"].PerformClick(), f =>
+                {
+                    f.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>()).OfType<DevExpress.XtraEditors.TextEdit>().ElementAt(1).EditValue = "0.25";
+                    ((Button)f.AcceptButton).PerformClick();
+                    return DialogResult.None;
+                });
+                DataRow saved = proj.Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("R", "SELECT * FROM alcPMRebarElmnts WHERE MRELibShapeId IS NOT NULL").Rows[0];
+                Assert.Equal(1.5, Convert.ToDouble(saved["MRELength"]));
+            }
+            finally
+            {
+                Call(typeof(WBSTests), null, "Close", main);
+            }
+        }
     }
 }
