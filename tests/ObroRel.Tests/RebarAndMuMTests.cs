@@ -320,7 +320,7 @@ namespace ObroRel.Tests
             }
         }
 
-        // the sheet's rebar table (bbiRebarTables, a specification of the library): under the headers, a row for the bar with
+        // the sheet's rebar table (bbiRebarTables, a specification of the library): under the headers (from the strings), a row for the bar with
         // its size, number, lengths and weight, and its structural element; Export table to XLS (the table's popup) writes
         // its rows into the shipped template
         [Fact]
@@ -345,6 +345,7 @@ namespace ObroRel.Tests
                 TestEnv.WithDialogs(() => docCtrl.bbiRebarTables.ItemLinks[0].Item.PerformClick());
 
                 var table = docCtrl.vdDoc.ActiveLayOut.Entities.OfType<vdAlcTable>().Single();
+                Assert.Equal("Code|Size|Weight|Structural element", string.Join("|", new[] { 0, 4, 13, 14 }.Select(c => table.GetCell(0, c).TextString)));
                 Assert.Equal("S1|||5|D12|0.00|0.00|4|1|4|5.00|20.00|0.89|17.76|Beam",
                     string.Join("|", Enumerable.Range(0, table.Columns).Select(c => table.GetCell(1, c)).Select(c => c == null ? "" : c.TextString)));
 
