@@ -159,7 +159,14 @@ namespace HostServices
     public int ProjType { get { return m_ProjType; } }
     public object WBSRootGID { get { return m_ProjGID; } }
 
-    public void SetProjGID(Guid projGID) { m_ProjGID = projGID; }
+    // the project's type read back from its row (0 while the project has none)
+    public void SetProjGID(Guid projGID)
+    {
+      m_ProjGID = projGID;
+      object t = null;
+      Datastore.Run((con, txn) => t = Datastore.Command(con, txn, "SELECT ProjType FROM alcPMProjects WHERE ProjGID = @p0", projGID).ExecuteScalar());
+      m_ProjType = t == null || t == DBNull.Value ? 0 : Convert.ToInt32(t);
+    }
 
     public void SetProjType(int projType)
     {
@@ -291,9 +298,15 @@ namespace HostServices
       return Loader.Load(Datastore, ItemSpec.Of(DataItem.Sheets), "Sheets", m_ProjGID.ToString(), null);
     }
 
+    // the rebar elements of the sheet, each with the description of its structural element (MSRMNTDescr), as the rebar table shows them
+    // (its structural element column, MREMsrmntId, as text: the table's cells show the description there)
     public DataTable GetSheetRebarElements(Guid sheetId)
     {
-      return Loader.Load(Datastore, ItemSpec.Of(DataItem.RebarElements), "RebarElements", m_ProjGID.ToString(), new RebarElmntsLoadParams { SheetId = sheetId });
+      DataTable dt = null;
+      Datastore.Run((con, txn) => dt = Datastore.Query(con, txn, "RebarElements", "SELECT " + string.Join(", ", Datastore.TableColumns(con, txn, "alcPMRebarElmnts").Select(c =>
+        c == "MREMsrmntId" ? "CAST(t.MREMsrmntId AS TEXT) AS MREMsrmntId" : "t." + c)) + ", m.MSRMNTDescr FROM alcPMRebarElmnts t JOIN alcPMMeasurements m ON m.MSRMNTGID = t.MREMsrmntId " +
+        "WHERE t.MREProjId = @p0 AND m.MSRMNTDRNGGID = @p1", m_ProjGID, sheetId));
+      return dt;
     }
 
     // filter: "MSRMNTGID=id" or null for the whole project
