@@ -21,16 +21,6 @@ namespace ObroRel.Tests
     // About window's licence agreement link
     public class AutoCountTests
     {
-        static IEnumerable<Control> All(Control c)
-        {
-            foreach (Control x in c.Controls)
-            {
-                yield return x;
-                foreach (Control y in All(x))
-                    yield return y;
-            }
-        }
-
         // The main window signed in, with a project whose one drawing (an image file) has a sheet, open in the drawing view:
         // as MeasurementTests.StartWithSheet makes them, with the image given
         static Form StartWithSheet(string png, out ProjectDomain proj, out DocCtrl docCtrl)
@@ -44,11 +34,11 @@ namespace ObroRel.Tests
             Guid sheetId = NewSheet(proj, png, DrawingType.dtImage);
             NotificationsManager.SendNotification(new ApplicationNotificationMessage(ApplicationNotificationCode.ActivateProjDomain, proj));
             MeasurementTests.ShowSignedIn(main);
-            var panel = All(main).OfType<Msrmnts2dTreeCtrl>().Single();
-            var tree = All(panel).OfType<DevExpress.XtraTreeList.TreeList>().First();
+            var panel = DrawingsTests.All(main).OfType<Msrmnts2dTreeCtrl>().Single();
+            var tree = DrawingsTests.All(panel).OfType<DevExpress.XtraTreeList.TreeList>().First();
             tree.FocusedNode = tree.FindNodeByKeyID(sheetId);
             TestEnv.WithDialogs(() => MainCtrlItem(panel, "bbiOpenDocument__Sheet").PerformClick(), f => DialogResult.OK);
-            docCtrl = All(main).OfType<DocCtrl>().Single();
+            docCtrl = DrawingsTests.All(main).OfType<DocCtrl>().Single();
             return main;
         }
 
@@ -88,7 +78,7 @@ namespace ObroRel.Tests
                 var loaded = new Timer { Interval = 100 };
                 loaded.Tick += (s, e) =>
                 {
-                    if (!All(f).OfType<vdControls.vdFramedControl>().Any(c => c.BaseControl.ActiveDocument.ActiveLayOut.Entities.Count > 0))
+                    if (!DrawingsTests.All(f).OfType<vdControls.vdFramedControl>().Any(c => c.BaseControl.ActiveDocument.ActiveLayOut.Entities.Count > 0))
                         return;
                     loaded.Dispose();
                     try { drive(f); DrawingsTests.Item(f, "bbiSave__AndClose").PerformClick(); }
@@ -205,11 +195,11 @@ namespace ObroRel.Tests
             {
                 MeasurementTests.ShowSignedIn(main);
                 var appearance = (BarSubItem)((IMainFrm)main).BarManager.Items["bbiAppearance"];
-                ToolStrip header = All(main).OfType<ToolStrip>().First(s => s.Items.Cast<ToolStripItem>().Any(i => i.Tag == appearance));
+                ToolStrip header = DrawingsTests.All(main).OfType<ToolStrip>().First(s => s.Items.Cast<ToolStripItem>().Any(i => i.Tag == appearance));
                 var view = (ToolStripDropDownItem)header.Items.Cast<ToolStripItem>().First(i => i.Tag == appearance);
                 view.ShowDropDown();
                 view.HideDropDown();
-                Panel panel = All(main).OfType<Panel>().First();
+                Panel panel = DrawingsTests.All(main).OfType<Panel>().First();
                 var looks = new List<string>();
                 foreach (BarItemLink link in appearance.ItemLinks)
                 {

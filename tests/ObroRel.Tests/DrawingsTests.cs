@@ -391,7 +391,7 @@ namespace ObroRel.Tests
                         yield return i;
         }
 
-        static IEnumerable<Control> All(Control c)
+        internal static IEnumerable<Control> All(Control c)
         {
             foreach (Control x in c.Controls)
             {

@@ -23,16 +23,6 @@ namespace ObroRel.Tests
     // sum of the visible ones and the sheet's measurements analysis
     public class MeasurementEditTests
     {
-        static IEnumerable<Control> AllControls(Control c)
-        {
-            foreach (Control x in c.Controls)
-            {
-                yield return x;
-                foreach (Control y in AllControls(x))
-                    yield return y;
-            }
-        }
-
         static T Field<T>(object o, Type type, string name)
         {
             return (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
@@ -41,11 +31,11 @@ namespace ObroRel.Tests
         // opens the sheet from the panel (its drawing properties are asked for the first time) and returns its view
         static DocCtrl OpenSheet(Form main, Guid sheetId)
         {
-            var panel = AllControls(main).OfType<Msrmnts2dTreeCtrl>().Single();
-            TreeList tree = AllControls(panel).OfType<TreeList>().First();
+            var panel = DrawingsTests.All(main).OfType<Msrmnts2dTreeCtrl>().Single();
+            TreeList tree = DrawingsTests.All(panel).OfType<TreeList>().First();
             tree.FocusedNode = tree.FindNodeByKeyID(sheetId);
             TestEnv.WithDialogs(() => Field<BarManager>(panel, typeof(MainCtrl), "bmMain").Items["bbiOpenDocument__Sheet"].PerformClick(), f => DialogResult.OK);
-            return AllControls(main).OfType<DocCtrl>().Single();
+            return DrawingsTests.All(main).OfType<DocCtrl>().Single();
         }
 
         // runs click while the user types the points asked for ("" is Enter), each to a new action (the one typed to
@@ -177,10 +167,10 @@ namespace ObroRel.Tests
                 DocCtrl docCtrl = OpenSheet(main, sheetId);
                 Draw(proj, docCtrl, docCtrl.bbiCount, "1,1", "2,2", "3,3", "", "");
                 Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "3,4", "", "");
-                var panel = AllControls(main).OfType<Msrmnts2dTreeCtrl>().Single();
+                var panel = DrawingsTests.All(main).OfType<Msrmnts2dTreeCtrl>().Single();
                 BarManager bm = Field<BarManager>(panel, typeof(MainCtrl), "bmMain");
                 BarItem sum = bm.Items["bbiSumVisibleMeasurements__Drawings"];
-                Assert.Contains(sum, AllControls(panel).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Select(i => i.Tag));
+                Assert.Contains(sum, DrawingsTests.All(panel).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Select(i => i.Tag));
                 Assert.Contains(sum, Field<PopupMenu>(panel, typeof(MainCtrl), "ppMain").ItemLinks.Cast<BarItemLink>().Select(l => l.Item));
 
                 string message = null;
@@ -216,7 +206,7 @@ namespace ObroRel.Tests
                 TestEnv.WithDialogs(() => docCtrl.bbiMeasurementsAnalysis.PerformClick(), f =>
                 {
                     var list = (ListBox)f.Controls.Find("lbMeasurements", true)[0];
-                    TreeList t = AllControls(f).OfType<TreeList>().First();
+                    TreeList t = DrawingsTests.All(f).OfType<TreeList>().First();
                     for (int i = 0; i < list.Items.Count; i++)
                     {
                         list.SelectedIndex = i;

@@ -126,7 +126,7 @@ namespace ObroRel.Tests
                 Color drawn = r.MemoryBitmap.GetPixel((int)mid.x, (int)mid.y);
                 Assert.NotEqual(sheet.Palette.Background.ToArgb(), drawn.ToArgb());
 
-                Control view = All(docCtrl).OfType<VectorDraw.Professional.Control.VDrawBaseControl>().Single();
+                Control view = DrawingsTests.All(docCtrl).OfType<VectorDraw.Professional.Control.VDrawBaseControl>().Single();
                 Application.DoEvents(); // what the new measurement told the sheet is done before the user starts
                 var corner = new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0);
                 Call(view, "OnMouseMove", corner);
@@ -147,7 +147,7 @@ namespace ObroRel.Tests
             {
                 TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiList__MeasurementCategs"].PerformClick(), f =>
                 {
-                    GridControl grid = All(f).OfType<GridControl>().Single();
+                    GridControl grid = DrawingsTests.All(f).OfType<GridControl>().Single();
                     DataTable categories = (DataTable)grid.DataSource;
                     foreach (string name in new[] { "Concrete", "Steel" })
                     {
@@ -156,7 +156,7 @@ namespace ObroRel.Tests
                         categories.Rows.Add(r);
                     }
                     ((GridView)grid.MainView).FocusedRowHandle = 1;
-                    DataGridView rows = All(grid).OfType<DataGridView>().Single();
+                    DataGridView rows = DrawingsTests.All(grid).OfType<DataGridView>().Single();
                     Rectangle header = rows.GetCellDisplayRectangle(-1, 0, false);
                     var click = new MouseEventArgs(MouseButtons.Left, 1, header.X + 5, header.Y + header.Height / 2, 0);
                     Call(rows, "OnMouseDown", click);
@@ -172,15 +172,6 @@ namespace ObroRel.Tests
         static void Call(Control c, string method, EventArgs e)
         {
             typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
-        }
-
-        static IEnumerable<Control> All(Control c)
-        {
-            foreach (Control x in c.Controls)
-            {
-                yield return x;
-                foreach (var y in All(x)) yield return y;
-            }
         }
 
         // a project with a drawing and its sheet (MeasurementTests.StartWithSheet), closed after the test
