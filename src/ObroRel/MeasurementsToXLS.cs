@@ -1171,7 +1171,7 @@ namespace ObroRel
         {
             List<string> layerNames = new List<string>();
             foreach (vdLayer lr in doc.Layers)
-                if (!(lr.IsMeasurementLayer() || lr.LayerIs(SpecialLayers.Regions) || 
+                if ((lr.IsMeasurementLayer() || lr.LayerIs(SpecialLayers.Regions) || 
                             lr.LayerIs(SpecialLayers.Auxiliary) || lr.LayerIs(SpecialLayers.MeasuredRegions) || lr.LayerIs(SpecialLayers.Legends))
                               || lr.IsFrozen())
                         layerNames.Add(lr.Name);

@@ -314,16 +314,15 @@ namespace VectorDraw.Professional.vdPrimaries
         public VdConstLineWeight LineWeight { get { return mLineWeight; } set { SetValue(ref mLineWeight, value, "LineWeight"); } }
         public vdLineType LineType { get { return mLineType; } set { SetValue(ref mLineType, value, "LineType"); } }
 
-        /// <summary>The figures of the document's layouts (or of the given one) that lie on this layer.</summary>
+        /// <summary>The figures of the document's layouts and blocks (or of the given layout only) that lie on this layer.</summary>
         public vdEntities GetReferenceObjects() { return GetReferenceObjects(null); }
         public vdEntities GetReferenceObjects(vdLayout layout)
         {
             vdEntities r = new vdEntities();
             r.SetUnRegisterDocument(Document);
             if (Document == null) return r;
-            foreach (vdLayout l in Document.AllLayouts())
-                if (layout == null || l == layout)
-                    foreach (vdFigure f in l.Entities) if (f.Layer == this && !f.Deleted) r.AddFigure(f);
+            foreach (vdEntities ents in layout == null ? Document.AllEntityLists() : new[] { layout.Entities })
+                foreach (vdFigure f in ents) if (f.Layer == this && !f.Deleted) r.AddFigure(f);
             return r;
         }
 

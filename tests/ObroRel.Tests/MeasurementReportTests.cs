@@ -185,9 +185,24 @@ namespace ObroRel.Tests
             {
                 if (f is MeasurementsImagesFrm)
                 {
+                    // once the form has shown its pages (its wait form closed): Show all pages, then Export to XLS
+                    var shown = new Timer { Interval = 100 };
+                    shown.Tick += (s, e) =>
+                    {
+                        if (Application.OpenForms.OfType<ILVSLib.ilWaitFrm>().Any())
+                            return;
+                        shown.Dispose();
+                        try { DrawingsTests.Item(f, "bbiShowAllPages").PerformClick(); DrawingsTests.Item(f, "bbiXLS").PerformClick(); }
+                        finally { f.DialogResult = DialogResult.OK; }
+                    };
+                    shown.Start();
+                    return DialogResult.None;
+                }
+                if (f is MeasurementsFrm)
+                {
                     f.BeginInvoke((Action)(() =>
                     {
-                        try { DrawingsTests.Item(f, "bbiXLS").PerformClick(); }
+                        try { Template(All(f), (BarSubItem)DrawingsTests.Item(f, "bbiDrawRegions__Measuremets")).PerformClick(); }
                         finally { f.DialogResult = DialogResult.OK; }
                     }));
                     return DialogResult.None;
@@ -208,16 +223,54 @@ namespace ObroRel.Tests
             return menu.ItemLinks[0].Item;
         }
 
-        // Regions report of the sheet (bbiDrawRegions): the shipped template is listed, and the report (no region drawn:
-        // the whole sheet) runs to its pages form and its Excel workbook
+        // the report's pages in the workbook: each measurement's title row, and a picture for each page
+        static void AssertPages(NPOI.SS.UserModel.ISheet sheet, params string[] titles)
+        {
+            var col = Enumerable.Range(0, sheet.LastRowNum + 1).Select(r => sheet.GetRow(r)?.GetCell(0)?.ToString() ?? "");
+            Assert.Equal(titles, col.Where(t => t.Contains("   (")));
+            Assert.Equal(titles.Length, sheet.Workbook.GetAllPictures().Count);
+        }
+
+        // floors and slabs (areas) and walls (a length) measured on the sheet
+        static void FloorsSlabsWalls(ProjectDomain proj, Guid sheetId, vdDocument sheet)
+        {
+            Measured(proj, sheetId, sheet, 3, "Floors", Polyline(sheet, true, 5, 0, 0, 7, 0, 0, 7, 2, 0, 5, 2, 0));
+            Measured(proj, sheetId, sheet, 3, "Slabs", Polyline(sheet, true, 9, 0, 0, 10, 0, 0, 10, 1, 0, 9, 1, 0));
+            Measured(proj, sheetId, sheet, 2, "Walls", Polyline(sheet, false, 0, 0, 0, 3, 0, 0));
+        }
+
+        // Regions report of the sheet (bbiDrawRegions) with the shipped template, on two regions (as Define region
+        // leaves them, saved) round the floors and the slabs: a page for each region, with its area's calculation and its
+        // picture; the walls, in no region, are left out
         [Fact]
         public void RegionsReportRunsWithTheShippedTemplateToExcel()
         {
             OnSheet((main, proj, sheetId, docCtrl) =>
             {
-                Measured(proj, sheetId, docCtrl.vdDoc, 3, "Floors", Polyline(docCtrl.vdDoc, true, 5, 0, 0, 7, 0, 0, 7, 2, 0, 5, 2, 0));
+                vdDocument sheet = docCtrl.vdDoc;
+                FloorsSlabsWalls(proj, sheetId, sheet);
+                foreach (double x in new[] { 4.5, 8.5 })
+                {
+                    var region = new vdRect(sheet, new VectorDraw.Geometry.gPoint(x, -0.5), 3, 3, 0);
+                    region.setDocumentDefaults();
+                    region.Layer = sheet.GetLayer(SpecialLayers.Regions, true);
+                    sheet.Model.Entities.AddItem(region);
+                }
+                docCtrl.SaveDoc();
                 BarItem template = Template(All(docCtrl), docCtrl.bbiDrawRegions);
-                Assert.NotNull(Report(() => template.PerformClick()));
+                AssertPages(Report(() => template.PerformClick()), "Floors   (m2)", "Slabs   (m2)");
+            });
+        }
+
+        // Measurements with images (the panel's Export › MeasurementsFrm) with the shipped template: a page for each
+        // area measurement, with its calculation and its picture
+        [Fact]
+        public void MeasurementsWithImagesRunsWithTheShippedTemplateToExcel()
+        {
+            OnSheet((main, proj, sheetId, docCtrl) =>
+            {
+                FloorsSlabsWalls(proj, sheetId, docCtrl.vdDoc);
+                AssertPages(Report(() => PanelItem(main, sheetId, "bbiExportA__Measurements").PerformClick()), "Floors   (m2)", "Slabs   (m2)");
             });
         }
 
