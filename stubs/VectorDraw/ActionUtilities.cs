@@ -82,7 +82,7 @@ namespace VectorDraw.Professional.ActionUtilities
         internal override void Paint(Graphics g, vdRender r)
         {
             if (MouseLocation == null) return;
-            vdPolyline p = new vdPolyline { VertexList = new Vertexes(mPl.VertexList), Flag = VdConstPlineFlag.PlFlagOPEN };
+            vdPolyline p = new vdPolyline(mPl.Document) { VertexList = new Vertexes(mPl.VertexList), Flag = VdConstPlineFlag.PlFlagOPEN }; // in the document's pen, as the figure will be
             if (p.VertexList.Count > 0)
             {
                 if (mArc) p.VertexList.Last().Bulge = vdCommandAction.TangentBulge(p.VertexList, MouseLocation);

@@ -18,6 +18,7 @@ using ObroRel.Drawing;
 using ObroRel.Main;
 using ObroRel.Project;
 using VectorDraw.Geometry;
+using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Render;
 using Xunit;
@@ -112,6 +113,75 @@ namespace ObroRel.Tests
                         Assert.Equal(item.Caption, shown.Text);
                     }
                 });
+            });
+        }
+
+        // Length on the sheet: while the next point is asked, the sides picked so far are drawn (in the document's pen: a
+        // figure without a layer would be drawn white)
+        [Fact]
+        public void TheSidesPickedShowWhileMeasuring()
+        {
+            InSheet((main, proj, sheetId, view) =>
+            {
+                Control drawing = view.vdfcDoc.BaseControl;
+                vdRender r = view.vdDoc.ActiveLayOut.Render;
+                int y = drawing.Height / 2;
+                Func<int, string> at = x => { gPoint p = r.View2Worldmatrix.Transform(r.Pixel2View(new Point(x, y))); return FormattableString.Invariant($"{p.x},{p.y}"); };
+                var user = new Queue<string>(new[] { at(drawing.Width / 4), at(drawing.Width / 2), null, "", "" });
+                Color side = Color.Empty, beside = Color.Empty;
+                var t = new Timer { Interval = 50 };
+                t.Tick += (s, e) =>
+                {
+                    if (user.Count == 0 || view.vdDoc.ActiveLayOut.ActiveAction.GetType().Name != "ActionPolyVertex")
+                        return;
+                    string next = user.Dequeue();
+                    if (next != null)
+                    {
+                        view.vdDoc.SendCommandActionString(next);
+                        return;
+                    }
+                    typeof(Control).GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(drawing, new object[] { new MouseEventArgs(MouseButtons.None, 0, drawing.Width * 3 / 4, y / 2, 0) });
+                    using (var bmp = new Bitmap(drawing.Width, drawing.Height))
+                    using (Graphics g = Graphics.FromImage(bmp))
+                    {
+                        typeof(Control).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(drawing, new object[] { new PaintEventArgs(g, drawing.ClientRectangle) });
+                        side = bmp.GetPixel(drawing.Width * 3 / 8, y);
+                        beside = bmp.GetPixel(drawing.Width * 3 / 8, y + 10);
+                    }
+                };
+                t.Start();
+                TestEnv.WithDialogs(() => view.bbiLinear.PerformClick(), f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                });
+                t.Stop();
+                Assert.NotEqual(Color.Empty, beside);
+                Assert.NotEqual(beside.ToArgb(), side.ToArgb());
+            });
+        }
+
+        // Undo after a length drawn on the sheet takes its figure off (the measurement goes back to as it was before drawing)
+        [Fact]
+        public void UndoAfterAMeasurementTakesItsFigureOff()
+        {
+            InSheet((main, proj, sheetId, view) =>
+            {
+                Func<Form, DialogResult> form = f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                };
+                typeof(MeasurementTests).GetMethod("Typing", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null,
+                    new object[] { view.vdDoc, (Action)(() => view.bbiLinear.PerformClick()), form, new[] { "0,0", "3,0", "3,4", "", "" } });
+                Func<int> figures = () => view.vdDoc.Model.Entities.OfType<vdPolyline>().Count(p => !p.Deleted);
+                Assert.Equal(1, figures());
+                TestEnv.WithDialogs(() => view.bbiUndo.PerformClick(), f => DialogResult.Yes);
+                Assert.Equal(0, figures());
             });
         }
 

@@ -73,6 +73,8 @@ namespace ObroRel.Msrmnts2d
             }
             msrmnt.MsrmntDrngOperations = m_OpMode;
             DocCtrl.SetActiveLayer(msrmnt.MSRMNTLayer);
+            // the measurement as it is before the user draws (what Undo goes back to)
+            IAction action = ActionsList.CreateAction(actionType, new MsrmntActionParams() { Info = msrmnt, ParentActionsList = DocCtrl.ActionsList });
 
             bool done = false;
             ActiveMeasurement = msrmnt;
@@ -110,10 +112,7 @@ namespace ObroRel.Msrmnts2d
                     }
                 }
                 if (done)
-                {
-                    IAction action = ActionsList.CreateAction(actionType, new MsrmntActionParams() { Info = msrmnt, ParentActionsList = DocCtrl.ActionsList });
                     Msrmnt2d.Calc2d(msrmnt, true, true, false, true, action);
-                }
             }
             finally
             {
