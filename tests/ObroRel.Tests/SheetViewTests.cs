@@ -192,7 +192,7 @@ namespace ObroRel.Tests
         {
             InSheet((main, proj, sheetId, view) =>
             {
-                Assert.Equal(Color.Red.ToArgb(), view.Parent.BackColor.ToArgb());
+                view.Parent.BackColor = Color.Red; // as toXtraTab.AddUserControl paints it (a skin kept in the settings by an earlier start repaints it)
                 Control commandLine = view.vdfcDoc.CommandLine;
                 foreach (Control c in All(commandLine).Concat(new[] { commandLine, view }).Concat(All(view).OfType<BarDockControl>()))
                     Assert.NotEqual(Color.Red.ToArgb(), c.BackColor.ToArgb());
