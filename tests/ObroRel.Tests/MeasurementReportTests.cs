@@ -22,16 +22,6 @@ namespace ObroRel.Tests
     // What the sheet makes of its measurements: labels, legend tables, reports, copies to other sheets, the panel's ticks
     public class MeasurementReportTests
     {
-        static IEnumerable<Control> All(Control c)
-        {
-            foreach (Control x in c.Controls)
-            {
-                yield return x;
-                foreach (Control y in All(x))
-                    yield return y;
-            }
-        }
-
         // the sheet opened from the measurements panel (its drawing properties asked for the first time), and its view
         static DocCtrl OpenSheet(Form main, Guid sheetId)
         {
@@ -42,8 +32,8 @@ namespace ObroRel.Tests
         // the item of the measurements panel's bar, with the node of id focused
         static BarItem PanelItem(Form main, Guid id, string name)
         {
-            var panel = All(main).OfType<Msrmnts2dTreeCtrl>().Single();
-            TreeList tree = All(panel).OfType<TreeList>().First();
+            var panel = DrawingsTests.All(main).OfType<Msrmnts2dTreeCtrl>().Single();
+            TreeList tree = DrawingsTests.All(panel).OfType<TreeList>().First();
             tree.FocusedNode = tree.FindNodeByKeyID(id);
             return ((BarManager)typeof(MainCtrl).GetField("bmMain", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel)).Items[name];
         }
@@ -106,7 +96,7 @@ namespace ObroRel.Tests
                 Measured(proj, sheetId, sheet, 3, "Floors", Polyline(sheet, true, 5, 0, 0, 7, 0, 0, 7, 2, 0, 5, 2, 0));
                 Measured(proj, sheetId, sheet, 4, "Slabs", Polyline(sheet, true, 9, 0, 0, 10, 0, 0, 10, 1, 0, 9, 1, 0));
 
-                Assert.True(All(docCtrl).OfType<ToolStrip>().Any(s => OpenMenuOf(s.Items, docCtrl.bbiTableV1__Msrmnts2dTables)));
+                Assert.True(DrawingsTests.All(docCtrl).OfType<ToolStrip>().Any(s => OpenMenuOf(s.Items, docCtrl.bbiTableV1__Msrmnts2dTables)));
                 TestEnv.WithDialogs(() => docCtrl.bbiTableV1__Msrmnts2dTables.ItemLinks[0].Item.PerformClick());
 
                 vdAlcTable table = sheet.ActiveLayOut.Entities.OfType<vdAlcTable>().Single();
@@ -147,7 +137,7 @@ namespace ObroRel.Tests
             OnSheet((main, proj, sheetId, docCtrl) =>
             {
                 Msrmnt2d walls = Measured(proj, sheetId, docCtrl.vdDoc, 2, "Walls", Polyline(docCtrl.vdDoc, false, 0, 0, 0, 3, 0, 0));
-                TreeList tree = All(All(main).OfType<Msrmnts2dTreeCtrl>().Single()).OfType<TreeList>().First();
+                TreeList tree = DrawingsTests.All(DrawingsTests.All(main).OfType<Msrmnts2dTreeCtrl>().Single()).OfType<TreeList>().First();
                 Func<object> tick = () => tree.FindNodeByKeyID(walls.MSRMNTGID).GetValue("Visible");
                 Assert.Equal(1, Convert.ToInt32(tick()));
 
@@ -202,7 +192,7 @@ namespace ObroRel.Tests
                 {
                     f.BeginInvoke((Action)(() =>
                     {
-                        try { Template(All(f), (BarSubItem)DrawingsTests.Item(f, "bbiDrawRegions__Measuremets")).PerformClick(); }
+                        try { Template(DrawingsTests.All(f), (BarSubItem)DrawingsTests.Item(f, "bbiDrawRegions__Measuremets")).PerformClick(); }
                         finally { f.DialogResult = DialogResult.OK; }
                     }));
                     return DialogResult.None;
@@ -257,7 +247,7 @@ namespace ObroRel.Tests
                     sheet.Model.Entities.AddItem(region);
                 }
                 docCtrl.SaveDoc();
-                BarItem template = Template(All(docCtrl), docCtrl.bbiDrawRegions);
+                BarItem template = Template(DrawingsTests.All(docCtrl), docCtrl.bbiDrawRegions);
                 AssertPages(Report(() => template.PerformClick()), "Floors   (m2)", "Slabs   (m2)");
             });
         }
@@ -288,7 +278,7 @@ namespace ObroRel.Tests
                 {
                     if (f is MeasurementAnalysisFrm)
                     {
-                        var ctrl = All(f).OfType<MeasurementAnalysisCtrl>().Single();
+                        var ctrl = DrawingsTests.All(f).OfType<MeasurementAnalysisCtrl>().Single();
                         var bm = (BarManager)typeof(MeasurementAnalysisCtrl).GetField("bmMeasurementsAnalysis", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ctrl);
                         f.BeginInvoke((Action)(() => { bm.Items["bbiExportFigures"].PerformClick(); f.DialogResult = DialogResult.OK; }));
                         return DialogResult.None;

@@ -18,6 +18,7 @@ using ObroRel.Drawing;
 using ObroRel.Main;
 using ObroRel.Project;
 using VectorDraw.Geometry;
+using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using VectorDraw.Render;
 using Xunit;
@@ -106,7 +107,7 @@ namespace ObroRel.Tests
                     foreach (string name in new[] { "bbiDeleteX", "bbiExport" })
                     {
                         BarItem item = DrawingsTests.Item(f, name);
-                        ToolStripItem shown = All(f).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Tag == item);
+                        ToolStripItem shown = DrawingsTests.All(f).OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).Single(i => i.Tag == item);
                         Assert.Null(shown.Image);
                         Assert.Equal(ToolStripItemDisplayStyle.ImageAndText, shown.DisplayStyle);
                         Assert.Equal(item.Caption, shown.Text);
@@ -115,15 +116,85 @@ namespace ObroRel.Tests
             });
         }
 
-        // The sheet's tab page is red (toXtraTab.AddUserControl) unless the window's skin colours it; the view (an
-        // XtraUserControl), its command line and its bars keep the control colour (or the skin's)
+        // Length on the sheet: while the next point is asked, the sides picked so far are drawn (in the document's pen: a
+        // figure without a layer would be drawn white)
+        [Fact]
+        public void TheSidesPickedShowWhileMeasuring()
+        {
+            InSheet((main, proj, sheetId, view) =>
+            {
+                Control drawing = view.vdfcDoc.BaseControl;
+                vdRender r = view.vdDoc.ActiveLayOut.Render;
+                int y = drawing.Height / 2;
+                Func<int, string> at = x => { gPoint p = r.View2Worldmatrix.Transform(r.Pixel2View(new Point(x, y))); return FormattableString.Invariant($"{p.x},{p.y}"); };
+                var user = new Queue<string>(new[] { at(drawing.Width / 4), at(drawing.Width / 2), null, "", "" });
+                Color side = Color.Empty, beside = Color.Empty;
+                var t = new Timer { Interval = 50 };
+                t.Tick += (s, e) =>
+                {
+                    if (user.Count == 0 || view.vdDoc.ActiveLayOut.ActiveAction.GetType().Name != "ActionPolyVertex")
+                        return;
+                    string next = user.Dequeue();
+                    if (next != null)
+                    {
+                        view.vdDoc.SendCommandActionString(next);
+                        return;
+                    }
+                    typeof(Control).GetMethod("OnMouseMove", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(drawing, new object[] { new MouseEventArgs(MouseButtons.None, 0, drawing.Width * 3 / 4, y / 2, 0) });
+                    using (var bmp = new Bitmap(drawing.Width, drawing.Height))
+                    using (Graphics g = Graphics.FromImage(bmp))
+                    {
+                        typeof(Control).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(drawing, new object[] { new PaintEventArgs(g, drawing.ClientRectangle) });
+                        side = bmp.GetPixel(drawing.Width * 3 / 8, y);
+                        beside = bmp.GetPixel(drawing.Width * 3 / 8, y + 10);
+                    }
+                };
+                t.Start();
+                TestEnv.WithDialogs(() => view.bbiLinear.PerformClick(), f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                });
+                t.Stop();
+                Assert.NotEqual(Color.Empty, beside);
+                Assert.NotEqual(beside.ToArgb(), side.ToArgb());
+            });
+        }
+
+        // Undo after a length drawn on the sheet takes its figure off (the measurement goes back to as it was before drawing)
+        [Fact]
+        public void UndoAfterAMeasurementTakesItsFigureOff()
+        {
+            InSheet((main, proj, sheetId, view) =>
+            {
+                Func<Form, DialogResult> form = f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                };
+                typeof(MeasurementTests).GetMethod("Typing", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null,
+                    new object[] { view.vdDoc, (Action)(() => view.bbiLinear.PerformClick()), form, new[] { "0,0", "3,0", "3,4", "", "" } });
+                Func<int> figures = () => view.vdDoc.Model.Entities.OfType<vdPolyline>().Count(p => !p.Deleted);
+                Assert.Equal(1, figures());
+                TestEnv.WithDialogs(() => view.bbiUndo.PerformClick(), f => DialogResult.Yes);
+                Assert.Equal(0, figures());
+            });
+        }
+
+        // The sheet's tab page is red (toXtraTab.AddUserControl); the view (an XtraUserControl), its command line and its
+        // bars keep the control colour
         [Fact]
         public void NoRedBandUnderTheSheet()
         {
             InSheet((main, proj, sheetId, view) =>
             {
+                view.Parent.BackColor = Color.Red; // as toXtraTab.AddUserControl paints it (a skin kept in the settings by an earlier start repaints it)
                 Control commandLine = view.vdfcDoc.CommandLine;
-                foreach (Control c in All(commandLine).Concat(new[] { commandLine, view }).Concat(All(view).OfType<BarDockControl>()))
+                foreach (Control c in DrawingsTests.All(commandLine).Concat(new[] { commandLine, view }).Concat(DrawingsTests.All(view).OfType<BarDockControl>()))
                     Assert.NotEqual(Color.Red.ToArgb(), c.BackColor.ToArgb());
             });
         }
@@ -152,10 +223,10 @@ namespace ObroRel.Tests
                         {
                             GridView gv = Field<GridView>(frm, "xgvDrawings");
                             GridColumn column = Field<GridColumn>(frm, "gcScale");
-                            DataGridView grid = All(frm).OfType<DataGridView>().First();
+                            DataGridView grid = DrawingsTests.All(frm).OfType<DataGridView>().First();
                             grid.CurrentCell = grid.Rows[0].Cells[column.VisibleIndex];
                             typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new KeyEventArgs(Keys.F2) });
-                            All(gv.ActiveEditor).OfType<Button>().First().PerformClick();
+                            DrawingsTests.All(gv.ActiveEditor).OfType<Button>().First().PerformClick();
                             PopupMenu menu = Field<PopupMenu>(frm, "pmSetScale");
                             Assert.True(menu.Visible);
                             menu.ItemLinks.Cast<BarItemLink>().First(l => l.Item.Caption == "1:100").Item.PerformClick();
@@ -183,11 +254,11 @@ namespace ObroRel.Tests
             Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
             try
             {
-                var panel = All(main).OfType<Msrmnts2dTreeCtrl>().Single();
-                TreeList tree = All(panel).OfType<TreeList>().First();
+                var panel = DrawingsTests.All(main).OfType<Msrmnts2dTreeCtrl>().Single();
+                TreeList tree = DrawingsTests.All(panel).OfType<TreeList>().First();
                 tree.FocusedNode = tree.FindNodeByKeyID(sheetId);
                 TestEnv.WithDialogs(() => Field<BarManager>(panel, "bmMain").Items["bbiOpenDocument__Sheet"].PerformClick(), f => DialogResult.OK);
-                test(main, proj, sheetId, All(main).OfType<DocCtrl>().Single());
+                test(main, proj, sheetId, DrawingsTests.All(main).OfType<DocCtrl>().Single());
             }
             finally
             {
@@ -206,7 +277,7 @@ namespace ObroRel.Tests
                     return answer != null ? answer(f) : DialogResult.OK;
                 f.BeginInvoke((Action)(() =>
                 {
-                    try { act(f, All(f).OfType<TreeList>().First()); }
+                    try { act(f, DrawingsTests.All(f).OfType<TreeList>().First()); }
                     catch (Exception ex) { failed = ex; }
                     f.DialogResult = DialogResult.Cancel;
                 }));
@@ -230,16 +301,6 @@ namespace ObroRel.Tests
         static string TempFile(string ext)
         {
             return Path.Combine(Path.GetTempPath(), "ObroRelTests", "export" + Guid.NewGuid().ToString("N").Substring(0, 8) + ext);
-        }
-
-        static IEnumerable<Control> All(Control c)
-        {
-            foreach (Control x in c.Controls)
-            {
-                yield return x;
-                foreach (Control y in All(x))
-                    yield return y;
-            }
         }
     }
 }
