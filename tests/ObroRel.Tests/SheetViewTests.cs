@@ -163,7 +163,9 @@ namespace ObroRel.Tests
             });
         }
 
-        // Undo after a length drawn on the sheet takes its figure off (the measurement goes back to as it was before drawing)
+        // Undo after a length drawn on the sheet takes its figure off (the measurement goes back to as it was before drawing):
+        // after continuing it (the panel's Continue +) its first figure stays; after the new one, its row goes from the
+        // measurements panel and the datastore too
         [Fact]
         public void UndoAfterAMeasurementTakesItsFigureOff()
         {
@@ -176,12 +178,24 @@ namespace ObroRel.Tests
                     ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
                     return DialogResult.None;
                 };
-                typeof(MeasurementTests).GetMethod("Typing", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null,
-                    new object[] { view.vdDoc, (Action)(() => view.bbiLinear.PerformClick()), form, new[] { "0,0", "3,0", "3,4", "", "" } });
+                var panel = DrawingsTests.All(main).OfType<Msrmnts2dTreeCtrl>().Single();
+                TreeList tree = DrawingsTests.All(panel).OfType<TreeList>().First();
+                Action<Action> draw = click => typeof(MeasurementTests).GetMethod("Typing", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null,
+                    new object[] { view.vdDoc, click, form, new[] { "0,0", "3,0", "3,4", "", "" } });
                 Func<int> figures = () => view.vdDoc.Model.Entities.OfType<vdPolyline>().Count(p => !p.Deleted);
+                Func<int> rows = () => proj.Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("M", "SELECT * FROM alcPMMeasurements").Rows.Count;
+                draw(() => view.bbiLinear.PerformClick());
+                Assert.Equal(1, tree.FindNodeByKeyID(sheetId).Nodes.Count);
+                tree.FocusedNode = tree.FindNodeByKeyID(sheetId).Nodes[0];
+                draw(() => Field<BarManager>(panel, "bmMain").Items["bbiAdd__ContinuePositive"].PerformClick());
+                Assert.Equal(2, figures());
+                TestEnv.WithDialogs(() => view.bbiUndo.PerformClick(), f => DialogResult.Yes);
                 Assert.Equal(1, figures());
+                Assert.Equal(1, rows());
                 TestEnv.WithDialogs(() => view.bbiUndo.PerformClick(), f => DialogResult.Yes);
                 Assert.Equal(0, figures());
+                Assert.Equal(0, rows());
+                Assert.Equal(0, tree.FindNodeByKeyID(sheetId).Nodes.Count);
             });
         }
 

@@ -73,8 +73,8 @@ namespace ObroRel.Msrmnts2d
             }
             msrmnt.MsrmntDrngOperations = m_OpMode;
             DocCtrl.SetActiveLayer(msrmnt.MSRMNTLayer);
-            // the measurement as it is before the user draws (what Undo goes back to)
-            IAction action = ActionsList.CreateAction(actionType, new MsrmntActionParams() { Info = msrmnt, ParentActionsList = DocCtrl.ActionsList });
+            // the measurement as it is before the user draws (what Undo goes back to); none for a new one, which Undo deletes
+            IAction action = ActionsList.CreateAction(actionType, new MsrmntActionParams() { Info = isNew ? null : msrmnt, ParentActionsList = DocCtrl.ActionsList });
 
             bool done = false;
             ActiveMeasurement = msrmnt;
