@@ -241,17 +241,7 @@ namespace ObroRel.Tests
                         Application.DoEvents();
                         System.Threading.Thread.Sleep(20);
                     }
-                }, f =>
-                {
-                    if (f is nmtxExnMainFrm)
-                        return DialogResult.None;
-                    if (f.Name != "SignInFrm")
-                        return DialogResult.OK;
-                    f.Controls.Find("teUserId", true)[0].Text = "admin";
-                    f.Controls.Find("tePassword", true)[0].Text = "admin";
-                    ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
-                    return DialogResult.None;
-                });
+                }, f => f is nmtxExnMainFrm ? DialogResult.None : MeasurementTests.SignInAnswer(f));
                 timer.Dispose();
                 Assert.Equal(new[] { "nmtxExnMainFrm: Measure N2, N2, nmtxMsrmntsTreeCtrl nmtxWBSTreeCtrl", "nmtxMeasurementsToBOQTableFrm: To BOQ N2, N2, nmtxMsrmntToBOQMsrmntsTreeCtrl" }, seen);
                 Assert.Equal(new[] { 0, 1, 0, 1 }, events);

@@ -67,7 +67,7 @@ namespace ObroRel.Tests
         }
 
         // The menu entry of that caption, its drop-down (and those it is under) opened as a click opens them
-        static ToolStripItem MenuEntry(ToolStripItemCollection items, string caption)
+        internal static ToolStripItem MenuEntry(ToolStripItemCollection items, string caption)
         {
             foreach (ToolStripItem i in items)
             {
@@ -86,7 +86,7 @@ namespace ObroRel.Tests
             return null;
         }
 
-        static ToolStripItem MenuEntry(Control main, string caption)
+        internal static ToolStripItem MenuEntry(Control main, string caption)
         {
             foreach (Control c in main.Controls)
             {
@@ -223,7 +223,7 @@ namespace ObroRel.Tests
         }
 
         // In the shape form: a polyline of two sides, parameters A = 1 and B = 0.5, the length formula LEN; then Save and close
-        static void DrawShape(LibShapeFrm f, string code, string formula)
+        internal static void DrawShape(LibShapeFrm f, string code, string formula)
         {
             vdPolyline pl = new vdPolyline(f.vdDoc);
             pl.VertexList.AddRange(new VectorDraw.Geometry.gPoints { new VectorDraw.Geometry.gPoint(0, 0), new VectorDraw.Geometry.gPoint(1, 0), new VectorDraw.Geometry.gPoint(1, 0.5) });
@@ -251,7 +251,7 @@ namespace ObroRel.Tests
 
         // Runs what opens another dialog once the answer to this one is given (the dialogs are answered one at a time),
         // then closes this one with OK
-        static void ThenClose(Form f, Action open)
+        internal static void ThenClose(Form f, Action open)
         {
             f.BeginInvoke((Action)(() =>
             {

@@ -28,37 +28,6 @@ namespace ObroRel.Tests
             return (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
         }
 
-        // opens the sheet from the panel (its drawing properties are asked for the first time) and returns its view
-        static DocCtrl OpenSheet(Form main, Guid sheetId)
-        {
-            var panel = DrawingsTests.All(main).OfType<Msrmnts2dTreeCtrl>().Single();
-            TreeList tree = DrawingsTests.All(panel).OfType<TreeList>().First();
-            tree.FocusedNode = tree.FindNodeByKeyID(sheetId);
-            TestEnv.WithDialogs(() => Field<BarManager>(panel, typeof(MainCtrl), "bmMain").Items["bbiOpenDocument__Sheet"].PerformClick(), f => DialogResult.OK);
-            return DrawingsTests.All(main).OfType<DocCtrl>().Single();
-        }
-
-        // runs click while the user types the points asked for ("" is Enter), each to a new action (the one typed to
-        // ends with it); every dialog goes to answer
-        static List<string> Typing(vdDocument sheet, Action click, Func<Form, DialogResult> answer, params string[] points)
-        {
-            var queue = new Queue<string>(points);
-            var user = new Timer { Interval = 50 };
-            object typedTo = null;
-            user.Tick += (s, e) =>
-            {
-                object action = sheet.ActiveLayOut.ActiveAction;
-                if (queue.Count > 0 && action.GetType() != typeof(VectorDraw.Actions.BaseAction) && action != typedTo)
-                {
-                    typedTo = action;
-                    sheet.SendCommandActionString(queue.Dequeue());
-                }
-            };
-            user.Start();
-            try { return TestEnv.WithDialogs(click, answer); }
-            finally { user.Stop(); }
-        }
-
         // the measurement form continued with OK (its description first, when given); other dialogs OK
         static Func<Form, DialogResult> MsrmntFrmOK(string descr = null)
         {
@@ -84,7 +53,7 @@ namespace ObroRel.Tests
         {
             Guid sheetId = new Guid(docCtrl.SheetGID);
             var before = SheetMeasurements(proj, sheetId).Select(m => m.MSRMNTGID).ToList();
-            Typing(docCtrl.vdDoc, () => item.PerformClick(), MsrmntFrmOK(), points);
+            MeasurementTests.Typing(docCtrl.vdDoc, () => item.PerformClick(), MsrmntFrmOK(), points);
             return SheetMeasurements(proj, sheetId).Single(m => !before.Contains(m.MSRMNTGID));
         }
 
@@ -110,7 +79,7 @@ namespace ObroRel.Tests
             Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
             try
             {
-                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 Msrmnt2d count = Draw(proj, docCtrl, docCtrl.bbiCount, "1,1", "2,2", "", "");
                 Msrmnt2d length = Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "", "");
                 Msrmnt2d area = Draw(proj, docCtrl, docCtrl.bbiArea, "0,0", "3,0", "3,4", "", "");
@@ -133,7 +102,7 @@ namespace ObroRel.Tests
             Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
             try
             {
-                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 Msrmnt2d walls = Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "3,4", "", "");
 
                 RightClickAt(docCtrl, 1, 0);
@@ -142,7 +111,7 @@ namespace ObroRel.Tests
                 Assert.Equal("Lintels", SheetMeasurements(proj, sheetId).Single().MSRMNTDescr);
 
                 RightClickAt(docCtrl, 1, 0);
-                Typing(docCtrl.vdDoc, () => docCtrl.bbiAddNodeToPolyline.PerformClick(), f => DialogResult.OK, "1.5,0");
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiAddNodeToPolyline.PerformClick(), f => DialogResult.OK, "1.5,0");
                 vdPolyline pl = docCtrl.vdDoc.Model.Entities.OfType<vdPolyline>().Single(p => !p.Deleted && p.Layer.IsMeasurementLayer());
                 Assert.Equal("0,0 1.5,0 3,0 3,4", string.Join(" ", pl.VertexList.Cast<Vertex>().Select(v => v.x + "," + v.y)));
                 Assert.Equal(7, SheetMeasurements(proj, sheetId).Single().MSRMNTValue);
@@ -164,7 +133,7 @@ namespace ObroRel.Tests
             Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
             try
             {
-                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 Draw(proj, docCtrl, docCtrl.bbiCount, "1,1", "2,2", "3,3", "", "");
                 Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "3,4", "", "");
                 var panel = DrawingsTests.All(main).OfType<Msrmnts2dTreeCtrl>().Single();
@@ -198,7 +167,7 @@ namespace ObroRel.Tests
             Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
             try
             {
-                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "", "");
                 Draw(proj, docCtrl, docCtrl.bbiArea, "0,0", "3,0", "3,4", "", "");
 
@@ -233,11 +202,11 @@ namespace ObroRel.Tests
             Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
             try
             {
-                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "", "");
 
                 RightClickAt(docCtrl, 1, 0);
-                Typing(docCtrl.vdDoc, () => docCtrl.bbiCopyFigure.PerformClick(), MsrmntFrmOK(), "0,0", "0,5");
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiCopyFigure.PerformClick(), MsrmntFrmOK(), "0,0", "0,5");
 
                 Assert.Equal(new[] { 3.0, 3.0 }, SheetMeasurements(proj, sheetId).Select(m => m.MSRMNTValue));
             }

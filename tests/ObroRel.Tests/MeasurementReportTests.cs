@@ -22,13 +22,6 @@ namespace ObroRel.Tests
     // What the sheet makes of its measurements: labels, legend tables, reports, copies to other sheets, the panel's ticks
     public class MeasurementReportTests
     {
-        // the sheet opened from the measurements panel (its drawing properties asked for the first time), and its view
-        static DocCtrl OpenSheet(Form main, Guid sheetId)
-        {
-            TestEnv.WithDialogs(() => PanelItem(main, sheetId, "bbiOpenDocument__Sheet").PerformClick(), f => DialogResult.OK);
-            return MainFrmOperations.MainFrmOps.Proj.UIController.CurDocCtrl;
-        }
-
         // the item of the measurements panel's bar, with the node of id focused
         static BarItem PanelItem(Form main, Guid id, string name)
         {
@@ -36,20 +29,6 @@ namespace ObroRel.Tests
             TreeList tree = DrawingsTests.All(panel).OfType<TreeList>().First();
             tree.FocusedNode = tree.FindNodeByKeyID(id);
             return ((BarManager)typeof(MainCtrl).GetField("bmMain", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(panel)).Items[name];
-        }
-
-        // opens the menus of the view's strips (each filled as it opens) until the one that holds item
-        static bool OpenMenuOf(ToolStripItemCollection items, BarItem item)
-        {
-            foreach (ToolStripDropDownItem dd in items.OfType<ToolStripDropDownItem>().Where(i => i.Available))
-            {
-                dd.ShowDropDown();
-                bool found = dd.Tag == item || OpenMenuOf(dd.DropDownItems, item);
-                dd.HideDropDown();
-                if (found)
-                    return true;
-            }
-            return false;
         }
 
         // a measurement of the sheet with one instance and its figure, calculated and saved as PerformMeasurement ends one
@@ -62,28 +41,12 @@ namespace ObroRel.Tests
             return m;
         }
 
-        static void OnSheet(Action<Form, ProjectDomain, Guid, DocCtrl> test)
-        {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = StartWithSheet(out proj, out sheetId, out doc);
-            try
-            {
-                test(main, proj, sheetId, OpenSheet(main, sheetId));
-            }
-            finally
-            {
-                Close(main);
-            }
-        }
-
         // Build tables on a sheet with length, area and volume measurements: a row for each, with its legend block
         // (Images/DrawingTable/MsrmntBlockL|A|V.dwg) drawn in the table.
         [Fact]
         public void BuildTablesListsLengthAreaAndVolumeWithTheirLegendBlocks()
         {
-            OnSheet((main, proj, sheetId, docCtrl) =>
+            SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
             {
                 TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiAddMsrmnt2dTableSpec"].PerformClick(), f =>
                 {
@@ -111,7 +74,7 @@ namespace ObroRel.Tests
         [Fact]
         public void LabelFiguresLabelsTheSelectionAndClearLabelsRemovesThem()
         {
-            OnSheet((main, proj, sheetId, docCtrl) =>
+            SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
             {
                 vdDocument sheet = docCtrl.vdDoc;
                 vdPolyline wall = Polyline(sheet, false, 0, 0, 0, 3, 0, 0, 3, 4, 0);
@@ -134,7 +97,7 @@ namespace ObroRel.Tests
         [Fact]
         public void RefreshKeepsTheVisibleTicksOfTheOpenSheet()
         {
-            OnSheet((main, proj, sheetId, docCtrl) =>
+            SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
             {
                 Msrmnt2d walls = Measured(proj, sheetId, docCtrl.vdDoc, 2, "Walls", Polyline(docCtrl.vdDoc, false, 0, 0, 0, 3, 0, 0));
                 TreeList tree = DrawingsTests.All(DrawingsTests.All(main).OfType<Msrmnts2dTreeCtrl>().Single()).OfType<TreeList>().First();
@@ -152,7 +115,7 @@ namespace ObroRel.Tests
         [Fact]
         public void VisibleMeasurementsCopiedFromOneSheetArePastedIntoAnother()
         {
-            OnSheet((main, proj, sheetId, docCtrl) =>
+            SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
             {
                 Measured(proj, sheetId, docCtrl.vdDoc, 2, "Walls", Polyline(docCtrl.vdDoc, false, 0, 0, 0, 3, 0, 0));
                 string drawingId = proj.Sheets.Select("SheetGID = '" + sheetId + "'")[0]["DrawingGID"].ToString();
@@ -235,7 +198,7 @@ namespace ObroRel.Tests
         [Fact]
         public void RegionsReportRunsWithTheShippedTemplateToExcel()
         {
-            OnSheet((main, proj, sheetId, docCtrl) =>
+            SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
             {
                 vdDocument sheet = docCtrl.vdDoc;
                 FloorsSlabsWalls(proj, sheetId, sheet);
@@ -257,7 +220,7 @@ namespace ObroRel.Tests
         [Fact]
         public void MeasurementsWithImagesRunsWithTheShippedTemplateToExcel()
         {
-            OnSheet((main, proj, sheetId, docCtrl) =>
+            SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
             {
                 FloorsSlabsWalls(proj, sheetId, docCtrl.vdDoc);
                 AssertPages(Report(() => PanelItem(main, sheetId, "bbiExportA__Measurements").PerformClick()), "Floors   (m2)", "Slabs   (m2)");
@@ -269,7 +232,7 @@ namespace ObroRel.Tests
         [Fact]
         public void ExportFiguresOfAMeasurementDrawnOnTheSheetWritesTheWorkbook()
         {
-            OnSheet((main, proj, sheetId, docCtrl) =>
+            SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
             {
                 Measured(proj, sheetId, docCtrl.vdDoc, 3, "Floors", Polyline(docCtrl.vdDoc, true, 5, 0, 0, 7, 0, 0, 7, 2, 0, 5, 2, 0));
                 Msrmnt2d walls = MeasurementEditTests.Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "3,4", "", "");

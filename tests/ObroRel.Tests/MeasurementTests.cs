@@ -263,15 +263,18 @@ namespace ObroRel.Tests
                     Application.DoEvents();
                     System.Threading.Thread.Sleep(20);
                 }
-            }, f =>
-            {
-                if (f.Name != "SignInFrm")
-                    return DialogResult.OK;
-                f.Controls.Find("teUserId", true)[0].Text = "admin";
-                f.Controls.Find("tePassword", true)[0].Text = "admin";
-                ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
-                return DialogResult.None;
-            });
+            }, SignInAnswer);
+        }
+
+        // the sign-in answered as the new datastore's user; other dialogs OK
+        internal static DialogResult SignInAnswer(Form f)
+        {
+            if (f.Name != "SignInFrm")
+                return DialogResult.OK;
+            f.Controls.Find("teUserId", true)[0].Text = "admin";
+            f.Controls.Find("tePassword", true)[0].Text = "admin";
+            ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+            return DialogResult.None;
         }
 
         // answers the file dialog with file (typed as its file name, then Save)
@@ -396,17 +399,17 @@ namespace ObroRel.Tests
             }
         }
         // opens the sheet from the panel (its drawing properties are asked for the first time) and returns its view
-        static DocCtrl OpenSheet(Form main, Guid sheetId)
+        internal static DocCtrl OpenSheet(Form main, Guid sheetId)
         {
             var panel = AllControls(main).OfType<Msrmnts2dTreeCtrl>().Single();
             TreeList tree = AllControls(panel).OfType<TreeList>().First();
             tree.FocusedNode = tree.FindNodeByKeyID(sheetId);
             TestEnv.WithDialogs(() => BarManagerOf(panel, typeof(MainCtrl), "bmMain").Items["bbiOpenDocument__Sheet"].PerformClick(), f => DialogResult.OK);
-            return AllControls(main).OfType<DocCtrl>().Single();
+            return MainFrmOperations.MainFrmOps.Proj.UIController.CurDocCtrl;
         }
 
         // opens the menus of the strips under c until the one that shows item (it is filled as it opens), and closes them again
-        static bool OpenMenuOf(Control c, BarItem item)
+        internal static bool OpenMenuOf(Control c, BarItem item)
         {
             foreach (Control x in AllControls(c))
                 if (x is ToolStrip && OpenMenuOf(((ToolStrip)x).Items, item))
@@ -414,7 +417,7 @@ namespace ObroRel.Tests
             return false;
         }
 
-        static bool OpenMenuOf(ToolStripItemCollection items, BarItem item)
+        internal static bool OpenMenuOf(ToolStripItemCollection items, BarItem item)
         {
             foreach (ToolStripItem i in items)
             {
@@ -506,15 +509,21 @@ namespace ObroRel.Tests
             }
         }
 
-        // runs click while the user types the points asked for ("" is Enter); every dialog goes to answer
-        static List<string> Typing(vdDocument sheet, Action click, Func<Form, DialogResult> answer, params string[] points)
+        // runs click while the user types the points asked for ("" is Enter), each to a new action (the one typed to
+        // ends with it); every dialog goes to answer
+        internal static List<string> Typing(vdDocument sheet, Action click, Func<Form, DialogResult> answer, params string[] points)
         {
             var queue = new Queue<string>(points);
             var user = new Timer { Interval = 50 };
+            object typedTo = null;
             user.Tick += (s, e) =>
             {
-                if (queue.Count > 0 && sheet.ActiveLayOut.ActiveAction.GetType() != typeof(VectorDraw.Actions.BaseAction))
+                object action = sheet.ActiveLayOut.ActiveAction;
+                if (queue.Count > 0 && action.GetType() != typeof(VectorDraw.Actions.BaseAction) && action != typedTo)
+                {
+                    typedTo = action;
                     sheet.SendCommandActionString(queue.Dequeue());
+                }
             };
             user.Start();
             try { return TestEnv.WithDialogs(click, answer); }

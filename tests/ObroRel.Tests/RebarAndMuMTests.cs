@@ -60,8 +60,8 @@ namespace ObroRel.Tests
             Form main = WBSTests.StartWithProject(out proj);
             try
             {
-                sheetId = (Guid)Call(typeof(WBSTests), null, "NewSheet", proj, null);
-                Call(typeof(WBSTests), null, "AddGroupAndWorkItem", proj);
+                sheetId = WBSTests.NewSheet(proj, out _);
+                WBSTests.AddGroupAndWorkItem(proj);
                 MeasurementTests.ShowSignedIn(main);
                 var panel = AddPanel<WBSTreeCtrl>(proj, ProjectPanel.dpWBS);
                 Select(panel.TreeList, panel.TreeList.Nodes[0].Nodes[0]);
@@ -103,7 +103,7 @@ namespace ObroRel.Tests
             }
             finally
             {
-                Call(typeof(WBSTests), null, "Close", main);
+                WBSTests.Close(main);
             }
         }
 
@@ -118,11 +118,10 @@ namespace ObroRel.Tests
                 i => System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ".xlsx"));
             try
             {
-                vdDocument doc = null;
-                var args = new object[] { proj, doc };
-                Guid sheetId = (Guid)Call(typeof(WBSTests), null, "NewSheet", args);
-                Call(typeof(WBSTests), null, "AddGroupAndWorkItem", proj);
-                Call(typeof(WBSTests), null, "CountMeasurement", proj, sheetId, args[1], (Guid)proj.WBS.Select("ObjType = 'EX03'")[0]["WPGID"]);
+                vdDocument doc;
+                Guid sheetId = WBSTests.NewSheet(proj, out doc);
+                WBSTests.AddGroupAndWorkItem(proj);
+                WBSTests.CountMeasurement(proj, sheetId, doc, (Guid)proj.WBS.Select("ObjType = 'EX03'")[0]["WPGID"]);
                 TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiRecalc2d"].PerformClick(), f => DialogResult.OK);
                 MeasurementTests.ShowSignedIn(main);
                 var panel = AddPanel<WBSTreeCtrl>(proj, ProjectPanel.dpWBS);
@@ -160,7 +159,7 @@ namespace ObroRel.Tests
             }
             finally
             {
-                Call(typeof(WBSTests), null, "Close", main);
+                WBSTests.Close(main);
             }
         }
 
@@ -172,12 +171,12 @@ namespace ObroRel.Tests
         {
             // signed in before the project is made, so that it is the user's when closed and opened again
             TestEnv.StartServices();
-            Form main = (Form)Call(typeof(ProjectTests), null, "StartMain");
+            Form main = ProjectTests.StartMain();
             try
             {
-                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiNewProject"].PerformClick(), f => (DialogResult)Call(typeof(ProjectTests), null, "NewProjectAnswer", f, "P1", "MuM"));
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiNewProject"].PerformClick(), f => ProjectTests.NewProjectAnswer(f, "P1", "MuM"));
                 ProjectDomain proj = MainFrmOperations.MainFrmOps.Proj;
-                Call(typeof(WBSTests), null, "AddGroupAndWorkItem", proj);
+                WBSTests.AddGroupAndWorkItem(proj);
                 // the work item's text, as the MuM import brings it and tells the project
                 proj.Services.ProjectsHostServices.Datastore.ExecScript("UPDATE alcPMWBS SET WPUIText = CAST('Excavation in all soils' AS BLOB) WHERE WPUnit = 'm2'");
                 HostServices.Notifications.NotificationsManager.SendNotification(new HostServices.ProjectDomainNotificationMessage(HostServices.ProjectDomainNotificationCode.WPSRefreshed, proj.ProjGID, null));
@@ -194,13 +193,13 @@ namespace ObroRel.Tests
 
                 Assert.True(MainFrmOperations.MainFrmOps.CloseProject());
                 TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiOpenProject"].PerformClick(),
-                    f => (DialogResult)Call(typeof(ProjectTests), null, "ProjectListAnswer", f, "P1"));
+                    f => ProjectTests.ProjectListAnswer(f, "P1"));
                 Assert.Equal(ProjectType.MassUnitManagement, MainFrmOperations.MainFrmOps.Proj.ProjType);
                 Assert.True(((IMainFrm)main).BarManager.Items["bbiRefresh__MuMWBS"].Enabled);
             }
             finally
             {
-                Call(typeof(WBSTests), null, "Close", main);
+                WBSTests.Close(main);
             }
         }
 
@@ -209,8 +208,8 @@ namespace ObroRel.Tests
         static Form StartWithRebarSheet(out ProjectDomain proj, out Guid sheetId, out MsrmntsRebarsTreeCtrl panel)
         {
             TestEnv.StartServices();
-            Form main = (Form)Call(typeof(ProjectTests), null, "StartMain");
-            TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiNewProject"].PerformClick(), f => (DialogResult)Call(typeof(ProjectTests), null, "NewProjectAnswer", f, "P1", "Rebars"));
+            Form main = ProjectTests.StartMain();
+            TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiNewProject"].PerformClick(), f => ProjectTests.NewProjectAnswer(f, "P1", "Rebars"));
             proj = MainFrmOperations.MainFrmOps.Proj;
             ObroRel.Utilities.exnServices.ExnAppServices.Lib.LibDatastore.ExecScript("INSERT INTO alcLIBStrctrlElmnts VALUES ('" + Guid.NewGuid() +
                 "', 'Beam'); INSERT INTO alcLIBRebarSizes VALUES ('D12', 0.888, 1); INSERT INTO alcLIBRebarSizes VALUES ('#4', 0.668, 2)");
@@ -292,7 +291,7 @@ namespace ObroRel.Tests
             }
             finally
             {
-                Call(typeof(WBSTests), null, "Close", main);
+                WBSTests.Close(main);
             }
         }
 
@@ -316,7 +315,7 @@ namespace ObroRel.Tests
             }
             finally
             {
-                Call(typeof(WBSTests), null, "Close", main);
+                WBSTests.Close(main);
             }
         }
 
@@ -341,7 +340,7 @@ namespace ObroRel.Tests
                 });
                 MeasureBar(proj, panel, sheetId, sizes => { });
                 DocCtrl docCtrl = proj.UIController.CurDocCtrl;
-                Assert.True((bool)typeof(MeasurementTests).GetMethod("OpenMenuOf", Any, null, new[] { typeof(Control), typeof(BarItem) }, null).Invoke(null, new object[] { docCtrl, docCtrl.bbiRebarTables }));
+                Assert.True(MeasurementTests.OpenMenuOf(docCtrl, docCtrl.bbiRebarTables));
                 TestEnv.WithDialogs(() => docCtrl.bbiRebarTables.ItemLinks[0].Item.PerformClick());
 
                 var table = docCtrl.vdDoc.ActiveLayOut.Entities.OfType<vdAlcTable>().Single();
@@ -364,7 +363,7 @@ namespace ObroRel.Tests
             }
             finally
             {
-                Call(typeof(WBSTests), null, "Close", main);
+                WBSTests.Close(main);
                 System.IO.File.Delete(file);
             }
         }
@@ -398,7 +397,7 @@ namespace ObroRel.Tests
             }
             finally
             {
-                Call(typeof(WBSTests), null, "Close", main);
+                WBSTests.Close(main);
             }
         }
 
@@ -417,10 +416,9 @@ namespace ObroRel.Tests
                 TestEnv.WithDialogs(() => new ObroRel.Actions.Library.LibShapesAction(null).PerformAction(null), f =>
                 {
                     if (f is LibShapeFrm)
-                        Call(typeof(LibraryTests), null, "DrawShape", f, "S1", "A+2*B");
+                        LibraryTests.DrawShape((LibShapeFrm)f, "S1", "A+2*B");
                     else
-                        Call(typeof(LibraryTests), null, "ThenClose", f, (Action)(() => ((ToolStripItem)typeof(LibraryTests).GetMethod("MenuEntry", Any, null,
-                            new[] { typeof(Control), typeof(string) }, null).Invoke(null, new object[] { f, "New" })).PerformClick()));
+                        LibraryTests.ThenClose(f, () => LibraryTests.MenuEntry((Control)f, "New").PerformClick());
                     return DialogResult.None;
                 });
                 var lib = ObroRel.Utilities.exnServices.ExnAppServices.Lib;
@@ -466,7 +464,7 @@ namespace ObroRel.Tests
             }
             finally
             {
-                Call(typeof(WBSTests), null, "Close", main);
+                WBSTests.Close(main);
             }
         }
     }

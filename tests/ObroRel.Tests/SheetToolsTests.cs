@@ -59,13 +59,13 @@ namespace ObroRel.Tests
         {
             Sheet((main, proj, sheetId, doc) =>
             {
-                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 vdDocument sheet = docCtrl.vdDoc;
                 bool magnifier = false;
                 var watch = new Timer { Interval = 20 };
                 watch.Tick += (s, e) => { if (sheet.ActiveLayOut.ActiveAction is VectorDraw.Actions.ActionGetPoint) magnifier |= docCtrl.bbiMagnifier.Enabled; };
                 watch.Start();
-                Typing(sheet, () => docCtrl.bbiLinear.PerformClick(), f =>
+                MeasurementTests.Typing(sheet, () => docCtrl.bbiLinear.PerformClick(), f =>
                 {
                     if (f.Name != "Msrmnt2dFrm")
                         return DialogResult.OK;
@@ -89,7 +89,7 @@ namespace ObroRel.Tests
         {
             Sheet((main, proj, sheetId, doc) =>
             {
-                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 docCtrl.bbiOsnaps.Visibility = BarItemVisibility.Always; // as DocCtrl shows it behind the licence check
                 docCtrl.vdDoc.osnapMode = OsnapMode.END;
                 bool endShown = false;
@@ -112,7 +112,7 @@ namespace ObroRel.Tests
         {
             Sheet((main, proj, sheetId, doc) =>
             {
-                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 vdDocument sheet = docCtrl.vdDoc;
                 var line = MeasurementTests.Polyline(sheet, false, 20, 50, 0, 180, 50, 0);
                 line.PenColor = new vdColor(Color.Red);
@@ -130,7 +130,7 @@ namespace ObroRel.Tests
                 Application.DoEvents(); // what the new measurement told the sheet is done before the user starts
                 var corner = new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0);
                 Call(view, "OnMouseMove", corner);
-                Typing(sheet, () => Call(view, "OnMouseDown", corner), f => DialogResult.OK, "100000,-100000");
+                MeasurementTests.Typing(sheet, () => Call(view, "OnMouseDown", corner), f => DialogResult.OK, "100000,-100000");
 
                 Assert.True(line.ShowGrips);
                 Assert.Equal(drawn.ToArgb(), r.MemoryBitmap.GetPixel((int)mid.x, (int)mid.y).ToArgb());
@@ -183,22 +183,6 @@ namespace ObroRel.Tests
             Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
             try { test(main, proj, sheetId, doc); }
             finally { MeasurementTests.Close(main); }
-        }
-
-        static DocCtrl OpenSheet(Form main, Guid sheetId)
-        {
-            return (DocCtrl)Helper("OpenSheet").Invoke(null, new object[] { main, sheetId });
-        }
-
-        static List<string> Typing(vdDocument sheet, Action click, Func<Form, DialogResult> answer, params string[] points)
-        {
-            return (List<string>)Helper("Typing").Invoke(null, new object[] { sheet, click, answer, points });
-        }
-
-        // MeasurementTests' own helpers of the drawing view
-        static MethodInfo Helper(string name)
-        {
-            return typeof(MeasurementTests).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static);
         }
     }
 }

@@ -180,8 +180,7 @@ namespace ObroRel.Tests
                 };
                 var panel = DrawingsTests.All(main).OfType<Msrmnts2dTreeCtrl>().Single();
                 TreeList tree = DrawingsTests.All(panel).OfType<TreeList>().First();
-                Action<Action> draw = click => typeof(MeasurementTests).GetMethod("Typing", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null,
-                    new object[] { view.vdDoc, click, form, new[] { "0,0", "3,0", "3,4", "", "" } });
+                Action<Action> draw = click => MeasurementTests.Typing(view.vdDoc, click, form, "0,0", "3,0", "3,4", "", "");
                 Func<int> figures = () => view.vdDoc.Model.Entities.OfType<vdPolyline>().Count(p => !p.Deleted);
                 Func<int> rows = () => proj.Services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("M", "SELECT * FROM alcPMMeasurements").Rows.Count;
                 draw(() => view.bbiLinear.PerformClick());
@@ -260,7 +259,7 @@ namespace ObroRel.Tests
         }
 
         // a project with an image drawing and its sheet (MeasurementTests.StartWithSheet), the sheet open in its view
-        static void InSheet(Action<Form, ProjectDomain, Guid, DocCtrl> test)
+        internal static void InSheet(Action<Form, ProjectDomain, Guid, DocCtrl> test)
         {
             ProjectDomain proj;
             Guid sheetId;
@@ -268,11 +267,7 @@ namespace ObroRel.Tests
             Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
             try
             {
-                var panel = DrawingsTests.All(main).OfType<Msrmnts2dTreeCtrl>().Single();
-                TreeList tree = DrawingsTests.All(panel).OfType<TreeList>().First();
-                tree.FocusedNode = tree.FindNodeByKeyID(sheetId);
-                TestEnv.WithDialogs(() => Field<BarManager>(panel, "bmMain").Items["bbiOpenDocument__Sheet"].PerformClick(), f => DialogResult.OK);
-                test(main, proj, sheetId, DrawingsTests.All(main).OfType<DocCtrl>().Single());
+                test(main, proj, sheetId, MeasurementTests.OpenSheet(main, sheetId));
             }
             finally
             {

@@ -49,7 +49,7 @@ namespace ObroRel.Tests
 
         // the project closed and the main window closed as its FormClosing closes it (no longer told of anything), gone
         // with the services, and with them the owner the library's dialogs take
-        static void Close(Form main)
+        internal static void Close(Form main)
         {
             TestEnv.WithDialogs(() => MainFrmOperations.MainFrmOps.CloseProject(), f => DialogResult.No);
             MainFrmOperations.MainFrmOps.ClosingProjectForm(false);
@@ -245,7 +245,7 @@ namespace ObroRel.Tests
         }
 
         // a WBS of one group with one work item (unit m2), made in WBSEditFrm
-        static void AddGroupAndWorkItem(ProjectDomain proj)
+        internal static void AddGroupAndWorkItem(ProjectDomain proj)
         {
             TestEnv.WithDialogs(() => EditWBSAction.EditWBS(Guid.NewGuid(), proj, null), f =>
             {
@@ -261,7 +261,7 @@ namespace ObroRel.Tests
         }
 
         // a sheet of a new drawing (an image), as the drawings manager adds them
-        static Guid NewSheet(ProjectDomain proj, out VectorDraw.Professional.vdObjects.vdDocument doc)
+        internal static Guid NewSheet(ProjectDomain proj, out VectorDraw.Professional.vdObjects.vdDocument doc)
         {
             string png = Path.Combine(Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ".png");
             using (var bmp = new System.Drawing.Bitmap(200, 100))
@@ -276,7 +276,7 @@ namespace ObroRel.Tests
         }
 
         // a count measurement of three columns on the sheet, linked to work item wp and saved as the sheet's editor saves it
-        static Msrmnt2d CountMeasurement(ProjectDomain proj, Guid sheetId, VectorDraw.Professional.vdObjects.vdDocument doc, Guid wp)
+        internal static Msrmnt2d CountMeasurement(ProjectDomain proj, Guid sheetId, VectorDraw.Professional.vdObjects.vdDocument doc, Guid wp)
         {
             Msrmnt2d columns = MeasurementTests.NewMeasurement(proj, sheetId, doc, 1, "Columns");
             columns.NewMeasurementInstance(1, 1, 1, "", "", "");
