@@ -239,6 +239,9 @@ namespace DevExpress.XtraEditors
         }
 
         protected override void OnResize(EventArgs e) { base.OnResize(e); PerformLayout(); }
+        // the panels are laid out once the container is shown: sized in InitializeComponent (layout suspended) in a form that
+        // keeps its size, they were still 1 x 1 at the form's Load
+        protected override void OnHandleCreated(EventArgs e) { base.OnHandleCreated(e); PerformLayout(); }
 
         protected override void OnMouseDown(MouseEventArgs e)
         {

@@ -89,8 +89,8 @@ namespace ObroRel.Tests
             });
             if (failed != null)
                 System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failed).Throw();
-            Msrmnt2dTreeNode node = proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(new Guid(docCtrl.SheetGID)).Single();
-            return MsrmntBase.LoadMeasurement(proj.OperationId, proj, node.Id, MsrmntClassType.mctMsrmnt2d) as Msrmnt2d;
+            Msrmnt2dTreeNode node = proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(new Guid(docCtrl.SheetGID)).SingleOrDefault();
+            return node == null ? null : MsrmntBase.LoadMeasurement(proj.OperationId, proj, node.Id, MsrmntClassType.mctMsrmnt2d) as Msrmnt2d;
         }
 
         static string TempFile(string ext)
@@ -178,6 +178,32 @@ namespace ObroRel.Tests
                 Assert.Equal(2, saved.MSRMNTValue);
                 Assert.Equal(new[] { "10,10,0", "40,20,0" }, docCtrl.vdDoc.Model.Entities.Cast<VectorDraw.Professional.vdPrimaries.vdFigure>()
                     .Where(fig => fig.Layer.IsMeasurementLayer()).Select(fig => fig.BoundingBox.MidPoint.ToString()).OrderBy(p => p));
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+            }
+        }
+
+        // Auto count (blocks) on an image sheet (no blocks): the form opens without an error box, its list shows "<None>"
+        // alone and its counter 0 objects; Save & close counts nothing
+        [Fact]
+        public void VectorAutoCountOnAnImageSheetListsNoneAndSavesNothing()
+        {
+            ProjectDomain proj;
+            DocCtrl docCtrl;
+            Form main = StartWithSheet(DrawingsTests.Png(), out proj, out docCtrl);
+            try
+            {
+                var shown = new List<string>();
+                Msrmnt2d saved = AutoCount(proj, docCtrl, "bbiAutoCountVector", f =>
+                {
+                    var blocks = (DevExpress.XtraEditors.ListBoxControl)f.Controls.Find("lbBlocks", true)[0];
+                    shown.AddRange(blocks.Items.Cast<object>().Select(blocks.GetItemText));
+                    shown.Add(DrawingsTests.Item(f, "bsiCount").Caption);
+                }, box => { shown.Add("box " + box.Text); return DialogResult.OK; });
+                Assert.Equal(new[] { "<None>", "Objects : 0" }, shown);
+                Assert.Null(saved);
             }
             finally
             {
