@@ -309,9 +309,13 @@ namespace HostServices
       return ds;
     }
 
+    // refused, as SetObjectsMode, when another holds the object
     void TakeLock(Guid operationId, DataItem item, string key, ObjectUseMode mode)
     {
-      if (Locks.Take(AppMngmntHostServices.Datastore, operationId, Locks.Id(item, key), mode) && !m_Operations.Contains(operationId))
+      string id = Locks.Id(item, key);
+      if (!Locks.Take(AppMngmntHostServices.Datastore, operationId, id, mode))
+        throw new InvalidOperationException("The project is in use by " + Locks.Holder(AppMngmntHostServices.Datastore, operationId, id, mode));
+      if (!m_Operations.Contains(operationId))
         m_Operations.Add(operationId);
     }
 
