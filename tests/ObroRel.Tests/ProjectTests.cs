@@ -415,6 +415,32 @@ namespace ObroRel.Tests
             }
         }
 
+        // bbiDeleteX__Project of a project another station has open is refused with the holder named: the project and the holder's lock stay
+        [Fact]
+        public void DeleteProjectOfAProjectOpenOnAnotherStationIsRefused()
+        {
+            TestEnv.StartServices();
+            Form main = MainWithNewProject("P001");
+            try
+            {
+                Guid projId = MainFrmOperations.MainFrmOps.Proj.ProjGID;
+                Assert.True(MainFrmOperations.MainFrmOps.CloseProject());
+                new Services(new ExnDataStores { Proj = exnServices.ExnAppServices.ExnDataStores.Proj }).AppMngmntHostServices.ExecScript(
+                    "INSERT INTO alcAMUsers (UserGID, UserId) VALUES ('" + Guid.NewGuid() + "', 'maria');" +
+                    "INSERT INTO alcAMObjectsInUse (OIUObjId, OIUOperationId, OIUUserGID, OIUMode) SELECT 'ProjectData:" + projId + "', '" + Guid.NewGuid() +
+                    "', UserGID, 3 FROM alcAMUsers WHERE UserId = 'maria'");
+                var msgs = new System.Collections.Generic.List<string>();
+                Assert.Contains("in use by maria", Assert.Throws<System.Reflection.TargetInvocationException>(() => TestEnv.WithDialogs(() => Click(main, "bbiDeleteX__Project"),
+                    Answers(msgs, f => ProjectListAnswer(f, "P001")))).InnerException.Message);
+                Assert.Single(Query("SELECT * FROM alcPMProjects").Rows);
+                Assert.Single(Query("SELECT * FROM alcAMObjectsInUse WHERE OIUObjId LIKE '%" + projId + "%'").Rows);
+            }
+            finally
+            {
+                CloseMain(main);
+            }
+        }
+
         // bbiExport__Project writes the project to a file that bbiImport__Project of another datastore adds, once
         [Fact]
         public void AnExportedProjectIsImportedIntoAnotherDatastoreOnce()
