@@ -309,14 +309,19 @@ namespace HostServices
       return ds;
     }
 
-    // refused, as SetObjectsMode, when another holds the object
+    // refused, as SetObjectsMode, when another user holds the object; held by another operation of the user (or taken before
+    // anyone signed in), it loads without the lock
     void TakeLock(Guid operationId, DataItem item, string key, ObjectUseMode mode)
     {
+      Datastore ds = AppMngmntHostServices.Datastore;
       string id = Locks.Id(item, key);
-      if (!Locks.Take(AppMngmntHostServices.Datastore, operationId, id, mode))
-        throw new InvalidOperationException("The project is in use by " + Locks.Holder(AppMngmntHostServices.Datastore, operationId, id, mode));
-      if (!m_Operations.Contains(operationId))
-        m_Operations.Add(operationId);
+      if (Locks.Take(ds, operationId, id, mode))
+      {
+        if (!m_Operations.Contains(operationId))
+          m_Operations.Add(operationId);
+      }
+      else if (!string.IsNullOrEmpty(Locks.Holder(ds, Guid.Empty, id, mode)))
+        throw new InvalidOperationException("The project is in use by " + Locks.Holder(ds, Guid.Empty, id, mode));
     }
 
     public void SaveData(Guid operationId, DataSet ds, object[] saveParams = null, object lockItems = null, AfterSave afterSave = null, bool inTransaction = false, bool updateObjsInUse = false)
