@@ -285,7 +285,7 @@ namespace VectorDraw.Professional.ActionUtilities
             List<vdFigure> figs = Figures(what);
             if (figs.Count == 0) return false;
             gPoint a = from as gPoint;
-            if (a == null) { mDoc.Prompt("Base point:"); a = ActionUtility.Run(mDoc, new ActionGetRefPoint(mDoc.ActiveLayOut)) as gPoint; mDoc.Prompt(null); }
+            if (a == null) { mDoc.Prompt("Base point:"); a = ActionUtility.Run(mDoc, new ActionGetPoint(null, mDoc.ActiveLayOut)) as gPoint; mDoc.Prompt(null); }
             if (a == null) return false;
             gPoint b = to as gPoint;
             Func<gPoint, Matrix> move = q => { Matrix m = new Matrix(); m.TranslateMatrix(q.x - a.x, q.y - a.y, q.z - a.z); return m; };
@@ -302,7 +302,7 @@ namespace VectorDraw.Professional.ActionUtilities
             List<vdFigure> figs = Figures(what);
             if (figs.Count == 0) return false;
             gPoint c = center as gPoint;
-            if (c == null) { mDoc.Prompt("Center point:"); c = ActionUtility.Run(mDoc, new ActionGetRefPoint(mDoc.ActiveLayOut)) as gPoint; mDoc.Prompt(null); }
+            if (c == null) { mDoc.Prompt("Center point:"); c = ActionUtility.Run(mDoc, new ActionGetPoint(null, mDoc.ActiveLayOut)) as gPoint; mDoc.Prompt(null); }
             if (c == null) return false;
             Func<double, Matrix> rot = a => { Matrix m = new Matrix(); m.TranslateMatrix(-c.x, -c.y, -c.z); m.RotateZMatrix(a); m.TranslateMatrix(c); return m; };
             double ang;

@@ -186,14 +186,14 @@ namespace VectorDraw.Actions
         internal ActionGetPoint(gPoint reference, vdLayout layout) : base(reference, layout) { }
     }
 
-    /// <summary>Waits for a base point.</summary>
-    public class ActionGetRefPoint : BaseAction
+    /// <summary>Waits for a point taken from a reference point (the rubber line drawn from it): a point as getUserPoint's.</summary>
+    public class ActionGetRefPoint : ActionGetPoint
     {
-        internal ActionGetRefPoint(vdLayout layout) : base(null, layout) { }
+        internal ActionGetRefPoint(gPoint reference, vdLayout layout) : base(reference, layout) { }
     }
 
     /// <summary>Waits for the second point of a move or rotation of figures, showing them moved.</summary>
-    public class ActionGetTranfromSelection : BaseAction
+    public class ActionGetTranfromSelection : ActionGetRefPoint
     {
         readonly IEnumerable<vdFigure> mFigs;
         readonly Func<gPoint, Matrix> mMatrix;

@@ -13,6 +13,7 @@ using ObroRel.Actions.Project;
 using ObroRel.Drawing;
 using ObroRel.Main;
 using ObroRel.Project;
+using ObroRel.Msrmnts2d.Common;
 using VectorDraw.Geometry;
 using VectorDraw.Professional.vdObjects;
 using Xunit;
@@ -135,6 +136,73 @@ namespace ObroRel.Tests
                 Assert.True(line.ShowGrips);
                 Assert.Equal(drawn.ToArgb(), r.MemoryBitmap.GetPixel((int)mid.x, (int)mid.y).ToArgb());
             });
+        }
+
+        // Move (base point, end point), Rotate (centre, angle point) and Duplicate (from, to) of the figures selected by a
+        // window selection, each point one mouse click: the figures moved are saved with the sheet, the copy made
+        [Fact]
+        public void MoveRotateAndDuplicateOfTheSelectionTakeOneClickEachPoint()
+        {
+            Sheet((main, proj, sheetId, doc) =>
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                vdDocument sheet = docCtrl.vdDoc;
+                var walls = MeasurementTests.NewMeasurement(proj, sheetId, sheet, 2, "Walls");
+                walls.NewMeasurementInstance(1, 1, 1, "", "", "");
+                var line = MeasurementTests.Polyline(sheet, false, 20, 50, 0, 60, 50, 0);
+                MeasurementTests.AddFigure(walls, line, 1);
+                walls.Save(new MsrmntSaveParams());
+                sheet.ActiveLayOut.ViewSize *= 4; // the corners pressed out of the drawing
+                sheet.Redraw(true);
+                Application.DoEvents();
+                Control view = docCtrl.vdfcDoc.BaseControl;
+                Clicks(sheet, view, null, new gPoint(-30, 130), new gPoint(100, -30));
+                Assert.True(line.ShowGrips);
+
+                Clicks(sheet, view, docCtrl.bbiMove__Selection.PerformClick, new gPoint(20, 50), new gPoint(30, 40));
+                double px = sheet.ActiveLayOut.PixelSize; // the clicks land on whole pixels
+                Assert.True(line.VertexList[0].Distance2D(new gPoint(30, 40)) < 2 * px && line.VertexList[1].Distance2D(new gPoint(70, 40)) < 2 * px);
+                vdDocument saved = proj.ProjectDrawingsManagement.SheetFromDB(null, sheetId.ToString());
+                Assert.Contains(saved.Model.Entities.OfType<VectorDraw.Professional.vdFigures.vdPolyline>(), f => f.VertexList[0].Distance2D(line.VertexList[0]) < 1e-6);
+
+                Clicks(sheet, view, docCtrl.bbiRotate__Selection.PerformClick, line.VertexList[0], new gPoint(line.VertexList[0].x, 140));
+                Assert.True(line.VertexList[1].Distance2D(new gPoint(30, 80)) < 3 * px);
+
+                Clicks(sheet, view, docCtrl.bbiDuplicate__Selection.PerformClick, new gPoint(30, 40), new gPoint(50, 40));
+                Assert.Equal(2, sheet.Model.Entities.OfType<VectorDraw.Professional.vdFigures.vdPolyline>().Count(f => f.Layer == line.Layer && !f.Deleted));
+            });
+        }
+
+        // the user's clicks on the drawing at the points given (world), the first one starting the command when start is
+        // null, each next one when the command waits anew; a command still waiting after them gets Escape
+        static void Clicks(vdDocument sheet, Control view, Action start, params gPoint[] points)
+        {
+            var queue = new Queue<gPoint>(points);
+            Action<MouseButtons, gPoint> click = (button, at) =>
+            {
+                gPoint px = sheet.ActiveLayOut.Render.World2Pixelmatrix.Transform(at);
+                foreach (string on in new[] { "OnMouseMove", "OnMouseDown", "OnMouseUp" })
+                    Call(view, on, new MouseEventArgs(on == "OnMouseMove" ? MouseButtons.None : button, 1, (int)Math.Round(px.x), (int)Math.Round(px.y), 0));
+            };
+            object clicked = null;
+            var user = new Timer { Interval = 50 };
+            user.Tick += (s, e) =>
+            {
+                object action = sheet.ActiveLayOut.ActiveAction;
+                if (action.GetType() == typeof(VectorDraw.Actions.BaseAction))
+                    return;
+                if (queue.Count == 0)
+                    Call(view, "OnKeyDown", new KeyEventArgs(Keys.Escape));
+                else if (action != clicked)
+                {
+                    clicked = action;
+                    gPoint at = queue.Dequeue();
+                    view.BeginInvoke((Action)(() => click(MouseButtons.Left, at))); // the timer ticks on while the click waits
+                }
+            };
+            user.Start();
+            try { TestEnv.WithDialogs(start ?? (() => click(MouseButtons.Left, queue.Dequeue())), f => DialogResult.OK); }
+            finally { user.Stop(); }
         }
 
         // Measurement categories: a click on a row's header focuses that row, and Ctrl+Delete deletes it
