@@ -136,6 +136,9 @@ namespace DevExpress.XtraTab
                     m_Pending = value;
                 if (value == m_Selected || value != null && !TabPages.m_List.Contains(value))
                     return;
+                // as DevExpress's: a hidden page is not selected, nor none (an index out of the pages) while a page shows
+                if (value != null ? !value.PageVisible : TabPages.m_List.Any(p => p.PageVisible))
+                    return;
                 XtraTabPage prev = m_Selected;
                 var changing = new TabPageChangingEventArgs(prev, value);
                 SelectedPageChanging?.Invoke(this, changing);

@@ -258,6 +258,32 @@ namespace ObroRel.Tests
             });
         }
 
+        // Two sheets open: the user clicks the first sheet's tab, then its close button; the tab left shows its sheet
+        [Fact]
+        public void TheTabLeftAfterAnotherIsClosedShowsItsSheet()
+        {
+            InSheet((main, proj, sheetId, view) =>
+            {
+                string drawingId = proj.Sheets.Select("SheetGID = '" + sheetId + "'")[0]["DrawingGID"].ToString();
+                Guid sheetB = new Guid(proj.ProjectDrawingsManagement.AddSheet("Sheet 2", drawingId, DrawingOperationMode.domImportSheet));
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiRefresh__Project"].PerformClick());
+                DocCtrl other = MeasurementTests.OpenSheet(main, sheetB);
+                var first = (XtraTabPage)view.Parent;
+                XtraTabControl tabs = first.TabControl;
+                Control header = tabs.Controls.OfType<Panel>().Single(c => !(c is XtraTabPage));
+                foreach (bool close in new[] { false, true })
+                {
+                    header.Refresh(); // the tabs as drawn
+                    Rectangle tab = Field<List<KeyValuePair<XtraTabPage, Rectangle>>>(tabs, "m_Tabs").Single(t => t.Key == first).Value;
+                    typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(header,
+                        new object[] { new MouseEventArgs(MouseButtons.Left, 1, close ? tab.Right - 8 : tab.X + 8, tab.Y + tab.Height / 2, 0) });
+                }
+                Assert.DoesNotContain(first, tabs.TabPages.Cast<XtraTabPage>());
+                Assert.Same(other.Parent, tabs.SelectedTabPage);
+                Assert.True(other.vdfcDoc.BaseControl.Visible);
+            });
+        }
+
         // a project with an image drawing and its sheet (MeasurementTests.StartWithSheet), the sheet open in its view
         internal static void InSheet(Action<Form, ProjectDomain, Guid, DocCtrl> test)
         {
