@@ -454,7 +454,8 @@ namespace VectorDraw.Professional.vdPrimaries
             r.Init();
             foreach (vdFigure f in mEntities) f.Draw(r);
         }
-        public void RefreshGraphicsControl(Control control) { if (control != null) control.Refresh(); }
+        /// <summary>Draws the picture again (the grips and highlights the figures have now) and shows it.</summary>
+        public void RefreshGraphicsControl(Control control) { if (control == null) return; if (Document != null) Document.mStale = true; control.Refresh(); }
 
         public void ActionAdd(CmdMoveGripPoints action) { if (Document != null) Document.ActionAdd(action); }
 
