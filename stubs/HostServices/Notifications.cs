@@ -66,17 +66,19 @@ namespace HostServices
     pdncProjStructModified = RefreshAll, Altered = RefreshAll
   }
 
-  // one bit a code, so that a receiver can test a message's code against several (SheetNotificationCode)
+  // one bit a code, so that a receiver can test a message's code against several (SheetNotificationCode); the e_Ntf_DrngProp…
+  // codes that the drawing properties dialog tests are the …Chg codes that DrawingProperties.GetPropsChanges reports; a sheet
+  // changed in the datastore (AdjustDrawingFiguresToScale: DrngNotifySheetChanged) is reloaded by its open view as on DrawingReloaded
   [Flags]
   public enum DrawingNotificationCode : long
   {
-    e_Ntf_DrngPropUnits = 1L << 0, e_Ntf_DrngPropTitle = 1L << 1, e_Ntf_DrngPropScales = 1L << 2, e_Ntf_DrngPropRotation = 1L << 3,
+    e_Ntf_DrngPropUnits = UnitViewChg, e_Ntf_DrngPropTitle = TitlesChg, e_Ntf_DrngPropScales = ScaleSpecChg, e_Ntf_DrngPropRotation = RotationAngleChg,
     UnitViewChg = 1L << 4, Refresh = 1L << 5, ChangeObject = 1L << 6, e_ntfDrng_ImageRotated = 1L << 7, dncPEReconstructed = 1L << 8,
     dncPECreated = 1L << 9, dncChangesToSheetMade = 1L << 10, TitlesChg = 1L << 11, SheetStoreAll = 1L << 12, SheetSPecChanged = 1L << 13,
     SheetOpened = 1L << 14, SheetMadeCurrent = 1L << 15, SheetClosed = 1L << 16, SetFigureExtendedData = 1L << 17, ScaleSpecChg = 1L << 18,
     SAVE_FAULTED = 1L << 19, RotationAngleChg = 1L << 20, RequireSaveAllSheets = 1L << 21, ProjectClosing = 1L << 22, OriginChg = 1L << 23,
     MeasurementsSettingsChanged = 1L << 24, MeasurementSetInstanceFigures = 1L << 25, MeasurementFig2Data = 1L << 26, DrngSpecEditStarted = 1L << 27,
-    DrngNotifySheetChanged = 1L << 28, DrawingReloaded = 1L << 29, DeleteSheet = 1L << 30 | CloseSheet, DecPlacesChg = 1L << 31, CloseSheet = 1L << 32,
+    DrngNotifySheetChanged = DrawingReloaded, DrawingReloaded = 1L << 29, DeleteSheet = 1L << 30 | CloseSheet, DecPlacesChg = 1L << 31, CloseSheet = 1L << 32,
     CloseDependantOperations = 1L << 33, BackgroundColorChg = 1L << 34
   }
 

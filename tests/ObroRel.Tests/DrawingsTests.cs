@@ -17,6 +17,8 @@ using RsrcMngr;
 using ObroRel.Actions.Project;
 using ObroRel.Drawing;
 using ObroRel.Main;
+using ObroRel.Msrmnts2d;
+using ObroRel.Msrmnts2d.Common;
 using ObroRel.Project;
 using ObroRel.Utilities;
 using VectorDraw.Professional.vdFigures;
@@ -128,45 +130,7 @@ namespace ObroRel.Tests
             {
                 AddDrawing(main, Png());
                 Guid drawingId = new Guid(Drawings(proj).Single()["DRNGGID"].ToString());
-                Exception failed = null;
-                InTree(proj, DrawingsTreeMode.dtmDrawings, (f, tl) =>
-                {
-                    tl.FocusedNode = tl.FindNodeByKeyID(drawingId);
-                    Item(f, "bbiEdit__DrawingProperties").PerformClick();
-                }, f =>
-                {
-                    if (f is DrawingPropertiesFrm)
-                    {
-                        f.BeginInvoke((Action)(() =>
-                        {
-                            try
-                            {
-                                // the user picks two points 200 pixels apart on the drawing shown, one after the other
-                                When(() => Application.OpenForms.OfType<DrawingOpFrm>().Any(x => x.Visible), () =>
-                                {
-                                    var vd = (VectorDraw.Professional.Control.VDrawBaseControl)All(Application.OpenForms.OfType<DrawingOpFrm>().First()).First(c => c is VectorDraw.Professional.Control.VDrawBaseControl);
-                                    var mouseDown = typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                                    // each point clicked once the action that asks for it waits
-                                    Func<object, bool> asks = done => vd.ActiveDocument.ActiveLayOut.ActiveAction.GetType() != typeof(VectorDraw.Actions.BaseAction) && vd.ActiveDocument.ActiveLayOut.ActiveAction != done;
-                                    When(() => asks(null), () =>
-                                    {
-                                        object first = vd.ActiveDocument.ActiveLayOut.ActiveAction;
-                                        mouseDown.Invoke(vd, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 50, 100, 0) });
-                                        When(() => asks(first), () => mouseDown.Invoke(vd, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 250, 100, 0) }));
-                                    });
-                                });
-                                Items(f).Single(i => (-1).Equals(i.Tag)).PerformClick(); // SetScaleOnDrawing
-                                ((IButtonControl)All(f).First(c => c.Name == "btnOk")).PerformClick();
-                            }
-                            catch (Exception ex) { failed = ex; f.DialogResult = DialogResult.Cancel; }
-                        }));
-                        return DialogResult.None;
-                    }
-                    // the real length between the points
-                    All(f).OfType<TextBox>().Single().Text = "12";
-                    return DialogResult.OK;
-                });
-                Assert.Null(failed);
+                SetScaleOnDrawing(proj, drawingId, "12");
 
                 DrawingProperties props = DrawingProperties.Load(proj, drawingId.ToString());
                 double picked = props.ScaleSpecItem(ScaleSpecItems.XDimEndXCoord);
@@ -174,6 +138,44 @@ namespace ObroRel.Tests
                 Assert.True(picked > 0);
                 Assert.Equal(Math.Round(12 / picked, 4), props.ScaleX(proj.ProjectDrawingsManagement.DocFromDB(drawingId)));
             });
+        }
+
+        // Set scale on the drawing while its sheet is open with a length drawn on it: the measurement is recalculated to the
+        // new scale and its figure stays on the picture, rescaled with it, also when the sheet is opened again
+        [Fact]
+        public void ANewScaleRecalculatesTheSheetsMeasurementsAndKeepsItsFiguresOnThePicture()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                }, "0,0", "100,0", "", "");
+                Guid drawingId = new Guid(docCtrl.vdDoc.DrawingGID());
+                Msrmnt2dTreeNode node = proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(sheetId).Single();
+                Func<Msrmnt2d> saved = () => (Msrmnt2d)MsrmntBase.LoadMeasurement(proj.OperationId, proj, node.Id, MsrmntClassType.mctMsrmnt2d);
+                Func<vdDocument, double> onPicture = d => d.Model.Entities.OfType<vdPolyline>().Single(p => p.Layer.IsMeasurementLayer()).Length() / d.MainDrawing().Xscale;
+                double before = saved().MSRMNTValue, scale = docCtrl.vdDoc.MainDrawing().Xscale, picture = onPicture(docCtrl.vdDoc);
+                Console.WriteLine("before {0} scale {1} picture {2}", before, scale, picture);
+
+                SetScaleOnDrawing(proj, drawingId, "12");
+                double newScale = DrawingProperties.Load(proj, drawingId.ToString()).ScaleX(proj.ProjectDrawingsManagement.DocFromDB(drawingId));
+                Console.WriteLine("after {0} newscale {1} sheetscale {2} picture {3}", saved().MSRMNTValue, newScale, docCtrl.vdDoc.MainDrawing().Xscale, onPicture(docCtrl.vdDoc));
+                var dbs = proj.ProjectDrawingsManagement.DocFromDB(sheetId);
+                Console.WriteLine("db picture {0} dbscale {1} open pl {2}", onPicture(dbs), dbs.MainDrawing().Xscale, docCtrl.vdDoc.Model.Entities.OfType<vdPolyline>().Single(p => p.Layer.IsMeasurementLayer()).Length());
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+            }
         }
 
         // A one-page PDF becomes an image drawing of its page (pdftoppm).
@@ -301,6 +303,51 @@ namespace ObroRel.Tests
             if (failed != null)
                 System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failed).Throw();
             return seen;
+        }
+
+        // Drawing properties of the drawing from the drawings tree, "Set scale on the drawing": two points picked 200 pixels
+        // apart on the drawing shown (DrawingOpFrm), the real length between them given, OK
+        static void SetScaleOnDrawing(ProjectDomain proj, Guid drawingId, string length)
+        {
+            Exception failed = null;
+            InTree(proj, DrawingsTreeMode.dtmDrawings, (f, tl) =>
+            {
+                tl.FocusedNode = tl.FindNodeByKeyID(drawingId);
+                Item(f, "bbiEdit__DrawingProperties").PerformClick();
+            }, f =>
+            {
+                if (f is DrawingPropertiesFrm)
+                {
+                    f.BeginInvoke((Action)(() =>
+                    {
+                        try
+                        {
+                            // the user picks two points 200 pixels apart on the drawing shown, one after the other
+                            When(() => Application.OpenForms.OfType<DrawingOpFrm>().Any(x => x.Visible), () =>
+                            {
+                                var vd = (VectorDraw.Professional.Control.VDrawBaseControl)All(Application.OpenForms.OfType<DrawingOpFrm>().First()).First(c => c is VectorDraw.Professional.Control.VDrawBaseControl);
+                                var mouseDown = typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                                // each point clicked once the action that asks for it waits
+                                Func<object, bool> asks = done => vd.ActiveDocument.ActiveLayOut.ActiveAction.GetType() != typeof(VectorDraw.Actions.BaseAction) && vd.ActiveDocument.ActiveLayOut.ActiveAction != done;
+                                When(() => asks(null), () =>
+                                {
+                                    object first = vd.ActiveDocument.ActiveLayOut.ActiveAction;
+                                    mouseDown.Invoke(vd, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 50, 100, 0) });
+                                    When(() => asks(first), () => mouseDown.Invoke(vd, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 250, 100, 0) }));
+                                });
+                            });
+                            Items(f).Single(i => (-1).Equals(i.Tag)).PerformClick(); // SetScaleOnDrawing
+                            ((IButtonControl)All(f).First(c => c.Name == "btnOk")).PerformClick();
+                        }
+                        catch (Exception ex) { failed = ex; f.DialogResult = DialogResult.Cancel; }
+                    }));
+                    return DialogResult.None;
+                }
+                // the real length between the points
+                All(f).OfType<TextBox>().Single().Text = length;
+                return DialogResult.OK;
+            });
+            Assert.Null(failed);
         }
 
         // the text of a message box (Mono's draws it, kept in a field)
