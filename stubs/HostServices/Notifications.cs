@@ -55,7 +55,7 @@ namespace HostServices
   // the project view leaves on RequestClose, which is the ProjectClosing the main window sends
   public enum ProjectDomainNotificationCode
   {
-    e_ntfExplorerRefreshDrawing, ProjectOpened, ProjectClosing, pdncProjectExportBegin,
+    ProjectOpened, ProjectClosing, pdncProjectExportBegin,
     e_ntfExplorerSetDrawingSize, WPSRefreshed, UpdateAssemblyParameters, StatusChanging,
     SheetsRefreshed, RefreshAll, RebarsRefreshedFromClient, ProjectSaved, ProjectGroupRefreshed, ProjectDeleted,
     ProjectDataRefreshed, PdNotifyScale, DrawingProperties, CloseProject, CheckPruneAllMeasurements, BackgroundRenderingCanceled,
@@ -63,7 +63,9 @@ namespace HostServices
     ProjectStateChanged = RefreshAll, pdncSheetsChanged = RefreshAll, RefreshPrjDomainProj = ProjectDataRefreshed, UpdatePrjDomainProject = ProjectGroupRefreshed,
     RequestClose = ProjectClosing, RefreshDrawingTree = RefreshAll,
     // drawings or sheets added or deleted (drawings tree, AddDrawingExFrm): the project reloads its data
-    pdncProjStructModified = RefreshAll, Altered = RefreshAll
+    pdncProjStructModified = RefreshAll, Altered = RefreshAll,
+    // a drawing or sheet renamed in its properties ("Title=…;Id=…"): the project updates its title as on DrawingProperties
+    e_ntfExplorerRefreshDrawing = DrawingProperties
   }
 
   // one bit a code, so that a receiver can test a message's code against several (SheetNotificationCode); the e_Ntf_DrngProp…
