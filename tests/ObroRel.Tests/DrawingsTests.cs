@@ -162,15 +162,17 @@ namespace ObroRel.Tests
                 Guid drawingId = new Guid(docCtrl.vdDoc.DrawingGID());
                 Msrmnt2dTreeNode node = proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(sheetId).Single();
                 Func<Msrmnt2d> saved = () => (Msrmnt2d)MsrmntBase.LoadMeasurement(proj.OperationId, proj, node.Id, MsrmntClassType.mctMsrmnt2d);
-                Func<vdDocument, double> onPicture = d => d.Model.Entities.OfType<vdPolyline>().Single(p => p.Layer.IsMeasurementLayer()).Length() / d.MainDrawing().Xscale;
-                double before = saved().MSRMNTValue, scale = docCtrl.vdDoc.MainDrawing().Xscale, picture = onPicture(docCtrl.vdDoc);
-                Console.WriteLine("before {0} scale {1} picture {2}", before, scale, picture);
+                Assert.Equal(100, saved().MSRMNTValue);
 
                 SetScaleOnDrawing(proj, drawingId, "12");
-                double newScale = DrawingProperties.Load(proj, drawingId.ToString()).ScaleX(proj.ProjectDrawingsManagement.DocFromDB(drawingId));
-                Console.WriteLine("after {0} newscale {1} sheetscale {2} picture {3}", saved().MSRMNTValue, newScale, docCtrl.vdDoc.MainDrawing().Xscale, onPicture(docCtrl.vdDoc));
-                var dbs = proj.ProjectDrawingsManagement.DocFromDB(sheetId);
-                Console.WriteLine("db picture {0} dbscale {1} open pl {2}", onPicture(dbs), dbs.MainDrawing().Xscale, docCtrl.vdDoc.Model.Entities.OfType<vdPolyline>().Single(p => p.Layer.IsMeasurementLayer()).Length());
+                double scale = DrawingProperties.Load(proj, drawingId.ToString()).ScaleX(proj.ProjectDrawingsManagement.DocFromDB(drawingId));
+                Assert.NotEqual(1, scale);
+                Assert.Equal(100 * scale, saved().MSRMNTValue, 2);
+                vdDocument kept = proj.ProjectDrawingsManagement.DocFromDB(sheetId);
+                Assert.Equal(scale, kept.MainDrawing().Xscale);
+                // the figure on the open sheet and on the one kept stays over the same 100 pixels of the picture
+                foreach (vdDocument d in new[] { docCtrl.vdDoc, kept })
+                    Assert.Equal(100, d.Model.Entities.OfType<vdPolyline>().Single(p => p.Layer.IsMeasurementLayer()).Length() / d.MainDrawing().Xscale, 6);
             }
             finally
             {
@@ -325,7 +327,7 @@ namespace ObroRel.Tests
                             // the user picks two points 200 pixels apart on the drawing shown, one after the other
                             When(() => Application.OpenForms.OfType<DrawingOpFrm>().Any(x => x.Visible), () =>
                             {
-                                var vd = (VectorDraw.Professional.Control.VDrawBaseControl)All(Application.OpenForms.OfType<DrawingOpFrm>().First()).First(c => c is VectorDraw.Professional.Control.VDrawBaseControl);
+                                var vd = (VectorDraw.Professional.Control.VDrawBaseControl)All(Application.OpenForms.OfType<DrawingOpFrm>().First(x => x.Visible)).First(c => c is VectorDraw.Professional.Control.VDrawBaseControl);
                                 var mouseDown = typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
                                 // each point clicked once the action that asks for it waits
                                 Func<object, bool> asks = done => vd.ActiveDocument.ActiveLayOut.ActiveAction.GetType() != typeof(VectorDraw.Actions.BaseAction) && vd.ActiveDocument.ActiveLayOut.ActiveAction != done;

@@ -20,7 +20,6 @@ namespace ObroRel.Drawing {
 			m_DrawingGid = drawingGID;
 
 			DataTable tblSheets = proj.Services.ProjectsHostServices.LoadSheetsOfDrawing(drawingGID, "DRNGGID,DRNGTitle");
-			System.Console.WriteLine("DBG adjust rows {0}", tblSheets.Rows.Count);
 			if(tblSheets.Rows.Count == 0 || !ScaleAltered(drawingGID, new System.Guid(tblSheets.Rows[0]["DRNGGID"].ToString()))) return;
 
 			object cbData = tblSheets;
@@ -101,7 +100,6 @@ namespace ObroRel.Drawing {
 				fig.Transformby(mat);
 			}
 
-			System.Console.WriteLine("DBG adjustsheet figs {0} fx {1}", figures.Count, scaleFactorX);
 			if(figures.Count > 1)
 				MsrmntsCalculation.CalcSheet(m_OperationId, m_Proj, sheetGID, doc, false);
 		}
