@@ -58,14 +58,16 @@ namespace HostServices
     ProjectOpened, ProjectClosing, pdncProjectExportBegin,
     e_ntfExplorerSetDrawingSize, WPSRefreshed, UpdateAssemblyParameters, StatusChanging,
     SheetsRefreshed, RefreshAll, RebarsRefreshedFromClient, ProjectSaved, ProjectGroupRefreshed, ProjectDeleted,
-    ProjectDataRefreshed, PdNotifyScale, DrawingProperties, CloseProject, CheckPruneAllMeasurements, BackgroundRenderingCanceled,
+    ProjectDataRefreshed, DrawingProperties, CloseProject, CheckPruneAllMeasurements, BackgroundRenderingCanceled,
     AnalyzeMSRMNTForXLS,
     ProjectStateChanged = RefreshAll, pdncSheetsChanged = RefreshAll, RefreshPrjDomainProj = ProjectDataRefreshed, UpdatePrjDomainProject = ProjectGroupRefreshed,
     RequestClose = ProjectClosing, RefreshDrawingTree = RefreshAll,
     // drawings or sheets added or deleted (drawings tree, AddDrawingExFrm): the project reloads its data
     pdncProjStructModified = RefreshAll, Altered = RefreshAll,
     // a drawing or sheet renamed in its properties ("Title=…;Id=…"): the project updates its title as on DrawingProperties
-    e_ntfExplorerRefreshDrawing = DrawingProperties
+    e_ntfExplorerRefreshDrawing = DrawingProperties,
+    // the measurements of a drawing's sheets rescaled and recalculated (AdjustDrawingFiguresToScale): the project reloads its sheets' trees
+    PdNotifyScale = SheetsRefreshed
   }
 
   // one bit a code, so that a receiver can test a message's code against several (SheetNotificationCode); the e_Ntf_DrngProp…
