@@ -82,7 +82,7 @@ namespace DevExpress.XtraEditors.Container
         {
             if (m_Editor == null)
                 return true;
-            if (!m_Post(m_Editor.EditValue))
+            if (m_Editor.IsModified && !m_Post(m_Editor.EditValue))
                 return false;
             CancelCellEditor();
             return true;

@@ -314,6 +314,8 @@ namespace DevExpress.XtraEditors
 
         public IDXMenuManager MenuManager { get; set; }
         public object OldEditValue { get; private set; }
+        // the value changed since the editor was loaded (a grid posts a cell's editor only then)
+        public bool IsModified { get; set; }
 
         public virtual object EditValue
         {
@@ -362,6 +364,7 @@ namespace DevExpress.XtraEditors
 
         protected virtual void OnEditValueChanged()
         {
+            IsModified = true;
             EditValueChanged?.Invoke(this, EventArgs.Empty);
             PropertiesBase.RaiseEditValueChanged(this);
             foreach (Binding b in DataBindings)

@@ -72,12 +72,13 @@ namespace HostServices
 
   // one bit a code, so that a receiver can test a message's code against several (SheetNotificationCode); the e_Ntf_DrngProp…
   // codes that the drawing properties dialog tests are the …Chg codes that DrawingProperties.GetPropsChanges reports; a sheet
-  // changed in the datastore (AdjustDrawingFiguresToScale: DrngNotifySheetChanged) is reloaded by its open view as on DrawingReloaded
+  // changed in the datastore (AdjustDrawingFiguresToScale: DrngNotifySheetChanged) or a drawing's image rotated there
+  // (DrawingPropertiesFrm: e_ntfDrng_ImageRotated) is reloaded by its open view as on DrawingReloaded
   [Flags]
   public enum DrawingNotificationCode : long
   {
     e_Ntf_DrngPropUnits = UnitViewChg, e_Ntf_DrngPropTitle = TitlesChg, e_Ntf_DrngPropScales = ScaleSpecChg, e_Ntf_DrngPropRotation = RotationAngleChg,
-    UnitViewChg = 1L << 4, Refresh = 1L << 5, ChangeObject = 1L << 6, e_ntfDrng_ImageRotated = 1L << 7, dncPEReconstructed = 1L << 8,
+    UnitViewChg = 1L << 4, Refresh = 1L << 5, ChangeObject = 1L << 6, e_ntfDrng_ImageRotated = DrawingReloaded, dncPEReconstructed = 1L << 8,
     dncPECreated = 1L << 9, dncChangesToSheetMade = 1L << 10, TitlesChg = 1L << 11, SheetStoreAll = 1L << 12, SheetSPecChanged = 1L << 13,
     SheetOpened = 1L << 14, SheetMadeCurrent = 1L << 15, SheetClosed = 1L << 16, SetFigureExtendedData = 1L << 17, ScaleSpecChg = 1L << 18,
     SAVE_FAULTED = 1L << 19, RotationAngleChg = 1L << 20, RequireSaveAllSheets = 1L << 21, ProjectClosing = 1L << 22, OriginChg = 1L << 23,
@@ -101,7 +102,8 @@ namespace HostServices
     public const DrawingNotificationCode Scale = DrawingNotificationCode.ScaleSpecChg;
     public const DrawingNotificationCode Rotate = DrawingNotificationCode.RotationAngleChg;
     public const DrawingNotificationCode OriginAxes = DrawingNotificationCode.OriginChg;
-    public const DrawingNotificationCode ScaleDimensions = DrawingNotificationCode.e_Ntf_DrngPropScales;
+    // the scale dimensions shown or not (ShowScale) or a new scale: DrawingProperties.GetPropsChanges reports both as UnitViewChg
+    public const DrawingNotificationCode ScaleDimensions = DrawingNotificationCode.UnitViewChg;
     public const DrawingNotificationCode BackgroundColor = DrawingNotificationCode.BackgroundColorChg;
     public const DrawingNotificationCode BWColor = DrawingNotificationCode.SheetSPecChanged;
     public const DrawingNotificationCode Title = DrawingNotificationCode.TitlesChg;
