@@ -607,6 +607,8 @@ namespace DevExpress.XtraEditors
         internal override RepositoryItem CreateProperties() { return new RepositoryItemImageComboBox(); }
         internal override object ItemValue(object item) { return (item as ImageComboBoxItem)?.Value; }
         internal override IList ItemList() { return Properties.Items; }
+        // the Value of the item chosen (the property that callers bind)
+        public object Value { get { return EditValue; } set { EditValue = value; } }
     }
 
     // A drop-down list of the rows of Properties.DataSource; EditValue is the ValueMember of the chosen row.
@@ -969,6 +971,8 @@ namespace DevExpress.XtraEditors
                 return;
             m_DropDown = new ToolStripDropDown { AutoClose = true, Padding = Padding.Empty };
             popup.Visible = true;
+            if (popup.AutoSize)
+                popup.Size = popup.PreferredSize;
             m_DropDown.Items.Add(new ToolStripControlHost(popup) { AutoSize = false, Size = popup.Size, Margin = Padding.Empty, Padding = Padding.Empty });
             m_DropDown.Closed += (s, e) =>
             {

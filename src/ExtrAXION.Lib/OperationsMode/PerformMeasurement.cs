@@ -152,6 +152,7 @@ namespace ObroRel.Msrmnts2d
                 fig.Layer = msrmnt.MSRMNTLayer;
                 fig.SetXProp("FigMINo", instanceNo);
                 Doc.Model.Entities.AddItem(fig);
+                Measurements.OperationsMode2d.Actions.AlcMultilineAction.DoExpand(Proj, msrmnt, fig);    // a width's offset lines
                 fig.Update();
                 DocCtrl.DocDraw();
                 figs++;

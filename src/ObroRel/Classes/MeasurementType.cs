@@ -11,8 +11,8 @@ namespace ObroRel
         public const int mstArea = 3;
         public const int Volume = 4;
         public const int mstVolume = 4;
-        public const int duct = 5;
-        public const int piping = 6;
+        public const int duct = Count;
+        public const int piping = Length;
         public const int openingW = 7;
         public const int openingH = 8;
         public const int _100_RebarMeasurement = 100;

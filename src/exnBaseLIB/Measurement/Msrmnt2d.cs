@@ -675,6 +675,7 @@ namespace ObroRel
             MSRMNTArea = GetResult(MsrmntInstncFields.MIArea);
             MSRMNTAreaL = GetResult(MsrmntInstncFields.MIAreaL);
             MSRMNTAreaR = GetResult(MsrmntInstncFields.MIAreaR);
+            if (MSRMNTType == MeasurementType.Volume) MsrmntRow["MSRMNTVolume"] = MSRMNTValue;
         }
 
         public List<MsrmntFuncVar> GetMsrmntFuncParams(int instanceNo)
