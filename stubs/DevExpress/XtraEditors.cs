@@ -971,15 +971,16 @@ namespace DevExpress.XtraEditors
                 return;
             m_DropDown = new ToolStripDropDown { AutoClose = true, Padding = Padding.Empty };
             popup.Visible = true;
-            if (popup.AutoSize)
-                popup.Size = popup.PreferredSize;
-            m_DropDown.Items.Add(new ToolStripControlHost(popup) { AutoSize = false, Size = popup.Size, Margin = Padding.Empty, Padding = Padding.Empty });
+            var host = new ToolStripControlHost(popup) { AutoSize = false, Size = popup.Size, Margin = Padding.Empty, Padding = Padding.Empty };
+            m_DropDown.Items.Add(host);
             m_DropDown.Closed += (s, e) =>
             {
                 CloseUp?.Invoke(this, new CloseUpEventArgs());
                 Closed?.Invoke(this, new ClosedEventArgs());
             };
             m_DropDown.Show(this, new Point(0, Height));
+            if (popup.AutoSize)    // an auto-sized control takes the size of its controls, as they are laid out once shown
+                host.Size = popup.PreferredSize;
         }
 
         internal override void ShowValue() { m_Box.Text = GetDisplayText(); }

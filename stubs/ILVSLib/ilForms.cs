@@ -86,11 +86,12 @@ namespace ILVSLib
             ilLIB.PrepareDXPopupMenuItem(tree, captionKey, HandleDXItemOnClick);
         }
 
-        // Shows the OK and Cancel buttons asked for, right-aligned at the bottom of their panel of that height
-        // (the middle of a panel of the standard height; below the other controls of a taller one)
+        // Shows OK, and Cancel when asked for, right-aligned at the bottom of their panel of that height
+        // (the middle of a panel of the standard height; below the other controls of a taller one). The first flag hides
+        // nothing: the dialogs that pass false (MsrmntFigDataNodesFrm, MsrmntFigDataLineSegmentsFrm, MsvOptionsFrm) take
+        // their values on OK.
         public void AdjustStandardButtonsPositions(SimpleButton ok, SimpleButton cancel, int height, bool showOk, bool showCancel)
         {
-            ok.Visible = showOk;
             cancel.Visible = showCancel;
             int x = ok.Parent.ClientSize.Width - 10;
             if (showCancel)
@@ -98,7 +99,7 @@ namespace ILVSLib
                 cancel.Location = new Point(x - cancel.Width, height - cancel.Height - 10);
                 x -= cancel.Width + 6;
             }
-            if (showOk) ok.Location = new Point(x - ok.Width, height - ok.Height - 10);
+            ok.Location = new Point(x - ok.Width, height - ok.Height - 10);
         }
 
         // Fits the form in the screen's working area; with pcnt > 0 it also takes that share of the area
@@ -158,7 +159,7 @@ namespace ILVSLib
             base.OnLoad(e);
         }
 
-        // Shows the standard buttons asked for, right-aligned at the middle of the panel
+        // Shows the standard buttons (OK, and Cancel when asked for), right-aligned at the middle of the panel
         public void AdjustStandardButtonsPositions(bool showOk, bool showCancel)
         {
             AdjustStandardButtonsPositions(btnOk, btnCancel, pcDialog.Height, showOk, showCancel);
