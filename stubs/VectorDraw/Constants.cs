@@ -24,7 +24,8 @@ namespace VectorDraw.Professional.Constants
 
     public enum VdConstInters { OF_NORMAL = 0, VdIntOnBothOperands = 1 }
 
-    public enum VdConstSplineFlag { SFlagNONE = 0, SFlagSTANDARD = 1 }
+    // SFlagSTANDARD: a standard polyline, not a spline (vdMultiLine keeps it; vdALCObject then measures side by side)
+    public enum VdConstSplineFlag { SFlagNONE = 0, SFlagSTANDARD = 0 }
 
     public enum VdConstDimType { DimAligned = 1, dim_Aligned = 1 }
 

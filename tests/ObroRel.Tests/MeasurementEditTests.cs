@@ -191,6 +191,49 @@ namespace ObroRel.Tests
             }
         }
 
+        // Figure data (sheet popup) on an area measured in the vertical direction with a height of 2: its dialog lists the
+        // heights of the figure's nodes, and a height changed there (OK) changes the area
+        [Fact]
+        public void FigureDataChangesTheHeightsOfAVerticalArea()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiArea.PerformClick(), f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    Field<DevExpress.XtraEditors.RadioGroup>(f, f.GetType(), "rgAreaDirection").EditValue = 2;
+                    Field<Control>(f, f.GetType(), "teHeightNum").Text = "2";
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                }, "0,0", "3,0", "3,4", "", "");
+                Assert.Equal(24, SheetMeasurements(proj, sheetId).Single().MSRMNTValue);
+
+                RightClickAt(docCtrl, 1, 0);
+                Assert.True(docCtrl.bbiFigData.Enabled);
+                var heights = new List<double>();
+                TestEnv.WithDialogs(() => docCtrl.bbiFigData.PerformClick(), f =>
+                {
+                    var nodes = (IList<PolylineNode>)DrawingsTests.All(f).OfType<DevExpress.XtraGrid.GridControl>().Single().DataSource;
+                    heights.AddRange(nodes.Select(n => n.NodeVal));
+                    nodes[0].NodeVal = 4;
+                    ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                    return DialogResult.None;
+                });
+                Assert.Equal(new[] { 2.0, 2.0, 2.0 }, heights);
+                Assert.Equal(32, SheetMeasurements(proj, sheetId).Single().MSRMNTValue);
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+            }
+        }
+
         // Copy figure (sheet popup): OK in SelectMsrmntFrm as it opens copies the figure to a new measurement (its first
         // choice), which is then in the panel
         [Fact]
