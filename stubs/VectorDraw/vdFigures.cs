@@ -111,7 +111,7 @@ namespace VectorDraw.Professional.vdFigures
             Vertexes off = vdGeom.Offset(Outline(out closed), closed, dist);
             if (off.Count < 2) return r;
             vdCurve c;
-            if (off.Count == 2 && !closed && off[0].Bulge == 0) c = new vdLine(off[0], off[1]);
+            if (this is vdLine) c = new vdLine(off[0], off[1]);    // a line's offset is a line, a polyline's a polyline
             else c = new vdPolyline { VertexList = off, Flag = closed ? VdConstPlineFlag.PlFlagCLOSE : VdConstPlineFlag.PlFlagOPEN };
             c.SetUnRegisterDocument(Document);
             c.MatchProperties(this, Document);

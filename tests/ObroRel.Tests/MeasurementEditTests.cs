@@ -234,6 +234,51 @@ namespace ObroRel.Tests
             }
         }
 
+        // A length drawn with a width chosen in the form's Line type drop-down (user defined, variable) is drawn with the
+        // offset line of its width; the popup's Change direction and Change offset side are enabled on it: Change offset side
+        // puts the offset line on the other side, Change direction turns the line round and keeps its offset side
+        [Fact]
+        public void ALengthWithAWidthIsDrawnWithItsOffsetLine()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    var lineType = Field<DevExpress.XtraEditors.PopupContainerEdit>(f, f.GetType(), "ppceLineType");
+                    lineType.Controls.OfType<Button>().Single().PerformClick();
+                    var ctrl = DrawingsTests.All(lineType.Properties.PopupControl).OfType<LineTypeCtrl>().Single();
+                    Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "luLineTypeMode").EditValue = LineMode.UserDefinedVariable;
+                    Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "teLineWidthNum").EditValue = 0.5;
+                    ((ToolStripDropDown)ctrl.Parent.Parent).Close();
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                }, "0,0", "3,0", "", "");
+                Func<IEnumerable<vdPolyline>> plines = () => docCtrl.vdDoc.Model.Entities.OfType<vdPolyline>().Where(p => !p.Deleted && p.Layer.IsMeasurementLayer());
+                Func<IEnumerable<double>> offsetYs = () => plines().Where(AlcMultiline.FigIsAux).SelectMany(p => p.VertexList.Cast<Vertex>()).Select(v => v.y);
+                Assert.Equal(-0.5, offsetYs().Min());
+
+                RightClickAt(docCtrl, 1, 0);
+                Assert.True(docCtrl.bbiChangeDirection__Polyline.Enabled && docCtrl.bbiChangeOffsetSide__Polyline.Enabled);
+                TestEnv.WithDialogs(() => docCtrl.bbiChangeOffsetSide__Polyline.PerformClick());
+                Assert.Equal(0.5, offsetYs().Max());
+                RightClickAt(docCtrl, 1, 0);
+                TestEnv.WithDialogs(() => docCtrl.bbiChangeDirection__Polyline.PerformClick());
+                Assert.Equal("3,0 0,0", string.Join(" ", plines().Single(p => !AlcMultiline.FigIsAux(p)).VertexList.Cast<Vertex>().Select(v => v.x + "," + v.y)));
+                Assert.Equal(0.5, offsetYs().Max());
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+            }
+        }
+
         // Copy figure (sheet popup): OK in SelectMsrmntFrm as it opens copies the figure to a new measurement (its first
         // choice), which is then in the panel
         [Fact]
