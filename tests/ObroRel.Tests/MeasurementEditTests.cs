@@ -28,8 +28,8 @@ namespace ObroRel.Tests
             return (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
         }
 
-        // the measurement form continued with OK (its description first, when given); other dialogs OK
-        static Func<Form, DialogResult> MsrmntFrmOK(string descr = null)
+        // the measurement form continued with OK (its description and height first, when given); other dialogs OK
+        static Func<Form, DialogResult> MsrmntFrmOK(string descr = null, string height = null)
         {
             return f =>
             {
@@ -37,6 +37,8 @@ namespace ObroRel.Tests
                     return DialogResult.OK;
                 if (descr != null)
                     Field<Control>(f, f.GetType(), "teDescr").Text = descr;
+                if (height != null)
+                    Field<Control>(f, f.GetType(), "teHeightNum").Text = height;
                 ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
                 return DialogResult.None;
             };
@@ -157,7 +159,7 @@ namespace ObroRel.Tests
         }
 
         // The sheet's Measurements analysis (a developer's item, shown in development mode) shows, for each measurement
-        // chosen, that measurement alone with its instances
+        // chosen, that measurement alone with its instances (a volume with its volume)
         [Fact]
         public void TheSheetAnalysisShowsOnlyTheChosenMeasurement()
         {
@@ -170,6 +172,7 @@ namespace ObroRel.Tests
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "", "");
                 Draw(proj, docCtrl, docCtrl.bbiArea, "0,0", "3,0", "3,4", "", "");
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiVolume.PerformClick(), MsrmntFrmOK(height: "2"), "0,0", "3,0", "3,4", "", "");
 
                 var shown = new List<string>();
                 TestEnv.WithDialogs(() => docCtrl.bbiMeasurementsAnalysis.PerformClick(), f =>
@@ -179,11 +182,11 @@ namespace ObroRel.Tests
                     for (int i = 0; i < list.Items.Count; i++)
                     {
                         list.SelectedIndex = i;
-                        shown.Add(string.Join(" ", t.Nodes.Cast<TreeListNode>().Select(n => n.GetValue("Value") + "/" + n.Nodes.Count)));
+                        shown.Add(string.Join(" ", t.Nodes.Cast<TreeListNode>().Select(n => n.GetValue("R") + "/" + n.Nodes.Count)));
                     }
                     return DialogResult.OK;
                 });
-                Assert.Equal(new[] { "3/1", "6/1" }, shown);
+                Assert.Equal(new[] { "3/1", "6/1", "12/1" }, shown);
             }
             finally
             {
