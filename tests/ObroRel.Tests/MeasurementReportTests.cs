@@ -216,14 +216,23 @@ namespace ObroRel.Tests
         }
 
         // Measurements with images (the panel's Export › MeasurementsFrm) with the shipped template: a page for each
-        // area measurement, with its calculation and its picture
+        // area measurement, with its calculation and its picture, for the length with its length, and for the count (shown
+        // when the drawing parameters ask for counts) with its count
         [Fact]
         public void MeasurementsWithImagesRunsWithTheShippedTemplateToExcel()
         {
             SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
             {
                 FloorsSlabsWalls(proj, sheetId, docCtrl.vdDoc);
-                AssertPages(Report(() => PanelItem(main, sheetId, "bbiExportA__Measurements").PerformClick()), "Floors   (m2)", "Slabs   (m2)");
+                Measured(proj, sheetId, docCtrl.vdDoc, 1, "Posts", new vdCircle(docCtrl.vdDoc, new VectorDraw.Geometry.gPoint(1, 5), 0.1));
+                TemplateParams setup = TemplateParams.GetParams(proj.Services);    // as the drawing parameters form keeps them
+                setup.ShowCount = true;
+                setup.SaveParams(proj.Services);
+                var sheet = Report(() => PanelItem(main, sheetId, "bbiExportA__Measurements").PerformClick());
+                AssertPages(sheet, "Floors   (m2)", "Slabs   (m2)", "Walls   (m)", "Posts   (Items) ");
+                var rows = Enumerable.Range(0, sheet.LastRowNum + 1).Select(r => string.Join("|", sheet.GetRow(r)?.Cells.Select(c => c.ToString().Trim()) ?? new string[0]));
+                Assert.Contains("Figure 1||3", rows);    // the walls' length
+                Assert.Contains("Posts   (Items)||1", rows);
             });
         }
 
