@@ -279,6 +279,8 @@ namespace ObroRel.Tests
             finally
             {
                 MeasurementTests.Close(main);
+                // the line type the form keeps for the next measurement (a static of the process) back to none kept
+                typeof(Msrmnt2dInputParams).GetField("m_Msrmnt2DInputParams", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
         }
 

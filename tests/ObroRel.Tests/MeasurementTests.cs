@@ -335,9 +335,9 @@ namespace ObroRel.Tests
                     ISheet sheet = book.GetSheetAt(0);
                     XSSFFormulaEvaluator.EvaluateAllFormulaCells(book);
                     Assert.Equal("Walls", sheet.GetRow(0).GetCell(0).StringCellValue);
-                    // the length of the polyline, and the area it closes as a triangle, with their values
+                    // the length of the polyline side by side, and the area it closes as a triangle, with their values
                     Assert.Equal("LEN", sheet.GetRow(2).GetCell(0).StringCellValue);
-                    Assert.Equal("7", sheet.GetRow(2).GetCell(1).StringCellValue);
+                    Assert.Equal("3.00+4.00", sheet.GetRow(2).GetCell(1).StringCellValue);
                     Assert.Equal(7, sheet.GetRow(2).GetCell(2).NumericCellValue);
                     Assert.Equal("1/2*3.00*4.00", sheet.GetRow(3).GetCell(1).StringCellValue);
                     Assert.Equal(6, sheet.GetRow(3).GetCell(2).NumericCellValue);
