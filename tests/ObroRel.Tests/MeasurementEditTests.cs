@@ -259,6 +259,7 @@ namespace ObroRel.Tests
                     var ctrl = DrawingsTests.All(lineType.Properties.PopupControl).OfType<LineTypeCtrl>().Single();
                     Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "luLineTypeMode").EditValue = LineMode.UserDefinedVariable;
                     Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "teLineWidthNum").EditValue = 0.5;
+                    Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "luLinePosition").EditValue = 1;    // left
                     ((ToolStripDropDown)ctrl.Parent.Parent).Close();
                     ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
                     return DialogResult.None;
