@@ -969,6 +969,11 @@ namespace DevExpress.XtraEditors
             Control popup = Properties.PopupControl;
             if (popup == null)
                 return;
+            if (m_DropDown != null)
+            {
+                m_DropDown.Items.Clear();    // the popup control goes on to the new drop-down
+                m_DropDown.Dispose();
+            }
             m_DropDown = new ToolStripDropDown { AutoClose = true, Padding = Padding.Empty };
             popup.Visible = true;
             var host = new ToolStripControlHost(popup) { AutoSize = false, Size = popup.Size, Margin = Padding.Empty, Padding = Padding.Empty };
@@ -984,6 +989,14 @@ namespace DevExpress.XtraEditors
         }
 
         internal override void ShowValue() { m_Box.Text = GetDisplayText(); }
+
+        // the drop-down goes with the editor (and the popup control it holds, made for this editor)
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && m_DropDown != null)
+                m_DropDown.Dispose();
+            base.Dispose(disposing);
+        }
 
         public event CloseUpEventHandler CloseUp;
         public event ClosedEventHandler Closed;
