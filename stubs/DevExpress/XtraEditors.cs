@@ -613,6 +613,8 @@ namespace DevExpress.XtraEditors
         internal override RepositoryItem CreateProperties() { return new RepositoryItemImageComboBox(); }
         internal override object ItemValue(object item) { return (item as ImageComboBoxItem)?.Value; }
         internal override IList ItemList() { return Properties.Items; }
+        // the Value of the item chosen (the property that callers bind)
+        public object Value { get { return EditValue; } set { EditValue = value; } }
     }
 
     // A drop-down list of the rows of Properties.DataSource; EditValue is the ValueMember of the chosen row.
@@ -973,18 +975,34 @@ namespace DevExpress.XtraEditors
             Control popup = Properties.PopupControl;
             if (popup == null)
                 return;
+            if (m_DropDown != null)
+            {
+                m_DropDown.Items.Clear();    // the popup control goes on to the new drop-down
+                m_DropDown.Dispose();
+            }
             m_DropDown = new ToolStripDropDown { AutoClose = true, Padding = Padding.Empty };
             popup.Visible = true;
-            m_DropDown.Items.Add(new ToolStripControlHost(popup) { AutoSize = false, Size = popup.Size, Margin = Padding.Empty, Padding = Padding.Empty });
+            var host = new ToolStripControlHost(popup) { AutoSize = false, Size = popup.Size, Margin = Padding.Empty, Padding = Padding.Empty };
+            m_DropDown.Items.Add(host);
             m_DropDown.Closed += (s, e) =>
             {
                 CloseUp?.Invoke(this, new CloseUpEventArgs());
                 Closed?.Invoke(this, new ClosedEventArgs());
             };
             m_DropDown.Show(this, new Point(0, Height));
+            if (popup.AutoSize)    // an auto-sized control takes the size of its controls, as they are laid out once shown
+                host.Size = popup.PreferredSize;
         }
 
         internal override void ShowValue() { m_Box.Text = GetDisplayText(); }
+
+        // the drop-down goes with the editor (and the popup control it holds, made for this editor)
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && m_DropDown != null)
+                m_DropDown.Dispose();
+            base.Dispose(disposing);
+        }
 
         public event CloseUpEventHandler CloseUp;
         public event ClosedEventHandler Closed;

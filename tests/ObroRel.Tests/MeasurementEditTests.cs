@@ -28,8 +28,8 @@ namespace ObroRel.Tests
             return (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
         }
 
-        // the measurement form continued with OK (its description first, when given); other dialogs OK
-        static Func<Form, DialogResult> MsrmntFrmOK(string descr = null)
+        // the measurement form continued with OK (its description and height first, when given); other dialogs OK
+        static Func<Form, DialogResult> MsrmntFrmOK(string descr = null, string height = null)
         {
             return f =>
             {
@@ -37,6 +37,8 @@ namespace ObroRel.Tests
                     return DialogResult.OK;
                 if (descr != null)
                     Field<Control>(f, f.GetType(), "teDescr").Text = descr;
+                if (height != null)
+                    Field<Control>(f, f.GetType(), "teHeightNum").Text = height;
                 ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
                 return DialogResult.None;
             };
@@ -157,7 +159,7 @@ namespace ObroRel.Tests
         }
 
         // The sheet's Measurements analysis (a developer's item, shown in development mode) shows, for each measurement
-        // chosen, that measurement alone with its instances
+        // chosen, that measurement alone with its instances (a volume with its volume)
         [Fact]
         public void TheSheetAnalysisShowsOnlyTheChosenMeasurement()
         {
@@ -170,6 +172,7 @@ namespace ObroRel.Tests
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "", "");
                 Draw(proj, docCtrl, docCtrl.bbiArea, "0,0", "3,0", "3,4", "", "");
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiVolume.PerformClick(), MsrmntFrmOK(height: "2"), "0,0", "3,0", "3,4", "", "");
 
                 var shown = new List<string>();
                 TestEnv.WithDialogs(() => docCtrl.bbiMeasurementsAnalysis.PerformClick(), f =>
@@ -179,15 +182,106 @@ namespace ObroRel.Tests
                     for (int i = 0; i < list.Items.Count; i++)
                     {
                         list.SelectedIndex = i;
-                        shown.Add(string.Join(" ", t.Nodes.Cast<TreeListNode>().Select(n => n.GetValue("Value") + "/" + n.Nodes.Count)));
+                        shown.Add(string.Join(" ", t.Nodes.Cast<TreeListNode>().Select(n => n.GetValue("R") + "/" + n.Nodes.Count)));
                     }
                     return DialogResult.OK;
                 });
-                Assert.Equal(new[] { "3/1", "6/1" }, shown);
+                Assert.Equal(new[] { "3/1", "6/1", "12/1" }, shown);
             }
             finally
             {
                 MeasurementTests.Close(main);
+            }
+        }
+
+        // Figure data (sheet popup) on an area measured in the vertical direction with a height of 2: its dialog lists the
+        // heights of the figure's nodes, and a height changed there (OK) changes the area
+        [Fact]
+        public void FigureDataChangesTheHeightsOfAVerticalArea()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiArea.PerformClick(), f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    Field<DevExpress.XtraEditors.RadioGroup>(f, f.GetType(), "rgAreaDirection").EditValue = 2;
+                    Field<Control>(f, f.GetType(), "teHeightNum").Text = "2";
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                }, "0,0", "3,0", "3,4", "", "");
+                Assert.Equal(24, SheetMeasurements(proj, sheetId).Single().MSRMNTValue);
+
+                RightClickAt(docCtrl, 1, 0);
+                Assert.True(docCtrl.bbiFigData.Enabled);
+                var heights = new List<double>();
+                TestEnv.WithDialogs(() => docCtrl.bbiFigData.PerformClick(), f =>
+                {
+                    var nodes = (IList<PolylineNode>)DrawingsTests.All(f).OfType<DevExpress.XtraGrid.GridControl>().Single().DataSource;
+                    heights.AddRange(nodes.Select(n => n.NodeVal));
+                    nodes[0].NodeVal = 4;
+                    ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                    return DialogResult.None;
+                });
+                Assert.Equal(new[] { 2.0, 2.0, 2.0 }, heights);
+                Assert.Equal(32, SheetMeasurements(proj, sheetId).Single().MSRMNTValue);
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+            }
+        }
+
+        // A length drawn with a width chosen in the form's Line type drop-down (user defined, variable) is drawn with the
+        // offset line of its width; the popup's Change direction and Change offset side are enabled on it: Change offset side
+        // puts the offset line on the other side, Change direction turns the line round and keeps its offset side
+        [Fact]
+        public void ALengthWithAWidthIsDrawnWithItsOffsetLine()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    var lineType = Field<DevExpress.XtraEditors.PopupContainerEdit>(f, f.GetType(), "ppceLineType");
+                    lineType.Controls.OfType<Button>().Single().PerformClick();
+                    var ctrl = DrawingsTests.All(lineType.Properties.PopupControl).OfType<LineTypeCtrl>().Single();
+                    Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "luLineTypeMode").EditValue = LineMode.UserDefinedVariable;
+                    Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "teLineWidthNum").EditValue = 0.5;
+                    Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "luLinePosition").EditValue = 1;    // left
+                    ((ToolStripDropDown)ctrl.Parent.Parent).Close();
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                }, "0,0", "3,0", "", "");
+                Func<IEnumerable<vdPolyline>> plines = () => docCtrl.vdDoc.Model.Entities.OfType<vdPolyline>().Where(p => !p.Deleted && p.Layer.IsMeasurementLayer());
+                Func<IEnumerable<double>> offsetYs = () => plines().Where(AlcMultiline.FigIsAux).SelectMany(p => p.VertexList.Cast<Vertex>()).Select(v => v.y);
+                Assert.Equal(-0.5, offsetYs().Min());
+
+                RightClickAt(docCtrl, 1, 0);
+                Assert.True(docCtrl.bbiChangeDirection__Polyline.Enabled && docCtrl.bbiChangeOffsetSide__Polyline.Enabled);
+                TestEnv.WithDialogs(() => docCtrl.bbiChangeOffsetSide__Polyline.PerformClick());
+                Assert.Equal(0.5, offsetYs().Max());
+                RightClickAt(docCtrl, 1, 0);
+                TestEnv.WithDialogs(() => docCtrl.bbiChangeDirection__Polyline.PerformClick());
+                Assert.Equal("3,0 0,0", string.Join(" ", plines().Single(p => !AlcMultiline.FigIsAux(p)).VertexList.Cast<Vertex>().Select(v => v.x + "," + v.y)));
+                Assert.Equal(0.5, offsetYs().Max());
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+                // the line type the form keeps for the next measurement (a static of the process) back to none kept
+                typeof(Msrmnt2dInputParams).GetField("m_Msrmnt2DInputParams", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
         }
 
