@@ -113,6 +113,10 @@ namespace DevExpress.XtraEditors.Controls
 
     public class ImageComboBoxItemCollection : CollectionBase
     {
+        // the editor shows its value again as items come and go (a value set before the items shows once they hold it)
+        internal event Action Changed;
+        protected override void OnClearComplete() { Changed?.Invoke(); }
+        protected override void OnInsertComplete(int index, object value) { Changed?.Invoke(); }
         public ImageComboBoxItem this[int index] { get { return (ImageComboBoxItem)List[index]; } }
         public int Add(ImageComboBoxItem item) { return List.Add(item); }
         public void AddRange(ImageComboBoxItem[] items) { foreach (ImageComboBoxItem i in items) List.Add(i); }
@@ -325,7 +329,7 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemImageComboBox : RepositoryItemComboBox
     {
-        public RepositoryItemImageComboBox() { TextEditStyleOf = TextEditStyles.DisableTextEditor; }
+        public RepositoryItemImageComboBox() { TextEditStyleOf = TextEditStyles.DisableTextEditor; Items.Changed += () => Owner?.ShowValue(); }
         public new ImageComboBoxItemCollection Items { get; } = new ImageComboBoxItemCollection();
         public HorzAlignment GlyphAlignment { get; set; }
         internal override BaseEdit CreateEditor() { return new ImageComboBoxEdit(); }
@@ -347,9 +351,12 @@ namespace DevExpress.XtraEditors.Repository
     {
         public DefaultBoolean AllowNullInput { get; set; }
         public LookUpColumnInfoCollection Columns { get; } = new LookUpColumnInfoCollection();
-        public object DataSource { get; set; }
-        public string DisplayMember { get; set; } = "";
-        public string ValueMember { get; set; } = "";
+        object m_DataSource;
+        string m_DisplayMember = "", m_ValueMember = "";
+        // the editor shows its value again as its list or members change (a value set before the list shows once it holds it)
+        public object DataSource { get { return m_DataSource; } set { m_DataSource = value; Owner?.OnPropertiesChanged(); } }
+        public string DisplayMember { get { return m_DisplayMember; } set { m_DisplayMember = value; Owner?.OnPropertiesChanged(); } }
+        public string ValueMember { get { return m_ValueMember; } set { m_ValueMember = value; Owner?.OnPropertiesChanged(); } }
         public string KeyMember { get; set; } = "";
         public int DropDownRows { get; set; } = 7;
         public Size PopupFormMinSize { get; set; }

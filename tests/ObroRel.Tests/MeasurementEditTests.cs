@@ -285,6 +285,36 @@ namespace ObroRel.Tests
             }
         }
 
+        // The Length form's Line type drop-down shows the line type and the line weight the form starts with (set before
+        // their lists are filled)
+        [Fact]
+        public void TheLineTypeDropDownShowsItsLineTypeAndWeight()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                string[] shown = null;
+                TestEnv.WithDialogs(() => docCtrl.bbiLinear.PerformClick(), f =>
+                {
+                    var lineType = Field<DevExpress.XtraEditors.PopupContainerEdit>(f, f.GetType(), "ppceLineType");
+                    lineType.Controls.OfType<Button>().Single().PerformClick();
+                    var ctrl = DrawingsTests.All(lineType.Properties.PopupControl).OfType<LineTypeCtrl>().Single();
+                    shown = new[] { "luLineTypeMode", "icbLineWeight" }.Select(n => Field<Control>(ctrl, typeof(LineTypeCtrl), n).Controls.OfType<ComboBox>().Single().Text).ToArray();
+                    ((ToolStripDropDown)ctrl.Parent.Parent).Close();
+                    return DialogResult.Cancel;
+                });
+                Assert.Equal(new[] { "Predefined, fixed", "0.25 mm" }, shown);
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+            }
+        }
+
         // Copy figure (sheet popup): OK in SelectMsrmntFrm as it opens copies the figure to a new measurement (its first
         // choice), which is then in the panel
         [Fact]
