@@ -627,7 +627,7 @@ namespace DevExpress.XtraEditors
         {
             SetInner(m_Combo);
             Height = m_Combo.PreferredHeight;
-            m_Combo.DropDown += (s, e) => Fill();
+            m_Combo.DropDown += (s, e) => ShowValue();
             m_Combo.SelectedIndexChanged += (s, e) => { if (!m_Showing && m_Combo.SelectedIndex >= 0) SetValueFromUser(Properties.ValueOf(Properties.Rows()[m_Combo.SelectedIndex])); };
         }
 
