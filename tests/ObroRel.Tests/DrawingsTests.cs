@@ -152,16 +152,9 @@ namespace ObroRel.Tests
             try
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
-                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), f =>
-                {
-                    if (f.Name != "Msrmnt2dFrm")
-                        return DialogResult.OK;
-                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
-                    return DialogResult.None;
-                }, "0,0", "100,0", "", "");
+                Msrmnt2d length = MeasurementEditTests.Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "100,0", "", "");
                 Guid drawingId = new Guid(docCtrl.vdDoc.DrawingGID());
-                Msrmnt2dTreeNode node = proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(sheetId).Single();
-                Func<Msrmnt2d> saved = () => (Msrmnt2d)MsrmntBase.LoadMeasurement(proj.OperationId, proj, node.Id, MsrmntClassType.mctMsrmnt2d);
+                Func<Msrmnt2d> saved = () => (Msrmnt2d)MsrmntBase.LoadMeasurement(proj.OperationId, proj, length.MSRMNTGID, MsrmntClassType.mctMsrmnt2d);
                 Assert.Equal(100, saved().MSRMNTValue);
 
                 SetScaleOnDrawing(proj, drawingId, "12");

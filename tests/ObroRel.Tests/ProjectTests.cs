@@ -191,6 +191,15 @@ namespace ObroRel.Tests
                 : new Services(new ExnDataStores { Proj = exnServices.ExnAppServices.ExnDataStores.Proj }).ProjectsHostServices.Datastore.CreateAndLoadDatatable("t", sql);
         }
 
+        // a user maria, signed in at another station, holds the object objId in an operation of hers, in that mode
+        static void HeldByMaria(string objId, Guid operationId, int mode)
+        {
+            new Services(new ExnDataStores { Proj = exnServices.ExnAppServices.ExnDataStores.Proj }).AppMngmntHostServices.ExecScript(
+                "INSERT INTO alcAMUsers (UserGID, UserId) VALUES ('" + Guid.NewGuid() + "', 'maria');" +
+                "INSERT INTO alcAMObjectsInUse (OIUObjId, OIUOperationId, OIUUserGID, OIUMode) SELECT '" + objId + "', '" + operationId +
+                "', UserGID, " + mode + " FROM alcAMUsers WHERE UserId = 'maria'");
+        }
+
         // answers Mono's file dialog with a path (typed in the file name box, then its Open/Save button)
         internal static DialogResult FileAnswer(Form f, string path)
         {
@@ -282,10 +291,7 @@ namespace ObroRel.Tests
             Form main = MainWithNewProject("P001");
             try
             {
-                Services services = MainFrmOperations.MainFrmOps.Proj.Services;
-                services.AppMngmntHostServices.ExecScript("INSERT INTO alcAMUsers (UserGID, UserId) VALUES ('" + Guid.NewGuid() + "', 'maria');" +
-                    "INSERT INTO alcAMObjectsInUse (OIUObjId, OIUOperationId, OIUUserGID, OIUMode) SELECT 'ProjectData:" + MainFrmOperations.MainFrmOps.Proj.ProjGID +
-                    "', '" + Guid.NewGuid() + "', UserGID, 3 FROM alcAMUsers WHERE UserId = 'maria'");
+                HeldByMaria("ProjectData:" + MainFrmOperations.MainFrmOps.Proj.ProjGID, Guid.NewGuid(), 3);
                 bool readOnly = false;
                 TestEnv.WithDialogs(() => Click(main, "bbiEdit__ProjectInfo"), f =>
                 {
@@ -310,10 +316,7 @@ namespace ObroRel.Tests
             {
                 Guid projId = MainFrmOperations.MainFrmOps.Proj.ProjGID;
                 Assert.True(MainFrmOperations.MainFrmOps.CloseProject());
-                new Services(new ExnDataStores { Proj = exnServices.ExnAppServices.ExnDataStores.Proj }).AppMngmntHostServices.ExecScript(
-                    "INSERT INTO alcAMUsers (UserGID, UserId) VALUES ('" + Guid.NewGuid() + "', 'maria');" +
-                    "INSERT INTO alcAMObjectsInUse (OIUObjId, OIUOperationId, OIUUserGID, OIUMode) SELECT 'AppMngmntData:" + projId + "', '" + Guid.Empty +
-                    "', UserGID, 4 FROM alcAMUsers WHERE UserId = 'maria'");
+                HeldByMaria("AppMngmntData:" + projId, Guid.Empty, 4);
                 var msgs = new System.Collections.Generic.List<string>();
                 TestEnv.WithDialogs(() => Click(main, "bbiOpenProject"), Answers(msgs, f => ProjectListAnswer(f, "P001")));
                 Assert.Contains(msgs, d => d.Contains("in use by maria"));
@@ -425,10 +428,7 @@ namespace ObroRel.Tests
             {
                 Guid projId = MainFrmOperations.MainFrmOps.Proj.ProjGID;
                 Assert.True(MainFrmOperations.MainFrmOps.CloseProject());
-                new Services(new ExnDataStores { Proj = exnServices.ExnAppServices.ExnDataStores.Proj }).AppMngmntHostServices.ExecScript(
-                    "INSERT INTO alcAMUsers (UserGID, UserId) VALUES ('" + Guid.NewGuid() + "', 'maria');" +
-                    "INSERT INTO alcAMObjectsInUse (OIUObjId, OIUOperationId, OIUUserGID, OIUMode) SELECT 'ProjectData:" + projId + "', '" + Guid.NewGuid() +
-                    "', UserGID, 3 FROM alcAMUsers WHERE UserId = 'maria'");
+                HeldByMaria("ProjectData:" + projId, Guid.NewGuid(), 3);
                 var msgs = new System.Collections.Generic.List<string>();
                 Assert.Contains("in use by maria", Assert.Throws<System.Reflection.TargetInvocationException>(() => TestEnv.WithDialogs(() => Click(main, "bbiDeleteX__Project"),
                     Answers(msgs, f => ProjectListAnswer(f, "P001")))).InnerException.Message);
