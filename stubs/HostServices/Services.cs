@@ -309,19 +309,11 @@ namespace HostServices
       return ds;
     }
 
-    // refused, as SetObjectsMode, when another user holds the object; held by another operation of the user (or taken before
-    // anyone signed in), it loads without the lock
+    // held by another, the object loads without the lock (read-only); only SetObjectsMode refuses
     void TakeLock(Guid operationId, DataItem item, string key, ObjectUseMode mode)
     {
-      Datastore ds = AppMngmntHostServices.Datastore;
-      string id = Locks.Id(item, key);
-      if (Locks.Take(ds, operationId, id, mode))
-      {
-        if (!m_Operations.Contains(operationId))
-          m_Operations.Add(operationId);
-      }
-      else if (!string.IsNullOrEmpty(Locks.Holder(ds, Guid.Empty, id, mode)))
-        throw new InvalidOperationException("The project is in use by " + Locks.Holder(ds, Guid.Empty, id, mode));
+      if (Locks.Take(AppMngmntHostServices.Datastore, operationId, Locks.Id(item, key), mode) && !m_Operations.Contains(operationId))
+        m_Operations.Add(operationId);
     }
 
     public void SaveData(Guid operationId, DataSet ds, object[] saveParams = null, object lockItems = null, AfterSave afterSave = null, bool inTransaction = false, bool updateObjsInUse = false)

@@ -328,6 +328,56 @@ namespace ObroRel.Tests
             }
         }
 
+        // a refused bbiOpenProject leaves no project behind: the station's own project is edited and refreshed with no message, and no lock of the refused one is taken
+        [Fact]
+        public void ARefusedOpenLeavesNoProjectThatAnswersTheStationsEdits()
+        {
+            TestEnv.StartServices();
+            Form main = MainWithNewProject("P001");
+            try
+            {
+                Guid projId = MainFrmOperations.MainFrmOps.Proj.ProjGID;
+                Assert.True(MainFrmOperations.MainFrmOps.CloseProject());
+                HeldByMaria("AppMngmntData:" + projId, Guid.Empty, 4);
+                var msgs = new System.Collections.Generic.List<string>();
+                TestEnv.WithDialogs(() => Click(main, "bbiOpenProject"), Answers(msgs, f => ProjectListAnswer(f, "P001")));
+                TestEnv.WithDialogs(() => Click(main, "bbiNewProject"), f => NewProjectAnswer(f, "P002", "Second"));
+                TestEnv.WithDialogs(() => Click(main, "bbiEdit__ProjectInfo"), Answers(msgs, f => NewProjectAnswer(f, "P002", "Renamed")));
+                TestEnv.WithDialogs(() => Click(main, "bbiRefresh__Project"), Answers(msgs, f => DialogResult.OK));
+                Assert.Contains("in use by maria", Assert.Single(msgs));
+                Assert.Contains("Renamed", main.Text);
+                Assert.Single(Query("SELECT * FROM alcAMObjectsInUse WHERE OIUObjId LIKE '%" + projId + "%'").Rows);
+            }
+            finally
+            {
+                CloseMain(main);
+            }
+        }
+
+        // while another station holds the project data, bbiEdit__ProjectInfo's OK (read-only) and bbiRefresh__Project save nothing
+        // and show no error box; her lock stays
+        [Fact]
+        public void EditAndRefreshOfProjectDataHeldByAnotherStationGoOnReadOnly()
+        {
+            TestEnv.StartServices();
+            Form main = MainWithNewProject("P001");
+            try
+            {
+                Guid projId = MainFrmOperations.MainFrmOps.Proj.ProjGID;
+                HeldByMaria("ProjectData:" + projId, Guid.NewGuid(), 3);
+                var msgs = new System.Collections.Generic.List<string>();
+                TestEnv.WithDialogs(() => Click(main, "bbiEdit__ProjectInfo"), Answers(msgs, f => NewProjectAnswer(f, "P001", "Renamed")));
+                TestEnv.WithDialogs(() => Click(main, "bbiRefresh__Project"), Answers(msgs, f => DialogResult.OK));
+                Assert.Equal(new[] { "The data are locked by maria; they open read-only." }, msgs);
+                Assert.Equal("P001 title", Query("SELECT ProjTitle FROM alcPMProjects").Rows[0][0]);
+                Assert.Single(Query("SELECT * FROM alcAMObjectsInUse WHERE OIUObjId = 'ProjectData:" + projId + "'").Rows);
+            }
+            finally
+            {
+                CloseMain(main);
+            }
+        }
+
         // bbiList__MeasurementCategs: the project starts with a default category; one added in the grid is saved and reloaded in the project
         [Fact]
         public void CategoriesAddedInTheGridAreSavedAndReloaded()
@@ -418,7 +468,8 @@ namespace ObroRel.Tests
             }
         }
 
-        // bbiDeleteX__Project of a project another station has open is refused with the holder named: the project and the holder's lock stay
+        // bbiDeleteX__Project of a project another station has open (its open-project lock, which outlasts her dialogs) is refused with
+        // the holder named: the project and the holder's lock stay, no lock of this station
         [Fact]
         public void DeleteProjectOfAProjectOpenOnAnotherStationIsRefused()
         {
@@ -428,7 +479,7 @@ namespace ObroRel.Tests
             {
                 Guid projId = MainFrmOperations.MainFrmOps.Proj.ProjGID;
                 Assert.True(MainFrmOperations.MainFrmOps.CloseProject());
-                HeldByMaria("ProjectData:" + projId, Guid.NewGuid(), 3);
+                HeldByMaria("AppMngmntData:" + projId, Guid.Empty, 4);
                 var msgs = new System.Collections.Generic.List<string>();
                 Assert.Contains("in use by maria", Assert.Throws<System.Reflection.TargetInvocationException>(() => TestEnv.WithDialogs(() => Click(main, "bbiDeleteX__Project"),
                     Answers(msgs, f => ProjectListAnswer(f, "P001")))).InnerException.Message);

@@ -20,6 +20,7 @@ namespace ObroRel.Actions.Project
 		public override bool PerformAction(object prms)
 		{
             bool result = true;
+            ProjectDomain prjDomain = null;
 
             try
             {
@@ -56,7 +57,7 @@ namespace ObroRel.Actions.Project
                 }
 
                 dsSpec.MoveDB(true);
-                ProjectDomain prjDomain = new ProjectDomain(OperationId, dsSpec, prjId, true);
+                prjDomain = new ProjectDomain(OperationId, dsSpec, prjId, true);
                 prjDomain.Services.AppMngmntHostServices.SetObjectsMode(prjDomain.Services.GetObjectIds(new DataItem[] { DataItem.AppMngmntData }, new String[] {prjDomain.ProjGID.ToString()}),
 				                       HostServices.ObjectUseMode.PrimaryUse, null);
 
@@ -65,6 +66,7 @@ namespace ObroRel.Actions.Project
             catch (Exception e)
             {
                 ilLIB.MsgBox(e.Message);
+                prjDomain?.CloseProject();
                 result = false;
             }
 

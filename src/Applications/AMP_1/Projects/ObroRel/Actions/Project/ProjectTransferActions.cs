@@ -103,6 +103,7 @@ namespace ObroRel.Actions.Project
 			if (XtraMessageBox.Show(ResourceMngr.GetStrRsrc("DeleteRecord"), ResourceMngr.GetStrRsrc("ConfirmDelete"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
 				return false;
 
+			services.AppMngmntHostServices.SetObjectsMode(services.GetObjectIds(new DataItem[] { DataItem.AppMngmntData }, new string[] { projId.ToString() }), ObjectUseMode.PrimaryUse, null);
 			DataSet ds = ExportProjectAction.LoadProject(OperationId, services, projId, ObjectUseMode.Update);
 			foreach (DataTable dt in ds.Tables)
 				foreach (DataRow row in dt.Rows)
