@@ -477,7 +477,7 @@ namespace ObroRel
             {
             String DbConStr = AppSettings.ConnectionString;
 
-            if (DbConStr != "")
+            if (DbConStr != "" && AppSettings.Datastore == (int)Db.SQLDbServer)
                 {
                 DbConStr = ilLIB.WriteToken("Data Source", DbConStr, this.serverName, ";");
                 ProjectsDatastore.SetConnectionString(ilLIB.WriteToken("Password", DbConStr, GetPassword(), ";"));

@@ -248,21 +248,57 @@ namespace ObroRel.Tests
             try
             {
                 Show(main, f => SignIn(f, "admin", "admin"));
-                var dialogs = TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiSpecifyDB"].PerformClick(), f =>
-                {
-                    if (f.Name != "SQLServerDBSpecFrm")
-                        return SignIn(f, "admin", "admin");
-                    f.Controls.Find("teServerName", true)[0].Text = "srv";
-                    ((RadioGroup)f.Controls.Find("rgAuthentication", true)[0]).SelectedIndex = 0;
-                    ((RadioGroup)f.Controls.Find("rgSelectDBMode", true)[0]).SelectedIndex = 0;
-                    f.Controls.Find("teDBName", true)[0].Text = "projdb";
-                    Press(f, (Button)f.Controls.Find("sbOK", true)[0]);
-                    return DialogResult.None;
-                });
+                var dialogs = SpecifyDB(main, f => ServerDB(f, 0, "projdb"));
                 Assert.Contains(dialogs, d => d.StartsWith("Sign in"));
                 Assert.Equal("projdb", exnServices.ExnAppServices.ExnDataStores.Proj.DBName);
                 Assert.True(MainFrmOperations.MainFrmOps.UserIsLogged);
                 Assert.True((bool)Users("UserId = 'admin'").Rows[0]["UserIsLogged"]);
+                Assert.Equal("projdb", SQLServerDBSpecFrm.GetDBSpec(true).DBName);
+            }
+            finally
+            {
+                Close(main);
+                exnServices.Terminate();
+                ilAppSettings.AppSettings.ConnectionString = "";
+            }
+        }
+
+        // Settings › Select database (bbiSpecifyDB): fill answers SQLServerDBSpecFrm, then the sign-in to the datastore chosen
+        static System.Collections.Generic.List<string> SpecifyDB(Form main, Action<Form> fill)
+        {
+            return TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiSpecifyDB"].PerformClick(), f =>
+            {
+                if (f.Name != "SQLServerDBSpecFrm")
+                    return SignIn(f, "admin", "admin");
+                fill(f);
+                return DialogResult.None;
+            });
+        }
+
+        // server "srv" (Windows authentication), a New (mode 0) or an Existing (1) database of that name, OK
+        static void ServerDB(Form f, int mode, string name)
+        {
+            f.Controls.Find("teServerName", true)[0].Text = "srv";
+            ((RadioGroup)f.Controls.Find("rgAuthentication", true)[0]).SelectedIndex = 0;
+            ((RadioGroup)f.Controls.Find("rgSelectDBMode", true)[0]).SelectedIndex = mode;
+            f.Controls.Find(mode == 0 ? "teDBName" : "cbDatabases", true)[0].Text = name;
+            Press(f, (Button)f.Controls.Find("sbOK", true)[0]);
+        }
+
+        // bbiSpecifyDB's Switch to the local database is kept: the next start opens the local datastore; a server's
+        // database chosen after it opens again at the next start
+        [Fact]
+        public void TheLocalDatabaseSwitchedToInSpecifyDBOpensAtTheNextStart()
+        {
+            TestEnv.StartServices();
+            Form main = ViewMode.Init(Guid.NewGuid(), ProjectUISpec.uiNone, false);
+            try
+            {
+                Show(main, f => SignIn(f, "admin", "admin"));
+                SpecifyDB(main, f => ServerDB(f, 0, "projdb"));
+                SpecifyDB(main, f => Press(f, (Button)f.Controls.Find("sbToSingleUser", true)[0]));
+                Assert.True(SQLServerDBSpecFrm.GetDBSpec(true).IsSingleUser);
+                SpecifyDB(main, f => ServerDB(f, 1, "projdb"));
                 Assert.Equal("projdb", SQLServerDBSpecFrm.GetDBSpec(true).DBName);
             }
             finally

@@ -355,7 +355,7 @@ namespace ObroRel.Main
 
     private void StoreConnection(DatastoreSpec dsSpec)
       {
-      if (dsSpec.AppMode == ApplicationMode.Project)
+      if (!dsSpec.IsSingleUser)
         {
         if (dsSpec.SQLServerAuthentication == SQLServerAuthenticationMode.Windows)
           ilAppSettings.AppSettings.ConnectionString = string.Format(
