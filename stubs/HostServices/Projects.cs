@@ -207,7 +207,7 @@ namespace HostServices
       return projId;
     }
 
-    // in the modes that keep a project a file (as NewProjectAction does) the project file is asked for, else one of the projects of the database
+    // in the modes that keep a project a file (as NewProjectAction does) the project file is asked for (taken once its project opened), else one of the projects of the database
     public Guid SelectProject(Guid operationId)
     {
       if (dsSpec.AppMode == ApplicationMode.KDA || dsSpec.AppMode == ApplicationMode.AMP || dsSpec.AppMode == ApplicationMode.ACE)
@@ -216,9 +216,10 @@ namespace HostServices
         {
           if (dlg.ShowDialog() != DialogResult.OK)
             return Guid.Empty;
+          Guid projId = new ProjectsService(new DatastoreSpec { AppMode = dsSpec.AppMode, Filename = dlg.FileName }).InitProject(operationId, Guid.Empty);
           dsSpec.Filename = dlg.FileName;
+          return projId;
         }
-        return new ProjectsService(dsSpec).InitProject(operationId, Guid.Empty);
       }
       DataTable dt = Projects();
       using (var f = new Form { Text = "Projects", Width = 420, Height = 360, StartPosition = FormStartPosition.CenterParent })
