@@ -278,6 +278,23 @@ namespace DevExpress.XtraEditors
         {
             SetStyle(ControlStyles.Selectable, true);
             Size = new Size(100, 20);
+            DataBindings.CollectionChanged += (s, e) =>
+            {
+                var source = (e.Element as Binding)?.DataSource as INotifyPropertyChanged;
+                if (source != null)
+                {
+                    source.PropertyChanged -= ReadBindings;    // Mono tells an added binding twice
+                    source.PropertyChanged += ReadBindings;
+                }
+            };
+        }
+
+        // a bound value changed in its source shows, as .NET's bindings do it (an empty name for all); Mono's do not
+        void ReadBindings(object source, PropertyChangedEventArgs e)
+        {
+            foreach (Binding b in DataBindings)
+                if (b.DataSource == source && b.IsBinding && (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == b.BindingMemberInfo.BindingField))
+                    b.ReadValue();
         }
 
         internal RepositoryItem PropertiesBase
@@ -507,10 +524,16 @@ namespace DevExpress.XtraEditors
     {
     }
 
+    // Escape closes the list dropped down, not the form (as .NET's ComboBox; Mono's gives it to the form's Cancel button)
+    class DropDownCombo : ComboBox
+    {
+        protected override bool IsInputKey(Keys keyData) { return keyData == Keys.Escape && DroppedDown || base.IsInputKey(keyData); }
+    }
+
     // Text box + drop-down list of Properties.Items.
     public class ComboBoxEdit : PopupBaseEdit
     {
-        internal readonly ComboBox m_Combo = new ComboBox { FlatStyle = FlatStyle.Flat, FormattingEnabled = true };
+        internal readonly ComboBox m_Combo = new DropDownCombo { FlatStyle = FlatStyle.Flat, FormattingEnabled = true };
         bool m_Showing;
 
         public ComboBoxEdit()
@@ -620,7 +643,7 @@ namespace DevExpress.XtraEditors
     // A drop-down list of the rows of Properties.DataSource; EditValue is the ValueMember of the chosen row.
     public class LookUpEdit : PopupBaseEdit
     {
-        readonly ComboBox m_Combo = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, FlatStyle = FlatStyle.Flat };
+        readonly ComboBox m_Combo = new DropDownCombo { DropDownStyle = ComboBoxStyle.DropDownList, FlatStyle = FlatStyle.Flat };
         bool m_Showing;
 
         public LookUpEdit()
@@ -982,7 +1005,8 @@ namespace DevExpress.XtraEditors
             }
             m_DropDown = new ToolStripDropDown { AutoClose = true, Padding = Padding.Empty };
             popup.Visible = true;
-            var host = new ToolStripControlHost(popup) { AutoSize = false, Size = popup.Size, Margin = Padding.Empty, Padding = Padding.Empty };
+            // at least as wide as the editor, as DevExpress shows it
+            var host = new ToolStripControlHost(popup) { AutoSize = false, Size = new Size(Math.Max(popup.Width, Width), popup.Height), Margin = Padding.Empty, Padding = Padding.Empty };
             m_DropDown.Items.Add(host);
             m_DropDown.Closed += (s, e) =>
             {
@@ -995,6 +1019,8 @@ namespace DevExpress.XtraEditors
         }
 
         internal override void ShowValue() { m_Box.Text = GetDisplayText(); }
+
+        public override string Text { get { return m_Box == null ? base.Text : m_Box.Text; } set { if (m_Box == null) base.Text = value; else EditValue = value; } }
 
         // the drop-down goes with the editor (and the popup control it holds, made for this editor)
         protected override void Dispose(bool disposing)

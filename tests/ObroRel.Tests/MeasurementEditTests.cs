@@ -339,6 +339,109 @@ namespace ObroRel.Tests
                 MeasurementTests.Close(main);
             }
         }
+
+        // A note typed in the measurement form's Notes drop-down (at least as wide as its box) is saved with the measurement
+        // and shown again in its box (Edit measurement)
+        [Fact]
+        public void ANoteTypedInTheNotesDropDownIsSavedAndShown()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                var shown = new List<string>();
+                Func<Form, DialogResult> note = f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    var notes = Field<DevExpress.XtraEditors.PopupContainerEdit>(f, f.GetType(), "ppceNotes");
+                    shown.Add(notes.Controls.OfType<TextBox>().Single().Text);
+                    notes.Controls.OfType<Button>().Single().PerformClick();
+                    Control popup = notes.Properties.PopupControl;
+                    Assert.True(popup.Width >= notes.Width);
+                    DrawingsTests.All(popup).OfType<TextBox>().Single().Text = "Beam";
+                    ((ToolStripDropDown)popup.Parent).Close();
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                };
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), note, "0,0", "3,0", "", "");
+                Assert.Equal("Beam", SheetMeasurements(proj, sheetId).Single().MSRMNTComments);
+                RightClickAt(docCtrl, 1, 0);
+                TestEnv.WithDialogs(() => docCtrl.bbiEditMeasurement.PerformClick(), note);
+                Assert.Equal(new[] { "", "Beam" }, shown);
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+            }
+        }
+
+        // Escape with the measurement form's Category list dropped down closes the list only, not the form
+        [Fact]
+        public void EscapeClosesTheDroppedDownCategoryListOnly()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                bool listOnly = false;
+                TestEnv.WithDialogs(() => docCtrl.bbiLinear.PerformClick(), f =>
+                {
+                    var list = Field<Control>(f, f.GetType(), "luMeasurementCateg").Controls.OfType<ComboBox>().Single();
+                    list.DroppedDown = true;
+                    Message m = Message.Create(list.Handle, 0x100, (IntPtr)Keys.Escape, IntPtr.Zero);    // WM_KEYDOWN, as the message loop gives it
+                    if (!list.PreProcessMessage(ref m))
+                        typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { m });
+                    listOnly = !list.DroppedDown && f.DialogResult == DialogResult.None;
+                    return DialogResult.Cancel;
+                });
+                Assert.True(listOnly);
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+            }
+        }
+
+        // The measurement form's Factor box shows the measurement's factor: 1 for a new one, 2 where 2 is stored (Edit
+        // measurement)
+        [Fact]
+        public void TheFactorBoxShowsTheMeasurementsFactor()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
+            try
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                var shown = new List<string>();
+                Func<Form, DialogResult> factor2 = f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    Control factor = Field<Control>(f, f.GetType(), "teCoefNum");
+                    shown.Add(factor.Text);
+                    factor.Text = "2";
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                };
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), factor2, "0,0", "3,0", "", "");
+                RightClickAt(docCtrl, 1, 0);
+                TestEnv.WithDialogs(() => docCtrl.bbiEditMeasurement.PerformClick(), factor2);
+                Assert.Equal(new[] { "1", "2" }, shown);
+            }
+            finally
+            {
+                MeasurementTests.Close(main);
+            }
+        }
     }
 }
 
