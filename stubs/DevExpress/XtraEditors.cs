@@ -289,7 +289,7 @@ namespace DevExpress.XtraEditors
             };
         }
 
-        // a bound value changed in its source shows, as .NET's bindings do it (an empty name for all); Mono's do not
+        // a value changed in the bound source (INotifyPropertyChanged, an empty name for all) shows, as under .NET; Mono's bindings miss it
         void ReadBindings(object source, PropertyChangedEventArgs e)
         {
             foreach (Binding b in DataBindings)
