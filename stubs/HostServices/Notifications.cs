@@ -35,7 +35,7 @@ namespace HostServices
     MsrmntChanged, MeasurementLockableStatusChanged, LaunchMeasurementDlg,
     HideButtonsUpdating, GoToRow, FormOnLoad, FocusToNode, FocusNode, FocusMsrmnt, EndEditMeasurements, EditMsrmnt, DrawingSheetModified,
     DrawingSelectedPageChanged, DrawingMsrmntVisibilityChanged, DrawingModelRefresh, CreateMsrmnt, BeginEditMeasurements, BeforePanelDockUndock,
-    AfterPanelDockUndock, ActiveViewChanged, ActivePanelChanged,
+    AfterPanelDockUndock, ActivePanelChanged,
     WindowsRefreshed = RefreshAll, MeasurementsRefreshed = RefreshAll, WBSUpdate = RefreshAll,
     // what a saved measurement tells (MsrmntBase, Msrmnt2d) under the names the measurements panel handles
     TREE_VIEW = pvncFocusNode, MeasurementUpdated = pvncMeasurementModified, MEASUREMENT_FROZ = pvncSetTreeMeasurementVisibility,
@@ -46,7 +46,9 @@ namespace HostServices
     // the sheets just made (AddDrawingExFrm), for the measurement and rebar panels, which open a single one
     NewSheetAdded = pvncSheetsAdded, pncSheetAdded = pvncSheetsAdded,
     // the work items selected in the WBS panel (WPSelected), asked by a new measurement's form to link them to it
-    MultipleSelection = WPSelected
+    MultipleSelection = WPSelected,
+    // the drawings tab changed (MainFormSpecialOperations), under the name the panels refresh on
+    ActiveViewChanged = DrawingSelectedPageChanged
   }
 
   // the codes the senders name for what ProjectDomain does: reload all (ProjectStateChanged, pdncSheetsChanged with "StoreSheets=0",

@@ -99,11 +99,11 @@ namespace VectorDraw.Actions
 
         internal void Finish(StatusCode status, object value) { mStatus = status; mValue = value; mDone = true; }
         internal virtual void OnMouseMove(gPoint world) { MouseLocation = world; }
-        /// <summary>A point from the user (world coordinates); snapped and filtered when clicked.</summary>
+        /// <summary>A point from the user (world coordinates); snapped (a window's corner not) and filtered when clicked.</summary>
         internal void TakePoint(gPoint world, bool clicked)
         {
             if (mDone) return;
-            if (clicked) world = Snap(world);
+            if (clicked && !(this is ActionGetRectFromPointSelectDCS)) world = Snap(world);
             if (mDoc != null) world = mDoc.RaiseFilterPoint(this, world);
             MouseLocation = world;
             OnPoint(world);

@@ -196,7 +196,7 @@ namespace VectorDraw.Professional.vdPrimaries
             Color c = mPenColor.SystemColor;
             if (mPenColor.ByLayer) c = mLayer != null ? mLayer.PenColor.SystemColor : Color.White;
             else if (mPenColor.ByBlock) c = render.PenStyle.color;
-            p.color = mHighLight ? render.GlobalProperties.SelectionPreviewColor : c;
+            p.color = c;
             vdLineType lt = mLineType;
             if (lt != null && lt.Name == "ByLayer" && mLayer != null) lt = mLayer.LineType;
             else if (lt != null && lt.Name == "ByBlock") lt = null;

@@ -1553,7 +1553,7 @@ namespace ObroRel.Main
             }
             if (spec != null && spec.SheetId == new Guid(this.SheetGID))
                 if ((snm.Code & SheetNotificationCode.Title) == SheetNotificationCode.Title)
-                    Proj.ProjGlobals.UpdateDrawingTitle(props.SheetTitle);
+                    Proj.ProjGlobals.UpdateDrawingTitle(props.SheetTitle, SheetGID);
             if ((snm.Code & SheetNotificationCode.Regen) == SheetNotificationCode.Regen)
                 DocDraw();
             if (needsZoom)

@@ -59,10 +59,10 @@ namespace ObroRel
             vdLayer layer = doc.GetLayerOnXProp(MeasurementLayerData.MSRMNTGID.ToString(), msrmntgid.ToString());
             return layer;
         }
-        public void UpdateDrawingTitle(string title)
+        public void UpdateDrawingTitle(string title, string sheetGID)
         {
             if (DocsContainer == null || title == "") return;
-            DocsContainer.SelectedTabPage.Text = title;
+            DocsContainer.FormIsOpen(sheetGID).Text = title;
         }
         public vdDocument GetOpenDoc(string docGID)
         {
