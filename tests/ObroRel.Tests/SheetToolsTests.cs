@@ -15,6 +15,7 @@ using ObroRel.Main;
 using ObroRel.Project;
 using ObroRel.Msrmnts2d.Common;
 using VectorDraw.Geometry;
+using VectorDraw.Professional.vdFigures;
 using VectorDraw.Professional.vdObjects;
 using Xunit;
 
@@ -147,14 +148,7 @@ namespace ObroRel.Tests
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 vdDocument sheet = docCtrl.vdDoc;
-                var walls = MeasurementTests.NewMeasurement(proj, sheetId, sheet, 2, "Walls");
-                walls.NewMeasurementInstance(1, 1, 1, "", "", "");
-                var line = MeasurementTests.Polyline(sheet, false, 20, 50, 0, 60, 50, 0);
-                MeasurementTests.AddFigure(walls, line, 1);
-                walls.Save(new MsrmntSaveParams());
-                sheet.ActiveLayOut.ViewSize *= 4; // the corners pressed out of the drawing
-                sheet.Redraw(true);
-                Application.DoEvents();
+                vdPolyline line = Wall(proj, sheetId, sheet);
                 Control view = docCtrl.vdfcDoc.BaseControl;
                 Clicks(sheet, view, null, new gPoint(-30, 130), new gPoint(100, -30));
                 Assert.True(line.ShowGrips);
@@ -171,6 +165,64 @@ namespace ObroRel.Tests
                 Clicks(sheet, view, docCtrl.bbiDuplicate__Selection.PerformClick, new gPoint(30, 40), new gPoint(50, 40));
                 Assert.Equal(2, sheet.Model.Entities.OfType<VectorDraw.Professional.vdFigures.vdPolyline>().Count(f => f.Layer == line.Layer && !f.Deleted));
             });
+        }
+
+        // With Polar track on (as on an image sheet), a window's second corner is taken where it is clicked: a window drawn
+        // round a figure at an angle that Polar track would turn (-55 degrees to -60) selects it
+        [Fact]
+        public void AWindowDrawnRoundAFigureSelectsItWithPolarTrackOn()
+        {
+            Sheet((main, proj, sheetId, doc) =>
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                vdPolyline line = Wall(proj, sheetId, docCtrl.vdDoc);
+                Assert.True(docCtrl.vdDoc.PolarTrack);
+                Clicks(docCtrl.vdDoc, docCtrl.vdfcDoc.BaseControl, null, new gPoint(-30, 130), new gPoint(68, -10));
+                Assert.True(line.ShowGrips);
+            });
+        }
+
+        // Duplicate of the figures selected: while its points are asked, they stay drawn (red, the line's colour)
+        [Fact]
+        public void TheFiguresDuplicatedStayDrawnWhileItsPointsAreAsked()
+        {
+            Sheet((main, proj, sheetId, doc) =>
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                vdDocument sheet = docCtrl.vdDoc;
+                vdPolyline line = Wall(proj, sheetId, sheet);
+                line.PenColor = new vdColor(Color.Red);
+                Control view = docCtrl.vdfcDoc.BaseControl;
+                Clicks(sheet, view, null, new gPoint(-30, 130), new gPoint(100, -30));
+                VectorDraw.Render.vdRender r = sheet.ActiveLayOut.Render;
+                gPoint a = r.World2Pixelmatrix.Transform(line.VertexList[0]), b = r.World2Pixelmatrix.Transform(line.VertexList[1]);
+                int red = 0;
+                var look = new Timer { Interval = 20 };
+                look.Tick += (s, e) =>
+                {
+                    if (sheet.ActiveLayOut.ActiveAction is VectorDraw.Actions.ActionGetPoint)
+                        red = Math.Max(red, Enumerable.Range((int)a.x, (int)(b.x - a.x)).Count(x => r.MemoryBitmap.GetPixel(x, (int)a.y).ToArgb() == Color.Red.ToArgb()));
+                };
+                look.Start();
+                Clicks(sheet, view, docCtrl.bbiDuplicate__Selection.PerformClick, new gPoint(30, 40), new gPoint(50, 40));
+                look.Stop();
+                Assert.True(red > 0);
+            });
+        }
+
+        // a length measurement of the sheet with a line from (20, 50) to (60, 50), saved; the sheet zoomed out (the corners
+        // of a window pressed out of the drawing)
+        static vdPolyline Wall(ProjectDomain proj, Guid sheetId, vdDocument sheet)
+        {
+            var walls = MeasurementTests.NewMeasurement(proj, sheetId, sheet, 2, "Walls");
+            walls.NewMeasurementInstance(1, 1, 1, "", "", "");
+            var line = MeasurementTests.Polyline(sheet, false, 20, 50, 0, 60, 50, 0);
+            MeasurementTests.AddFigure(walls, line, 1);
+            walls.Save(new MsrmntSaveParams());
+            sheet.ActiveLayOut.ViewSize *= 4;
+            sheet.Redraw(true);
+            Application.DoEvents();
+            return line;
         }
 
         // the user's clicks on the drawing at the points given (world), the first one starting the command when start is

@@ -264,10 +264,7 @@ namespace ObroRel.Tests
         {
             InSheet((main, proj, sheetId, view) =>
             {
-                string drawingId = proj.Sheets.Select("SheetGID = '" + sheetId + "'")[0]["DrawingGID"].ToString();
-                Guid sheetB = new Guid(proj.ProjectDrawingsManagement.AddSheet("Sheet 2", drawingId, DrawingOperationMode.domImportSheet));
-                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiRefresh__Project"].PerformClick());
-                DocCtrl other = MeasurementTests.OpenSheet(main, sheetB);
+                DocCtrl other = SecondSheet(main, proj, sheetId);
                 var first = (XtraTabPage)view.Parent;
                 XtraTabControl tabs = first.TabControl;
                 Control header = tabs.Controls.OfType<Panel>().Single(c => !(c is XtraTabPage));
@@ -282,6 +279,65 @@ namespace ObroRel.Tests
                 Assert.Same(other.Parent, tabs.SelectedTabPage);
                 Assert.True(other.vdfcDoc.BaseControl.Visible);
             });
+        }
+
+        // A length measured on the first of two sheets open: the panel shows its Visible tick while the first sheet's tab is
+        // shown, and none while the second's is
+        [Fact]
+        public void ThePanelShowsTheVisibleTicksOfTheSheetShown()
+        {
+            InSheet((main, proj, sheetId, view) =>
+            {
+                var walls = MeasurementTests.NewMeasurement(proj, sheetId, view.vdDoc, 2, "Walls");
+                walls.NewMeasurementInstance(1, 1, 1, "", "", "");
+                MeasurementTests.AddFigure(walls, MeasurementTests.Polyline(view.vdDoc, false, 0, 0, 0, 3, 0, 0), 1);
+                TestEnv.WithDialogs(() => Msrmnt2d.Calc2d(walls, true, true, false));
+                DocCtrl other = SecondSheet(main, proj, sheetId);
+                TreeList tree = DrawingsTests.All(DrawingsTests.All(main).OfType<Msrmnts2dTreeCtrl>().Single()).OfType<TreeList>().First();
+                tree.FindNodeByKeyID(sheetId).Expanded = true;
+                bool? ticked = null;
+                tree.CustomDrawNodeCell += (s, e) => { if (e.Column.FieldName == "Visible" && e.Node == tree.FindNodeByKeyID(walls.MSRMNTGID)) ticked = !e.Handled; };
+                foreach (DocCtrl shown in new[] { view, other })
+                {
+                    ticked = null;
+                    ((XtraTabPage)view.Parent).TabControl.SelectedTabPage = (XtraTabPage)shown.Parent;
+                    Application.DoEvents();
+                    Assert.Equal(shown == view, ticked);
+                }
+            });
+        }
+
+        // Two sheets open, the second shown: the first renamed in its properties (the panel's Drawing properties) gets the
+        // new title on its own tab; the tab shown keeps its own
+        [Fact]
+        public void ASheetRenamedWhileAnotherIsShownGetsTheTitleOnItsOwnTab()
+        {
+            InSheet((main, proj, sheetId, view) =>
+            {
+                DocCtrl other = SecondSheet(main, proj, sheetId);
+                var panel = DrawingsTests.All(main).OfType<Msrmnts2dTreeCtrl>().Single();
+                TreeList tree = DrawingsTests.All(panel).OfType<TreeList>().First();
+                tree.FocusedNode = tree.FindNodeByKeyID(sheetId);
+                TestEnv.WithDialogs(() => Field<BarManager>(panel, "bmMain").Items["bbiEdit__DrawingProperties"].PerformClick(), f =>
+                {
+                    if (!(f is DrawingPropertiesFrm))
+                        return DialogResult.OK;
+                    ((DrawingProperties)((DevExpress.XtraVerticalGrid.PropertyGridControl)f.Controls.Find("pgcDrawingProperties", true)[0]).SelectedObject).SheetTitle = "Roof";
+                    ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                    return DialogResult.None;
+                });
+                Assert.Equal("Roof", view.Parent.Text);
+                Assert.Equal("Sheet 2", other.Parent.Text);
+            });
+        }
+
+        // a second sheet of the sheet's drawing ("Sheet 2"), shown in the panel (Refresh) and opened from it
+        static DocCtrl SecondSheet(Form main, ProjectDomain proj, Guid sheetId)
+        {
+            string drawingId = proj.Sheets.Select("SheetGID = '" + sheetId + "'")[0]["DrawingGID"].ToString();
+            Guid sheetB = new Guid(proj.ProjectDrawingsManagement.AddSheet("Sheet 2", drawingId, DrawingOperationMode.domImportSheet));
+            TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiRefresh__Project"].PerformClick());
+            return MeasurementTests.OpenSheet(main, sheetB);
         }
 
         // a project with an image drawing and its sheet (MeasurementTests.StartWithSheet), the sheet open in its view
