@@ -532,9 +532,9 @@ namespace ObroRel
                 {
                     vdFigure fig = figs[key];
 
-                    ftbParams.MeasurementFigsCntr++;
-
                     HandleHeaderFooterEx(tbl, fig);
+
+                    ftbParams.MeasurementFigsCntr++;
 
                     bool LineIsNegative = fig.GetXPropStr(XPROP_FIG_IS_POSITIVE) != "1";
                     switch (Convert.ToInt32(fig.GetXPropStr(XPROP_FIG_MSRMNT_INSTANCE_TYPE)))

@@ -236,6 +236,33 @@ namespace ObroRel.Tests
             });
         }
 
+        // Both reports (the regions report on a region round them, and Measurements with images) of a length of two figures
+        // and one of one figure: a Total row for the length of two figures only
+        [Fact]
+        public void ALengthOfTwoFiguresGetsItsTotalInBothReports()
+        {
+            SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
+            {
+                vdDocument sheet = docCtrl.vdDoc;
+                Msrmnt2d walls = Measured(proj, sheetId, sheet, 2, "Walls", Polyline(sheet, false, 0, 0, 0, 3, 0, 0));
+                AddFigure(walls, Polyline(sheet, false, 0, 1, 0, 2, 1, 0), 1);
+                TestEnv.WithDialogs(() => Msrmnt2d.Calc2d(walls, true, true, false));
+                Measured(proj, sheetId, sheet, 2, "Beams", Polyline(sheet, false, 0, 2, 0, 4, 2, 0));
+                var region = new vdRect(sheet, new VectorDraw.Geometry.gPoint(-0.5, -0.5), 5, 3, 0);
+                region.setDocumentDefaults();
+                region.Layer = sheet.GetLayer(SpecialLayers.Regions, true);
+                sheet.Model.Entities.AddItem(region);
+                docCtrl.SaveDoc();
+                BarItem template = Template(DrawingsTests.All(docCtrl), docCtrl.bbiDrawRegions);
+                foreach (Action run in new Action[] { () => template.PerformClick(), () => PanelItem(main, sheetId, "bbiExportA__Measurements").PerformClick() })
+                {
+                    var rep = Report(run);
+                    var rows = Enumerable.Range(0, rep.LastRowNum + 1).Select(r => string.Join("|", rep.GetRow(r)?.Cells.Select(c => c.ToString().Trim()) ?? new string[0]));
+                    Assert.Single(rows, r => r.Contains("Total"));
+                }
+            });
+        }
+
         // Analysis (behind its licence check) of a measurement drawn on the sheet › Export figures writes its figures'
         // calculations, under the measurement's own row (the analysis holds that measurement's instances only)
         [Fact]
