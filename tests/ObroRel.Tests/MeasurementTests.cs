@@ -562,6 +562,37 @@ namespace ObroRel.Tests
             }
         }
 
+        // Figure data (sheet popup) on a rectangular wall face measured vertically with a height of 2: node 2 set to 4 gives
+        // the sum of its sides side by side (3*3 + 4*3 + 3*2 + 4*2), all nodes at 2 again the value before (14*2)
+        [Fact]
+        public void FigureDataOnARectangleSumsItsSidesSideBySide()
+        {
+            SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
+            {
+                Typing(docCtrl.vdDoc, () => docCtrl.bbiArea.PerformClick(), f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    ((DevExpress.XtraEditors.RadioGroup)f.Controls.Find("rgAreaDirection", true)[0]).EditValue = 2;
+                    f.Controls.Find("teHeightNum", true)[0].Text = "2";
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                }, "0,0", "3,0", "3,4", "0,4", "", "");
+                Guid id = proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(sheetId).Single().Id;
+                foreach (var h in new[] { new { node = 4.0, value = 35.0 }, new { node = 2.0, value = 28.0 } })
+                {
+                    typeof(MeasurementEditTests).GetMethod("RightClickAt", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { docCtrl, 1.0, 0.0 });
+                    TestEnv.WithDialogs(() => docCtrl.bbiFigData.PerformClick(), f =>
+                    {
+                        ((IList<PolylineNode>)DrawingsTests.All(f).OfType<DevExpress.XtraGrid.GridControl>().Single().DataSource)[1].NodeVal = h.node;
+                        ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                        return DialogResult.None;
+                    });
+                    Assert.Equal(h.value, ((Msrmnt2d)MsrmntBase.LoadMeasurement(proj.OperationId, proj, id, MsrmntClassType.mctMsrmnt2d)).MSRMNTValue);
+                }
+            });
+        }
+
         // Annotations, Mark measured region (its caption from the strings): MeasuredRegionFrm's colour and description, then the region drawn: a closed
         // polyline of that colour and the description at its middle, kept with the sheet
         [Fact]

@@ -440,9 +440,10 @@ namespace ObroRel.Msrmnts2d
                 }
             }
         
-            if (mainFig is vdLine || mainFig is vdCircle || mainFig is vdEllipse || mainFig is vdArc || (mainFig is vdPolyline && (mainFig as vdPolyline).IsRect()) || mainFig is vdRect) expr = string.Format("ROUND({0}*{1};{2})", height, expr, this.DecimalPlaces);   //If main fig is curved or linear then height is simply multiplied by horizontal distances
+            if (mainFig is vdLine || mainFig is vdCircle || mainFig is vdEllipse || mainFig is vdArc || (mainFig is vdPolyline && (mainFig as vdPolyline).IsRect() && !height.IsZero()) || mainFig is vdRect) expr = string.Format("ROUND({0}*{1};{2})", height, expr, this.DecimalPlaces);   //If main fig is curved or linear then height is simply multiplied by horizontal distances
             else
             {
+                if (mainFig is vdPolyline && (mainFig as vdPolyline).IsRect()) expr = System.Text.RegularExpressions.Regex.Replace(expr, @"^\(ROUND\(2\*\((.+)\);\d+\)\)$", "($1+$1)");   //A rectangle's 2*(a+b) as its sides a+b+a+b
                 expr = expr.Substring(1, expr.Length - 2);
                 string[] exprArr = expr.Split('+');
                 expr = string.Empty;
