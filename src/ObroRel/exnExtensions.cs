@@ -35,6 +35,7 @@ namespace ObroRel
 					dc.Palette.Background = BackgroundColor;
 				}
 				Box box = new Box(new gPoint(bxSource.Left, bxSource.Bottom), new gPoint(bxSource.Right, bxSource.Top));
+				box.AddWidth(Math.Max(0, Math.Max(box.Width, box.Height) / 4 - Math.Min(box.Width, box.Height)) / 2);	// a flat (or thin) box padded to a side of a quarter of the other
 				double num = box.Height / (double)FixedHeight;
 				box.AddWidth(num * marginInPixels);
 				int num2 = (int)Math.Round((double)FixedHeight * box.Width / box.Height);

@@ -272,21 +272,50 @@ namespace ObroRel.Tests
             {
                 Measured(proj, sheetId, docCtrl.vdDoc, 3, "Floors", Polyline(docCtrl.vdDoc, true, 5, 0, 0, 7, 0, 0, 7, 2, 0, 5, 2, 0));
                 Msrmnt2d walls = MeasurementEditTests.Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "3,4", "", "");
-                string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ".xlsx");
-                List<string> seen = TestEnv.WithDialogs(() => PanelItem(main, walls.MSRMNTGID, "bbiSubMeasurements").PerformClick(), f =>
+                Assert.Equal(walls.MSRMNTDescr, ExportFigures(main, walls).GetSheetAt(0).GetRow(0).GetCell(0).StringCellValue);
+            });
+        }
+
+        // the measurement's analysis (the panel's bbiSubMeasurements) › Export figures, written to file: the workbook
+        static NPOI.XSSF.UserModel.XSSFWorkbook ExportFigures(Form main, Msrmnt2d m)
+        {
+            string file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ".xlsx");
+            List<string> seen = TestEnv.WithDialogs(() => PanelItem(main, m.MSRMNTGID, "bbiSubMeasurements").PerformClick(), f =>
+            {
+                if (f is MeasurementAnalysisFrm)
                 {
-                    if (f is MeasurementAnalysisFrm)
-                    {
-                        var ctrl = DrawingsTests.All(f).OfType<MeasurementAnalysisCtrl>().Single();
-                        var bm = (BarManager)typeof(MeasurementAnalysisCtrl).GetField("bmMeasurementsAnalysis", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ctrl);
-                        f.BeginInvoke((Action)(() => { bm.Items["bbiExportFigures"].PerformClick(); f.DialogResult = DialogResult.OK; }));
-                        return DialogResult.None;
-                    }
-                    return f.Text == "Save As" ? SaveAs(f, file) : DialogResult.No;
-                });
-                Assert.DoesNotContain(seen, t => t.Contains("Problem"));
-                using (var fs = System.IO.File.OpenRead(file))
-                    Assert.Equal(walls.MSRMNTDescr, new NPOI.XSSF.UserModel.XSSFWorkbook(fs).GetSheetAt(0).GetRow(0).GetCell(0).StringCellValue);
+                    var ctrl = DrawingsTests.All(f).OfType<MeasurementAnalysisCtrl>().Single();
+                    var bm = (BarManager)typeof(MeasurementAnalysisCtrl).GetField("bmMeasurementsAnalysis", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ctrl);
+                    f.BeginInvoke((Action)(() => { bm.Items["bbiExportFigures"].PerformClick(); f.DialogResult = DialogResult.OK; }));
+                    return DialogResult.None;
+                }
+                return f.Text == "Save As" ? SaveAs(f, file) : DialogResult.No;
+            });
+            Assert.DoesNotContain(seen, t => t.Contains("Problem"));
+            using (var fs = System.IO.File.OpenRead(file))
+                return new NPOI.XSSF.UserModel.XSSFWorkbook(fs);
+        }
+
+        // Export figures of a length of horizontal lines (60 and 30 long) and of a single vertical line (30 long): the
+        // workbook is written with a picture of normal size for each figure (a flat one's was thousands of pixels wide and
+        // ended the program, a vertical one was 6 wide)
+        [Fact]
+        public void ExportFiguresOfHorizontalAndVerticalLinesWritesPicturesOfNormalSize()
+        {
+            SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
+            {
+                vdDocument sheet = docCtrl.vdDoc;
+                Msrmnt2d flat = Measured(proj, sheetId, sheet, 2, "Walls", Polyline(sheet, false, 0, 0, 0, 60, 0, 0));
+                AddFigure(flat, Polyline(sheet, false, 0, 5, 0, 30, 5, 0), 1);
+                TestEnv.WithDialogs(() => Msrmnt2d.Calc2d(flat, true, true, false));
+                Msrmnt2d thin = Measured(proj, sheetId, sheet, 2, "Posts", Polyline(sheet, false, 70, 0, 0, 70, 30, 0));
+                var widths = new List<int>();
+                foreach (Msrmnt2d m in new[] { flat, thin })
+                    foreach (NPOI.XSSF.UserModel.XSSFPictureData pic in ExportFigures(main, m).GetAllPictures())
+                        using (var img = System.Drawing.Image.FromStream(new System.IO.MemoryStream(pic.Data)))
+                            widths.Add(img.Width);
+                Assert.Equal(3, widths.Count);
+                Assert.All(widths, w => Assert.InRange(w, 25, 2500));    // the pictures are 250 high
             });
         }
     }
