@@ -562,8 +562,9 @@ namespace ObroRel.Tests
             }
         }
 
-        // Figure data (sheet popup) on a rectangular wall face measured vertically with a height of 2: node 2 set to 4 gives
-        // the sum of its sides side by side (3*3 + 4*3 + 3*2 + 4*2), all nodes at 2 again the value before (14*2)
+        // Figure data (sheet popup) on a rectangular wall face measured vertically with a height of 2.5: its nodes left at 2.5
+        // (OK) keep the value before (2.5*2*(298.79+249.46)), node 2 set to 4.5 gives the sum of its sides side by side
+        // (3.5*298.79 + 3.5*249.46 + 2.5*298.79 + 2.5*249.46, each rounded)
         [Fact]
         public void FigureDataOnARectangleSumsItsSidesSideBySide()
         {
@@ -574,12 +575,14 @@ namespace ObroRel.Tests
                     if (f.Name != "Msrmnt2dFrm")
                         return DialogResult.OK;
                     ((DevExpress.XtraEditors.RadioGroup)f.Controls.Find("rgAreaDirection", true)[0]).EditValue = 2;
-                    f.Controls.Find("teHeightNum", true)[0].Text = "2";
+                    f.Controls.Find("teHeightNum", true)[0].Text = "2.5";
                     ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
                     return DialogResult.None;
-                }, "0,0", "3,0", "3,4", "0,4", "", "");
+                }, "0,0", "298.79,0", "298.79,249.46", "0,249.46", "", "");
                 Guid id = proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(sheetId).Single().Id;
-                foreach (var h in new[] { new { node = 4.0, value = 35.0 }, new { node = 2.0, value = 28.0 } })
+                Func<double> value = () => ((Msrmnt2d)MsrmntBase.LoadMeasurement(proj.OperationId, proj, id, MsrmntClassType.mctMsrmnt2d)).MSRMNTValue;
+                Assert.Equal(2741.25, value());
+                foreach (var h in new[] { new { node = 2.5, value = 2741.25 }, new { node = 4.5, value = 3289.51 } })
                 {
                     typeof(MeasurementEditTests).GetMethod("RightClickAt", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { docCtrl, 1.0, 0.0 });
                     TestEnv.WithDialogs(() => docCtrl.bbiFigData.PerformClick(), f =>
@@ -588,7 +591,7 @@ namespace ObroRel.Tests
                         ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
                         return DialogResult.None;
                     });
-                    Assert.Equal(h.value, ((Msrmnt2d)MsrmntBase.LoadMeasurement(proj.OperationId, proj, id, MsrmntClassType.mctMsrmnt2d)).MSRMNTValue);
+                    Assert.Equal(h.value, value());
                 }
             });
         }

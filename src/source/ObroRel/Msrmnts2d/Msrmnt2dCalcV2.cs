@@ -431,6 +431,7 @@ namespace ObroRel.Msrmnts2d
                 if (polyline == null || polylineAux == null) return;
                 heightArr= polyline.GetVertexesData("Height");
                 if (heightArr == null || heightArr.Length == 0) return;
+                if (heightArr.All(z => z.IsEqual(heightArr[0]))) height= heightArr[0];   //One height on all nodes
                 if (polyline.VertexList.Count != polylineAux.VertexList.Count)
                 {   //different number of nodes in main and vert. aux. curveds. Calculate average height
                     double heightArrSum= 0;
