@@ -562,6 +562,40 @@ namespace ObroRel.Tests
             }
         }
 
+        // Figure data (sheet popup) on a rectangular wall face measured vertically with a height of 2.5: its nodes left at 2.5
+        // (OK) keep the value before (2.5*2*(298.79+249.46)), node 2 set to 4.5 gives the sum of its sides side by side
+        // (3.5*298.79 + 3.5*249.46 + 2.5*298.79 + 2.5*249.46, each rounded)
+        [Fact]
+        public void FigureDataOnARectangleSumsItsSidesSideBySide()
+        {
+            SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
+            {
+                Typing(docCtrl.vdDoc, () => docCtrl.bbiArea.PerformClick(), f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    ((DevExpress.XtraEditors.RadioGroup)f.Controls.Find("rgAreaDirection", true)[0]).EditValue = 2;
+                    f.Controls.Find("teHeightNum", true)[0].Text = "2.5";
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                }, "0,0", "298.79,0", "298.79,249.46", "0,249.46", "", "");
+                Guid id = proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(sheetId).Single().Id;
+                Func<double> value = () => ((Msrmnt2d)MsrmntBase.LoadMeasurement(proj.OperationId, proj, id, MsrmntClassType.mctMsrmnt2d)).MSRMNTValue;
+                Assert.Equal(2741.25, value());
+                foreach (var h in new[] { new { node = 2.5, value = 2741.25 }, new { node = 4.5, value = 3289.51 } })
+                {
+                    typeof(MeasurementEditTests).GetMethod("RightClickAt", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { docCtrl, 1.0, 0.0 });
+                    TestEnv.WithDialogs(() => docCtrl.bbiFigData.PerformClick(), f =>
+                    {
+                        ((IList<PolylineNode>)DrawingsTests.All(f).OfType<DevExpress.XtraGrid.GridControl>().Single().DataSource)[1].NodeVal = h.node;
+                        ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                        return DialogResult.None;
+                    });
+                    Assert.Equal(h.value, value());
+                }
+            });
+        }
+
         // Annotations, Mark measured region (its caption from the strings): MeasuredRegionFrm's colour and description, then the region drawn: a closed
         // polyline of that colour and the description at its middle, kept with the sheet
         [Fact]

@@ -431,6 +431,7 @@ namespace ObroRel.Msrmnts2d
                 if (polyline == null || polylineAux == null) return;
                 heightArr= polyline.GetVertexesData("Height");
                 if (heightArr == null || heightArr.Length == 0) return;
+                if (heightArr.All(z => z.IsEqual(heightArr[0]))) height= heightArr[0];   //One height on all nodes
                 if (polyline.VertexList.Count != polylineAux.VertexList.Count)
                 {   //different number of nodes in main and vert. aux. curveds. Calculate average height
                     double heightArrSum= 0;
@@ -440,9 +441,10 @@ namespace ObroRel.Msrmnts2d
                 }
             }
         
-            if (mainFig is vdLine || mainFig is vdCircle || mainFig is vdEllipse || mainFig is vdArc || (mainFig is vdPolyline && (mainFig as vdPolyline).IsRect()) || mainFig is vdRect) expr = string.Format("ROUND({0}*{1};{2})", height, expr, this.DecimalPlaces);   //If main fig is curved or linear then height is simply multiplied by horizontal distances
+            if (mainFig is vdLine || mainFig is vdCircle || mainFig is vdEllipse || mainFig is vdArc || (mainFig is vdPolyline && (mainFig as vdPolyline).IsRect() && !height.IsZero()) || mainFig is vdRect) expr = string.Format("ROUND({0}*{1};{2})", height, expr, this.DecimalPlaces);   //If main fig is curved or linear then height is simply multiplied by horizontal distances
             else
             {
+                if (mainFig is vdPolyline && (mainFig as vdPolyline).IsRect()) expr = System.Text.RegularExpressions.Regex.Replace(expr, @"^\(ROUND\(2\*\((.+)\);\d+\)\)$", "($1+$1)");   //A rectangle's 2*(a+b) as its sides a+b+a+b
                 expr = expr.Substring(1, expr.Length - 2);
                 string[] exprArr = expr.Split('+');
                 expr = string.Empty;
