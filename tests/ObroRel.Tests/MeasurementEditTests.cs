@@ -60,7 +60,7 @@ namespace ObroRel.Tests
         }
 
         // the user's pointer comes to rest on the sheet at x,y, then the right click opens the sheet's popup there
-        static void RightClickAt(DocCtrl docCtrl, double x, double y)
+        internal static void RightClickAt(DocCtrl docCtrl, double x, double y)
         {
             Control ctrl = docCtrl.vdFrmdCtrl.BaseControl;
             gPoint p = docCtrl.vdDoc.World2PixelMatrix.Transform(new gPoint(x, y, 0));

@@ -584,7 +584,7 @@ namespace ObroRel.Tests
                 Assert.Equal(2741.25, value());
                 foreach (var h in new[] { new { node = 2.5, value = 2741.25 }, new { node = 4.5, value = 3289.51 } })
                 {
-                    typeof(MeasurementEditTests).GetMethod("RightClickAt", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { docCtrl, 1.0, 0.0 });
+                    MeasurementEditTests.RightClickAt(docCtrl, 1, 0);
                     TestEnv.WithDialogs(() => docCtrl.bbiFigData.PerformClick(), f =>
                     {
                         ((IList<PolylineNode>)DrawingsTests.All(f).OfType<DevExpress.XtraGrid.GridControl>().Single().DataSource)[1].NodeVal = h.node;
