@@ -914,6 +914,7 @@ namespace VectorDraw.Professional.vdFigures
         public double Rotation { get { return mRotation; } set { SetValue(ref mRotation, value, "Rotation"); } }
         public VdConstImg Display { get { return mDisplay; } set { SetValue(ref mDisplay, value, "Display"); } }
         public gPoints ClipBoundary { get { return mClip; } set { SetValue(ref mClip, value, "ClipBoundary"); } }
+        public double Width { get { return mWidth; } set { SetValue(ref mWidth, value, "Width"); } }
         public double Height { get { return mDef == null || mDef.Width == 0 ? mWidth : mWidth * mDef.Height / mDef.Width; } }
 
         internal override Matrix MakeEcs() { Matrix m = new Matrix(); m.RotateZMatrix(mRotation); m.TranslateMatrix(mIns); return m; }

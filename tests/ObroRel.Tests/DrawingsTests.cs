@@ -161,6 +161,7 @@ namespace ObroRel.Tests
                 double scale = DrawingProperties.Load(proj, drawingId.ToString()).ScaleX(proj.ProjectDrawingsManagement.DocFromDB(drawingId));
                 Assert.NotEqual(1, scale);
                 Assert.Equal(100 * scale, saved().MSRMNTValue, 2);
+                Assert.Equal(100 * scale, (double)proj.Measurements.Select("MSRMNTGID = '" + length.MSRMNTGID + "'")[0]["MSRMNTValue"], 2); // as the measurements list shows it
                 vdDocument kept = proj.ProjectDrawingsManagement.DocFromDB(sheetId);
                 Assert.Equal(scale, kept.MainDrawing().Xscale);
                 // the figure on the open sheet and on the one kept stays over the same 100 pixels of the picture
@@ -171,6 +172,41 @@ namespace ObroRel.Tests
             {
                 MeasurementTests.Close(main);
             }
+        }
+
+        // Add drawings with the Scale popup's 1:100: on the sheet of a picture at 100 dpi, 500 pixels (5 in on paper) are 12.7 m
+        [Fact]
+        public void AGlobalScaleMeasuresAPictureAtItsResolution()
+        {
+            Run((main, proj) =>
+            {
+                AddSheet(proj, AddScaled(main, proj, Jpg100Dpi(1000, 700), "1:100"));
+                Assert.Equal(12.7, 500 * proj.UIController.CurDocCtrl.vdDoc.MainDrawing().Xscale, 6);
+            });
+        }
+
+        // Drawing properties' Rotation angle 90 on an image drawing added at 1:100: the 800 x 500 picture turned is 800 units
+        // high (a unit a pixel, as before) and keeps its scale
+        [Fact]
+        public void AnImageDrawingTurnedKeepsItsSizeAndScale()
+        {
+            Run((main, proj) =>
+            {
+                Guid drawingId = AddScaled(main, proj, Jpg100Dpi(800, 500), "1:100");
+                InTree(proj, DrawingsTreeMode.dtmDrawings, (f, tl) =>
+                {
+                    tl.FocusedNode = tl.FindNodeByKeyID(drawingId);
+                    Item(f, "bbiEdit__DrawingProperties").PerformClick();
+                }, f =>
+                {
+                    if (f is DrawingPropertiesFrm)
+                        ((DrawingProperties)All(f).OfType<DevExpress.XtraVerticalGrid.PropertyGridControl>().Single().SelectedObject).RotationAngle = 90;
+                    return DialogResult.OK;
+                });
+                vdDocument doc = proj.ProjectDrawingsManagement.DocFromDB(drawingId);
+                Assert.Equal(800, ((vdImage)doc.Model.Entities[0]).Height, 6);
+                Assert.Equal(0.0254, DrawingProperties.Load(proj, drawingId.ToString()).ScaleX(doc), 6);
+            });
         }
 
         // A one-page PDF becomes an image drawing of its page (pdftoppm).
@@ -370,6 +406,34 @@ namespace ObroRel.Tests
                 bmp.Save(png);
             }
             return png;
+        }
+
+        // the picture added through the drawings manager with the scale picked in Add drawings' Scale column; its drawing's id
+        static Guid AddScaled(IMainFrm main, ProjectDomain proj, string file, string scale)
+        {
+            AddDrawing(main, file, f =>
+            {
+                var drawings = (f as AddDrawingExFrm)?.m_Drawings;
+                if (drawings != null)
+                    drawings.ListChanged += (s, e) => drawings[0].Scale = scale;
+                return drawings != null ? DialogResult.None : DialogResult.OK;
+            });
+            return new Guid(Drawings(proj).Single()["DRNGGID"].ToString());
+        }
+
+        // a JPEG of w x h pixels at 100 dpi (Mono's System.Drawing writes no resolution: it is put in the JFIF header)
+        static string Jpg100Dpi(int w, int h)
+        {
+            string jpg = TempFile(".jpg");
+            using (var bmp = new Bitmap(w, h))
+            using (var ms = new MemoryStream())
+            {
+                bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
+                byte[] b = ms.ToArray();
+                b[13] = 1; b[15] = b[17] = 100;
+                File.WriteAllBytes(jpg, b);
+            }
+            return jpg;
         }
 
         static DataRow[] Drawings(ProjectDomain proj)

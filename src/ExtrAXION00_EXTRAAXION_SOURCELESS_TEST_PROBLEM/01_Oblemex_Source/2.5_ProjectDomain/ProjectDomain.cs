@@ -400,6 +400,7 @@ namespace ObroRel
                     break;
                 case ProjectDomainNotificationCode.SheetsRefreshed:
                     ExecuteLoadMethod(DataItem.Sheets);
+                    ExecuteLoadMethod(DataItem.Measurements);
                     ExecuteLoadMethod(DataItem.SheetMeasurementsTree);
                     ExecuteLoadMethod(DataItem.RebarsTree);
                     if (m_EnableNotifications)

@@ -193,7 +193,12 @@ namespace ObroRel
 			img.Name = "TEMP";
 			MemoryStream ms = new System.IO.MemoryStream();
 			newImage.Save(ms, frmt);
-			img.InternalSetBytes(new ByteArray(ms.ToArray()));
+			Image old = (fig as vdImage).ImageDefinition.Image.Image;
+			(fig as vdImage).Width *= (double)newImage.Width / old.Width; // the same units per pixel
+			byte[] bytes = ms.ToArray();
+			if (frmt.Equals(System.Drawing.Imaging.ImageFormat.Jpeg)) // the old resolution as the JFIF header's density (Mono's System.Drawing writes none)
+				{ bytes[13] = 1; bytes[14] = bytes[16] = (byte)((int)old.HorizontalResolution >> 8); bytes[15] = bytes[17] = (byte)old.HorizontalResolution; }
+			img.InternalSetBytes(new ByteArray(bytes));
 			aDoc.Images.AddItem(img);
 			(fig as vdImage).ImageDefinition = img;
 			string name = aDoc.Images[0].Name;

@@ -504,7 +504,7 @@ namespace ObroRel
 			double res = img.ImageDefinition.Image.Image.HorizontalResolution;
 			if (res.IsZero()) return true;
 
-			double dimImageWidth = (img.ImageDefinition.Image.Image.Width / res);
+			double dimImageWidth = (img.ImageDefinition.Image.Image.Width / res) / img.Width;
 			double wScreenM = dimImageWidth * UnitsLIB.UnitToUnitCoef(ExnAppServices.Lib.UnitAliases, "in", Unit);
 
 			scale = wScreenM / scale;
