@@ -69,6 +69,7 @@ namespace VectorDraw.Actions
             if (mLayout.mActions.IndexOf(this) < 0) mLayout.mActions.Add(this);
             // the mouse held by the control whose click started the action (a bar's button) is let go: the next click is the user's point
             if (c.IsHandleCreated) { c.Capture = true; c.Capture = false; }
+            c.Focus();  // what is typed (a point, an option) goes to the action waiting, as into VectorDraw's command line
             MessageWatch watch = new MessageWatch();
             Application.AddMessageFilter(watch);
             try

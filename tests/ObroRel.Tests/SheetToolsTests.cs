@@ -54,8 +54,8 @@ namespace ObroRel.Tests
             });
         }
 
-        // Length on the sheet: the magnifier is there while the points are asked; once the measurement is made the bar's
-        // Undo is enabled, until it has undone it
+        // Length on the sheet: the magnifier is there while the points are asked, and the sheet has the keyboard (points are
+        // typed); once the measurement is made the bar's Undo is enabled, until it has undone it
         [Fact]
         public void MagnifierWhileMeasuringAndUndoOnceMeasured()
         {
@@ -63,9 +63,14 @@ namespace ObroRel.Tests
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 vdDocument sheet = docCtrl.vdDoc;
-                bool magnifier = false;
+                bool magnifier = false, keyboard = false;
                 var watch = new Timer { Interval = 20 };
-                watch.Tick += (s, e) => { if (sheet.ActiveLayOut.ActiveAction is VectorDraw.Actions.ActionGetPoint) magnifier |= docCtrl.bbiMagnifier.Enabled; };
+                watch.Tick += (s, e) =>
+                {
+                    if (!(sheet.ActiveLayOut.ActiveAction is VectorDraw.Actions.ActionGetPoint)) return;
+                    magnifier |= docCtrl.bbiMagnifier.Enabled;
+                    keyboard |= docCtrl.vdFrmdCtrl.BaseControl.Focused;
+                };
                 watch.Start();
                 MeasurementTests.Typing(sheet, () => docCtrl.bbiLinear.PerformClick(), f =>
                 {
@@ -77,6 +82,7 @@ namespace ObroRel.Tests
                 watch.Stop();
 
                 Assert.True(magnifier);
+                Assert.True(keyboard);
                 Assert.False(docCtrl.bbiMagnifier.Enabled);
                 Assert.Single(proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(sheetId));
                 Assert.True(docCtrl.bbiUndo.Enabled);
