@@ -340,10 +340,10 @@ namespace ObroRel.Tests
             }
         }
 
-        // A note typed in the measurement form's Notes drop-down (at least as wide as its box) is saved with the measurement
-        // and shown again in its box (Edit measurement)
+        // The measurement form's Notes and Factor: a note typed in the Notes drop-down (at least as wide as its box) and a
+        // factor of 2 are saved with the measurement and shown again (Edit measurement); a new measurement's Factor shows 1
         [Fact]
-        public void ANoteTypedInTheNotesDropDownIsSavedAndShown()
+        public void TheNotesAndFactorOfTheMeasurementFormAreSavedAndShownAgain()
         {
             ProjectDomain proj;
             Guid sheetId;
@@ -353,25 +353,27 @@ namespace ObroRel.Tests
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 var shown = new List<string>();
-                Func<Form, DialogResult> note = f =>
+                Func<Form, DialogResult> answer = f =>
                 {
                     if (f.Name != "Msrmnt2dFrm")
                         return DialogResult.OK;
                     var notes = Field<DevExpress.XtraEditors.PopupContainerEdit>(f, f.GetType(), "ppceNotes");
-                    shown.Add(notes.Controls.OfType<TextBox>().Single().Text);
+                    Control factor = Field<Control>(f, f.GetType(), "teCoefNum");
+                    shown.Add(notes.Controls.OfType<TextBox>().Single().Text + "/" + factor.Text);
                     notes.Controls.OfType<Button>().Single().PerformClick();
                     Control popup = notes.Properties.PopupControl;
                     Assert.True(popup.Width >= notes.Width);
                     DrawingsTests.All(popup).OfType<TextBox>().Single().Text = "Beam";
                     ((ToolStripDropDown)popup.Parent).Close();
+                    factor.Text = "2";
                     ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
                     return DialogResult.None;
                 };
-                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), note, "0,0", "3,0", "", "");
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), answer, "0,0", "3,0", "", "");
                 Assert.Equal("Beam", SheetMeasurements(proj, sheetId).Single().MSRMNTComments);
                 RightClickAt(docCtrl, 1, 0);
-                TestEnv.WithDialogs(() => docCtrl.bbiEditMeasurement.PerformClick(), note);
-                Assert.Equal(new[] { "", "Beam" }, shown);
+                TestEnv.WithDialogs(() => docCtrl.bbiEditMeasurement.PerformClick(), answer);
+                Assert.Equal(new[] { "/1", "Beam/2" }, shown);
             }
             finally
             {
@@ -402,40 +404,6 @@ namespace ObroRel.Tests
                     return DialogResult.Cancel;
                 });
                 Assert.True(listOnly);
-            }
-            finally
-            {
-                MeasurementTests.Close(main);
-            }
-        }
-
-        // The measurement form's Factor box shows the measurement's factor: 1 for a new one, 2 where 2 is stored (Edit
-        // measurement)
-        [Fact]
-        public void TheFactorBoxShowsTheMeasurementsFactor()
-        {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
-            try
-            {
-                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
-                var shown = new List<string>();
-                Func<Form, DialogResult> factor2 = f =>
-                {
-                    if (f.Name != "Msrmnt2dFrm")
-                        return DialogResult.OK;
-                    Control factor = Field<Control>(f, f.GetType(), "teCoefNum");
-                    shown.Add(factor.Text);
-                    factor.Text = "2";
-                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
-                    return DialogResult.None;
-                };
-                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), factor2, "0,0", "3,0", "", "");
-                RightClickAt(docCtrl, 1, 0);
-                TestEnv.WithDialogs(() => docCtrl.bbiEditMeasurement.PerformClick(), factor2);
-                Assert.Equal(new[] { "1", "2" }, shown);
             }
             finally
             {
