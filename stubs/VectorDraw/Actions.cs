@@ -100,11 +100,11 @@ namespace VectorDraw.Actions
 
         internal void Finish(StatusCode status, object value) { mStatus = status; mValue = value; mDone = true; }
         internal virtual void OnMouseMove(gPoint world) { MouseLocation = world; }
-        /// <summary>A point from the user (world coordinates); snapped (a window's corner not) and filtered when clicked.</summary>
+        /// <summary>A point from the user (world coordinates); snapped and filtered when clicked.</summary>
         internal void TakePoint(gPoint world, bool clicked)
         {
             if (mDone) return;
-            if (clicked && !(this is ActionGetRectFromPointSelectDCS)) world = Snap(world);
+            if (clicked) world = Snap(world);
             if (mDoc != null) world = mDoc.RaiseFilterPoint(this, world);
             MouseLocation = world;
             OnPoint(world);
@@ -127,7 +127,7 @@ namespace VectorDraw.Actions
         internal virtual void OnEscape() { Finish(StatusCode.Cancel, null); }
 
         /// <summary>Ortho and object snaps of the document applied to a point.</summary>
-        internal gPoint Snap(gPoint p)
+        internal virtual gPoint Snap(gPoint p)
         {
             if (mDoc.OrthoMode && mRef != null)
                 p = Math.Abs(p.x - mRef.x) >= Math.Abs(p.y - mRef.y) ? new gPoint(p.x, mRef.y, p.z) : new gPoint(mRef.x, p.y, p.z);
@@ -210,6 +210,8 @@ namespace VectorDraw.Actions
     public class ActionGetRectFromPointSelectDCS : BaseAction
     {
         internal ActionGetRectFromPointSelectDCS(gPoint first, vdLayout layout) : base(first, layout) { }
+        /// <summary>A window's corner is taken where it is clicked (not snapped).</summary>
+        internal override gPoint Snap(gPoint p) { return p; }
         internal override void Paint(Graphics g, vdRender r)
         {
             if (mHidden || MouseLocation == null || mRef == null) return;
