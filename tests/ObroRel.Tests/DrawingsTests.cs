@@ -145,11 +145,7 @@ namespace ObroRel.Tests
         [Fact]
         public void ANewScaleRecalculatesTheSheetsMeasurementsAndKeepsItsFiguresOnThePicture()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
-            try
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 Msrmnt2d length = MeasurementEditTests.Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "100,0", "", "");
@@ -167,11 +163,7 @@ namespace ObroRel.Tests
                 // the figure on the open sheet and on the one kept stays over the same 100 pixels of the picture
                 foreach (vdDocument d in new[] { docCtrl.vdDoc, kept })
                     Assert.Equal(100, d.Model.Entities.OfType<vdPolyline>().Single(p => p.Layer.IsMeasurementLayer()).Length() / d.MainDrawing().Xscale, 6);
-            }
-            finally
-            {
-                MeasurementTests.Close(main);
-            }
+            });
         }
 
         // Add drawings with the Scale popup's 1:100: on the sheet of a picture at 100 dpi, 500 pixels (5 in on paper) are 12.7 m

@@ -75,11 +75,7 @@ namespace ObroRel.Tests
         [Fact]
         public void MeasurementsDrawnHaveTheUnitOfTheirKind()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
-            try
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 Msrmnt2d count = Draw(proj, docCtrl, docCtrl.bbiCount, "1,1", "2,2", "", "");
@@ -87,22 +83,14 @@ namespace ObroRel.Tests
                 Msrmnt2d area = Draw(proj, docCtrl, docCtrl.bbiArea, "0,0", "3,0", "3,4", "", "");
 
                 Assert.Equal(new[] { "2 Items", "3 m", "6 m2" }, new[] { count, length, area }.Select(m => m.MSRMNTValue + " " + m.MSRMNTUnit));
-            }
-            finally
-            {
-                MeasurementTests.Close(main);
-            }
+            });
         }
         // The sheet's popup on a measurement's figure: Edit measurement opens its measurement form, and the description
         // changed there is saved; Add node to polyline puts the node picked on a side between that side's ends
         [Fact]
         public void TheSheetPopupEditsTheMeasurementAndAddsANodeOnTheSide()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
-            try
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 Msrmnt2d walls = Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "3,4", "", "");
@@ -117,11 +105,7 @@ namespace ObroRel.Tests
                 vdPolyline pl = docCtrl.vdDoc.Model.Entities.OfType<vdPolyline>().Single(p => !p.Deleted && p.Layer.IsMeasurementLayer());
                 Assert.Equal("0,0 1.5,0 3,0 3,4", string.Join(" ", pl.VertexList.Cast<Vertex>().Select(v => v.x + "," + v.y)));
                 Assert.Equal(7, SheetMeasurements(proj, sheetId).Single().MSRMNTValue);
-            }
-            finally
-            {
-                MeasurementTests.Close(main);
-            }
+            });
         }
 
         // The panel's Sum visible (on its bar and its popup, beside Calculate) tells the total of the measurements shown
@@ -129,11 +113,7 @@ namespace ObroRel.Tests
         [Fact]
         public void SumVisibleTellsTheTotalOfTheVisibleMeasurements()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
-            try
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 Draw(proj, docCtrl, docCtrl.bbiCount, "1,1", "2,2", "3,3", "", "");
@@ -151,11 +131,7 @@ namespace ObroRel.Tests
                     return DialogResult.OK;
                 });
                 Assert.Equal("Total=10", message);
-            }
-            finally
-            {
-                MeasurementTests.Close(main);
-            }
+            });
         }
 
         // The sheet's Measurements analysis (a developer's item, shown in development mode) shows, for each measurement
@@ -163,11 +139,7 @@ namespace ObroRel.Tests
         [Fact]
         public void TheSheetAnalysisShowsOnlyTheChosenMeasurement()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
-            try
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "", "");
@@ -187,11 +159,7 @@ namespace ObroRel.Tests
                     return DialogResult.OK;
                 });
                 Assert.Equal(new[] { "3/1", "6/1", "12/1" }, shown);
-            }
-            finally
-            {
-                MeasurementTests.Close(main);
-            }
+            });
         }
 
         // Figure data (sheet popup) on an area measured in the vertical direction with a height of 2: its dialog lists the
@@ -199,11 +167,7 @@ namespace ObroRel.Tests
         [Fact]
         public void FigureDataChangesTheHeightsOfAVerticalArea()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
-            try
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiArea.PerformClick(), f =>
@@ -230,11 +194,7 @@ namespace ObroRel.Tests
                 });
                 Assert.Equal(new[] { 2.0, 2.0, 2.0 }, heights);
                 Assert.Equal(32, SheetMeasurements(proj, sheetId).Single().MSRMNTValue);
-            }
-            finally
-            {
-                MeasurementTests.Close(main);
-            }
+            });
         }
 
         // A length drawn with a width chosen in the form's Line type drop-down (user defined, variable) is drawn with the
@@ -290,11 +250,7 @@ namespace ObroRel.Tests
         [Fact]
         public void TheLineTypeDropDownShowsItsLineTypeAndWeight()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
-            try
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 string[] shown = null;
@@ -308,11 +264,7 @@ namespace ObroRel.Tests
                     return DialogResult.Cancel;
                 });
                 Assert.Equal(new[] { "Predefined, fixed", "0.25 mm" }, shown);
-            }
-            finally
-            {
-                MeasurementTests.Close(main);
-            }
+            });
         }
 
         // Copy figure (sheet popup): OK in SelectMsrmntFrm as it opens copies the figure to a new measurement (its first
@@ -320,11 +272,7 @@ namespace ObroRel.Tests
         [Fact]
         public void CopyFigureToTheFirstChoiceMakesANewMeasurement()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
-            try
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 Draw(proj, docCtrl, docCtrl.bbiLinear, "0,0", "3,0", "", "");
@@ -333,11 +281,7 @@ namespace ObroRel.Tests
                 MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiCopyFigure.PerformClick(), MsrmntFrmOK(), "0,0", "0,5");
 
                 Assert.Equal(new[] { 3.0, 3.0 }, SheetMeasurements(proj, sheetId).Select(m => m.MSRMNTValue));
-            }
-            finally
-            {
-                MeasurementTests.Close(main);
-            }
+            });
         }
 
         // The measurement form's Notes and Factor: a note typed in the Notes drop-down (at least as wide as its box) and a
@@ -345,11 +289,7 @@ namespace ObroRel.Tests
         [Fact]
         public void TheNotesAndFactorOfTheMeasurementFormAreSavedAndShownAgain()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
-            try
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 var shown = new List<string>();
@@ -374,22 +314,14 @@ namespace ObroRel.Tests
                 RightClickAt(docCtrl, 1, 0);
                 TestEnv.WithDialogs(() => docCtrl.bbiEditMeasurement.PerformClick(), answer);
                 Assert.Equal(new[] { "/1", "Beam/2" }, shown);
-            }
-            finally
-            {
-                MeasurementTests.Close(main);
-            }
+            });
         }
 
         // Escape with the measurement form's Category list dropped down closes the list only, not the form
         [Fact]
         public void EscapeClosesTheDroppedDownCategoryListOnly()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
-            try
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 bool listOnly = false;
@@ -404,11 +336,7 @@ namespace ObroRel.Tests
                     return DialogResult.Cancel;
                 });
                 Assert.True(listOnly);
-            }
-            finally
-            {
-                MeasurementTests.Close(main);
-            }
+            });
         }
     }
 }

@@ -55,6 +55,17 @@ namespace ObroRel.Tests
             return main;
         }
 
+        // a project with a drawing and its sheet (StartWithSheet), closed after the test
+        internal static void Sheet(Action<Form, ProjectDomain, Guid, vdDocument> test)
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            vdDocument doc;
+            Form main = StartWithSheet(out proj, out sheetId, out doc);
+            try { test(main, proj, sheetId, doc); }
+            finally { Close(main); }
+        }
+
         // closes the main window as the user does (it closes the project and stops listening to the program's messages)
         internal static void Close(Form main)
         {
@@ -99,11 +110,7 @@ namespace ObroRel.Tests
         [Fact]
         public void Recalc2dComputesLengthAreaAndCountFromTheFigures()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = StartWithSheet(out proj, out sheetId, out doc);
-            try
+            Sheet((main, proj, sheetId, doc) =>
             {
                 Msrmnt2d walls = NewMeasurement(proj, sheetId, doc, 2, "Walls");
                 walls.NewMeasurementInstance(1, 1, 1, "", "", "");
@@ -134,11 +141,7 @@ namespace ObroRel.Tests
                 Assert.Equal(8.57, Reload(proj, floor).MSRMNTValue);
                 Assert.Equal(8.57, Reload(proj, floor).MSRMNTArea);
                 Assert.Equal(3, Reload(proj, columns).MSRMNTValue);
-            }
-            finally
-            {
-                Close(main);
-            }
+            });
         }
         // a work item's quantity from the measurement (with formula func, in the work item's unit wpUnit) after Calc2d,
         // as read back from the datastore
@@ -161,11 +164,7 @@ namespace ObroRel.Tests
         [Fact]
         public void WorkItemFormulaTakesTheInstanceParametersAndSigns()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = StartWithSheet(out proj, out sheetId, out doc);
-            try
+            Sheet((main, proj, sheetId, doc) =>
             {
                 Msrmnt2d walls = NewMeasurement(proj, sheetId, doc, 2, "Walls");
                 walls.NewMeasurementInstance(1, 1, 1, "", "H=2.5", "");
@@ -180,11 +179,7 @@ namespace ObroRel.Tests
                 Assert.Equal(7 * 2.5 - 3 * 2, WorkItemValue(saved));
                 Assert.Equal("H=2.5", saved.MeasurementInstanceRow(1)["MIParamsUsed"]);
                 Assert.Equal(-6.0, saved.TblMeasurementInstancesWPs.Select("InstanceId = 2")[0]["Value"]);
-            }
-            finally
-            {
-                Close(main);
-            }
+            });
         }
 
         // A formula that does not evaluate (X is no variable of the measurement) leaves the work item -1; the measurement
@@ -192,11 +187,7 @@ namespace ObroRel.Tests
         [Fact]
         public void WorkItemFormulaThatDoesNotEvaluateGivesMinusOne()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = StartWithSheet(out proj, out sheetId, out doc);
-            try
+            Sheet((main, proj, sheetId, doc) =>
             {
                 Msrmnt2d walls = NewMeasurement(proj, sheetId, doc, 2, "Walls");
                 walls.NewMeasurementInstance(1, 1, 1, "", "H=2.5", "");
@@ -206,22 +197,14 @@ namespace ObroRel.Tests
 
                 Assert.Equal(3, saved.MSRMNTValue);
                 Assert.Equal(-1, WorkItemValue(saved));
-            }
-            finally
-            {
-                Close(main);
-            }
+            });
         }
 
         // The quantity of a work item in another unit of the same kind is converted (UnitsLIB): an area in m2 to cm2.
         [Fact]
         public void WorkItemQuantityIsConvertedToTheWorkItemUnit()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = StartWithSheet(out proj, out sheetId, out doc);
-            try
+            Sheet((main, proj, sheetId, doc) =>
             {
                 Msrmnt2d floor = NewMeasurement(proj, sheetId, doc, 3, "Floor");
                 floor.NewMeasurementInstance(1, 1, 1, "", "", "");
@@ -231,11 +214,7 @@ namespace ObroRel.Tests
 
                 Assert.Equal(8, saved.MSRMNTValue);
                 Assert.Equal(80000, WorkItemValue(saved));
-            }
-            finally
-            {
-                Close(main);
-            }
+            });
         }
         static IEnumerable<Control> AllControls(Control c)
         {
@@ -355,11 +334,7 @@ namespace ObroRel.Tests
         [Fact]
         public void LinearMeasuresThePolylineTheUserDraws()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = StartWithSheet(out proj, out sheetId, out doc);
-            try
+            Sheet((main, proj, sheetId, doc) =>
             {
                 var panel = AllControls(main).OfType<Msrmnts2dTreeCtrl>().Single();
                 TreeList tree = AllControls(panel).OfType<TreeList>().First();
@@ -392,11 +367,7 @@ namespace ObroRel.Tests
                 Assert.Equal(2, saved.MSRMNTType);
                 Assert.Equal(7, saved.MSRMNTValue);
                 Assert.True(docCtrl.bbiLinear.Enabled);
-            }
-            finally
-            {
-                Close(main);
-            }
+            });
         }
         // opens the sheet from the panel (its drawing properties are asked for the first time) and returns its view
         internal static DocCtrl OpenSheet(Form main, Guid sheetId)
@@ -439,11 +410,7 @@ namespace ObroRel.Tests
         [Fact]
         public void BuildTablesDrawsTheMeasurementsTableOnTheSheet()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = StartWithSheet(out proj, out sheetId, out doc);
-            try
+            Sheet((main, proj, sheetId, doc) =>
             {
                 TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiAddMsrmnt2dTableSpec"].PerformClick(), f =>
                 {
@@ -466,11 +433,7 @@ namespace ObroRel.Tests
                 vdAlcTable table = sheet.ActiveLayOut.Entities.OfType<vdAlcTable>().Single();
                 Assert.Equal(1, table.Rows);
                 Assert.Contains("3.00", Enumerable.Range(0, 5).Select(c => table.GetCell(0, c)).Where(c => c != null).Select(c => c.TextString));
-            }
-            finally
-            {
-                Close(main);
-            }
+            });
         }
 
         // A drawing added from the panel's drawings tree opens as a sheet while the tree is still open (the dialog turns
@@ -478,11 +441,7 @@ namespace ObroRel.Tests
         [Fact]
         public void ASheetOpenedFromTheDrawingsTreeHasItsToolbarEnabled()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = StartWithSheet(out proj, out sheetId, out doc);
-            try
+            Sheet((main, proj, sheetId, doc) =>
             {
                 var panel = AllControls(main).OfType<Msrmnts2dTreeCtrl>().Single();
                 string png = DrawingsTests.Png();
@@ -502,11 +461,7 @@ namespace ObroRel.Tests
                 Assert.Equal(Path.GetFileNameWithoutExtension(png), docCtrl.Text);
                 Assert.True(docCtrl.Enabled);
                 Assert.True(docCtrl.bbiCount.Enabled);
-            }
-            finally
-            {
-                Close(main);
-            }
+            });
         }
 
         // runs click while the user types the points asked for ("" is Enter), each to a new action (the one typed to
@@ -535,11 +490,7 @@ namespace ObroRel.Tests
         [Fact]
         public void MeasurementInfoTellsTheLengthsOfThePolylineDrawn()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = StartWithSheet(out proj, out sheetId, out doc);
-            try
+            Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = OpenSheet(main, sheetId);
                 string info = null;
@@ -555,11 +506,7 @@ namespace ObroRel.Tests
                 Assert.Contains("3 : 3/4", info);
                 Assert.True(docCtrl.vdDoc.Model.Entities.OfType<vdPolyline>().All(p => p.Deleted));
                 Assert.True(docCtrl.bbiMsrmntInfo.Enabled);
-            }
-            finally
-            {
-                Close(main);
-            }
+            });
         }
 
         // Figure data (sheet popup) on a rectangular wall face measured vertically with a height of 2.5: its nodes left at 2.5
@@ -601,11 +548,7 @@ namespace ObroRel.Tests
         [Fact]
         public void AMeasuredRegionIsDrawnWithItsDescriptionAndKept()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = StartWithSheet(out proj, out sheetId, out doc);
-            try
+            Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = OpenSheet(main, sheetId);
                 Assert.Equal("Mark measured region", docCtrl.bbiMeasurementRegion.Caption);
@@ -625,11 +568,7 @@ namespace ObroRel.Tests
                 Assert.Equal("Kitchen", text.TextString);
                 Assert.Equal(2, text.InsertionPoint.x);
                 Assert.Equal(1, text.InsertionPoint.y);
-            }
-            finally
-            {
-                Close(main);
-            }
+            });
         }
 
         // Add note: the text, height and colour of EditDrawingNoteFrm placed at the point the user picks, on the notes layer;
@@ -637,11 +576,7 @@ namespace ObroRel.Tests
         [Fact]
         public void ANoteIsPlacedWhereTheUserPicksAndAMissingLabelIsTold()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = StartWithSheet(out proj, out sheetId, out doc);
-            try
+            Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = OpenSheet(main, sheetId);
                 Typing(docCtrl.vdDoc, () => docCtrl.bbiNote__Add.PerformClick(), f =>
@@ -665,22 +600,14 @@ namespace ObroRel.Tests
                     return DialogResult.OK;
                 });
                 Assert.Equal(RsrcMngr.ResourceMngr.GetStrRsrc("LabelNotFound"), message);
-            }
-            finally
-            {
-                Close(main);
-            }
+            });
         }
 
         // ZmIn and ZmOut halve and double the view's size, ZmExtends shows the whole drawing again
         [Fact]
         public void ZoomInOutAndExtentsChangeTheView()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = StartWithSheet(out proj, out sheetId, out doc);
-            try
+            Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = OpenSheet(main, sheetId);
                 double whole = docCtrl.vdDoc.ViewSize;
@@ -691,22 +618,14 @@ namespace ObroRel.Tests
                 Assert.Equal(whole * 2, docCtrl.vdDoc.ViewSize);
                 docCtrl.bbiZoomExtents.PerformClick();
                 Assert.Equal(whole, docCtrl.vdDoc.ViewSize);
-            }
-            finally
-            {
-                Close(main);
-            }
+            });
         }
 
         // Closing the sheet's tab (its ×) and opening it again from the panel: the measurement drawn is on the sheet again
         [Fact]
         public void ASheetClosedAndOpenedAgainShowsItsMeasurements()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = StartWithSheet(out proj, out sheetId, out doc);
-            try
+            Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = OpenSheet(main, sheetId);
                 Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), f =>
@@ -726,11 +645,7 @@ namespace ObroRel.Tests
                 vdPolyline pl = sheet.Model.Entities.OfType<vdPolyline>().Single(p => p.Layer.IsMeasurementLayer());
                 Assert.False(pl.Layer.Frozen);
                 Assert.Equal(7, pl.Length());
-            }
-            finally
-            {
-                Close(main);
-            }
+            });
         }
 
         // Grid (a developer's item, shown in development mode): lines at the steps of GridDimensionsFrm over the rectangle
@@ -769,11 +684,7 @@ namespace ObroRel.Tests
         [Fact]
         public void EditSelectedMeasurementsEditsOnlyTheSelectedOne()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = StartWithSheet(out proj, out sheetId, out doc);
-            try
+            Sheet((main, proj, sheetId, doc) =>
             {
                 var ms = new[] { "Walls", "Beams" }.Select(d =>
                 {
@@ -804,11 +715,7 @@ namespace ObroRel.Tests
                 Assert.Equal("Lintels", Reload(proj, ms[1]).MSRMNTDescr);
                 Assert.Equal("Walls", Reload(proj, ms[0]).MSRMNTDescr);
                 Assert.Equal("Lintels", tree.FindNodeByKeyID(ms[1].MSRMNTGID).GetValue("Descr"));
-            }
-            finally
-            {
-                Close(main);
-            }
+            });
         }
         // Compare (drawing view): a second image chosen in SelectDrawingToCompareFrm is laid over the sheet, and
         // ShowDrawingsComparison shows it in DrawingsCompareFrm: its red square, missing on the sheet, marked blue in the
@@ -817,11 +724,7 @@ namespace ObroRel.Tests
         [Fact]
         public void ComparingWithAnotherImageShowsTheComparison()
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = StartWithSheet(out proj, out sheetId, out doc);
-            try
+            Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = OpenSheet(main, sheetId);
                 string png = DrawingsTests.Png();
@@ -847,11 +750,7 @@ namespace ObroRel.Tests
                 var pixels = Enumerable.Range(0, overlay.Width).SelectMany(x => Enumerable.Range(0, overlay.Height).Select(y => overlay.GetPixel(x, y).ToArgb()));
                 Assert.Contains(Color.Blue.ToArgb(), pixels);
                 Assert.DoesNotContain(Color.Red.ToArgb(), pixels);
-            }
-            finally
-            {
-                Close(main);
-            }
+            });
         }
     }
 }

@@ -28,7 +28,7 @@ namespace ObroRel.Tests
         [Fact]
         public void ATitleChangedInDrawingPropertiesIsKeptByTheTreesOk()
         {
-            Sheet((main, proj, sheetId, doc) =>
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 Guid drawingId = new Guid(doc.DrawingGID());
                 TestEnv.WithDialogs(() => new EditDrawingsTreeAction(proj.OperationId, proj, DrawingsTreeMode.dtmDrawings).PerformAction(null), f =>
@@ -59,7 +59,7 @@ namespace ObroRel.Tests
         [Fact]
         public void MagnifierWhileMeasuringAndUndoOnceMeasured()
         {
-            Sheet((main, proj, sheetId, doc) =>
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 vdDocument sheet = docCtrl.vdDoc;
@@ -95,7 +95,7 @@ namespace ObroRel.Tests
         [Fact]
         public void ObjectSnapsOpenAndSetTheSnapsChecked()
         {
-            Sheet((main, proj, sheetId, doc) =>
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 docCtrl.bbiOsnaps.Visibility = BarItemVisibility.Always; // as DocCtrl shows it behind the licence check
@@ -118,7 +118,7 @@ namespace ObroRel.Tests
         [Fact]
         public void AWindowSelectionKeepsTheDrawingDrawn()
         {
-            Sheet((main, proj, sheetId, doc) =>
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 vdDocument sheet = docCtrl.vdDoc;
@@ -150,7 +150,7 @@ namespace ObroRel.Tests
         [Fact]
         public void MoveRotateAndDuplicateOfTheSelectionTakeOneClickEachPoint()
         {
-            Sheet((main, proj, sheetId, doc) =>
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 vdDocument sheet = docCtrl.vdDoc;
@@ -178,7 +178,7 @@ namespace ObroRel.Tests
         [Fact]
         public void AWindowDrawnRoundAFigureSelectsItWithPolarTrackOn()
         {
-            Sheet((main, proj, sheetId, doc) =>
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 vdPolyline line = Wall(proj, sheetId, docCtrl.vdDoc);
@@ -192,7 +192,7 @@ namespace ObroRel.Tests
         [Fact]
         public void TheFiguresDuplicatedStayDrawnWhileItsPointsAreAsked()
         {
-            Sheet((main, proj, sheetId, doc) =>
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 vdDocument sheet = docCtrl.vdDoc;
@@ -298,17 +298,6 @@ namespace ObroRel.Tests
         static void Call(Control c, string method, EventArgs e)
         {
             typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
-        }
-
-        // a project with a drawing and its sheet (MeasurementTests.StartWithSheet), closed after the test
-        static void Sheet(Action<Form, ProjectDomain, Guid, vdDocument> test)
-        {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
-            try { test(main, proj, sheetId, doc); }
-            finally { MeasurementTests.Close(main); }
         }
     }
 }

@@ -343,18 +343,10 @@ namespace ObroRel.Tests
         // a project with an image drawing and its sheet (MeasurementTests.StartWithSheet), the sheet open in its view
         internal static void InSheet(Action<Form, ProjectDomain, Guid, DocCtrl> test)
         {
-            ProjectDomain proj;
-            Guid sheetId;
-            vdDocument doc;
-            Form main = MeasurementTests.StartWithSheet(out proj, out sheetId, out doc);
-            try
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 test(main, proj, sheetId, MeasurementTests.OpenSheet(main, sheetId));
-            }
-            finally
-            {
-                MeasurementTests.Close(main);
-            }
+            });
         }
 
         // the drawings manager (as Drawings on the main window opens it): act runs on it once shown, then it closes; the
