@@ -306,7 +306,8 @@ namespace ObroRel.Tests
             }
         }
 
-        // a project another station has open is not opened by bbiOpenProject: the holder is named
+        // a project another station has open is not opened by bbiOpenProject: the holder is named; the refused open leaves no
+        // project behind: the station's own project is edited and refreshed with no message, and no lock of the refused one is taken
         [Fact]
         public void AProjectOpenOnAnotherStationIsNotOpened()
         {
@@ -321,26 +322,6 @@ namespace ObroRel.Tests
                 TestEnv.WithDialogs(() => Click(main, "bbiOpenProject"), Answers(msgs, f => ProjectListAnswer(f, "P001")));
                 Assert.Contains(msgs, d => d.Contains("in use by maria"));
                 Assert.Null(MainFrmOperations.MainFrmOps.Proj);
-            }
-            finally
-            {
-                CloseMain(main);
-            }
-        }
-
-        // a refused bbiOpenProject leaves no project behind: the station's own project is edited and refreshed with no message, and no lock of the refused one is taken
-        [Fact]
-        public void ARefusedOpenLeavesNoProjectThatAnswersTheStationsEdits()
-        {
-            TestEnv.StartServices();
-            Form main = MainWithNewProject("P001");
-            try
-            {
-                Guid projId = MainFrmOperations.MainFrmOps.Proj.ProjGID;
-                Assert.True(MainFrmOperations.MainFrmOps.CloseProject());
-                HeldByMaria("AppMngmntData:" + projId, Guid.Empty, 4);
-                var msgs = new System.Collections.Generic.List<string>();
-                TestEnv.WithDialogs(() => Click(main, "bbiOpenProject"), Answers(msgs, f => ProjectListAnswer(f, "P001")));
                 TestEnv.WithDialogs(() => Click(main, "bbiNewProject"), f => NewProjectAnswer(f, "P002", "Second"));
                 TestEnv.WithDialogs(() => Click(main, "bbiEdit__ProjectInfo"), Answers(msgs, f => NewProjectAnswer(f, "P002", "Renamed")));
                 TestEnv.WithDialogs(() => Click(main, "bbiRefresh__Project"), Answers(msgs, f => DialogResult.OK));
