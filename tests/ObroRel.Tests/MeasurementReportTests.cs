@@ -32,11 +32,12 @@ namespace ObroRel.Tests
         }
 
         // a measurement of the sheet with one instance and its figure, calculated and saved as PerformMeasurement ends one
-        static Msrmnt2d Measured(ProjectDomain proj, Guid sheetId, vdDocument sheet, int type, string descr, vdFigure fig)
+        static Msrmnt2d Measured(ProjectDomain proj, Guid sheetId, vdDocument sheet, int type, string descr, params vdFigure[] figs)
         {
             Msrmnt2d m = NewMeasurement(proj, sheetId, sheet, type, descr);
             m.NewMeasurementInstance(1, 1, 1, "", "", "");
-            AddFigure(m, fig, 1);
+            foreach (vdFigure fig in figs)
+                AddFigure(m, fig, 1);
             TestEnv.WithDialogs(() => Msrmnt2d.Calc2d(m, true, true, false));
             return m;
         }
@@ -176,6 +177,12 @@ namespace ObroRel.Tests
             return menu.ItemLinks[0].Item;
         }
 
+        // the sheet's rows, each its cells' texts joined by |
+        static IEnumerable<string> Rows(NPOI.SS.UserModel.ISheet sheet)
+        {
+            return Enumerable.Range(0, sheet.LastRowNum + 1).Select(r => string.Join("|", sheet.GetRow(r)?.Cells.Select(c => c.ToString().Trim()) ?? new string[0]));
+        }
+
         // the report's pages in the workbook: each measurement's title row, and a picture for each page
         static void AssertPages(NPOI.SS.UserModel.ISheet sheet, params string[] titles)
         {
@@ -230,7 +237,7 @@ namespace ObroRel.Tests
                 setup.SaveParams(proj.Services);
                 var sheet = Report(() => PanelItem(main, sheetId, "bbiExportA__Measurements").PerformClick());
                 AssertPages(sheet, "Floors   (m2)", "Slabs   (m2)", "Walls   (m)", "Posts   (Items) ");
-                var rows = Enumerable.Range(0, sheet.LastRowNum + 1).Select(r => string.Join("|", sheet.GetRow(r)?.Cells.Select(c => c.ToString().Trim()) ?? new string[0]));
+                var rows = Rows(sheet);
                 Assert.Contains("Figure 1||3", rows);    // the walls' length
                 Assert.Contains("Posts   (Items)||1", rows);
             });
@@ -244,9 +251,7 @@ namespace ObroRel.Tests
             SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
             {
                 vdDocument sheet = docCtrl.vdDoc;
-                Msrmnt2d walls = Measured(proj, sheetId, sheet, 2, "Walls", Polyline(sheet, false, 0, 0, 0, 3, 0, 0));
-                AddFigure(walls, Polyline(sheet, false, 0, 1, 0, 2, 1, 0), 1);
-                TestEnv.WithDialogs(() => Msrmnt2d.Calc2d(walls, true, true, false));
+                Measured(proj, sheetId, sheet, 2, "Walls", Polyline(sheet, false, 0, 0, 0, 3, 0, 0), Polyline(sheet, false, 0, 1, 0, 2, 1, 0));
                 Measured(proj, sheetId, sheet, 2, "Beams", Polyline(sheet, false, 0, 2, 0, 4, 2, 0));
                 var region = new vdRect(sheet, new VectorDraw.Geometry.gPoint(-0.5, -0.5), 5, 3, 0);
                 region.setDocumentDefaults();
@@ -255,11 +260,7 @@ namespace ObroRel.Tests
                 docCtrl.SaveDoc();
                 BarItem template = Template(DrawingsTests.All(docCtrl), docCtrl.bbiDrawRegions);
                 foreach (Action run in new Action[] { () => template.PerformClick(), () => PanelItem(main, sheetId, "bbiExportA__Measurements").PerformClick() })
-                {
-                    var rep = Report(run);
-                    var rows = Enumerable.Range(0, rep.LastRowNum + 1).Select(r => string.Join("|", rep.GetRow(r)?.Cells.Select(c => c.ToString().Trim()) ?? new string[0]));
-                    Assert.Single(rows, r => r.Contains("Total"));
-                }
+                    Assert.Single(Rows(Report(run)), r => r.Contains("Total"));
             });
         }
 
@@ -305,9 +306,7 @@ namespace ObroRel.Tests
             SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
             {
                 vdDocument sheet = docCtrl.vdDoc;
-                Msrmnt2d flat = Measured(proj, sheetId, sheet, 2, "Walls", Polyline(sheet, false, 0, 0, 0, 60, 0, 0));
-                AddFigure(flat, Polyline(sheet, false, 0, 5, 0, 30, 5, 0), 1);
-                TestEnv.WithDialogs(() => Msrmnt2d.Calc2d(flat, true, true, false));
+                Msrmnt2d flat = Measured(proj, sheetId, sheet, 2, "Walls", Polyline(sheet, false, 0, 0, 0, 60, 0, 0), Polyline(sheet, false, 0, 5, 0, 30, 5, 0));
                 Msrmnt2d thin = Measured(proj, sheetId, sheet, 2, "Posts", Polyline(sheet, false, 70, 0, 0, 70, 30, 0));
                 var widths = new List<int>();
                 foreach (Msrmnt2d m in new[] { flat, thin })
