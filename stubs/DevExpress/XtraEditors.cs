@@ -387,9 +387,12 @@ namespace DevExpress.XtraEditors
             IsModified = true;
             EditValueChanged?.Invoke(this, EventArgs.Empty);
             PropertiesBase.RaiseEditValueChanged(this);
+            // DevExpress writes an OnValidation binding when the editor is validated; Mono's PerformClick (and so AcceptButton)
+            // validates nothing, so each change the binding takes is written at once, and a text it can't take waits for validation
             foreach (Binding b in DataBindings)
                 if (b.DataSourceUpdateMode != DataSourceUpdateMode.Never && b.IsBinding)
-                    b.WriteValue();
+                    try { b.WriteValue(); }
+                    catch (Exception) when (b.DataSourceUpdateMode == DataSourceUpdateMode.OnValidation) { }
         }
 
         public event EventHandler EditValueChanged;
@@ -554,11 +557,16 @@ namespace DevExpress.XtraEditors
 
         internal override void OnPropertiesChanged()
         {
-            m_Combo.DropDownStyle = Properties.TextEditStyle == TextEditStyles.Standard ? ComboBoxStyle.DropDown : ComboBoxStyle.DropDownList;
-            if (Properties.DropDownRows > 0)
-                m_Combo.MaxDropDownItems = Properties.DropDownRows;
-            m_Combo.Sorted = Properties.Sorted;
-            m_Combo.Enabled = Properties.Enabled && !Properties.ReadOnly;
+            m_Showing = true;   // the inner list's settings (Sorted clears its selection) are no choice of the user's
+            try
+            {
+                m_Combo.DropDownStyle = Properties.TextEditStyle == TextEditStyles.Standard ? ComboBoxStyle.DropDown : ComboBoxStyle.DropDownList;
+                if (Properties.DropDownRows > 0)
+                    m_Combo.MaxDropDownItems = Properties.DropDownRows;
+                m_Combo.Sorted = Properties.Sorted;
+                m_Combo.Enabled = Properties.Enabled && !Properties.ReadOnly;
+            }
+            finally { m_Showing = false; }
             ShowValue();
         }
 

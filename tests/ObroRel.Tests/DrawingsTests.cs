@@ -178,13 +178,13 @@ namespace ObroRel.Tests
         }
 
         // Drawing properties' Rotation angle 90 on an image drawing added at 1:100: the 800 x 500 picture turned is 800 units
-        // high (a unit a pixel, as before) and keeps its scale
+        // high (a unit a pixel, as before) and keeps its scale (a 100 dpi PNG's resolution is read back as 99.9998 dpi)
         [Fact]
         public void AnImageDrawingTurnedKeepsItsSizeAndScale()
         {
             Run((main, proj) =>
             {
-                Guid drawingId = AddScaled(main, proj, Jpg100Dpi(800, 500), "1:100");
+                Guid drawingId = AddScaled(main, proj, Png100Dpi(800, 500), "1:100");
                 InTree(proj, DrawingsTreeMode.dtmDrawings, (f, tl) =>
                 {
                     tl.FocusedNode = tl.FindNodeByKeyID(drawingId);
@@ -426,6 +426,19 @@ namespace ObroRel.Tests
                 File.WriteAllBytes(jpg, b);
             }
             return jpg;
+        }
+
+        // a PNG keeps its resolution in dots per metre (libgdiplus writes none)
+        static string Png100Dpi(int w, int h)
+        {
+            string png = TempFile(".png");
+            using (var img = new SixLabors.ImageSharp.Image<SixLabors.ImageSharp.PixelFormats.Rgba32>(w, h))
+            {
+                img.Metadata.ResolutionUnits = SixLabors.ImageSharp.Metadata.PixelResolutionUnit.PixelsPerInch;
+                img.Metadata.HorizontalResolution = img.Metadata.VerticalResolution = 100;
+                SixLabors.ImageSharp.ImageExtensions.SaveAsPng(img, png);
+            }
+            return png;
         }
 
         static DataRow[] Drawings(ProjectDomain proj)

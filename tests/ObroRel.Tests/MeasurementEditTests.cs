@@ -338,6 +338,37 @@ namespace ObroRel.Tests
                 Assert.True(listOnly);
             });
         }
+
+        // Edit measurement of a count shows its mark in the Mark box, and continued with factor 2 its marks keep their block
+        [Fact]
+        public void EditMeasurementOfACountKeepsItsMark()
+        {
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                var shown = new List<string>();
+                Func<Form, DialogResult> answer = f =>
+                {
+                    if (f.Name != "Msrmnt2dFrm")
+                        return DialogResult.OK;
+                    var image = f.Controls.Find("cbImageName", true).Cast<DevExpress.XtraEditors.ComboBoxEdit>().First(c => c.Visible);
+                    if (shown.Count == 0)
+                        image.SelectedIndex = 0;    // a new count's mark
+                    else
+                        Field<Control>(f, f.GetType(), "teCoefNum").Text = "2";
+                    shown.Add(image.Text);
+                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                    return DialogResult.None;
+                };
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiCount.PerformClick(), answer, "1,1", "2,2", "", "");
+                RightClickAt(docCtrl, 1, 1);
+                TestEnv.WithDialogs(() => docCtrl.bbiEditMeasurement.PerformClick(), answer);
+                Assert.Equal(new[] { "Circle", "Circle" }, shown);
+                Assert.Equal(4, SheetMeasurements(proj, sheetId).Single().MSRMNTValue);
+                var marks = docCtrl.vdDoc.Model.Entities.OfType<vdInsert>().Where(i => !i.Deleted && i.Layer.IsMeasurementLayer()).ToList();
+                Assert.Equal(2, marks.Count);
+                Assert.All(marks, i => Assert.Equal("Circle/Circle", i.Block?.Name + "/" + i.Layer.XPropValStr("MSRMNTBlock4Count")));
+            });
+        }
     }
 }
-

@@ -197,7 +197,7 @@ namespace ObroRel
 			(fig as vdImage).Width *= (double)newImage.Width / old.Width; // the same units per pixel
 			byte[] bytes = ms.ToArray();
 			if (frmt.Equals(System.Drawing.Imaging.ImageFormat.Jpeg)) // the old resolution as the JFIF header's density (Mono's System.Drawing writes none)
-				{ bytes[13] = 1; bytes[14] = bytes[16] = (byte)((int)old.HorizontalResolution >> 8); bytes[15] = bytes[17] = (byte)old.HorizontalResolution; }
+				{ bytes[13] = 1; int dpi = (int)Math.Round(old.HorizontalResolution); bytes[14] = bytes[16] = (byte)(dpi >> 8); bytes[15] = bytes[17] = (byte)dpi; }
 			img.InternalSetBytes(new ByteArray(bytes));
 			aDoc.Images.AddItem(img);
 			(fig as vdImage).ImageDefinition = img;
