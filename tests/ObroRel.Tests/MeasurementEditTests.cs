@@ -28,20 +28,29 @@ namespace ObroRel.Tests
             return (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
         }
 
-        // the measurement form continued with OK (its description and height first, when given); other dialogs OK
-        static Func<Form, DialogResult> MsrmntFrmOK(string descr = null, string height = null)
+        // the measurement form continued with OK once fill has filled it in; other dialogs OK
+        internal static Func<Form, DialogResult> MsrmntFrmOK(Action<Form> fill)
         {
             return f =>
             {
                 if (f.Name != "Msrmnt2dFrm")
                     return DialogResult.OK;
+                fill(f);
+                ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
+                return DialogResult.None;
+            };
+        }
+
+        // the measurement form continued with OK (its description and height first, when given); other dialogs OK
+        internal static Func<Form, DialogResult> MsrmntFrmOK(string descr = null, string height = null)
+        {
+            return MsrmntFrmOK(f =>
+            {
                 if (descr != null)
                     Field<Control>(f, f.GetType(), "teDescr").Text = descr;
                 if (height != null)
                     Field<Control>(f, f.GetType(), "teHeightNum").Text = height;
-                ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
-                return DialogResult.None;
-            };
+            });
         }
 
         static List<Msrmnt2d> SheetMeasurements(ProjectDomain proj, Guid sheetId)
@@ -170,15 +179,11 @@ namespace ObroRel.Tests
             MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
-                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiArea.PerformClick(), f =>
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiArea.PerformClick(), MsrmntFrmOK(f =>
                 {
-                    if (f.Name != "Msrmnt2dFrm")
-                        return DialogResult.OK;
                     Field<DevExpress.XtraEditors.RadioGroup>(f, f.GetType(), "rgAreaDirection").EditValue = 2;
                     Field<Control>(f, f.GetType(), "teHeightNum").Text = "2";
-                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
-                    return DialogResult.None;
-                }, "0,0", "3,0", "3,4", "", "");
+                }), "0,0", "3,0", "3,4", "", "");
                 Assert.Equal(24, SheetMeasurements(proj, sheetId).Single().MSRMNTValue);
 
                 RightClickAt(docCtrl, 1, 0);
@@ -210,10 +215,8 @@ namespace ObroRel.Tests
             try
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
-                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), f =>
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), MsrmntFrmOK(f =>
                 {
-                    if (f.Name != "Msrmnt2dFrm")
-                        return DialogResult.OK;
                     var lineType = Field<DevExpress.XtraEditors.PopupContainerEdit>(f, f.GetType(), "ppceLineType");
                     lineType.Controls.OfType<Button>().Single().PerformClick();
                     var ctrl = DrawingsTests.All(lineType.Properties.PopupControl).OfType<LineTypeCtrl>().Single();
@@ -221,9 +224,7 @@ namespace ObroRel.Tests
                     Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "teLineWidthNum").EditValue = 0.5;
                     Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "luLinePosition").EditValue = 1;    // left
                     ((ToolStripDropDown)ctrl.Parent.Parent).Close();
-                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
-                    return DialogResult.None;
-                }, "0,0", "3,0", "", "");
+                }), "0,0", "3,0", "", "");
                 Func<IEnumerable<vdPolyline>> plines = () => docCtrl.vdDoc.Model.Entities.OfType<vdPolyline>().Where(p => !p.Deleted && p.Layer.IsMeasurementLayer());
                 Func<IEnumerable<double>> offsetYs = () => plines().Where(AlcMultiline.FigIsAux).SelectMany(p => p.VertexList.Cast<Vertex>()).Select(v => v.y);
                 Assert.Equal(-0.5, offsetYs().Min());
@@ -293,10 +294,8 @@ namespace ObroRel.Tests
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 var shown = new List<string>();
-                Func<Form, DialogResult> answer = f =>
+                Func<Form, DialogResult> answer = MsrmntFrmOK(f =>
                 {
-                    if (f.Name != "Msrmnt2dFrm")
-                        return DialogResult.OK;
                     var notes = Field<DevExpress.XtraEditors.PopupContainerEdit>(f, f.GetType(), "ppceNotes");
                     Control factor = Field<Control>(f, f.GetType(), "teCoefNum");
                     shown.Add(notes.Controls.OfType<TextBox>().Single().Text + "/" + factor.Text);
@@ -306,9 +305,7 @@ namespace ObroRel.Tests
                     DrawingsTests.All(popup).OfType<TextBox>().Single().Text = "Beam";
                     ((ToolStripDropDown)popup.Parent).Close();
                     factor.Text = "2";
-                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
-                    return DialogResult.None;
-                };
+                });
                 MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), answer, "0,0", "3,0", "", "");
                 Assert.Equal("Beam", SheetMeasurements(proj, sheetId).Single().MSRMNTComments);
                 RightClickAt(docCtrl, 1, 0);
@@ -347,19 +344,15 @@ namespace ObroRel.Tests
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
                 var shown = new List<string>();
-                Func<Form, DialogResult> answer = f =>
+                Func<Form, DialogResult> answer = MsrmntFrmOK(f =>
                 {
-                    if (f.Name != "Msrmnt2dFrm")
-                        return DialogResult.OK;
                     var image = f.Controls.Find("cbImageName", true).Cast<DevExpress.XtraEditors.ComboBoxEdit>().First(c => c.Visible);
                     if (shown.Count == 0)
                         image.SelectedIndex = 0;    // a new count's mark
                     else
                         Field<Control>(f, f.GetType(), "teCoefNum").Text = "2";
                     shown.Add(image.Text);
-                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
-                    return DialogResult.None;
-                };
+                });
                 MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiCount.PerformClick(), answer, "1,1", "2,2", "", "");
                 RightClickAt(docCtrl, 1, 1);
                 TestEnv.WithDialogs(() => docCtrl.bbiEditMeasurement.PerformClick(), answer);

@@ -352,13 +352,7 @@ namespace ObroRel.Tests
                         sheet.SendCommandActionString(points.Dequeue());
                 };
                 user.Start();
-                TestEnv.WithDialogs(() => docCtrl.bbiLinear.PerformClick(), f =>
-                {
-                    if (f.Name != "Msrmnt2dFrm")
-                        return DialogResult.OK;
-                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
-                    return DialogResult.None;
-                });
+                TestEnv.WithDialogs(() => docCtrl.bbiLinear.PerformClick(), MeasurementEditTests.MsrmntFrmOK());
                 user.Stop();
 
                 Assert.Empty(points);
@@ -517,15 +511,11 @@ namespace ObroRel.Tests
         {
             SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
             {
-                Typing(docCtrl.vdDoc, () => docCtrl.bbiArea.PerformClick(), f =>
+                Typing(docCtrl.vdDoc, () => docCtrl.bbiArea.PerformClick(), MeasurementEditTests.MsrmntFrmOK(f =>
                 {
-                    if (f.Name != "Msrmnt2dFrm")
-                        return DialogResult.OK;
                     ((DevExpress.XtraEditors.RadioGroup)f.Controls.Find("rgAreaDirection", true)[0]).EditValue = 2;
                     f.Controls.Find("teHeightNum", true)[0].Text = "2.5";
-                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
-                    return DialogResult.None;
-                }, "0,0", "298.79,0", "298.79,249.46", "0,249.46", "", "");
+                }), "0,0", "298.79,0", "298.79,249.46", "0,249.46", "", "");
                 Guid id = proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(sheetId).Single().Id;
                 Func<double> value = () => ((Msrmnt2d)MsrmntBase.LoadMeasurement(proj.OperationId, proj, id, MsrmntClassType.mctMsrmnt2d)).MSRMNTValue;
                 Assert.Equal(2741.25, value());
@@ -628,13 +618,7 @@ namespace ObroRel.Tests
             Sheet((main, proj, sheetId, doc) =>
             {
                 DocCtrl docCtrl = OpenSheet(main, sheetId);
-                Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), f =>
-                {
-                    if (f.Name != "Msrmnt2dFrm")
-                        return DialogResult.OK;
-                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
-                    return DialogResult.None;
-                }, "0,0", "3,0", "3,4", "", "");
+                Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), MeasurementEditTests.MsrmntFrmOK(), "0,0", "3,0", "3,4", "", "");
                 var tabs = (DevExpress.XtraTab.XtraTabControl)docCtrl.Parent.Parent;
                 var close = (EventHandler)typeof(DevExpress.XtraTab.XtraTabControl).GetField("CloseButtonClick", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tabs);
                 close(tabs, (EventArgs)Activator.CreateInstance(typeof(DevExpress.XtraTab.ViewInfo.ClosePageButtonEventArgs), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { docCtrl.Parent }, null));

@@ -72,13 +72,7 @@ namespace ObroRel.Tests
                     keyboard |= docCtrl.vdFrmdCtrl.BaseControl.Focused;
                 };
                 watch.Start();
-                MeasurementTests.Typing(sheet, () => docCtrl.bbiLinear.PerformClick(), f =>
-                {
-                    if (f.Name != "Msrmnt2dFrm")
-                        return DialogResult.OK;
-                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
-                    return DialogResult.None;
-                }, "0,0", "3,0", "3,4", "", "");
+                MeasurementTests.Typing(sheet, () => docCtrl.bbiLinear.PerformClick(), MeasurementEditTests.MsrmntFrmOK(), "0,0", "3,0", "3,4", "", "");
                 watch.Stop();
 
                 Assert.True(magnifier);

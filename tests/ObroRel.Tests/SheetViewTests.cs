@@ -150,13 +150,7 @@ namespace ObroRel.Tests
                     }
                 };
                 t.Start();
-                TestEnv.WithDialogs(() => view.bbiLinear.PerformClick(), f =>
-                {
-                    if (f.Name != "Msrmnt2dFrm")
-                        return DialogResult.OK;
-                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
-                    return DialogResult.None;
-                });
+                TestEnv.WithDialogs(() => view.bbiLinear.PerformClick(), MeasurementEditTests.MsrmntFrmOK());
                 t.Stop();
                 Assert.NotEqual(Color.Empty, beside);
                 Assert.NotEqual(beside.ToArgb(), side.ToArgb());
@@ -171,13 +165,7 @@ namespace ObroRel.Tests
         {
             InSheet((main, proj, sheetId, view) =>
             {
-                Func<Form, DialogResult> form = f =>
-                {
-                    if (f.Name != "Msrmnt2dFrm")
-                        return DialogResult.OK;
-                    ((Button)f.Controls.Find("sbOK", true)[0]).PerformClick();
-                    return DialogResult.None;
-                };
+                Func<Form, DialogResult> form = MeasurementEditTests.MsrmntFrmOK();
                 var panel = DrawingsTests.All(main).OfType<Msrmnts2dTreeCtrl>().Single();
                 TreeList tree = DrawingsTests.All(panel).OfType<TreeList>().First();
                 Action<Action> draw = click => MeasurementTests.Typing(view.vdDoc, click, form, "0,0", "3,0", "3,4", "", "");
