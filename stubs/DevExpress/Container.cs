@@ -13,6 +13,7 @@ namespace DevExpress.XtraEditors.Container
         internal readonly DataGridView m_View;
         BaseEdit m_Editor;
         Func<object, bool> m_Post;
+        bool m_Refused;
 
         public EditorContainer()
         {
@@ -70,6 +71,7 @@ namespace DevExpress.XtraEditors.Container
                     m_View.Focus();
                 }
             };
+            editor.EditValueChanged += (s, e) => m_Refused = false;
             editor.Leave += (s, e) => { if (s == m_Editor && IsHandleCreated) BeginInvoke((Action)(() => { if (s == m_Editor) PostCellEditor(); })); };
             m_Editor = editor;
             m_Post = post;
@@ -82,8 +84,13 @@ namespace DevExpress.XtraEditors.Container
         {
             if (m_Editor == null)
                 return true;
+            // a value refused once (its message shown) stays in the editor for the user to change or Escape; it is not posted again
+            if (m_Refused)
+                return false;
+            m_Refused = true;
             if (m_Editor.IsModified && !m_Post(m_Editor.EditValue))
                 return false;
+            m_Refused = false;
             CancelCellEditor();
             return true;
         }
@@ -93,6 +100,7 @@ namespace DevExpress.XtraEditors.Container
             BaseEdit editor = m_Editor;
             m_Editor = null;
             m_Post = null;
+            m_Refused = false;
             if (editor == null)
                 return;
             editor.Visible = false;

@@ -329,6 +329,15 @@ namespace DevExpress.XtraEditors
         }
 
         protected override void OnGotFocus(EventArgs e) { base.OnGotFocus(e); m_Inner?.Focus(); }
+
+        // a grid's cell editor takes Enter and Escape itself (Mono gives them to the grid and to the form's buttons)
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            if (!(Parent is DataGridView) || keyData != Keys.Enter && keyData != Keys.Escape)
+                return base.ProcessDialogKey(keyData);
+            OnKeyDown(new KeyEventArgs(keyData));
+            return true;
+        }
         protected override void OnCreateControl() { base.OnCreateControl(); OnPropertiesChanged(); ShowValue(); }
         protected override void OnEnabledChanged(EventArgs e) { base.OnEnabledChanged(e); ShowValue(); }
 
@@ -759,6 +768,8 @@ namespace DevExpress.XtraEditors
             Height = m_Num.PreferredHeight;
             base.EditValue = 0m;
             m_Num.ValueChanged += (s, e) => { if (!m_Showing) SetValueFromUser(m_Num.Value); };
+            // the number is taken as it is typed (Mono's box takes it only when it validates its text)
+            m_Num.TextChanged += (s, e) => { if (!m_Showing && decimal.TryParse(m_Num.Text, out decimal d)) SetValueFromUser(Math.Max(m_Num.Minimum, Math.Min(m_Num.Maximum, d))); };
         }
 
         public RepositoryItemSpinEdit Properties { get { return (RepositoryItemSpinEdit)PropertiesBase; } }
@@ -791,6 +802,19 @@ namespace DevExpress.XtraEditors
         {
             get { try { return Convert.ToDecimal(EditValue ?? 0m); } catch (Exception) { return 0m; } }
             set { EditValue = value; }
+        }
+
+        // the value as text (what a binding to "Text" reads and writes)
+        public override string Text
+        {
+            get { return m_Num == null ? base.Text : Value.ToString(); }
+            set { if (m_Num == null) base.Text = value; else Value = decimal.TryParse(value, out decimal d) ? d : 0m; }
+        }
+
+        protected override void OnEditValueChanged()
+        {
+            OnTextChanged(EventArgs.Empty);
+            base.OnEditValueChanged();
         }
     }
 

@@ -53,6 +53,22 @@ namespace ObroRel.Tests
             });
         }
 
+        // the measurement form's Line type drop-down opened, set and closed
+        static void InLineType(Form f, Action<LineTypeCtrl> set)
+        {
+            var lineType = Field<DevExpress.XtraEditors.PopupContainerEdit>(f, f.GetType(), "ppceLineType");
+            lineType.Controls.OfType<Button>().Single().PerformClick();
+            var ctrl = DrawingsTests.All(lineType.Properties.PopupControl).OfType<LineTypeCtrl>().Single();
+            set(ctrl);
+            ((ToolStripDropDown)ctrl.Parent.Parent).Close();
+        }
+
+        // the line type the form keeps for the next measurement (a static of the process) back to none kept
+        static void ForgetLineType()
+        {
+            typeof(Msrmnt2dInputParams).GetField("m_Msrmnt2DInputParams", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
         static List<Msrmnt2d> SheetMeasurements(ProjectDomain proj, Guid sheetId)
         {
             return proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(sheetId)
@@ -215,16 +231,7 @@ namespace ObroRel.Tests
             try
             {
                 DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
-                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), MsrmntFrmOK(f =>
-                {
-                    var lineType = Field<DevExpress.XtraEditors.PopupContainerEdit>(f, f.GetType(), "ppceLineType");
-                    lineType.Controls.OfType<Button>().Single().PerformClick();
-                    var ctrl = DrawingsTests.All(lineType.Properties.PopupControl).OfType<LineTypeCtrl>().Single();
-                    Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "luLineTypeMode").EditValue = LineMode.UserDefinedVariable;
-                    Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "teLineWidthNum").EditValue = 0.5;
-                    Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "luLinePosition").EditValue = 1;    // left
-                    ((ToolStripDropDown)ctrl.Parent.Parent).Close();
-                }), "0,0", "3,0", "", "");
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), LineOf(0.5, 1), "0,0", "3,0", "", "");    // left
                 Func<IEnumerable<vdPolyline>> plines = () => docCtrl.vdDoc.Model.Entities.OfType<vdPolyline>().Where(p => !p.Deleted && p.Layer.IsMeasurementLayer());
                 Func<IEnumerable<double>> offsetYs = () => plines().Where(AlcMultiline.FigIsAux).SelectMany(p => p.VertexList.Cast<Vertex>()).Select(v => v.y);
                 Assert.Equal(-0.5, offsetYs().Min());
@@ -241,9 +248,45 @@ namespace ObroRel.Tests
             finally
             {
                 MeasurementTests.Close(main);
-                // the line type the form keeps for the next measurement (a static of the process) back to none kept
-                typeof(Msrmnt2dInputParams).GetField("m_Msrmnt2DInputParams", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                ForgetLineType();
             }
+        }
+
+        // the measurement form continued with a user defined line of the width and position (1 left, 3 middle)
+        static Func<Form, DialogResult> LineOf(double width, int position)
+        {
+            return MsrmntFrmOK(f => InLineType(f, ctrl =>
+            {
+                Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "luLineTypeMode").EditValue = LineMode.UserDefinedVariable;
+                Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "teLineWidthNum").EditValue = width;
+                Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "luLinePosition").EditValue = position;
+            }));
+        }
+
+        // Edit measurement of a length with a width draws its band again: a new width (0.5 -> 1) widens it, a new position
+        // (left -> middle) moves the line into the middle of its band; the quantity is calculated again
+        [Fact]
+        public void EditMeasurementOfALengthDrawsItsBandAgain()
+        {
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                Func<bool, IEnumerable<double>> ys = aux => docCtrl.vdDoc.Model.Entities.OfType<vdPolyline>()
+                    .Where(p => !p.Deleted && p.Layer.IsMeasurementLayer() && AlcMultiline.FigIsAux(p) == aux).SelectMany(p => p.VertexList.Cast<Vertex>()).Select(v => v.y);
+                try
+                {
+                    MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), LineOf(0.5, 1), "0,0", "3,0", "", "");
+                    RightClickAt(docCtrl, 1, 0);
+                    TestEnv.WithDialogs(() => docCtrl.bbiEditMeasurement.PerformClick(), LineOf(1, 1));
+                    Assert.Equal(-1, ys(true).Min(), 6);
+                    RightClickAt(docCtrl, 1, 0);
+                    TestEnv.WithDialogs(() => docCtrl.bbiEditMeasurement.PerformClick(), LineOf(1, 3));
+                    Assert.Equal(new[] { -0.5 }, ys(false).Distinct());
+                    Assert.Equal(new[] { -1.0, 0.0 }, new[] { ys(true).Min(), ys(true).Max() });
+                    Assert.Equal(3, SheetMeasurements(proj, sheetId).Single().MSRMNTValue);
+                }
+                finally { ForgetLineType(); }
+            });
         }
 
         // The Length form's Line type drop-down shows the line type and the line weight the form starts with (set before
@@ -257,14 +300,36 @@ namespace ObroRel.Tests
                 string[] shown = null;
                 TestEnv.WithDialogs(() => docCtrl.bbiLinear.PerformClick(), f =>
                 {
-                    var lineType = Field<DevExpress.XtraEditors.PopupContainerEdit>(f, f.GetType(), "ppceLineType");
-                    lineType.Controls.OfType<Button>().Single().PerformClick();
-                    var ctrl = DrawingsTests.All(lineType.Properties.PopupControl).OfType<LineTypeCtrl>().Single();
-                    shown = new[] { "luLineTypeMode", "icbLineWeight" }.Select(n => Field<Control>(ctrl, typeof(LineTypeCtrl), n).Controls.OfType<ComboBox>().Single().Text).ToArray();
-                    ((ToolStripDropDown)ctrl.Parent.Parent).Close();
+                    InLineType(f, ctrl => shown = new[] { "luLineTypeMode", "icbLineWeight" }.Select(n => Field<Control>(ctrl, typeof(LineTypeCtrl), n).Controls.OfType<ComboBox>().Single().Text).ToArray());
                     return DialogResult.Cancel;
                 });
                 Assert.Equal(new[] { "Predefined, fixed", "0.25 mm" }, shown);
+            });
+        }
+
+        // The Line type drop-down's Transparency (a spin box bound to its text) shows the 70 a user defined length starts
+        // with, and 30 typed into it (not yet validated by the box) is saved with the measurement
+        [Fact]
+        public void ATransparencyTypedInTheLineTypeDropDownIsSaved()
+        {
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                string shown = null;
+                ForgetLineType();    // a new form starts with 70 when no line type is kept
+                try
+                {
+                    MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiLinear.PerformClick(), MsrmntFrmOK(f => InLineType(f, ctrl =>
+                    {
+                        Field<DevExpress.XtraEditors.BaseEdit>(ctrl, typeof(LineTypeCtrl), "luLineTypeMode").EditValue = LineMode.UserDefinedVariable;
+                        var box = Field<Control>(ctrl, typeof(LineTypeCtrl), "seTransparencyNum").Controls.OfType<NumericUpDown>().Single();
+                        shown = box.Text;
+                        box.Text = "30";
+                    })), "0,0", "3,0", "", "");
+                }
+                finally { ForgetLineType(); }
+                Assert.Equal("70", shown);
+                Assert.Equal(30, SheetMeasurements(proj, sheetId).Single().MSRMNTLineColorTransparency);
             });
         }
 

@@ -231,6 +231,7 @@ namespace ObroRel.Msrmnts2d
                     return false;
             IAction action = ActionsList.CreateAction(typeof(ObroRel.Actions.Actions.MsrmntActions._2d.Msrmnt2dEditAction),
                 new MsrmntActionParams() { Info = msrmnt, ParentActionsList = actionsList ?? DocCtrl.ActionsList });
+            AlcMultiline.AdjustMsrmntFigures(msrmnt);
             Msrmnt2d.Calc2d(msrmnt, true, true, false, true, action);
             DocCtrl.DocDraw();
             return true;
