@@ -769,7 +769,7 @@ namespace DevExpress.XtraEditors
             base.EditValue = 0m;
             m_Num.ValueChanged += (s, e) => { if (!m_Showing) SetValueFromUser(m_Num.Value); };
             // the number is taken as it is typed (Mono's box takes it only when it validates its text)
-            m_Num.TextChanged += (s, e) => { if (!m_Showing && decimal.TryParse(m_Num.Text, out decimal d)) SetValueFromUser(Math.Max(m_Num.Minimum, Math.Min(m_Num.Maximum, d))); };
+            m_Num.TextChanged += (s, e) => { if (!m_Showing && decimal.TryParse(m_Num.Text, out decimal d)) SetValueFromUser(Within(d)); };
         }
 
         public RepositoryItemSpinEdit Properties { get { return (RepositoryItemSpinEdit)PropertiesBase; } }
@@ -794,9 +794,11 @@ namespace DevExpress.XtraEditors
         internal override void ShowValue()
         {
             m_Showing = true;
-            try { m_Num.Value = Math.Max(m_Num.Minimum, Math.Min(m_Num.Maximum, Value)); }
+            try { m_Num.Value = Within(Value); }
             finally { m_Showing = false; }
         }
+
+        decimal Within(decimal value) { return Math.Max(m_Num.Minimum, Math.Min(m_Num.Maximum, value)); }
 
         public decimal Value
         {
