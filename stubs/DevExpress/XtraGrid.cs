@@ -836,13 +836,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 var e = new EditFormValidateEditorEventArgs(column, value);
                 ValidatingEditor(this, e);
                 if (!e.Valid || e.Cancel)
-                {
-                    var ie = new InvalidValueExceptionEventArgs(string.IsNullOrEmpty(e.ErrorText) ? "Invalid value" : e.ErrorText);
-                    InvalidValueException?.Invoke(this, ie);
-                    if (ie.ExceptionMode == ExceptionMode.DisplayError)
-                        XtraMessageBox.Show(ie.ErrorText, ie.WindowCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    return ie.ExceptionMode == ExceptionMode.Ignore;
-                }
+                    return Refuse(string.IsNullOrEmpty(e.ErrorText) ? "Invalid value" : e.ErrorText);
                 value = e.Value;
             }
             if (handle == GridControl.NewItemRowHandle)
@@ -853,9 +847,26 @@ namespace DevExpress.XtraGrid.Views.Grid
                 if (handle < 0)
                     return true;
             }
-            if (!RepositoryItem.SameValue(value, GetRowCellValue(handle, column)))
-                SetRowCellValue(handle, column, value);
+            try
+            {
+                if (!RepositoryItem.SameValue(value, GetRowCellValue(handle, column)))
+                    SetRowCellValue(handle, column, value);
+            }
+            catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException || ex.InnerException is FormatException)
+            {
+                // a value its column can't take is refused as an invalid one; the editor keeps it
+                return Refuse(ex.Message);
+            }
             return true;
+        }
+
+        bool Refuse(string errorText)
+        {
+            var ie = new InvalidValueExceptionEventArgs(errorText);
+            InvalidValueException?.Invoke(this, ie);
+            if (ie.ExceptionMode == ExceptionMode.DisplayError)
+                XtraMessageBox.Show(ie.ErrorText, ie.WindowCaption, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            return ie.ExceptionMode == ExceptionMode.Ignore;
         }
 
         int AddNewRow()

@@ -95,7 +95,8 @@ namespace ObroRel.Tests
 
         static string TempFile(string ext)
         {
-            return Path.Combine(Path.GetTempPath(), "ObroRelTests", Guid.NewGuid().ToString("N") + ext);
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ObroRelTests")).FullName;
+            return Path.Combine(dir, Guid.NewGuid().ToString("N") + ext);
         }
 
         // Auto count (image) on an image sheet with two identical marks: the template (drawn round one mark: Specify

@@ -140,6 +140,19 @@ namespace ObroRel.Tests
             });
         }
 
+        // Set scale on the drawing of a drawing in Engineering units (ft): ScaleFrm asks feet and inches, 20' 6" are 20.5 ft
+        [Fact]
+        public void AnEngineeringDrawingsScaleIsGivenInFeetAndInches()
+        {
+            Run((main, proj) =>
+            {
+                AddDrawing(main, Png());
+                Guid drawingId = new Guid(Drawings(proj).Single()["DRNGGID"].ToString());
+                SetScaleOnDrawing(proj, drawingId, "20 6", p => { p.UnitsType = 3; p.Unit = "ft"; });
+                Assert.Equal(20.5, DrawingProperties.Load(proj, drawingId.ToString()).ScaleSpecItem(ScaleSpecItems.XDimLen));
+            });
+        }
+
         // Set scale on the drawing while its sheet is open with a length drawn on it: the measurement is recalculated to the
         // new scale and its figure stays on the picture, rescaled with it, also when the sheet is opened again
         [Fact]
@@ -328,9 +341,9 @@ namespace ObroRel.Tests
             return seen;
         }
 
-        // Drawing properties of the drawing from the drawings tree, "Set scale on the drawing": two points picked 200 pixels
-        // apart on the drawing shown (DrawingOpFrm), the real length between them given, OK
-        static void SetScaleOnDrawing(ProjectDomain proj, Guid drawingId, string length)
+        // Drawing properties of the drawing from the drawings tree (set by props first), "Set scale on the drawing": two points
+        // picked 200 pixels apart on the drawing shown (DrawingOpFrm), the real length between them given in ScaleFrm, OK
+        static void SetScaleOnDrawing(ProjectDomain proj, Guid drawingId, string length, Action<DrawingProperties> props = null)
         {
             Exception failed = null;
             InTree(proj, DrawingsTreeMode.dtmDrawings, (f, tl) =>
@@ -341,6 +354,7 @@ namespace ObroRel.Tests
             {
                 if (f is DrawingPropertiesFrm)
                 {
+                    props?.Invoke((DrawingProperties)All(f).OfType<DevExpress.XtraVerticalGrid.PropertyGridControl>().Single().SelectedObject);
                     f.BeginInvoke((Action)(() =>
                     {
                         try
@@ -366,15 +380,19 @@ namespace ObroRel.Tests
                     }));
                     return DialogResult.None;
                 }
-                // the real length between the points
-                All(f).OfType<TextBox>().Single().Text = length;
-                return DialogResult.OK;
+                // the real length between the points, its numbers typed into the boxes of the page shown, left to right
+                string[] numbers = length.Split(' ');
+                var boxes = All(f).OfType<DevExpress.XtraEditors.BaseEdit>().Where(c => c.Visible).OrderBy(c => c.Left).ToList();
+                for (int i = 0; i < numbers.Length; i++)
+                    boxes[i].Text = numbers[i];
+                ((IButtonControl)All(f).First(c => c.Name == "btnOk")).PerformClick();
+                return DialogResult.None;
             });
             Assert.Null(failed);
         }
 
         // the text of a message box (Mono's draws it, kept in a field)
-        static string MessageOf(Form f)
+        internal static string MessageOf(Form f)
         {
             return (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(f);
         }
@@ -449,7 +467,8 @@ namespace ObroRel.Tests
 
         static string TempFile(string ext)
         {
-            return Path.Combine(Path.GetTempPath(), "ObroRelTests", "plan" + Guid.NewGuid().ToString("N").Substring(0, 8) + ext);
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ObroRelTests")).FullName;
+            return Path.Combine(dir, "plan" + Guid.NewGuid().ToString("N").Substring(0, 8) + ext);
         }
 
         // A PDF of one A6 page with a filled square

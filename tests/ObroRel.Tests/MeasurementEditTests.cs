@@ -218,6 +218,58 @@ namespace ObroRel.Tests
             });
         }
 
+        // Figure data: "abc" typed as node 3's height, Return: refused with its message once, and the dialog stays (the
+        // program usable); 4.5 typed then, Return, is taken and OK changes the area (sides 3 at 2, 4 and 5 at 3.25)
+        [Fact]
+        public void AHeightThatIsNoNumberIsRefusedAndFigureDataStays()
+        {
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiArea.PerformClick(), MsrmntFrmOK(f =>
+                {
+                    Field<DevExpress.XtraEditors.RadioGroup>(f, f.GetType(), "rgAreaDirection").EditValue = 2;
+                    Field<Control>(f, f.GetType(), "teHeightNum").Text = "2";
+                }), "0,0", "3,0", "3,4", "", "");
+                RightClickAt(docCtrl, 1, 0);
+                var messages = new List<string>();
+                bool stayed = false;
+                Exception failed = null;
+                TestEnv.WithDialogs(() => docCtrl.bbiFigData.PerformClick(), f =>
+                {
+                    if (!(f is MsrmntFigDataNodesFrm))
+                    {
+                        messages.Add(DrawingsTests.MessageOf(f));
+                        return DialogResult.OK;
+                    }
+                    f.BeginInvoke((Action)(() =>
+                    {
+                        try
+                        {
+                            // node 3's height cell edited (F2), the text typed and Return pressed in its editor
+                            DataGridView grid = DrawingsTests.All(f).OfType<DataGridView>().First();
+                            grid.CurrentCell = grid.Rows[2].Cells[1];
+                            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new KeyEventArgs(Keys.F2) });
+                            DevExpress.XtraEditors.BaseEdit editor = Field<DevExpress.XtraGrid.Views.Grid.GridView>(f, f.GetType(), "gvNodes").ActiveEditor;
+                            foreach (string text in new[] { "abc", "4.5" })
+                            {
+                                editor.Text = text;
+                                typeof(Control).GetMethod("ProcessDialogKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { Keys.Enter });
+                                stayed |= f.Visible;
+                            }
+                            ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                        }
+                        catch (Exception ex) { failed = ex; f.DialogResult = DialogResult.Cancel; }
+                    }));
+                    return DialogResult.None;
+                });
+                Assert.Null(failed);
+                Assert.Equal(new[] { "Input string was not in a correct format." }, messages);
+                Assert.True(stayed && main.Enabled);
+                Assert.Equal(35.25, SheetMeasurements(proj, sheetId).Single().MSRMNTValue);
+            });
+        }
+
         // A length drawn with a width chosen in the form's Line type drop-down (user defined, variable) is drawn with the
         // offset line of its width; the popup's Change direction and Change offset side are enabled on it: Change offset side
         // puts the offset line on the other side, Change direction turns the line round and keeps its offset side
