@@ -93,18 +93,12 @@ namespace ObroRel.Tests
             return node == null ? null : MsrmntBase.LoadMeasurement(proj.OperationId, proj, node.Id, MsrmntClassType.mctMsrmnt2d) as Msrmnt2d;
         }
 
-        static string TempFile(string ext)
-        {
-            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ObroRelTests")).FullName;
-            return Path.Combine(dir, Guid.NewGuid().ToString("N") + ext);
-        }
-
         // Auto count (image) on an image sheet with two identical marks: the template (drawn round one mark: Specify
         // template on image) is searched for; both marks are found and saved as the count's two figures, where they are
         [Fact]
         public void ImageAutoCountFindsBothMarksAndSavesThem()
         {
-            string png = TempFile(".png");
+            string png = DrawingsTests.TempFile(".png");
             using (var bmp = new Bitmap(200, 100))
             {
                 using (var g = Graphics.FromImage(bmp))
@@ -150,7 +144,7 @@ namespace ObroRel.Tests
         [Fact]
         public void VectorAutoCountFindsBothInsertsOfTheBlockAndSavesThem()
         {
-            string vdml = TempFile(".vdml");
+            string vdml = DrawingsTests.TempFile(".vdml");
             var doc = new VectorDraw.Professional.Components.vdDocumentComponent().Document;
             doc.New();
             var block = new VectorDraw.Professional.vdPrimaries.vdBlock(doc, "Lamp");

@@ -465,7 +465,7 @@ namespace ObroRel.Tests
                 string.Format("SELECT * FROM alcPMDrawings WHERE DRNGProjGID = '{0}'", proj.ProjGID)).Select();
         }
 
-        static string TempFile(string ext)
+        internal static string TempFile(string ext)
         {
             string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ObroRelTests")).FullName;
             return Path.Combine(dir, "plan" + Guid.NewGuid().ToString("N").Substring(0, 8) + ext);

@@ -68,7 +68,7 @@ namespace ObroRel.Tests
         {
             InSheet((main, proj, sheetId, view) =>
             {
-                string png = TempFile(".png"), pdf = TempFile(".pdf"), bmp = TempFile(".bmp"), svg = TempFile(".svg");
+                string png = DrawingsTests.TempFile(".png"), pdf = DrawingsTests.TempFile(".pdf"), bmp = DrawingsTests.TempFile(".bmp"), svg = DrawingsTests.TempFile(".svg");
                 Guid drawingId = new Guid(view.vdDoc.DrawingGID());
                 string file = png;
                 InDrawingsTree(proj, (f, tl) =>
@@ -367,11 +367,6 @@ namespace ObroRel.Tests
                     return (T)fi.GetValue(o);
             }
             return default(T);
-        }
-
-        static string TempFile(string ext)
-        {
-            return Path.Combine(Path.GetTempPath(), "ObroRelTests", "export" + Guid.NewGuid().ToString("N").Substring(0, 8) + ext);
         }
     }
 }
