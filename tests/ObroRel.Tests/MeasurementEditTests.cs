@@ -194,15 +194,8 @@ namespace ObroRel.Tests
         {
             MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
-                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
-                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiArea.PerformClick(), MsrmntFrmOK(f =>
-                {
-                    Field<DevExpress.XtraEditors.RadioGroup>(f, f.GetType(), "rgAreaDirection").EditValue = 2;
-                    Field<Control>(f, f.GetType(), "teHeightNum").Text = "2";
-                }), "0,0", "3,0", "3,4", "", "");
+                DocCtrl docCtrl = VerticalAreaRightClicked(main, sheetId);
                 Assert.Equal(24, SheetMeasurements(proj, sheetId).Single().MSRMNTValue);
-
-                RightClickAt(docCtrl, 1, 0);
                 Assert.True(docCtrl.bbiFigData.Enabled);
                 var heights = new List<double>();
                 TestEnv.WithDialogs(() => docCtrl.bbiFigData.PerformClick(), f =>
@@ -218,6 +211,20 @@ namespace ObroRel.Tests
             });
         }
 
+        // the sheet opened, an area measured on it vertically with a height of 2 (the triangle of sides 3, 4, 5), right-clicked
+        // on its first side
+        static DocCtrl VerticalAreaRightClicked(Form main, Guid sheetId)
+        {
+            DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+            MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiArea.PerformClick(), MsrmntFrmOK(f =>
+            {
+                Field<DevExpress.XtraEditors.RadioGroup>(f, f.GetType(), "rgAreaDirection").EditValue = 2;
+                Field<Control>(f, f.GetType(), "teHeightNum").Text = "2";
+            }), "0,0", "3,0", "3,4", "", "");
+            RightClickAt(docCtrl, 1, 0);
+            return docCtrl;
+        }
+
         // Figure data: "abc" typed as node 3's height, Return: refused with its message once, and the dialog stays (the
         // program usable); 4.5 typed then, Return, is taken and OK changes the area (sides 3 at 2, 4 and 5 at 3.25)
         [Fact]
@@ -225,13 +232,7 @@ namespace ObroRel.Tests
         {
             MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
-                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
-                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiArea.PerformClick(), MsrmntFrmOK(f =>
-                {
-                    Field<DevExpress.XtraEditors.RadioGroup>(f, f.GetType(), "rgAreaDirection").EditValue = 2;
-                    Field<Control>(f, f.GetType(), "teHeightNum").Text = "2";
-                }), "0,0", "3,0", "3,4", "", "");
-                RightClickAt(docCtrl, 1, 0);
+                DocCtrl docCtrl = VerticalAreaRightClicked(main, sheetId);
                 var messages = new List<string>();
                 bool stayed = false;
                 Exception failed = null;
