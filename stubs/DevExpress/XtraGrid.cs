@@ -852,13 +852,15 @@ namespace DevExpress.XtraGrid.Views.Grid
                 if (!RepositoryItem.SameValue(value, GetRowCellValue(handle, column)))
                     SetRowCellValue(handle, column, value);
             }
-            catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException || ex.InnerException is FormatException)
+            catch (Exception ex) when (IsConversionError(ex is ArgumentException ? ex.InnerException : ex)) // a DataRow wraps it
             {
                 // a value its column can't take is refused as an invalid one; the editor keeps it
                 return Refuse(ex.Message);
             }
             return true;
         }
+
+        static bool IsConversionError(Exception ex) { return ex is FormatException || ex is InvalidCastException || ex is OverflowException; }
 
         bool Refuse(string errorText)
         {
