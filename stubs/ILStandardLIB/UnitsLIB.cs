@@ -3,7 +3,7 @@
 // Factor (size of one Unit in BaseUnit), UnitType (1 count, 2 length, 3 area, 4 volume, 5 weight).
 // BaseToDisplayUnit columns: UnitsSystem (0 metric, 1 imperial), UnitType, BaseUnit (a unit as stored),
 // DisplayUnit (as shown), IsDefault. The program's units systems are VectorDraw's: 2 decimal (metric),
-// 3 engineering, 4 architectural, 5 fractional (imperial).
+// 3 engineering, 4 architectural (imperial); it has scales and a scale page for these three only.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -13,7 +13,7 @@ namespace ILStandardLIB
 {
     public static class UnitsLIB
     {
-        static readonly string[] UnitsSystems = { "Decimal", "Engineering", "Architectural", "Fractional" };
+        static readonly string[] UnitsSystems = { "Decimal", "Engineering", "Architectural" };
 
         static IEnumerable<DataRow> Rows(object table)
         {

@@ -65,7 +65,7 @@ namespace ILVSLib
         public static string LanguageTwoLetters { get; private set; } = "en";
         public static string RunId { get; private set; } = Guid.NewGuid().ToString();
         public static bool EnableGarbageCollection { get; set; } = true;
-        public static List<string> UnitTypes { get; } = new List<string> { UnitsLIB.UnitsSystemStr(2), UnitsLIB.UnitsSystemStr(3), UnitsLIB.UnitsSystemStr(4), UnitsLIB.UnitsSystemStr(5) };
+        public static List<string> UnitTypes { get; } = new List<string> { UnitsLIB.UnitsSystemStr(2), UnitsLIB.UnitsSystemStr(3), UnitsLIB.UnitsSystemStr(4) };
 
         static string LogFile { get { return ilStandardLIB.AppDataFolder + "exn.log"; } }
 
