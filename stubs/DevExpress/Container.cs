@@ -65,11 +65,8 @@ namespace DevExpress.XtraEditors.Container
             {
                 if (e.KeyCode == Keys.Escape)
                     CancelCellEditor();
-                else if (e.KeyCode == Keys.Enter && !(s is MemoEdit))
-                {
-                    PostCellEditor();
+                else if (e.KeyCode == Keys.Enter && !(s is MemoEdit) && PostCellEditor())
                     m_View.Focus();
-                }
             };
             editor.EditValueChanged += (s, e) => m_Refused = false;
             editor.Leave += (s, e) => { if (s == m_Editor && IsHandleCreated) BeginInvoke((Action)(() => { if (s == m_Editor) PostCellEditor(); })); };
@@ -89,7 +86,10 @@ namespace DevExpress.XtraEditors.Container
                 return false;
             m_Refused = true;
             if (m_Editor.IsModified && !m_Post(m_Editor.EditValue))
+            {
+                m_Editor?.Focus();    // after its message the refused value keeps the keyboard (Escape, typing), as in DevExpress
                 return false;
+            }
             m_Refused = false;
             CancelCellEditor();
             return true;

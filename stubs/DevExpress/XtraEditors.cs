@@ -759,7 +759,7 @@ namespace DevExpress.XtraEditors
 
     public class SpinEdit : BaseSpinEdit
     {
-        readonly NumericUpDown m_Num = new NumericUpDown { Minimum = decimal.MinValue, Maximum = decimal.MaxValue, DecimalPlaces = 2 };
+        readonly NumericUpDown m_Num = new NumBox { Minimum = decimal.MinValue, Maximum = decimal.MaxValue, DecimalPlaces = 2 };
         bool m_Showing;
 
         public SpinEdit()
@@ -799,6 +799,9 @@ namespace DevExpress.XtraEditors
         }
 
         decimal Within(decimal value) { return Math.Max(m_Num.Minimum, Math.Min(m_Num.Maximum, value)); }
+
+        // Mono's box stays "changing its text" when it shows its text again unchanged, and so misses the next number typed
+        class NumBox : NumericUpDown { protected override void UpdateEditText() { base.UpdateEditText(); ChangingText = false; } }
 
         public decimal Value
         {

@@ -843,6 +843,10 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 if (value == null || value is string s && s.Length == 0)
                     return true;
+                // a value its column can't take is refused before the row is added
+                Type t = ListBindingHelper.GetListItemProperties(m_List).Find(column.FieldName, true)?.PropertyType;
+                try { if (t != null) Convert.ChangeType(value, Nullable.GetUnderlyingType(t) ?? t); }
+                catch (Exception ex) when (IsConversionError(ex)) { return Refuse(ex.Message); }
                 handle = AddNewRow();
                 if (handle < 0)
                     return true;

@@ -232,43 +232,79 @@ namespace ObroRel.Tests
         {
             MeasurementTests.Sheet((main, proj, sheetId, doc) =>
             {
-                DocCtrl docCtrl = VerticalAreaRightClicked(main, sheetId);
-                var messages = new List<string>();
                 bool stayed = false;
-                Exception failed = null;
-                TestEnv.WithDialogs(() => docCtrl.bbiFigData.PerformClick(), f =>
+                List<string> messages = Node3HeightEdited(main, sheetId, (f, editor, grid) =>
                 {
-                    if (!(f is MsrmntFigDataNodesFrm))
+                    foreach (string text in new[] { "abc", "4.5" })
                     {
-                        messages.Add(DrawingsTests.MessageOf(f));
-                        return DialogResult.OK;
+                        editor.Text = text;
+                        typeof(Control).GetMethod("ProcessDialogKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { Keys.Enter });
+                        stayed |= f.Visible;
                     }
-                    f.BeginInvoke((Action)(() =>
-                    {
-                        try
-                        {
-                            // node 3's height cell edited (F2), the text typed and Return pressed in its editor
-                            DataGridView grid = DrawingsTests.All(f).OfType<DataGridView>().First();
-                            grid.CurrentCell = grid.Rows[2].Cells[1];
-                            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new KeyEventArgs(Keys.F2) });
-                            DevExpress.XtraEditors.BaseEdit editor = Field<DevExpress.XtraGrid.Views.Grid.GridView>(f, f.GetType(), "gvNodes").ActiveEditor;
-                            foreach (string text in new[] { "abc", "4.5" })
-                            {
-                                editor.Text = text;
-                                typeof(Control).GetMethod("ProcessDialogKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { Keys.Enter });
-                                stayed |= f.Visible;
-                            }
-                            ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
-                        }
-                        catch (Exception ex) { failed = ex; f.DialogResult = DialogResult.Cancel; }
-                    }));
-                    return DialogResult.None;
                 });
-                Assert.Null(failed);
                 Assert.Equal(new[] { "Input string was not in a correct format." }, messages);
                 Assert.True(stayed && main.Enabled);
                 Assert.Equal(35.25, SheetMeasurements(proj, sheetId).Single().MSRMNTValue);
             });
+        }
+
+        // Figure data: "abc" typed as node 3's height, Return: after its message the refused value keeps the keyboard, so
+        // Escape (given to the control that has it) brings back the stored height and the dialog stays; OK keeps the area
+        [Fact]
+        public void EscapeAfterARefusedHeightBringsBackTheStoredOne()
+        {
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
+            {
+                bool stayed = false;
+                object shown = null;
+                List<string> messages = Node3HeightEdited(main, sheetId, (f, editor, grid) =>
+                {
+                    editor.Text = "abc";
+                    typeof(Control).GetMethod("ProcessDialogKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(editor, new object[] { Keys.Enter });
+                    Control focused = DrawingsTests.All(f).First(c => c.Focused);
+                    Message m = Message.Create(focused.Handle, 0x100, (IntPtr)Keys.Escape, IntPtr.Zero);    // WM_KEYDOWN, as the message loop gives it
+                    if (!focused.PreProcessMessage(ref m))
+                        typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(focused, new object[] { m });
+                    stayed = f.Visible && f.DialogResult == DialogResult.None && !grid.Controls.Contains(editor);
+                    shown = grid.Rows[2].Cells[1].FormattedValue;
+                });
+                Assert.Equal(new[] { "Input string was not in a correct format." }, messages);
+                Assert.True(stayed);
+                Assert.Equal("2", shown);
+                Assert.Equal(24, SheetMeasurements(proj, sheetId).Single().MSRMNTValue);
+            });
+        }
+
+        // Figure data on the vertical area: node 3's height cell edited (F2), edit done with the dialog, the cell's editor and
+        // the grid, then OK; the messages shown meanwhile
+        static List<string> Node3HeightEdited(Form main, Guid sheetId, Action<Form, DevExpress.XtraEditors.BaseEdit, DataGridView> edit)
+        {
+            DocCtrl docCtrl = VerticalAreaRightClicked(main, sheetId);
+            var messages = new List<string>();
+            Exception failed = null;
+            TestEnv.WithDialogs(() => docCtrl.bbiFigData.PerformClick(), f =>
+            {
+                if (!(f is MsrmntFigDataNodesFrm))
+                {
+                    messages.Add(DrawingsTests.MessageOf(f));
+                    return DialogResult.OK;
+                }
+                f.BeginInvoke((Action)(() =>
+                {
+                    try
+                    {
+                        DataGridView grid = DrawingsTests.All(f).OfType<DataGridView>().First();
+                        grid.CurrentCell = grid.Rows[2].Cells[1];
+                        typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new KeyEventArgs(Keys.F2) });
+                        edit(f, Field<DevExpress.XtraGrid.Views.Grid.GridView>(f, f.GetType(), "gvNodes").ActiveEditor, grid);
+                        ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
+                    }
+                    catch (Exception ex) { failed = ex; f.DialogResult = DialogResult.Cancel; }
+                }));
+                return DialogResult.None;
+            });
+            Assert.Null(failed);
+            return messages;
         }
 
         // A length drawn with a width chosen in the form's Line type drop-down (user defined, variable) is drawn with the
