@@ -190,6 +190,37 @@ namespace ObroRel.Tests
             });
         }
 
+        // Compare on the sheet of a drawing at 1:100, the picture to compare calibrated by Calibrate > Set scale > Set scale on
+        // the drawing: the overlay follows the length typed (10 for the picked line), not the sheet's 1:100
+        [Fact]
+        public void ACalibrationOnTheDrawingToCompareOverridesTheSheetsScale()
+        {
+            Run((main, proj) =>
+            {
+                AddSheet(proj, AddScaled(main, proj, Png100Dpi(1000, 700), "1:100"));
+                DocCtrl docCtrl = proj.UIController.CurDocCtrl;
+                string cmp = Png100Dpi(1000, 700);
+                SelectDrawingToCompareFrm select = null;
+                Exception failed = null;
+                TestEnv.WithDialogs(() => docCtrl.bbiCompare.PerformClick(), f =>
+                {
+                    if (!(f is SelectDrawingToCompareFrm))
+                        return Adding(cmp, x => x is ScaleFrm ? TypingLength(x, "10") : DialogResult.OK)(f);
+                    select = (SelectDrawingToCompareFrm)f;
+                    f.BeginInvoke((Action)(() =>
+                    {
+                        ((Button)f.Controls.Find("sbSelectFromFolder", true)[0]).PerformClick();
+                        failed = ScaleOnDrawingAndOk(f);
+                    }));
+                    return DialogResult.None;
+                });
+                Assert.Null(failed);
+                Assert.True(docCtrl.bbiCompare.Down);
+                DrawingsComparisonParams prms = select.DrawingComparisonParameters;
+                Assert.Equal(1000 * 10 / prms.StartPt.Distance2D(prms.EndPt), docCtrl.vdDoc.MainDrawing().BoundingBox.Width, 1);
+            });
+        }
+
         // Drawing properties' Rotation angle 90 on an image drawing added at 1:100: the 800 x 500 picture turned is 800 units
         // high (a unit a pixel, as before) and keeps its scale (a 100 dpi PNG's resolution is read back as 99.9998 dpi)
         [Fact]
@@ -352,43 +383,51 @@ namespace ObroRel.Tests
                 Item(f, "bbiEdit__DrawingProperties").PerformClick();
             }, f =>
             {
-                if (f is DrawingPropertiesFrm)
-                {
-                    props?.Invoke((DrawingProperties)All(f).OfType<DevExpress.XtraVerticalGrid.PropertyGridControl>().Single().SelectedObject);
-                    f.BeginInvoke((Action)(() =>
-                    {
-                        try
-                        {
-                            // the user picks two points 200 pixels apart on the drawing shown, one after the other
-                            When(() => Application.OpenForms.OfType<DrawingOpFrm>().Any(x => x.Visible), () =>
-                            {
-                                var vd = (VectorDraw.Professional.Control.VDrawBaseControl)All(Application.OpenForms.OfType<DrawingOpFrm>().First(x => x.Visible)).First(c => c is VectorDraw.Professional.Control.VDrawBaseControl);
-                                var mouseDown = typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                                // each point clicked once the action that asks for it waits
-                                Func<object, bool> asks = done => vd.ActiveDocument.ActiveLayOut.ActiveAction.GetType() != typeof(VectorDraw.Actions.BaseAction) && vd.ActiveDocument.ActiveLayOut.ActiveAction != done;
-                                When(() => asks(null), () =>
-                                {
-                                    object first = vd.ActiveDocument.ActiveLayOut.ActiveAction;
-                                    mouseDown.Invoke(vd, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 50, 100, 0) });
-                                    When(() => asks(first), () => mouseDown.Invoke(vd, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 250, 100, 0) }));
-                                });
-                            });
-                            Items(f).Single(i => (-1).Equals(i.Tag)).PerformClick(); // SetScaleOnDrawing
-                            ((IButtonControl)All(f).First(c => c.Name == "btnOk")).PerformClick();
-                        }
-                        catch (Exception ex) { failed = ex; f.DialogResult = DialogResult.Cancel; }
-                    }));
-                    return DialogResult.None;
-                }
-                // the real length between the points, its numbers typed into the boxes of the page shown, left to right
-                string[] numbers = length.Split(' ');
-                var boxes = All(f).OfType<DevExpress.XtraEditors.BaseEdit>().Where(c => c.Visible).OrderBy(c => c.Left).ToList();
-                for (int i = 0; i < numbers.Length; i++)
-                    boxes[i].Text = numbers[i];
-                ((IButtonControl)All(f).First(c => c.Name == "btnOk")).PerformClick();
+                if (!(f is DrawingPropertiesFrm))
+                    return TypingLength(f, length);
+                props?.Invoke((DrawingProperties)All(f).OfType<DevExpress.XtraVerticalGrid.PropertyGridControl>().Single().SelectedObject);
+                f.BeginInvoke((Action)(() => failed = ScaleOnDrawingAndOk(f)));
                 return DialogResult.None;
             });
             Assert.Null(failed);
+        }
+
+        // "Set scale on the drawing" of the form f (its bar item tagged -1), two points picked 200 pixels apart on the drawing
+        // shown (DrawingOpFrm), then f's OK; what failed (f cancelled), if anything
+        static Exception ScaleOnDrawingAndOk(Form f)
+        {
+            try
+            {
+                // the user picks two points 200 pixels apart on the drawing shown, one after the other
+                When(() => Application.OpenForms.OfType<DrawingOpFrm>().Any(x => x.Visible), () =>
+                {
+                    var vd = (VectorDraw.Professional.Control.VDrawBaseControl)All(Application.OpenForms.OfType<DrawingOpFrm>().First(x => x.Visible)).First(c => c is VectorDraw.Professional.Control.VDrawBaseControl);
+                    var mouseDown = typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                    // each point clicked once the action that asks for it waits
+                    Func<object, bool> asks = done => vd.ActiveDocument.ActiveLayOut.ActiveAction.GetType() != typeof(VectorDraw.Actions.BaseAction) && vd.ActiveDocument.ActiveLayOut.ActiveAction != done;
+                    When(() => asks(null), () =>
+                    {
+                        object first = vd.ActiveDocument.ActiveLayOut.ActiveAction;
+                        mouseDown.Invoke(vd, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 50, 100, 0) });
+                        When(() => asks(first), () => mouseDown.Invoke(vd, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 250, 100, 0) }));
+                    });
+                });
+                Items(f).Single(i => (-1).Equals(i.Tag)).PerformClick(); // SetScaleOnDrawing
+                ((IButtonControl)All(f).First(c => c.Name == "btnOk")).PerformClick();
+                return null;
+            }
+            catch (Exception ex) { f.DialogResult = DialogResult.Cancel; return ex; }
+        }
+
+        // ScaleFrm: the real length between the points, its numbers typed into the boxes of the page shown, left to right, OK
+        static DialogResult TypingLength(Form f, string length)
+        {
+            string[] numbers = length.Split(' ');
+            var boxes = All(f).OfType<DevExpress.XtraEditors.BaseEdit>().Where(c => c.Visible).OrderBy(c => c.Left).ToList();
+            for (int i = 0; i < numbers.Length; i++)
+                boxes[i].Text = numbers[i];
+            ((IButtonControl)All(f).First(c => c.Name == "btnOk")).PerformClick();
+            return DialogResult.None;
         }
 
         // the text of a message box (Mono's draws it, kept in a field)

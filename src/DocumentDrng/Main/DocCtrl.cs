@@ -1283,7 +1283,7 @@ namespace ObroRel.Main
                         m_SelectDrawingToCompareFrm.DrawingComparisonParameters.VisibleLayers = vdDoc.GetVisibleLayers(ref s1);
                         ok = Proj.ProjectDrawingsManagement.SetOverlay(vdDoc, new Guid(vdDoc.DrawingGID()), m_SelectDrawingToCompareFrm.DrawingComparisonParameters, DrawingsCompareForm, this);
                     }
-                    if (ok) vdDoc.ZoomExtents();
+                    if (ok) { vdDoc.ZoomExtents(); DocDraw(); }
                     bbiCompare.Down = ok;
                 }
                 catch
