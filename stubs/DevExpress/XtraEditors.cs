@@ -338,7 +338,8 @@ namespace DevExpress.XtraEditors
             OnKeyDown(new KeyEventArgs(keyData));
             return true;
         }
-        protected override void OnCreateControl() { base.OnCreateControl(); OnPropertiesChanged(); ShowValue(); }
+        // laid out again once made: Mono gives a multiline box back its first height when its window is made
+        protected override void OnCreateControl() { base.OnCreateControl(); OnPropertiesChanged(); ShowValue(); PerformLayout(); }
         protected override void OnEnabledChanged(EventArgs e) { base.OnEnabledChanged(e); ShowValue(); }
 
         public IDXMenuManager MenuManager { get; set; }
@@ -1040,7 +1041,7 @@ namespace DevExpress.XtraEditors
                 m_DropDown.Items.Clear();    // the popup control goes on to the new drop-down
                 m_DropDown.Dispose();
             }
-            m_DropDown = new ToolStripDropDown { AutoClose = true, Padding = Padding.Empty };
+            m_DropDown = new PopupDropDown { AutoClose = true, Padding = Padding.Empty, Popup = popup };
             popup.Visible = true;
             // at least as wide as the editor, as DevExpress shows it
             var host = new ToolStripControlHost(popup) { AutoSize = false, Size = new Size(Math.Max(popup.Width, Width), popup.Height), Margin = Padding.Empty, Padding = Padding.Empty };
@@ -1053,6 +1054,21 @@ namespace DevExpress.XtraEditors
             m_DropDown.Show(this, new Point(0, Height));
             if (popup.AutoSize)    // an auto-sized control takes the size of its controls, as they are laid out once shown
                 host.Size = popup.PreferredSize;
+        }
+
+        // Mono's drop-down takes Tab for its items: it goes round the popup control's controls, as in a form of its own
+        class PopupDropDown : ToolStripDropDown
+        {
+            internal Control Popup;
+            protected override bool ProcessDialogKey(Keys keyData)
+            {
+                if ((keyData & ~Keys.Shift) != Keys.Tab)
+                    return base.ProcessDialogKey(keyData);
+                Control focused = Popup;
+                while (focused.Controls.Cast<Control>().FirstOrDefault(c => c.ContainsFocus) is Control inner)
+                    focused = inner;
+                return Popup.SelectNextControl(focused, keyData == Keys.Tab, true, true, true);
+            }
         }
 
         internal override void ShowValue() { m_Box.Text = GetDisplayText(); }

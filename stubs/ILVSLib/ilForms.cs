@@ -150,6 +150,7 @@ namespace ILVSLib
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = MinimizeBox = ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterParent;
+            AdjustStandardButtonsPositions(true, true);    // side by side at the right, for the dialogs whose designers move neither
         }
 
         // The buttons' panel is laid out before the controls that fill the rest of the form
