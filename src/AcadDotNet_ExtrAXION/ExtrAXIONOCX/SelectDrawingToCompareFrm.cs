@@ -75,7 +75,11 @@ namespace ObroRel
                 selectDrawingToCompareFrm.ImageHeight = imageHeight;
             }
             else
+            {
                 selectDrawingToCompareFrm.m_CurrentDrawingName = currentDrawingName;
+                selectDrawingToCompareFrm.ceImageComparison.Checked = selectDrawingToCompareFrm.IsImage;
+                selectDrawingToCompareFrm.ceImageComparison.Enabled = !selectDrawingToCompareFrm.IsImage;
+            }
             return selectDrawingToCompareFrm.ShowDialog() == DialogResult.OK;
                 }
 
