@@ -71,7 +71,7 @@ namespace ObroRel.Actions.Project
 
 			Services services = new Services(new ExnDataStores { Proj = prms as DatastoreSpec });
 			if (services.ProjectsHostServices.Datastore.CreateAndLoadDatatable("temp",
-				string.Format("Select ProjGID From alcPMProjects Where ProjGID = '{0}'", project.Rows[0]["ProjGID"])).Rows.Count > 0)
+				string.Format("Select ProjGID From alcPMProjects Where ProjGID = '{0}'", new Guid(project.Rows[0]["ProjGID"].ToString()))).Rows.Count > 0)
 			{
 				ilLIB.MsgBoxRsrc("CodeExists", false);
 				return false;
