@@ -44,7 +44,8 @@ namespace ObroRel.Measurements.OperationsMode2d.Actions
                         {
                             if (wasPolyline && !((figureActionInfo.SourceFig as vdPolyline).VertexList.Count > 2))
                                 ilLIB.MsgBoxRsrc("CannotSplitOneSide");
-                            figAction = new MoveFigureSideAction(proj, figureActionInfo);
+                            else
+                                figAction = new MoveFigureSideAction(proj, figureActionInfo);
                         }
                         else
                             ilLIB.MsgBoxRsrc("CannotSplitClosedPolyline");
