@@ -288,6 +288,7 @@ namespace ObroRel
             {
                 AddHistory("txtStyleName", value);
                 m_TxtStyleName = value;
+                m_VdTextStyle = null;
             }
         }
 
@@ -310,6 +311,7 @@ namespace ObroRel
             {
                 AddHistory("txtStyle", value);
                 mTxtStyle = value;
+                m_VdTextStyle = value;
             }
         }
 
@@ -418,7 +420,7 @@ namespace ObroRel
             {
                 foreach (vdAlcCell cell in RowCells)
                 {
-                    if (ColumnCounter==0)
+                    if (tmpArray.Count <= ColumnCounter)
                         tmpArray.Add(0);
 
                     currentlLength=cell.GetStringLength();
