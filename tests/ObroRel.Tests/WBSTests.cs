@@ -79,14 +79,17 @@ namespace ObroRel.Tests
             var book = new XSSFWorkbook();
             ISheet sheet = book.CreateSheet("WBS");
             string[][] rows = { new[] { "Code", "Description", "Unit", "Price" }, new[] { "A", "Concrete", "", "" },
-                new[] { "A.1", "Slabs", "m3", "95.5" }, new[] { "A.2", "Columns", "m3", "110" }, new[] { "B", "Masonry", "", "" }, new[] { "B.1", "Walls", "m2", "" } };
+                new[] { "A.1", "Slabs", "m3", "95.5" }, new[] { "A.2", "Columns", "m3", "=100+10" }, new[] { "B", "Masonry", "", "" }, new[] { "B.1", "Walls", "m2", "" } };
             for (int r = 0; r < rows.Length; r++)
             {
                 IRow row = sheet.CreateRow(r);
                 for (int c = 0; c < 4; c++)
-                    if (rows[r][c] != "")
+                    if (rows[r][c].StartsWith("="))
+                        row.CreateCell(c).SetCellFormula(rows[r][c].Substring(1));
+                    else if (rows[r][c] != "")
                         row.CreateCell(c).SetCellValue(rows[r][c]);
             }
+            XSSFFormulaEvaluator.EvaluateAllFormulaCells(book);
             using (var fs = File.Create(file))
                 book.Write(fs);
 
@@ -106,6 +109,7 @@ namespace ObroRel.Tests
                 Assert.Equal(new[] { "A//1/", "A.1/m3/1/A", "A.2/m3/2/A", "B//2/", "B.1/m2/1/B" },
                     wbs.Rows.Cast<DataRow>().Select(r => r["WPCode"] + "/" + r["WPUnit"] + "/" + r["ObjPos"] + "/" + r["ParentCode"]));
                 Assert.Equal(95.5, Convert.ToDouble(wbs.Rows[1]["WPPrice"]));
+                Assert.Equal("110", wbs.Rows[2]["WPPrice"].ToString());
             }
             finally
             {

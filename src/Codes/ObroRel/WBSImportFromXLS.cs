@@ -79,7 +79,10 @@ namespace ObroRel
             ICell c = r == null ? null : r.GetCell(col);
             if (c == null)
                 return "";
-            return (c.CellType == NPOI.SS.UserModel.CellType.Numeric ? c.NumericCellValue.ToString() : c.ToString()).Trim();
+            NPOI.SS.UserModel.CellType t = c.CellType == NPOI.SS.UserModel.CellType.Formula ? c.CachedFormulaResultType : c.CellType;
+            if (t == NPOI.SS.UserModel.CellType.String)
+                return c.StringCellValue.Trim();
+            return (t == NPOI.SS.UserModel.CellType.Numeric ? c.NumericCellValue.ToString() : c.ToString()).Trim();
         }
     }
 }
