@@ -54,8 +54,9 @@ namespace ObroRel
             Process p;
             try { p = Process.Start(psi); }
             catch (Exception) { throw new Exception(program + " (Debian package poppler-utils) is needed to open PDF files."); }
+            System.Threading.Tasks.Task<string> errorTask = p.StandardError.ReadToEndAsync();
             string output = p.StandardOutput.ReadToEnd();
-            string error = p.StandardError.ReadToEnd();
+            string error = errorTask.Result;
             p.WaitForExit();
             if (p.ExitCode != 0)
                 throw new Exception(error.Trim());
