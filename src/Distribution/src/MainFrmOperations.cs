@@ -756,7 +756,7 @@ namespace ObroRel.Main
           {
           DocsContainer.CloseForm(DocsContainer.TabPages[index]);
 
-          index = 0;      //rev lostss since one oof the tab pages has been removed
+          index = -1;      //rev lostss since one oof the tab pages has been removed
           }
 
         index++;
