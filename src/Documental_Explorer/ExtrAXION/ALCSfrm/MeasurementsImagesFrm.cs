@@ -289,8 +289,8 @@ namespace ObroRel
 
                if (isPortrait && selPages != null)
                {
-                   pgRect.Rotation = -Math.PI/2;
-                   selPages.Rotation = -Math.PI/2;
+                   pgRect.Rotation = 0;
+                   selPages.Rotation = 0;
                }             
             }
             pd.PrintController.OnEndPrint(pd, printOutArgs);
