@@ -130,6 +130,7 @@ namespace ObroRel.Drawing
           if (node.Type != drawingTreeNodeType) continue;
 
           DataRow[] rows = table.Select(string.Format("ObjGID = '{0}'", node.Id));
+          if (rows.Length == 0) continue;
           if (rows.Length != 1) ilLIB.ThrowExceptionSNH("Drawing node not found");
 
           rows[0].Delete();
