@@ -45,7 +45,7 @@ namespace ObroRel.View3d
         private void DoPolyline(vdDocument doc, vdPolyline pl, double[] h, double xyLevelHeight)
         {
             int numberOfSegments = pl.VertexList[0] == pl.VertexList[pl.VertexList.Count - 1] ? pl.VertexList.Count - 1 : pl.VertexList.Count;
-            int count = pl.Flag == VdConstPlineFlag.PlFlagCLOSE ? numberOfSegments : numberOfSegments - 1;
+            int count = pl.VertexList[0] == pl.VertexList[pl.VertexList.Count - 1] || pl.Flag == VdConstPlineFlag.PlFlagCLOSE ? numberOfSegments : numberOfSegments - 1;
             for (int i = 0; i < count; i++)
             {
                 vdCurve curve = pl.GetFigureAtSegmentIndex(i);
