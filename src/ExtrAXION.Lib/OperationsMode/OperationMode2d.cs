@@ -1308,7 +1308,7 @@ namespace ObroRel.OperationsMode
     {
       "VertexList",
       "StartPoint;EndPoint",
-      "Radious;StartAngle;EndAngle;Center",
+      "Radius;StartAngle;EndAngle;Center",
       "MajorLength;MinorLength;Center",
       "Radius;Center",
       "Height;Width;InsertionPoint",
