@@ -62,7 +62,8 @@ namespace ObroRel
         public void UpdateDrawingTitle(string title, string sheetGID)
         {
             if (DocsContainer == null || title == "") return;
-            DocsContainer.FormIsOpen(sheetGID).Text = title;
+            XtraTabPage page = DocsContainer.FormIsOpen(sheetGID);
+            if (page != null) page.Text = title;
         }
         public vdDocument GetOpenDoc(string docGID)
         {
