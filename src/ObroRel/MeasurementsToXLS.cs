@@ -1866,8 +1866,8 @@ namespace ObroRel
                             else if (tp == CellType.ctSum)
                             {
                                 int r1 = Math.Max(Convert.ToInt32(tpInfo), 1);
-                                string startCell = "C" + (row - r1);
-                                string EndCell = "C" + (row - 1);
+                                string startCell = FlexCel.Core.TCellAddress.EncodeColumn(c + 1) + (row - r1);
+                                string EndCell = FlexCel.Core.TCellAddress.EncodeColumn(c + 1) + (row - 1);
                                 string calc = string.Format("SUM({0}:{1})", startCell, EndCell);
                                 Xls.SetCellValue(row, c + 1, new FlexCel.Core.TFormula("=" + string.Format("Round({0},{1})", calc, precision)), fFormat);
                             }

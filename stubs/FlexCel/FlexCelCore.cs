@@ -61,6 +61,11 @@ namespace FlexCel.Core
         public object Result { get; }
     }
 
+    public class TCellAddress
+    {
+        public static string EncodeColumn(int column) { return NPOI.SS.Util.CellReference.ConvertNumToColString(column - 1); }
+    }
+
     public class TClientAnchor
     {
         public TFlxAnchorType AnchorType = TFlxAnchorType.MoveAndResize;

@@ -292,7 +292,7 @@ namespace ObroRel.Msrmnts2d.Common
                         {
                         // Take the previous n cells of the column, at least one
                         int rowsCount = Math.Max(Convert.ToInt32(propCellTypeInfo), 1);
-                        String range = String.Format(@"SUM(C{0}:C{1})", k - rowsCount, k - 1);
+                        String range = String.Format(@"SUM({2}{0}:{2}{1})", k - rowsCount, k - 1, TCellAddress.EncodeColumn(j));
                         Xls.SetCellValue(k, j, new TFormula(String.Format(@"=Round({0},{1})", range, precision)), numFormat);
                         }
                     else if (propCellType == CellType.ctImage)
