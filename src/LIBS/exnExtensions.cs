@@ -126,7 +126,6 @@ namespace ObroRel {
                 if (insert.Block.ToDocument() != null) GetLayersList(insert.Block.ToDocument(), layers);
             } else {
                 foreach (vdDocument d in doc.ExternalReferences) if (d != null) {
-                    foreach (vdLayer lr in d.Layers) GetLayersList(d, layers);
                     GetLayersList(d, layers);
                 }
             }
@@ -166,6 +165,7 @@ namespace ObroRel {
                     else SetLayersVisibility(doc, layersToShow, false, setLrVisFunc);
                 } else {
                     foreach (vdDocument d in doc.ExternalReferences) {
+                        if (d == null) continue;
                         foreach (vdLayer lr in d.Layers) SetLayersVisibility(d, layersToShow, false);
                         SetLayersVisibility(d, layersToShow, false);
                     }

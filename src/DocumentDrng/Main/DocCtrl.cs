@@ -1257,6 +1257,7 @@ namespace ObroRel.Main
             {
                 foreach (vdDocument refDoc in doc.ExternalReferences)
                 {
+                    if (refDoc == null) continue;
                     foreach (vdLayer lr in refDoc.Layers)
                         SetLayersVisibility(refDoc, layersToShow, false);
                     SetLayersVisibility(refDoc, layersToShow, false);

@@ -121,7 +121,7 @@ namespace ObroRel
             //-------------------------------------------------------------------
             foreach (vdDocument aExfRefDoc in aDoc.ExternalReferences)
             {
-                AddXRefLayers(aExfRefDoc, layers, sheetFlags, aExfRefDoc.FileName);
+                AddXRefLayers(aExfRefDoc, layers, sheetFlags, aExfRefDoc?.FileName);
             }
         }
 

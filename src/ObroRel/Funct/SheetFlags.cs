@@ -81,7 +81,7 @@ namespace ObroRel.Drawing
             foreach (vdLayer lr in doc.Layers)
                 yield return lr;
             if (withXRefs)
-                foreach (vdDocument xref in doc.ExternalReferences)
+                foreach (vdDocument xref in doc.ExternalReferences) if (xref != null)
                     foreach (vdLayer lr in Layers(xref, true))
                         yield return lr;
         }
