@@ -312,7 +312,7 @@ namespace ObroRel
                                    HorAlignment = Convert.ToInt32(tbl["HorAlignment"]),
                                    DecimalsNo = columnsTbl.Columns["DecimalsNo"] != null ? Convert.ToInt32(tbl["DecimalsNo"]) : 2,
                                    AuxFieldName = columnsTbl.Columns["AuxFieldName"] == null ? null : tbl["AuxFieldName"].ToString(),
-                                   MaxLength = Convert.ToInt32(tbl["Width"]),
+                                   MaxLength = columnsTbl.Columns["MaxLength"] != null ? Convert.ToInt32(tbl["MaxLength"]) : Convert.ToInt32(tbl["Width"]),
                                    Type = Type.GetType(tbl["Type"].ToString())
                                });
 
