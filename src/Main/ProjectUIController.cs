@@ -78,7 +78,7 @@ namespace ObroRel.Main
         {
             get
             {
-                if (CopyMeasurementsFrom == null || !CurDocIsEditable)
+                if (CopyMeasurementsFrom == null || CurDoc == null || !CurDocIsEditable)
                     return false;
 
                 DrawingOperationMode fromDom = CopyMeasurementsFrom.vdDoc.OperationMode();
