@@ -495,6 +495,8 @@ namespace ObroRel.MeasurementsSheetsView
                     {
                         var m = new MsvMeasurement(Proj, doc, gid, item);
                         m.ItemId = itemId;
+                        m.Value = ilLIB.o2d(r["Qnt"]);
+                        m.Unit = "";
                     }
                 }
             }

@@ -70,6 +70,46 @@ namespace ObroRel.Tests
             });
         }
 
+        // Build tables in work item measurements mode, on a length of 7 linked to two work items, the second by the formula
+        // 2*L: the row of each work item and the row of the measurement under it show that work item's quantity
+        [Fact]
+        public void AWorkItemMeasurementsTableShowsEachWorkItemsQuantityOfTheMeasurement()
+        {
+            ProjectDomain proj;
+            Form main = WBSTests.StartWithProject(out proj);
+            try
+            {
+                Guid sheetId = WBSTests.NewSheet(proj, out _);
+                WBSTests.AddGroupAndWorkItem(proj);
+                WBSTests.AddGroupAndWorkItem(proj);
+                ShowSignedIn(main);
+                DocCtrl docCtrl = OpenSheet(main, sheetId);
+                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiAddMsrmnt2dTableSpec"].PerformClick(), f =>
+                {
+                    var spec = (Msrmnts2dTableParams)((DevExpress.XtraVerticalGrid.PropertyGridControl)f.Controls.Find("pgcParams", true)[0]).SelectedObject;
+                    spec.Code = "T1";
+                    spec.ReportTypeStr = "Work item measurements";
+                    ((Button)f.AcceptButton).PerformClick();
+                    return DialogResult.None;
+                });
+                vdDocument sheet = docCtrl.vdDoc;
+                Msrmnt2d walls = Measured(proj, sheetId, sheet, 2, "Walls", Polyline(sheet, false, 0, 0, 0, 3, 0, 0, 3, 4, 0));
+                var wps = proj.WBS.Select("ObjType = 'EX03'");
+                walls.AddWP(wps[0]["WPGID"].ToString(), false, false);
+                walls.AddWP(wps[1]["WPGID"].ToString(), false, false, "2*L");
+                TestEnv.WithDialogs(() => Msrmnt2d.Calc2d(walls, true, true, false));
+
+                Assert.True(DrawingsTests.All(docCtrl).OfType<ToolStrip>().Any(s => OpenMenuOf(s.Items, docCtrl.bbiTableV1__Msrmnts2dTables)));
+                TestEnv.WithDialogs(() => docCtrl.bbiTableV1__Msrmnts2dTables.ItemLinks[0].Item.PerformClick());
+                vdAlcTable table = sheet.ActiveLayOut.Entities.OfType<vdAlcTable>().Single();
+                Assert.Equal(new[] { "14.00", "14.00", "7.00", "7.00" }, Enumerable.Range(0, table.Rows).Select(r => table.GetCell(r, 1).TextString).OrderBy(t => t));
+            }
+            finally
+            {
+                WBSTests.Close(main);
+            }
+        }
+
         // Label figures (behind its licence check) on the selected polyline: its sides get the labels of the
         // Images/Labels blocks numbered 1.1 and 1.2, the area not selected gets none; Clear labels removes them.
         [Fact]
