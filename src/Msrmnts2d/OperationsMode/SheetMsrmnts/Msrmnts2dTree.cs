@@ -82,7 +82,7 @@ namespace ObroRel.Msrmnts2d.OperationsMode
             if (msrmnt.TblMsrmnt.Rows.Count == 1)
             {
                 if (msrmnt.TblMsrmnt.Rows[0].RowState == DataRowState.Deleted)
-                    MsrmntsTreeNodes.Remove(sMsrmnts.First());
+                    MsrmntsTreeNodes.Remove(sMsrmnts.FirstOrDefault());
                 else
                 {
                     if (sMsrmnts.Count() > 0)
