@@ -514,7 +514,7 @@ namespace ObroRel
                         if (JobType == 4 || JobType == 5) rgLinear.EditValue = 1;
                         else if (JobType == 6) rgLinear.EditValue = 2;
                         else if (JobType == 7) rgLinear.EditValue = 4;
-                        else if (JobType >= 8 && JobType <= 8 + 3) rgLinear.EditValue = 5;
+                        else if (JobType >= 8 && JobType <= 8 + 3) { rgLinear.EditValue = 5; CountType = JobType - 8 + 1; }
                         else rgLinear.EditValue = JobType;  
                         cbExtraLength.Enabled = (int)rgLinear.EditValue == 1;
                         cbExtraLength.Checked = JobType == 4;
@@ -542,13 +542,13 @@ namespace ObroRel
                                     if (Msrmnt.MSRMNTType == 3)
                                     {
                                         rgAreaDirection.EditValue = i + 1;
-                                        if ((int)rgAreaDirection.EditValue == 3) rgAreaMeasurementType.EditValue = 1;
+                                        if ((int)rgAreaDirection.EditValue == 3) { rgAreaMeasurementType.EditValue = 1; CountType = j + 1; }
                                         else rgAreaMeasurementType.EditValue = j + 1;
                                     }
                                     else
                                     {
                                         rgVolumeDirection.EditValue = i + 1;
-                                        if ((int)rgVolumeDirection.EditValue == 3) rgVolumeMeasurementType.EditValue = 1;
+                                        if ((int)rgVolumeDirection.EditValue == 3) { rgVolumeMeasurementType.EditValue = 1; CountType = j + 1; }
                                         else rgVolumeMeasurementType.EditValue = j + 1;
                                     }
                         }
