@@ -460,6 +460,7 @@ namespace ObroRel
           value = exnExtensions.Rnd(ilLIB.o2d(res), decimalsNo);
       } catch {
           value = 0;
+          return false;
       }
       return true;
     }
