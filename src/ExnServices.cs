@@ -619,7 +619,7 @@ namespace ObroRel.Utilities.FigureRelations
       if (pol == null)
         return;
       var dfig = obj.GetFigureByAlcId(df.FigHandleId);
-      if (dfig is vdText)
+      if (dfig is vdText && df.PolylineVertexNo >= 0 && df.PolylineVertexNo + 1 < pol.VertexList.Count)
       {
         dfig.Invalidate();
         var ecsMat = pol.ECSMatrix.GetInvertion();

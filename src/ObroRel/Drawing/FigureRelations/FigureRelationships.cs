@@ -141,7 +141,7 @@ namespace ObroRel.Drawing.FigureRelations {
 			vdFigure dependantFig = masterPline.Document.FindFromHandle(new vdHandle(df.FigHandleId), typeof(vdFigure)) as vdFigure;
 			if(dependantFig != null) {
 				dependantFig.Invalidate();
-				if(dependantFig is vdText) {					
+				if(dependantFig is vdText && df.PolylineVertexNo >= 0 && df.PolylineVertexNo + 1 < masterPline.VertexList.Count) {					
 					Matrix invECS = masterPline.ECSMatrix.GetInvertion();
 					gPoint midPoint = null;
 					double segAngle = exnExtensions.GetMidPosition(masterPline.VertexList[df.PolylineVertexNo], masterPline.VertexList[df.PolylineVertexNo + 1],
