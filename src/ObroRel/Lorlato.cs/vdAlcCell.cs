@@ -595,11 +595,10 @@ namespace ObroRel
                         return mBoundBox;
                     }
                     mBoundBox.AddPoints(wSegments);
-                    mBoundBox.TransformBy(ECSMatrix);
-                    mBoundBox.TransformBy(TableOwner.ECSMatrix);
-
                     if (TableOwner != null)
                     {
+                        mBoundBox.TransformBy(ECSMatrix);
+                        mBoundBox.TransformBy(TableOwner.ECSMatrix);
                         mBoundBox.AlignToView = TableOwner.AlignToView || (TableOwner.AlignToViewSize > 0);
                     }
 
@@ -749,9 +748,9 @@ namespace ObroRel
             this.CellHeight                     = wcell.mCellHeight;
             this.TextHeight                     = wcell.mTextHeight;
             this.HorAlignment                   = wcell.HorAlignment;
-            this.BackGroundColor                = wcell.BackGroundColor;
+            this.BackGroundColor                = wcell.mBackGroundColor;
             this.IsFilled                       = wcell.IsFilled;
-            this.TextColor                      = wcell.TextColor;
+            this.TextColor                      = wcell.mTextColor;
             this.isCellVisible                  = wcell.isCellVisible;
             this.isMerged                       = wcell.isMerged;
             this.CellID                         = new TableCellID(wcell.CellID.Row, wcell.CellID.Column);
@@ -787,7 +786,7 @@ namespace ObroRel
             if (mTextColor != Color.Empty) serializer.Serialize(mTextColor, "TextColor");
             if (isCellVisible != true) serializer.Serialize(isCellVisible, "isCellVisible");
             if (mIsFilled != false) serializer.Serialize(IsFilled, "IsFilled");
-            if (TextHeight != 0) serializer.Serialize(TextHeight, "TextHeight");
+            if (mTextHeight != 0) serializer.Serialize(mTextHeight, "TextHeight");
             if (mHorAlignment != HorizontalAlignmentConstants.Table) serializer.Serialize(mHorAlignment, "HorAlignment");
             if (mCustomBlock != null) serializer.Serialize(mCustomBlock, "CustomBlock");
             if (mBlockColor != Color.Empty) serializer.Serialize(mBlockColor, "BlockColor");
