@@ -211,6 +211,22 @@ namespace ObroRel.Tests
             });
         }
 
+        // Delete node (sheet popup) on a vertical area whose figure keeps one height for all its nodes (Height=2.5): node 1
+        // goes, the one height stays and the area is calculated with it (sides 4 and 4 at 2.5)
+        [Fact]
+        public void DeleteNodeKeepsTheOneHeightOfAVerticalArea()
+        {
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
+            {
+                DocCtrl docCtrl = VerticalAreaRightClicked(main, sheetId);
+                vdPolyline pl = docCtrl.vdDoc.Model.Entities.OfType<vdPolyline>().Single(p => !p.Deleted && p.Layer.IsMeasurementLayer());
+                pl.SetXProp("FigData", "Height=2.5");
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiDeleteNodeFromPolyline.PerformClick(), f => DialogResult.OK, "0,0");
+                Assert.Equal("Height=2.5", pl.GetXPropStr("FigData"));
+                Assert.Equal(20, SheetMeasurements(proj, sheetId).Single().MSRMNTValue);
+            });
+        }
+
         // the sheet opened, an area measured on it vertically with a height of 2 (the triangle of sides 3, 4, 5), right-clicked
         // on its first side
         static DocCtrl VerticalAreaRightClicked(Form main, Guid sheetId)

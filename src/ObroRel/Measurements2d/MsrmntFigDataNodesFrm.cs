@@ -361,6 +361,8 @@ namespace ObroRel.Msrmnts2d
                 lastVal = val;
             }
 
+            if (newData == "")
+                return;
             newData = newData.Remove(0, 1);
 
             pl.SetXProp("FigData", PolylineNodes.Param(operationId, proj, pl) + "=" + newData);
@@ -452,7 +454,7 @@ namespace ObroRel.Msrmnts2d
 
                 figData = miRow["MIData"].ToString();
                 double height = ilLIB.s2d(ilLIB.ReadToken(adjIgnoringNames, figData, ";"));
-                figData = ilStandardLIB.RemoveToken("Height", figData, ";");
+                figData = ilStandardLIB.RemoveToken(adjIgnoringNames, figData, ";");
                 miRow["MIData"] = figData;
 
                 vdEntities ents = m_Msrmnt.MSRMNTLayer.GetReferenceObjects();
