@@ -1874,7 +1874,7 @@ namespace ObroRel
                         }
                     }
                     int picHeight = AddMeasurementImage(Xls, prevRow, GetPageObject(dc,i,string.Empty));
-                    row = Math.Max(row, prevRow + (int)(picHeight / internalUnits) + 1);
+                    row = Math.Max(row + 1, prevRow + (int)(picHeight / internalUnits) + 1);
                     
                 }
                 dc.ClearEraseItems();

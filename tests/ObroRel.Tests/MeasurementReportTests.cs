@@ -304,6 +304,22 @@ namespace ObroRel.Tests
             });
         }
 
+        // Measurements with images of a length of fifteen figures (its table taller than its picture) and of another
+        // length: the second page starts below the first one's Total row
+        [Fact]
+        public void APageWhoseTableIsTallerThanItsPictureKeepsItsTotalBeforeTheNextPage()
+        {
+            SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
+            {
+                vdDocument sheet = docCtrl.vdDoc;
+                Measured(proj, sheetId, sheet, 2, "Walls", Enumerable.Range(0, 15).Select(y => (vdFigure)Polyline(sheet, false, 0, y, 0, 3, y, 0)).ToArray());
+                Measured(proj, sheetId, sheet, 2, "Beams", Polyline(sheet, false, 5, 0, 0, 7, 0, 0));
+                var report = Report(() => PanelItem(main, sheetId, "bbiExportA__Measurements").PerformClick());
+                AssertPages(report, "Walls   (m)", "Beams   (m)");
+                Assert.Single(Rows(report), r => r.Contains("Total"));
+            });
+        }
+
         // Analysis (behind its licence check) of a measurement drawn on the sheet › Export figures writes its figures'
         // calculations, under the measurement's own row (the analysis holds that measurement's instances only)
         [Fact]
