@@ -369,7 +369,7 @@ namespace ObroRel
         {
             if (fname == "")
                 return false;
-            var validExt = "*.dwg;*.dxf;*.vdcl;*.vdml;*.dgn;*.wmf;*emf;*.dwf";
+            var validExt = "*.dwg;*.dxf;*.vdcl;*.vdml;*.dgn;*.wmf;*.emf;*.dwf";
             return validExt.IndexOf(Path.GetExtension(fname), StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
