@@ -30,6 +30,7 @@ namespace ObroRel
 		#region Private Members
 
 		private TreeListNode	fInitialNode = null;				// node που επιλέχθηκε
+		private Guid			fInitialGID = Guid.Empty;			// GID του node που επιλέχθηκε
 		private List<int>       m_WPImageIDs = new List<int>();		// ιmageIds για τα WIs/Products
 		private int				fWPImageId = -1;                    // Key στην ImageIDs για Εργασία
 		private int				fGroupImageId = -1;                 // Key στην ImageIDs για ομάδα
@@ -142,7 +143,7 @@ namespace ObroRel
 		public string GetWPs(string CurWPGID, bool multiSelect = true, bool noneVisible = false)
 		{
 			string retValue = "";
-			fInitialNode = CurWPGID == "" ? null : tlWPs.FindNodeByKeyID(new Guid(CurWPGID));
+			fInitialGID = CurWPGID == "" ? Guid.Empty : new Guid(CurWPGID);
 			m_MultiSelect = multiSelect;
             m_NoneVisible = noneVisible;
             m_Selection = "";
@@ -279,6 +280,7 @@ namespace ObroRel
         {
             if (m_Refresh)
                 RefreshTree();
+            fInitialNode = fInitialGID == Guid.Empty ? null : tlWPs.FindNodeByKeyID(fInitialGID);
             if(fInitialNode == null)
                 tlWPs.MoveFirst();
             else
