@@ -388,6 +388,11 @@ namespace ObroRel
 				}
 
 
+			//Sample points were stored in sorted order, so heights may have been swapped
+			bool swappedEnds = ComparePoints(curPoints[0], curPoints[curPoints.Count - 1]) > 0;
+			double firstHeight = swappedEnds ? WallEnd.Height : WallStart.Height;
+			double lastHeight = swappedEnds ? WallStart.Height : WallEnd.Height;
+
 			//Transorm arc points to appropriate ECS
 			m_Curve.ECSMatrix.Transform(curPoints);
 			Doc.World2ViewMatrix.Transform(curPoints);
@@ -395,12 +400,12 @@ namespace ObroRel
 
 			//Check if arc was built from end point... Need to draw it from the beggining
 			bool drawingDir = curPoints[0].IsEqual(startPoint, 1e-9);
-			double[] nodeHeights = GetArcHeights(curPoints.Count, drawingDir ? WallStart.Height : WallEnd.Height, drawingDir? WallEnd.Height : WallStart.Height);
+			double[] nodeHeights = GetArcHeights(curPoints.Count, drawingDir ? firstHeight : lastHeight, drawingDir? lastHeight : firstHeight);
 
 
 			//Build arc segments
 			for (int i = 0; i < curPoints.Count - 1; i++)
-				AddPolyface(curPoints[i], curPoints[i + 1], 0.0, 0.0, nodeHeights[i], nodeHeights[i + 1], new int[] { 1, 1, 1, 1 });
+				AddPolyface(curPoints[i], curPoints[i + 1], WallStart.BaseOffset, WallEnd.BaseOffset, nodeHeights[i], nodeHeights[i + 1], new int[] { 1, 1, 1, 1 });
 			}
 
 		}
