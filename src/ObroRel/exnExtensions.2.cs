@@ -45,7 +45,6 @@ namespace ObroRel
                     {
                     pline = new vdPolyline(fig.Document);
                     fig.ECSMatrix.Transform(pts);
-                    fig.Document.World2ViewMatrix.Transform(pts);
                     pline.VertexList.AddRange(pts);
                     CopyXProps(pline, fig, false);
                     }
@@ -507,20 +506,27 @@ namespace ObroRel
             List<double> aAngles = new List<double>();
             if (rect.BoundingBox.PointInBox(
                 new gPoint(arc.Center.Polar(arc.StartAngle, arc.Radius))))
-                aAngles.Add(arc.StartAngle);
+                aAngles.Add(0.0);
             if (rect.BoundingBox.PointInBox(
                 new gPoint(arc.Center.Polar(arc.EndAngle, arc.Radius))))
-                aAngles.Add(arc.EndAngle);
+                aAngles.Add(RelAngle(arc.EndAngle, arc.StartAngle));
             for (int i = 0; i < trimPts.Count; i++)
-                aAngles.Add(new Vector(arc.Center, trimPts[i]).Angle2DDirection());
+                aAngles.Add(RelAngle(new Vector(arc.Center, trimPts[i]).Angle2DDirection(), arc.StartAngle));
             aAngles.Sort();
             for (int i = 0; i < aAngles.Count - 1; i++)
                 {
-                gPoint p1 = arc.Center.Polar(aAngles[i] + ((aAngles[i + 1] - aAngles[i]) / 2), arc.Radius);
+                gPoint p1 = arc.Center.Polar(arc.StartAngle + aAngles[i] + ((aAngles[i + 1] - aAngles[i]) / 2), arc.Radius);
                 if (rect.BoundingBox.PointInBox(p1))
-                    arc.AddArc(aAngles[i], aAngles[i + 1]);
+                    arc.AddArc(arc.StartAngle + aAngles[i], arc.StartAngle + aAngles[i + 1]);
                 }
             arc.Deleted = true;
+            }
+
+        private static double RelAngle(double angle, double start)
+            {
+            double r = (angle - start) % (2 * Math.PI);
+            if (r < 0) r += 2 * Math.PI;
+            return r;
             }
 
         private static void Trim2(this vdCircle circle, vdRect rect, bool DeleteIfOutside)
