@@ -552,6 +552,7 @@ namespace ObroRel
 			}
 			bool flag = true;
 			vdEntities vdEntities = new vdEntities();
+			HashSet<vdFigure> attempted = new HashSet<vdFigure>();
 			((vdBaseObject)vdEntities).SetUnRegisterDocument(doc);
 			vdEntities.RemoveAll();
 			while (flag)
@@ -563,6 +564,7 @@ namespace ObroRel
 					{
 						try
 						{
+							attempted.Add(vdFigure);
 							doc.CommandAction.CmdExplode(vdFigure);
 						}
 						catch
@@ -575,7 +577,7 @@ namespace ObroRel
 				flag = false;
 				foreach (vdFigure vdFigure2 in doc.ActiveLayOut.Entities)
 				{
-					if (!vdFigure2.Deleted && vdFigure2 is vdInsert && (vdFigure2 as vdInsert).Block.Entities.Count > 0)
+					if (!vdFigure2.Deleted && vdFigure2 is vdInsert && (vdFigure2 as vdInsert).Block.Entities.Count > 0 && !attempted.Contains(vdFigure2))
 					{
 						vdEntities.AddItem(vdFigure2);
 						flag = true;
