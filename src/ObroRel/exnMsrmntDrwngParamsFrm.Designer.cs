@@ -100,8 +100,9 @@ namespace ObroRel {
             pgcmpp.PostEditor();
             MeasurementSettings.SkipCheck = true;
             if (DialogResult == DialogResult.Cancel) {
-                (pgcmpp.SelectedObject as TemplateParams).CopyFrom(m_SaveTemplateParams);
-                MeasurementSettings.MsrmntSettings.CopyFrom(m_SaveMeasurementSettings);
+                TemplateParams TP = pgcmpp.SelectedObject as TemplateParams;
+                if (TP != null) TP.CopyFrom(m_SaveTemplateParams);
+                if (m_SaveMeasurementSettings != null) MeasurementSettings.MsrmntSettings.CopyFrom(m_SaveMeasurementSettings);
             } else {
                 MeasurementSettings.MsrmntSettings.Save();
                 HostServices.Notifications.NotificationsManager.SendNotification(
