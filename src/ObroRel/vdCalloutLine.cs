@@ -191,8 +191,6 @@ namespace ObroRel {
         /// transform by matrix
         /// </summary>
         public override void Transformby(Matrix mat) {
-            this.StartPoint = mat.Transform(this.StartPoint);
-            this.EndPoint = mat.Transform(this.EndPoint);
             base.Transformby(mat);
         }
 

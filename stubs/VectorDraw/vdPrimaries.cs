@@ -239,9 +239,7 @@ namespace VectorDraw.Professional.vdPrimaries
         }
         public virtual void Transformby(Matrix mat)
         {
-            // a class of the program that overrides Transformby moves its own geometry
-            System.Reflection.MethodInfo mi = GetType().GetMethod("Transformby", new[] { typeof(Matrix) });
-            if (mi.DeclaringType.Namespace == null || mi.DeclaringType.Namespace.StartsWith("VectorDraw")) TransformGeometry(mat);
+            TransformGeometry(mat);
             Update();
         }
         internal virtual void TransformGeometry(Matrix mat) { }
