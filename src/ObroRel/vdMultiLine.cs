@@ -269,6 +269,10 @@ public override void MatchProperties(vdPrimary _from, vdDocument thisdocument)
 			
 			mLinesDistance = from.LinesDistance;
 			mNumOfLines = from.NumOfLines;
+
+			mHatchColor = new vdColor();
+			mHatchColor.CopyFrom(from.HatchColor);
+			mHatchFillMode = from.HatchFillMode;
 			}
 
 
