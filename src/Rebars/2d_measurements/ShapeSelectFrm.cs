@@ -112,6 +112,9 @@ namespace ObroRel.Msrmnts2d.Rebars
                 DialogResult = DialogResult.OK;
             else
             {
+                if (LibShape == null)
+                    return;
+
                 LibShape.AdjustParamsValues(m_vdDoc.DrngUnit(m_Proj));   // Shape is adjusted according to Unit Format defined for given Drawing
 
                 List<ILVSLib.ilNameValue> ss = LibShape.GetParams();
