@@ -152,7 +152,7 @@ namespace ObroRel
                                 vdText t = LibShpDoc.GetFigureByAlcId(fr.FigHandleId) as vdText;
                                 if (t != null)
                                 {
-                                    string txt = t.TextString;
+                                    string txt = t.GetXPropStr("ShapeParam");
                                     txt = ilStandardLIB.StrUpToToken(ref txt, "=");
                                     if (txt == p.Code)
                                     {
@@ -189,7 +189,7 @@ namespace ObroRel
                         t.SetXProp("ShapeParam", pc);
                     }
 
-                    if (t.TextString == prm.Code)
+                    if (pc == prm.Code)
                     {
                         t.TextString = t.GetXPropStr("ShapeParamHidden") == "1" ? "" : prm.Value.ToString().Num2View();
                         t.UpdateEx();
