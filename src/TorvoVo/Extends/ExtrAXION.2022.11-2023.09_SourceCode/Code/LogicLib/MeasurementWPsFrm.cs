@@ -228,6 +228,7 @@ namespace ObroRel
         private void btnCancel_Click(object sender, EventArgs e)
         {
             m_Msrmnt.ReplaceTable(m_saveOriginal);
+            m_saveOriginal = null;
             DialogResult = System.Windows.Forms.DialogResult.Cancel;
         }
 
@@ -256,6 +257,11 @@ namespace ObroRel
 
         private void MeasurementWPsFrm_FormClosing(object sender, FormClosingEventArgs e)
         {
+            if (DialogResult != System.Windows.Forms.DialogResult.OK && m_saveOriginal != null)
+            {
+                m_Msrmnt.ReplaceTable(m_saveOriginal);
+                m_saveOriginal = null;
+            }
             ilLIB.SaveControlLayout(this, "Extraxion");
         }
 
