@@ -435,8 +435,8 @@ namespace ObroRel
             }
             if ((OriginX != source.OriginX || OriginY != source.OriginY || OriginZ != source.OriginZ) || ShowOrigin != source.ShowOrigin) retValue = (HostServices.DrawingNotificationCode)DrawingNotificationCode.OriginChg | retValue;
             if (BackgroundColor != source.BackgroundColor) retValue = (HostServices.DrawingNotificationCode)DrawingNotificationCode.BackgroundColorChg | retValue;
-            if (Title.Trim() == "") Title = source.Title;
-            if (SheetTitle.Trim() == "") SheetTitle = source.SheetTitle;
+            if (string.IsNullOrWhiteSpace(Title)) Title = source.Title;
+            if (string.IsNullOrWhiteSpace(SheetTitle)) SheetTitle = source.SheetTitle;
             if (Title != source.Title || SheetTitle != source.SheetTitle) retValue = (HostServices.DrawingNotificationCode)DrawingNotificationCode.TitlesChg | retValue;
 
             return retValue;
