@@ -611,7 +611,7 @@ namespace ObroRel.Msrmnts2d
                 if (!ilLIB.IsZero(SearchScale - 1))
                     {
                     searchDirections = new List<SearchDirection>();
-                    PrepareSearchDirections(searchDirections, GetTemplate());
+                    PrepareSearchDirections(searchDirections, GetTemplate() ?? ScaleImage(m_Template, true));
 
                     for (int i = 0; i < searchDirections.Count; i++)
                         searchDirections[i].SearchInDirection = m_SearchDirections[i].SearchInDirection;
