@@ -257,12 +257,12 @@ namespace ObroRel
       var figs = lr.GetReferenceObjects();
       foreach (vdFigure fig in figs)
       {
-        vdLineType DesiredLineType = lr.LineType;
+        vdLineType DesiredLineType = visible ? ((fig.FigType() == 1) ? SolidLT : DashedLT) : lr.LineType;
         if (!visible && fig.HasHatch())
           DesiredLineType = lr.Document.LineTypes.FindName("INVISIBLE");
         if (fig.LineType != DesiredLineType)
         {
-          fig.LineType = visible ? ((fig.FigType() == 1) ? SolidLT : DashedLT) : DesiredLineType;
+          fig.LineType = DesiredLineType;
           fig.UpdateEx();
         }
       }
