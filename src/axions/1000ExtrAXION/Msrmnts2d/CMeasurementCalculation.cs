@@ -181,12 +181,12 @@ namespace ObroRel.Msrmnts2d
             break;
           }
         }
-      m_Msrmnt.SetInstanceValue(fld, areaMainLine, null ,instanceNo);
+      m_Msrmnt.SetInstanceValue(fld, fld == HostServices.MsrmntInstncFields.Length ? lengthMainLine : areaMainLine, null ,instanceNo);
       switch (fld)
         {
         case HostServices.MsrmntInstncFields.Length:
-          m_Msrmnt.SetInstanceValue(HostServices.MsrmntInstncFields.LengthLeft, (lengths[0].IsZero(0.000000001M) ? areaMainLine : lengths[0]), null, instanceNo);
-          m_Msrmnt.SetInstanceValue(HostServices.MsrmntInstncFields.LengthRight, (lengths[1].IsZero(0.000000001M) ? areaMainLine : lengths[1]), null, instanceNo);
+          m_Msrmnt.SetInstanceValue(HostServices.MsrmntInstncFields.LengthLeft, (lengths[0].IsZero(0.000000001M) ? lengthMainLine : lengths[0]), null, instanceNo);
+          m_Msrmnt.SetInstanceValue(HostServices.MsrmntInstncFields.LengthRight, (lengths[1].IsZero(0.000000001M) ? lengthMainLine : lengths[1]), null, instanceNo);
           break;
         case HostServices.MsrmntInstncFields.Area:
           m_Msrmnt.SetInstanceValue(HostServices.MsrmntInstncFields.AreaLeft, (areas[0].IsZero(0.000000001M) ? areaMainLine : areas[0]), null, instanceNo);
