@@ -319,6 +319,35 @@ namespace ObroRel.Tests
             }
         }
 
+        // a bar measured on a work item (its WBS item chosen in the properties control) adds its weight to the work item's
+        // quantity; Delete on the bar in the rebars tree, confirmed, takes it off again
+        [Fact]
+        public void ADeletedRebarTakesItsWeightOffTheWorkItem()
+        {
+            ProjectDomain proj;
+            Guid sheetId;
+            MsrmntsRebarsTreeCtrl panel;
+            Form main = StartWithRebarSheet(out proj, out sheetId, out panel);
+            try
+            {
+                WBSTests.AddGroupAndWorkItem(proj);
+                Guid wp = (Guid)proj.WBS.Select("ObjType = 'EX03'")[0]["WPGID"];
+                Func<double> qnt = () => Convert.ToDouble(proj.WBSMeasurementsTree.Select("WPGID = '" + wp + "'")[0]["Qnt"]);
+                var ctrl = MeasureBar(proj, panel, sheetId, sizes => { });
+                ObroRel.Msrmnts2d.OperationsMode.Rebars.Data.GlobalRebarElmnt.RebarElmnt.MREWBSId = wp;
+                ctrl.Save(false);
+                Assert.Equal(17.76, qnt(), 6);
+                Select(panel.TreeList, panel.TreeList.FocusedNode);
+                TestEnv.WithDialogs(() => Bars(panel).Items["bbiDeleteX__Measurement"].PerformClick(), f => DialogResult.Yes);
+                Assert.Equal("Beam(3)", Tree(panel.TreeList.Nodes[0].Nodes[0].Nodes));
+                Assert.Equal(0, qnt(), 6);
+            }
+            finally
+            {
+                WBSTests.Close(main);
+            }
+        }
+
         // the sheet's rebar table (bbiRebarTables, a specification of the library): under the headers (from the strings), a row for the bar with
         // its size, number, lengths and weight, and its structural element; Export table to XLS (the table's popup) writes
         // its rows into the shipped template

@@ -119,7 +119,7 @@ namespace ObroRel.Data.Rebars
                         }
                     }
 
-                    if (!deleted)
+                    if (!deleted || msNode.NodeType == 4)
                     {
                         if (msNode.NodeType == 4)
                         {
