@@ -614,7 +614,9 @@ namespace ObroRel.Msrmnts2d
             var pattern = msrmntId.ToString() + "_" + (instanceNo != -1 ? instanceNo.ToString() : "") ;
 
             foreach (XtraTabPage page in xtcFigures.TabPages)
-                if (page.Name.IndexOf(pattern, StringComparison.InvariantCultureIgnoreCase) == 0)
+                if (instanceNo != -1
+                    ? string.Equals(page.Name, pattern, StringComparison.InvariantCultureIgnoreCase)
+                    : page.Name.IndexOf(pattern, StringComparison.InvariantCultureIgnoreCase) == 0)
                 {
                     cntr++;
                     page.Text = cntr.ToString();
@@ -631,6 +633,7 @@ namespace ObroRel.Msrmnts2d
                 foreach (XtraTabPage page in xtcFigures.TabPages) page.PageVisible = false;
 
                 // we could temporarily hide some figures
+                if (tlMeasurementsAnalysis.FocusedNode == null) return;
                 var mar = MeasurementsAnalysisTree[tlMeasurementsAnalysis.FocusedNode.Id];
 
                 int cntr = 0;
