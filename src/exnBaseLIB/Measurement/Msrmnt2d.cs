@@ -535,13 +535,13 @@ namespace ObroRel
 
                 if(convertToWPUnit && MSRMNTType > 1 && e != "C" && string.IsNullOrEmpty(wpUnit) == false)
                 {
-                    if(e != "R" || MSRMNTType == UnitsLIB.UnitType(ExnAppServices.Lib.UnitAliases, wpUnit))
+                    if(e[0] != 'R' || MSRMNTType == UnitsLIB.UnitType(ExnAppServices.Lib.UnitAliases, wpUnit))
                     {
                         double coef = UnitsLIB.UnitToUnitCoef(ExnAppServices.Lib.UnitAliases, MSRMNTUnit, wpUnit);
 
                         if(exnExtensions.IsZero(coef - 1, 1e-9) == false)
                         {
-                            int msrmntType = e == "R" ? MSRMNTType : e == "L" ? 2 : e == "A" ? 3 : 4;
+                            int msrmntType = e[0] == 'R' ? MSRMNTType : e[0] == 'L' ? 2 : e[0] == 'A' ? 3 : 4;
                             val = exnExtensions.Rnd(val * Math.Pow(coef, msrmntType - 1), DecimalsNo);
                         }
                     }
