@@ -46,6 +46,12 @@ namespace ObroRel
 
             StartPt = new gPoint(source.StartPt);
             EndPt = new gPoint(source.EndPt);
+            ScaleLength = source.ScaleLength;
+            ScaleX = source.ScaleX;
+            ScaleY = source.ScaleY;
+
+            DrawingProps = source.DrawingProps;
+            VisibleLayers = source.VisibleLayers;
         }
 
         public double OriginX { get; set; }
