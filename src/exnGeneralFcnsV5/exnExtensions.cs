@@ -305,7 +305,7 @@ namespace ObroRel
                     else
                     {
                         Vertex p0 = new Vertex(v.x, v.y, dPT * Math.Tan(angleRad));
-                        Vertex pm1 = pl.VertexList[tt + 1];
+                        Vertex pm1 = pl.VertexList[(tt + 1) % pl.VertexList.Count];
                         var distM1 = ((gPoint)pm1).DistanceFromLine(startingPt, EndPT);
                         Vertex p1 = new Vertex(((gPoint)pm1).x, ((gPoint)pm1).y, distM1 * Math.Tan(angleRad));
 
