@@ -627,8 +627,10 @@ namespace ObroRel.InterfacesToApps.nmtxPluginInterface
             nmtxPluginParams nParams = opSpec.Data as nmtxPluginParams;
             nParams.Assembly = assembly;
             UpdateMeasurementData(pSpec, nParams.Assembly);
+            ProjectDomain proj = pSpec.Proj ?? Proj;
+            if (proj == null) return;
             Notifications.NotificationsManager.SendNotification(new ProjectDomainNotificationMessage(
-                ProjectDomainNotificationCode.UpdateAssemblyParameters,pSpec.Proj.ProjGID,null),true);
+                ProjectDomainNotificationCode.UpdateAssemblyParameters,proj.ProjGID,null),true);
         }
 
         public bool IsNonModalFormOpen()
