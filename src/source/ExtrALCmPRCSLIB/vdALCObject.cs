@@ -676,7 +676,7 @@ namespace ObroRel
         /// </summary>
 		private void Document_OnBeforeModifyObject(object sender, string propertyname, object newvalue, ref bool cancel)
         {
-            if (sender != ReferencePolyline)
+            if (sender != mReferenceFigure)
                 return;
             if (propertyname == "Deleted")
             {
@@ -690,9 +690,9 @@ namespace ObroRel
         /// </summary>
         private void Document_OnAfterModifyObject(object sender, string propertyname)
         {
-            if (sender != ReferencePolyline)
+            if (sender != mReferenceFigure)
                 return;
-            ReferencePolyline.Update();
+            mReferenceFigure.Update();
             this.UpdateEx();
         }
 
@@ -815,7 +815,7 @@ namespace ObroRel
                                 return true;
                         }
                     }
-                vdFigure fg = (vdFigure)ReferencePolyline;
+                vdFigure fg = (vdFigure)ReferencePolyline ?? mReferenceFigure;
                 gPoints gpts = new gPoints();
                 if (txtBox.IntersectWith(fg, VdConstInters.VdIntOnBothOperands, gpts))
                     return true;
@@ -1720,7 +1720,7 @@ namespace ObroRel
                         }
                     }
                     else
-                        rt = ReferencePolyline.Length().ToString().Replace(ilStandardLIB.DecPt4View, ilStandardLIB.DecPt4Calc);
+                        rt = (ReferencePolyline.Length() * ScaleLengths).ToString().Replace(ilStandardLIB.DecPt4View, ilStandardLIB.DecPt4Calc);
                 }
                 else if (ReferenceLine != null)
                     rt = AdjustLenStr(ReferenceLine.Length());
@@ -1797,8 +1797,9 @@ namespace ObroRel
                     item.PenColor = this.PenColor;
                 if (item.LineType == Document.LineTypes.ByBlock)
                     item.LineType = this.LineType;
-                item.Transformby(ECSMatrix);
                 vdPrimary fg = item.Clone(Document);
+                if (fg is vdFigure)
+                    (fg as vdFigure).Transformby(ECSMatrix);
                 if (fg is vdFigure)
                     (fg as vdFigure).Layer = Layer;
                 rt.AddItem(fg);
