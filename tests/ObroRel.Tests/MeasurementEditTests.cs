@@ -227,6 +227,25 @@ namespace ObroRel.Tests
             });
         }
 
+        // A volume measured in the vertical direction with a width of 0.5 and no height (0) is 0, and so is its formula
+        [Fact]
+        public void AVerticalVolumeWithoutAHeightIsZero()
+        {
+            MeasurementTests.Sheet((main, proj, sheetId, doc) =>
+            {
+                DocCtrl docCtrl = MeasurementTests.OpenSheet(main, sheetId);
+                MeasurementTests.Typing(docCtrl.vdDoc, () => docCtrl.bbiVolume.PerformClick(), MsrmntFrmOK(f =>
+                {
+                    Field<DevExpress.XtraEditors.RadioGroup>(f, f.GetType(), "rgVolumeDirection").EditValue = 2;
+                    Field<Control>(f, f.GetType(), "teWidthNum").Text = "0.5";
+                    Field<Control>(f, f.GetType(), "teHeightNum").Text = "0";
+                }), "0,0", "3,0", "3,4", "", "");
+                Msrmnt2d volume = SheetMeasurements(proj, sheetId).Single();
+                Assert.Equal(0, volume.MSRMNTValue);
+                Assert.Equal("(0.5*(0))", volume.MeasurementInstanceRow(1)["MIExpr"]);
+            });
+        }
+
         // the sheet opened, an area measured on it vertically with a height of 2 (the triangle of sides 3, 4, 5), right-clicked
         // on its first side
         static DocCtrl VerticalAreaRightClicked(Form main, Guid sheetId)

@@ -428,9 +428,9 @@ namespace ObroRel.Msrmnts2d
             if (height.IsZero())
             {
                 vdPolyline polyline= mainFig as vdPolyline, polylineAux= fig as vdPolyline;
-                if (polyline == null || polylineAux == null) return;
+                if (polyline == null || polylineAux == null) { expr= "0"; value= 0; return; }
                 heightArr= polyline.GetVertexesData("Height");
-                if (heightArr == null || heightArr.Length == 0) return;
+                if (heightArr == null || heightArr.Length == 0) { expr= "0"; value= 0; return; }
                 if (heightArr.All(z => z.IsEqual(heightArr[0]))) height= heightArr[0];   //One height on all nodes
                 if (polyline.VertexList.Count != polylineAux.VertexList.Count)
                 {   //different number of nodes in main and vert. aux. curveds. Calculate average height
