@@ -377,10 +377,10 @@ namespace VectorDraw.Professional.vdPrimaries
         public vdRender Render { get { return mRender; } }
         public vdRender ActiveActionRender { get { return mRender; } }
         public vdActions Actions { get { return new vdActions(mActions); } }
-        public BaseAction ActiveAction { get { return mActions[mActions.Count - 1]; } }
+        public BaseAction ActiveAction { get { return mActions.FindLast(a => !a.mDone); } }
         public BaseAction OverAllActiveAction { get { return mActions[mActions.Count - 1]; } }
         /// <summary>The innermost action waiting for the user, null when only the idle one runs.</summary>
-        internal BaseAction Waiting { get { return mActions.Count > 1 ? mActions[mActions.Count - 1] : null; } }
+        internal BaseAction Waiting { get { return ActiveAction == mIdle ? null : ActiveAction; } }
         public ActionUtility ActionUtility { get { return Document == null ? null : new ActionUtility(Document, this); } }
         public vdPrimary ActiveViewPort { get { return null; } }
         public int DisplayWidth { get { return mRender.Width; } }
