@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 using System;
 namespace ObroRel {
-    public class MeasurementDrngParamsFrm : IXNEDORLib.ilFormDialog {
+    public class MeasurementDrngParamsFrm : ILVSLib.ilFormDialog {
         private DevExpress.XtraBars.BarManager bmParams;
         private DevExpress.XtraBars.Bar bar1;
         private DevExpress.XtraBars.Bar bar2;
@@ -85,12 +85,12 @@ namespace ObroRel {
             AdjustStandardButtonsPositions(true, true);
             MeasurementSettings.SkipCheck = false;
             foreach (DevExpress.XtraEditors.Controls.ImageComboBoxItem Itm in this.riUnitsType.Items)
-                Itm.Description = IXNEDORLib.ilLIB.UnitTypes[IXNEDORLib.ilLIB.o2i(Itm.Value, 0) - 2];
+                Itm.Description = ILVSLib.ilLIB.UnitTypes[ILVSLib.ilLIB.o2i(Itm.Value, 0) - 2];
             propertyDescriptionControl1.AutoHeight = true;
             propertyDescriptionControl2.AutoHeight = true;
         }
 
-        public override void ExportFormToXLS(string XLSFilename) { IXNEDORLib.ilLIB.ExportFormControls(XLSFilename, this, bmParams); }
+        public override void ExportFormToXLS(string XLSFilename) { ILVSLib.ilLIB.ExportFormControls(XLSFilename, this, bmParams); }
 
         private void MeasurementDrngParamsFrm_Load(object sender, EventArgs e) {
             MeasurementSettings.BuildLineWeights(riLineWeights);
