@@ -242,11 +242,11 @@ namespace ObroRel.Msrmnts2d
                 switch (lrCode)
                 {
                     case SearchLayers.SearchArea:
-                        layer.LineWeight = VdConstLineWeight.v100;
+                        layer.LineWeight = VdConstLineWeight.LW_100;
                         layer.LineType = Doc.LineTypes.FindName("DASHED0");
                         break;
                     case SearchLayers.CurrentObject:
-                        layer.LineWeight = VdConstLineWeight.v50;
+                        layer.LineWeight = VdConstLineWeight.LW_50;
                         break;
                 }
             }

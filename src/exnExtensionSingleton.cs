@@ -30,18 +30,18 @@ namespace ObroRel
         
         public VdConstLineWeight[] SpecialLayerDefaultLineWeight = new VdConstLineWeight[]
         {
-          VdConstLineWeight.kLnWtByLwDefault     ,
-          VdConstLineWeight.kLnWtByLwDefault     ,
-          VdConstLineWeight.kLnWtByLwDefault , 
+          VdConstLineWeight.LW_DEFAULT     ,
+          VdConstLineWeight.LW_DEFAULT     ,
+          VdConstLineWeight.LW_DEFAULT , 
           (VdConstLineWeight) 100        ,
-          VdConstLineWeight.kLnWtByLwDefault      ,
-          VdConstLineWeight.kLnWtByLwDefault           ,
-          VdConstLineWeight.kLnWtByLwDefault           ,
-          VdConstLineWeight.kLnWtByLwDefault  ,
-          VdConstLineWeight.kLnWtByLwDefault  ,
-          VdConstLineWeight.kLnWtByLwDefault          ,
-          VdConstLineWeight.kLnWtByLwDefault     ,
-          VdConstLineWeight.kLnWtByLwDefault
+          VdConstLineWeight.LW_DEFAULT      ,
+          VdConstLineWeight.LW_DEFAULT           ,
+          VdConstLineWeight.LW_DEFAULT           ,
+          VdConstLineWeight.LW_DEFAULT  ,
+          VdConstLineWeight.LW_DEFAULT  ,
+          VdConstLineWeight.LW_DEFAULT          ,
+          VdConstLineWeight.LW_DEFAULT     ,
+          VdConstLineWeight.LW_DEFAULT
         };
 
     }

@@ -97,7 +97,7 @@ namespace ObroRel
             {
             if (fig is vdPolyline) // polyline
                 {
-                if ((fig as vdPolyline).Flag== VdConstPlineFlag.OPEN)
+                if ((fig as vdPolyline).Flag== VdConstPlineFlag.PlFlagOPEN)
                     return (fig as vdPolyline).VertexList.Count-1;
                 else
                     return (fig as vdPolyline).VertexList.Count;
@@ -376,7 +376,7 @@ namespace ObroRel
             foreach (var pt in ips)
                 p.VertexList.Add(new gPoint(pt));
             if (ips.Count > 2 && IsEqual(ips[0], ips[ips.Count - 1], vdEpsilonDouble))
-                p.Flag = VdConstPlineFlag.CLOSED;
+                p.Flag = VdConstPlineFlag.PlFlagCLOSE;
             if (appendToPolyline == null)
                 {
                 CopyXProps(p, curve, false);

@@ -224,7 +224,7 @@ namespace ObroRel {
                         }
                     }
                 }
-                pl.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlineClose;
+                pl.Flag = VectorDraw.Professional.Constants.VdConstPlineFlag.PlFlagCLOSE;
                 pl.HatchProperties = new vdHatchProperties();
                 pl.HatchProperties.FillMode = HatchFillMode;
                 pl.HatchProperties.FillColor.CopyFrom(HatchColor);

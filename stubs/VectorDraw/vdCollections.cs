@@ -80,7 +80,7 @@ namespace VectorDraw.Professional.vdCollections
     public class vdSelection : vdEntities
     {
         [Flags]
-        public enum AddItemCheck { Nochecking = 0, Nochek = 0, None = 0, acAllowDuplicates = 1, RemoveInVisibleEntities = 2, Layer = 4, Visibility = 8 }
+        public enum AddItemCheck { Nochecking = 0, acAllowDuplicates = 1, RemoveInVisibleEntities = 2, Layer = 4, Visibility = 8 }
 
         public vdSelection() { }
         public vdSelection(string name) { Name = name; }

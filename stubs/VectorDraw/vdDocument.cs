@@ -33,7 +33,7 @@ namespace VectorDraw.Professional.vdObjects
         [Flags]
         public enum LockLayerMethodEnum
         {
-            None = 0, NONE = 0, DisableAll = 0,
+            DisableAll = 0,
             EnableGetObjectsAtPoint = 1, EnableAddToSelections = 2, EnableGetObjectSnap = 4,
             EveryLayer = 8, llmWorkWithVisibleLayers = 16, dvnKeepFrozenLayersVisible = 32, MeasurementLayers = 64,
             StopEntityStackLogic = 128, StopLayerStackLogic = 256, StopBothStackLogic = 384,

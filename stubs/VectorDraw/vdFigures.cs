@@ -247,10 +247,10 @@ namespace VectorDraw.Professional.vdFigures
         {
             bool closed;
             Vertexes v = Outline(out closed);
-            return SPlineFlag != VdConstSplineFlag.SFlagNONE ? vdGeom.Spline(v, closed, res <= 0 ? 360 : res) : vdGeom.Samples(v, closed, res);
+            return SPlineFlag != VdConstSplineFlag.SFlagSTANDARD ? vdGeom.Spline(v, closed, res <= 0 ? 360 : res) : vdGeom.Samples(v, closed, res);
         }
-        public override double Length() { return SPlineFlag != VdConstSplineFlag.SFlagNONE ? Samples(0).Length() : base.Length(); }
-        public override double Area() { return SPlineFlag != VdConstSplineFlag.SFlagNONE ? Math.Abs(Samples(0).Area()) : base.Area(); }
+        public override double Length() { return SPlineFlag != VdConstSplineFlag.SFlagSTANDARD ? Samples(0).Length() : base.Length(); }
+        public override double Area() { return SPlineFlag != VdConstSplineFlag.SFlagSTANDARD ? Math.Abs(Samples(0).Area()) : base.Area(); }
 
         public bool HasBulges() { foreach (Vertex v in mVertexes) if (v.Bulge != 0) return true; return false; }
         public bool Is2D()
@@ -379,7 +379,7 @@ namespace VectorDraw.Professional.vdFigures
             base.Serialize(serializer);
             serializer.Serialize(mVertexes, "VertexList");
             serializer.Serialize(mFlag, "Flag");
-            if (mSpline != VdConstSplineFlag.SFlagNONE) serializer.Serialize(mSpline, "SPlineFlag");
+            if (mSpline != VdConstSplineFlag.SFlagSTANDARD) serializer.Serialize(mSpline, "SPlineFlag");
         }
         public override bool DeSerialize(DeSerializer deserializer, string fieldname, object value)
         {
@@ -706,8 +706,8 @@ namespace VectorDraw.Professional.vdFigures
         {
             Matrix m = new Matrix();
             Box b = Gr.GetBaseTextBox(Shown, CreateExtra());
-            double w = b.Width, dx = mHor == VdConstHorJust.Right ? -w : (mHor == VdConstHorJust.VdTextHorCenter || mHor == VdConstHorJust.vdTextHorMid) ? -w / 2 : 0;
-            double dy = mVer == VdConstVerJust.VcBottom ? 0.25 : (mVer == VdConstVerJust.Middle || mHor == VdConstHorJust.vdTextHorMid) ? -0.5 : 0;
+            double w = b.Width, dx = mHor == VdConstHorJust.VdTextHorRight ? -w : (mHor == VdConstHorJust.VdTextHorCenter || mHor == VdConstHorJust.VdTextHorMiddle) ? -w / 2 : 0;
+            double dy = mVer == VdConstVerJust.VdTextVerBottom ? 0.25 : (mVer == VdConstVerJust.VdTextVerCen || mHor == VdConstHorJust.VdTextHorMiddle) ? -0.5 : 0;
             m.TranslateMatrix(dx, dy, 0);
             m.ScaleMatrix(mHeight, mHeight, 1);
             if (mStyle != null && mStyle.IsItalic && mStyle.ObliqueAngle != 0) m.Shear(Globals.DegreesToRadians(mStyle.ObliqueAngle), 0);
@@ -828,8 +828,8 @@ namespace VectorDraw.Professional.vdFigures
         gPoint LineOrigin(int i, int count, string s)
         {
             double total = mHeight + (count - 1) * mHeight * 5 / 3;
-            double top = mVer == VdConstVerJust.VcBottom ? total : (mVer == VdConstVerJust.Middle ? total / 2 : 0);
-            double w = LineWidth(s), x = mHor == VdConstHorJust.Right ? -w : (mHor == VdConstHorJust.HcCenter || mHor == VdConstHorJust.vdTextHorMid) ? -w / 2 : 0;
+            double top = mVer == VdConstVerJust.VdTextVerBottom ? total : (mVer == VdConstVerJust.VdTextVerCen ? total / 2 : 0);
+            double w = LineWidth(s), x = mHor == VdConstHorJust.VdTextHorRight ? -w : (mHor == VdConstHorJust.VdTextHorCenter || mHor == VdConstHorJust.VdTextHorMiddle) ? -w / 2 : 0;
             return new gPoint(x, top - mHeight - i * mHeight * 5 / 3, 0);
         }
         internal override Matrix MakeEcs() { Matrix m = new Matrix(); m.RotateZMatrix(mRotation); m.TranslateMatrix(mIns); return m; }

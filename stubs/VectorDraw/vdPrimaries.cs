@@ -26,7 +26,7 @@ namespace VectorDraw.Professional.vdPrimaries
 
     public class vdFigure : vdPrimary
     {
-        public enum VisibilityEnum { Visible = 0, visible = 0, Invisible = 1 }
+        public enum VisibilityEnum { Visible = 0, Invisible = 1 }
 
         public class FigureMouseEventArgs : EventArgs
         {

@@ -66,8 +66,8 @@ namespace ObroRel
                                                 if (p.Code == s)
                                                 {
                                                     t.TextString = string.Format("{0}", p.Value.ToString().Num2View());
-                                                    t.HorJustify = VdConstHorJust.vdTextHorMid;
-                                                    t.VerJustify = VdConstVerJust.vdTextVerMid;
+                                                    t.HorJustify = VdConstHorJust.VdTextHorMiddle;
+                                                    t.VerJustify = VdConstVerJust.VdTextVerCen;
                                                     t.Update();
                                                     done = true;
                                                     break;

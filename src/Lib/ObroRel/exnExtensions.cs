@@ -401,7 +401,7 @@ namespace ObroRel
             }
             scaleText.InsertionPoint = new gPoint(x + boundWidth / 3, y - 2 * (boundHeight / 1000));
             scaleText.PenColor = new vdColor(Color.Black);
-            scaleText.VerJustify = VdConstVerJust.VerBaseLine;
+            scaleText.VerJustify = VdConstVerJust.VdTextVerBaseLine;
             doc.ActiveLayOut.Entities.AddItem(scaleText);
             doc.Redraw(true);
         }

@@ -677,23 +677,23 @@ namespace ObroRel
                     {
                         case HorizontalAlignmentConstants.Left:
                             wTextString.InsertionPoint = new gPoint(wMargin, -CellHeight / 2, 0);
-                            wTextString.VerJustify = VdConstVerJust.Middle;
-                            wTextString.HorJustify = VdConstHorJust.Left;
+                            wTextString.VerJustify = VdConstVerJust.VdTextVerCen;
+                            wTextString.HorJustify = VdConstHorJust.VdTextHorLeft;
                             break;
                         case HorizontalAlignmentConstants.Center:
                             wTextString.InsertionPoint = new gPoint(CellWidth / 2, -CellHeight / 2, 0);
-                            wTextString.VerJustify = VdConstVerJust.Middle;
-                            wTextString.HorJustify = VdConstHorJust.Centre;
+                            wTextString.VerJustify = VdConstVerJust.VdTextVerCen;
+                            wTextString.HorJustify = VdConstHorJust.VdTextHorCenter;
                             break;
                         case HorizontalAlignmentConstants.Right:
                             wTextString.InsertionPoint = new gPoint(CellWidth - wMargin, -CellHeight / 2, 0);
-                            wTextString.VerJustify = VdConstVerJust.Middle;
-                            wTextString.HorJustify = VdConstHorJust.Right;
+                            wTextString.VerJustify = VdConstVerJust.VdTextVerCen;
+                            wTextString.HorJustify = VdConstHorJust.VdTextHorRight;
                             break;
                         default:
                             wTextString.InsertionPoint = new gPoint(CellWidth / 2, -CellHeight / 2, 0);
-                            wTextString.VerJustify = VdConstVerJust.Middle;
-                            wTextString.HorJustify = VdConstHorJust.Centre;
+                            wTextString.VerJustify = VdConstVerJust.VdTextVerCen;
+                            wTextString.HorJustify = VdConstHorJust.VdTextHorCenter;
                             break;
                     }
 

@@ -200,7 +200,7 @@ namespace ObroRel.Msrmnts2d
                 switch (lrCode)
                     {
                     case SearchLayers.SearchArea:
-                        layer.LineWeight = VdConstLineWeight.LnWt100;
+                        layer.LineWeight = VdConstLineWeight.LW_100;
                         break;
 
                     default:

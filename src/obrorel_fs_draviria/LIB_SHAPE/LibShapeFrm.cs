@@ -236,8 +236,8 @@ namespace ObroRel
 							vdText txt = new vdText(vdDoc, paramCode, pt, LabelHeight);
 							txt.SetXProp(xpropShapeParam, paramCode);
 							txt.Rotation = ang;
-							txt.HorJustify = VdConstHorJust.VdTextHorJustLeft;
-							txt.VerJustify = VdConstVerJust.VdTextVerJustBNumeric;
+							txt.HorJustify = VdConstHorJust.VdTextHorLeft;
+							txt.VerJustify = VdConstVerJust.VdTextVerBottom;
 							vdDoc.ActiveLayOut.Entities.Add(txt);
 							txt.UpdateEx();
 							vdDocRelationships.ClearRelatedFigures(poly, i); // clear existing param relationships with side

@@ -902,7 +902,7 @@ namespace ObroRel
             pt = ecs.Transform(pt);
             txt.InsertionPoint = pt;
             txt.HorJustify = VdConstHorJust.VdTextHorLeft;
-            txt.VerJustify = VdConstVerJust.VcBottom;
+            txt.VerJustify = VdConstVerJust.VdTextVerBottom;
             txt.Rotation = Angle0;
             mEntities.AddItem(txt);
             TextWithLeader(txt, ln);
@@ -920,7 +920,7 @@ namespace ObroRel
                 pLine.VertexList.Add(new gPoint(0.0, 0.0, 0.0));
                 pLine.VertexList.Add(new gPoint(-1.0, -0.1665, 0.0));
                 pLine.VertexList.Add(new gPoint(-1.0, 0.1665, 0.0));
-                pLine.Flag = VdConstPlineFlag.PlFlagClosed;
+                pLine.Flag = VdConstPlineFlag.PlFlagCLOSE;
                 pLine.LineType = Document.LineTypes.Solid;
                 pLine.LineWeight = VectorDraw.Professional.Constants.VdConstLineWeight.LW_5;
                 pLine.HatchProperties = new vdObjects.vdHatchProperties();
@@ -942,7 +942,7 @@ namespace ObroRel
             dim.setDocumentDefaults();
             prms.DefineColor(dim, TemplateColors.clrDimensionsColor, TemplateColors.clrNone);
             dim.ArrowBlock = GetArrowBlock("alcMPDIM", TemplateColors.clrDimensionsColor);
-            dim.dimType = VdConstDimType.DimAligned;
+            dim.dimType = VdConstDimType.dim_Aligned;
             dim.DefPoint1 = new gPoint(pt1);
             dim.DefPoint2 = new gPoint(pt2);
             
@@ -1187,8 +1187,8 @@ namespace ObroRel
             txt.SetUnRegisterDocument(Document);
             txt.setDocumentDefaults();
             txt.InsertionPoint = mDescriptionInsertionPoint;
-            txt.VerJustify = VdConstVerJust.VcBottom;
-            txt.HorJustify = VdConstHorJust.HcCenter;
+            txt.VerJustify = VdConstVerJust.VdTextVerBottom;
+            txt.HorJustify = VdConstHorJust.VdTextHorCenter;
             prms.DefineColor(txt, TemplateColors.clrAreaSegmentsColor);
             txt.TextString = mDescription;
             txt.Rotation = Angle0;
@@ -1219,7 +1219,7 @@ namespace ObroRel
                 Vertex pt2 = null;
                 if (i == (ReferencePolyline.VertexList.Count - 1))
                 {
-                    if (ReferencePolyline.Flag == VdConstPlineFlag.PlFlagOpen)
+                    if (ReferencePolyline.Flag == VdConstPlineFlag.PlFlagOPEN)
                         continue;
                     pt2 = ReferencePolyline.VertexList[0];
                 }
@@ -1283,8 +1283,8 @@ namespace ObroRel
                     txt.SetUnRegisterDocument(Document);
                     txt.setDocumentDefaults();
                     txt.InsertionPoint = plCenter;
-                    txt.VerJustify = VdConstVerJust.VcBottom;
-                    txt.HorJustify = VdConstHorJust.HcCenter;
+                    txt.VerJustify = VdConstVerJust.VdTextVerBottom;
+                    txt.HorJustify = VdConstHorJust.VdTextHorCenter;
                     prms.DefineColor(txt, TemplateColors.clrAreaSegmentsColor);
                     txt.Rotation = Angle0;
                     prms.DefineTextHeight(txt, HeightScale);
@@ -1313,8 +1313,8 @@ namespace ObroRel
                         pta = item.EcsMatrix.Transform(pta);
                         t.InsertionPoint = pta;
                         t.Rotation = 0.0;
-                        t.HorJustify = VdConstHorJust.HcCenter;
-                        t.VerJustify = VdConstVerJust.VcBottom;
+                        t.HorJustify = VdConstHorJust.VdTextHorCenter;
+                        t.VerJustify = VdConstVerJust.VdTextVerBottom;
                         t.Rotation = Angle0;
                         mEntities.AddItem(t);
                         break;
@@ -1391,8 +1391,8 @@ namespace ObroRel
                 txt.SetUnRegisterDocument(Document);
                 txt.setDocumentDefaults();
                 txt.InsertionPoint = plCenter;
-                txt.VerJustify = VdConstVerJust.VcBottom;
-                txt.HorJustify = VdConstHorJust.HcCenter;
+                txt.VerJustify = VdConstVerJust.VdTextVerBottom;
+                txt.HorJustify = VdConstHorJust.VdTextHorCenter;
                 prms.DefineColor(txt, TemplateColors.clrAreaSegmentsColor);
                 prms.DefineTextHeight(txt, HeightScale);
                 txt.Rotation = Angle0;
@@ -1450,7 +1450,7 @@ namespace ObroRel
             }
             else
             {
-                bool isRect = ReferencePolyline != null && (ReferencePolyline.Flag == VdConstPlineFlag.PlFlagClosed);
+                bool isRect = ReferencePolyline != null && (ReferencePolyline.Flag == VdConstPlineFlag.PlFlagCLOSE);
                 
                 {
                     if ((ReferencePolyline != null) && (ReferencePolyline.VertexList.Count > 1) && (ShowAreaCalculation || !isRect))
@@ -1651,8 +1651,8 @@ namespace ObroRel
             try
             {
                 if (inCalcForm)
-                    if (LengthTextsLinearUnits.UType != LUnits.LUnitType.Decimal)
-                        LengthTextsLinearUnits.UType = LUnits.LUnitType.Decimal;
+                    if (LengthTextsLinearUnits.UType != LUnits.LUnitType.luDecimal)
+                        LengthTextsLinearUnits.UType = LUnits.LUnitType.luDecimal;
                 GetArea2(Format);
             }
             finally
@@ -1671,8 +1671,8 @@ namespace ObroRel
             {
 
                 if (inCalcForm)
-                    if (LengthTextsLinearUnits.UType != LUnits.LUnitType.Decimal)
-                        LengthTextsLinearUnits.UType = LUnits.LUnitType.Decimal;
+                    if (LengthTextsLinearUnits.UType != LUnits.LUnitType.luDecimal)
+                        LengthTextsLinearUnits.UType = LUnits.LUnitType.luDecimal;
                 if (ReferenceCircle != null)
                 {
                     decimal pi = ((decimal)Math.PI).Rnd((int)LengthTextsLinearUnits.Precision);
@@ -1705,7 +1705,7 @@ namespace ObroRel
                             Vertex pt2 = null;
                             if (i == ReferencePolyline.VertexList.Count - 1)
                             {
-                                if (ReferencePolyline.Flag == VdConstPlineFlag.PlFlagOpen)
+                                if (ReferencePolyline.Flag == VdConstPlineFlag.PlFlagOPEN)
                                     continue;
                                 pt2 = ReferencePolyline.VertexList[0];
                             }

@@ -227,13 +227,13 @@ namespace ObroRel
 			ss.Select(VectorDraw.Render.RenderSelect.SelectingMode.Crossing, points);
 			vdDoc.CommandAction.CmdErase("ALL");
 			foreach (vdFigure fig in ss)
-				if (fig.visibility == vdFigure.VisibilityEnum.visible && !IsFrozen(fig.Layer))
+				if (fig.visibility == vdFigure.VisibilityEnum.Visible && !IsFrozen(fig.Layer))
 					fig.Deleted = false;
 			foreach (vdFigure fig in vdDoc.ActiveLayOut.Entities)
 			{
 				vdImage img = fig as vdImage;
 				if ((img != null) &&
-					(fig.visibility == vdFigure.VisibilityEnum.visible) &&
+					(fig.visibility == vdFigure.VisibilityEnum.Visible) &&
 					!IsFrozen(fig.Layer) &&
 					(!ss.FindItem(fig)) &&
 					(bx.BoxInBox(img.BoundingBox)))
@@ -245,7 +245,7 @@ namespace ObroRel
 				{
 					vdInsert ins = fig as vdInsert;
 					if ((ins != null) &&
-						(fig.visibility == vdFigure.VisibilityEnum.visible) &&
+						(fig.visibility == vdFigure.VisibilityEnum.Visible) &&
 						!IsFrozen(fig.Layer) &&
 						(!ss.FindItem(fig)) &&
 						(bx.BoxInBox(ins.BoundingBox)))
@@ -303,7 +303,7 @@ namespace ObroRel
 					vdSelection SS = new vdSelection();
 					SS.SetUnRegisterDocument(dc);
 					SS.Name = "LayerToDoc";
-					SS.AddRange(ents, noChecking ? vdSelection.AddItemCheck.None : vdSelection.AddItemCheck.Layer | vdSelection.AddItemCheck.Visibility);
+					SS.AddRange(ents, noChecking ? vdSelection.AddItemCheck.Nochecking : vdSelection.AddItemCheck.Layer | vdSelection.AddItemCheck.Visibility);
 					SourceLr.Document.Layers.FindName("0").Frozen = false;
 					dc.MergeSelection(SS);
 					lr = dc.Layers.FindName(SourceLr.Name);

@@ -55,17 +55,17 @@ namespace ObroRel
                 page.PageVisible = false;
             switch (fUnitType)
             {
-                case LUnits.LUnitType.Decimal:
+                case LUnits.LUnitType.luDecimal:
                     this.tpMetric.PageVisible = true;
                     break;
-                case LUnits.LUnitType.Architectural:
+                case LUnits.LUnitType.luArchitectural:
                     this.tpUSArchitectural.PageVisible = true;
                     break;
-                case LUnits.LUnitType.Engineering:
+                case LUnits.LUnitType.luEngineering:
                     this.tpUSEngineering.PageVisible = true;
                     break;
             }
-            if ((drngProps != null) && fUnitType == LUnits.LUnitType.Decimal)
+            if ((drngProps != null) && fUnitType == LUnits.LUnitType.luDecimal)
                 lblMeters.Text = drngProps.Unit;
             AdjustStandardButtonsPositions(true, true);
         }
@@ -77,13 +77,13 @@ namespace ObroRel
         {
             get
             {
-                if (fUnitType == LUnits.LUnitType.Decimal)
+                if (fUnitType == LUnits.LUnitType.luDecimal)
                     return this.m_Meters; /* Inputed Meters */
                 else
                 {
                     LUnits lUnits = new LUnits(fUnitType, fDecimalPlaces, LUnits.LZeroSuppression.Zero);
                     string s;
-                    if (fUnitType == LUnits.LUnitType.Architectural)
+                    if (fUnitType == LUnits.LUnitType.luArchitectural)
                         s = string.Format("{0}'-{1} {2}/{3}\"", m_Feet, m_Inches, m_InchesNominator, m_InchesDenominator);
                     else
                         s = string.Format("{0}'-{1}", this.m_FeetEng, ilLIB.Num2Calc(this.m_InchesEng.ToString()));
@@ -112,13 +112,13 @@ namespace ObroRel
 
             switch (fUnitType)
             {
-                case LUnits.LUnitType.Decimal:
+                case LUnits.LUnitType.luDecimal:
                     this.ActiveControl = teMeters;
                     break;
-                case LUnits.LUnitType.Architectural:
+                case LUnits.LUnitType.luArchitectural:
                     this.ActiveControl = seFeet;
                     break;
-                case LUnits.LUnitType.Engineering:
+                case LUnits.LUnitType.luEngineering:
                     this.ActiveControl = seFeetEng;
                     break;
             }

@@ -335,7 +335,7 @@ namespace ObroRel.Project.Drawing
                 la.SetUnRegisterDocument(vdDoc);
                 la.setDocumentDefaults();
                 la.PenColor = new vdColor(Color.Red);
-                la.LineWeight = VdConstLineWeight.cvLnWt100;
+                la.LineWeight = VdConstLineWeight.LW_100;
                 vdDoc.Layers.Add(la);
             }
             return la;

@@ -53,10 +53,10 @@ namespace ObroRel.MeasurementsLabelling
                     if (refSideCntr > 0)
                     {
                         vdPolyline auxPl = new vdPolyline(pl.Document);
-                        int segNo = pl.Flag == VdConstPlineFlag.OpenEntity ? pl.VertexList.Count - 1 : pl.VertexList.Count;
+                        int segNo = pl.Flag == VdConstPlineFlag.PlFlagOPEN ? pl.VertexList.Count - 1 : pl.VertexList.Count;
                         int segIndStart = refSideCntr - 1;
                         int segIndEnd;
-                        if (pl.Flag == VdConstPlineFlag.OpenEntity)
+                        if (pl.Flag == VdConstPlineFlag.PlFlagOPEN)
                             segIndEnd = segIndStart + 1;
                         else
                             if (segIndStart == segNo - 1)
@@ -436,7 +436,7 @@ namespace ObroRel.MeasurementsLabelling
 
         private void UpdatePolyline(Msrmnt2d msrmnt, vdPolyline pl, bool isModify, int figCntr)
         {
-            if (pl.Flag == VdConstPlineFlag.OpenEntity)
+            if (pl.Flag == VdConstPlineFlag.PlFlagOPEN)
                 UpdatePolylineSides(msrmnt, pl, FigDtlType.LengthLabel, isModify, figCntr);
             else
                 UpdatePolylineArea(msrmnt, pl, isModify, figCntr);
@@ -569,7 +569,7 @@ namespace ObroRel.MeasurementsLabelling
                     Vertex EndVertex = null;
                     if (i == pl.VertexList.Count - 1)
                     {
-                        if (pl.Flag == VdConstPlineFlag.OpenEntity)
+                        if (pl.Flag == VdConstPlineFlag.PlFlagOPEN)
                             continue;
                         else
                             EndVertex = pl.VertexList[0];

@@ -440,7 +440,7 @@ namespace ObroRel.Msrmnts2d
       if (crv == null) return 0;
 
       double segmentLength = 0;
-      if (crv is vdPolyline && (crv as vdPolyline).SPlineFlag != VectorDraw.Professional.Constants.VdConstSplineFlag.SFlagNONE)
+      if (crv is vdPolyline && (crv as vdPolyline).SPlineFlag != VectorDraw.Professional.Constants.VdConstSplineFlag.SFlagSTANDARD)
         segmentLength = crv.GetSamplePoints(ILVSLib.ilAppSettings.AppSettings.CurveResolution, 0).Length();
       else
         segmentLength = crv.Length();

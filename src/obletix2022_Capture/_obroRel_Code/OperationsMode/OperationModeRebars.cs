@@ -230,7 +230,7 @@ namespace ObroRel.OperationsMode
 				{
 				if (!vdDoc.HandleMouseDown(e))
 					return;
-				vdDoc.ActiveLayOut.Document.LockLayerMethodStack.Push(vdDocument.LockLayerMethodEnum.None | ((vdDoc.ActiveLayOut.Document.LockLayerMethod & vdDocument.LockLayerMethodEnum.MeasurementLayers) > 0 ? vdDocument.LockLayerMethodEnum.EveryLayer : vdDocument.LockLayerMethodEnum.None));
+				vdDoc.ActiveLayOut.Document.LockLayerMethodStack.Push(vdDocument.LockLayerMethodEnum.DisableAll | ((vdDoc.ActiveLayOut.Document.LockLayerMethod & vdDocument.LockLayerMethodEnum.MeasurementLayers) > 0 ? vdDocument.LockLayerMethodEnum.EveryLayer : vdDocument.LockLayerMethodEnum.DisableAll));
 				TransformedFigure fig = vdDoc.GetFigureOnMouse(true);
 				vdDoc.ActiveLayOut.Document.LockLayerMethodStack.Pop();
 				if (fig != null)

@@ -396,7 +396,7 @@ namespace ObroRel.Msrmnts2d
                             expr= string.Empty;
                             int minLen= Math.Min(arrExpr.Length, extra.Length);
                             for (int i= 0; i < minLen; i++) expr+= (string.IsNullOrEmpty(expr) ? string.Empty : "+") + string.Format("({0}+{1})", extra[i], arrExpr[i]);
-                            if (mainPline.Flag == VdConstPlineFlag.PlineOpen)
+                            if (mainPline.Flag == VdConstPlineFlag.PlFlagOPEN)
                             {
                                 expr= expr.Remove(expr.Length - 1, 1);  //Remove last bracket
                                 expr+= string.Format("+{0})", extra[minLen]);
@@ -455,7 +455,7 @@ namespace ObroRel.Msrmnts2d
                     else
                     {
                         int prevIndex= i + 1;
-                        if (prevIndex == exprArr.Length + ((mainFig as vdPolyline).Flag == VdConstPlineFlag.PlineOpen ? 1 : 0)) prevIndex= 0;
+                        if (prevIndex == exprArr.Length + ((mainFig as vdPolyline).Flag == VdConstPlineFlag.PlFlagOPEN ? 1 : 0)) prevIndex= 0;
                         if (heightArr[i].IsEqual(heightArr[prevIndex])) vertAreaCalcExpr = string.Format("{0}*{1}", heightArr[i], exprArr[i]);
                         else vertAreaCalcExpr = string.Format("1/2*({0}+{1})*{2}", heightArr[i], heightArr[prevIndex], exprArr[i]);
                     }
@@ -476,7 +476,7 @@ namespace ObroRel.Msrmnts2d
             if (mainFig is vdLine) figNodesCount= 1; 
             else if (mainFig is vdPolyline) 
             {
-                figNodesCount= (mainFig as vdPolyline).VertexList.Count - ((mainFig as vdPolyline).Flag == VdConstPlineFlag.PlineOpen ? 1 : 0);
+                figNodesCount= (mainFig as vdPolyline).VertexList.Count - ((mainFig as vdPolyline).Flag == VdConstPlineFlag.PlFlagOPEN ? 1 : 0);
             }
             string[] lenArr= fdLenStr.Split(new char[]{'/'}, StringSplitOptions.RemoveEmptyEntries);
             if (figNodesCount > lenArr.Length) figNodesCount= lenArr.Length;

@@ -75,7 +75,7 @@ namespace ObroRel
             else
             {
                 pl = fig.Clone(drawingDoc) as vdPolyline;
-                pl.LineWeight = VdConstLineWeight.veLnWt015;
+                pl.LineWeight = VdConstLineWeight.LW_15;
                 string strSideLengths = pl.GetXPropStr("SideLengths");
                 pl.XProperties.RemoveAll();
                 pl.SetXProp("SideLengths", strSideLengths);

@@ -255,9 +255,9 @@ public class OperationModeBase : INotificationClient
             vdDocument.LockLayerMethodEnum.StopEntityStackLogic |
             ((vdDoc.ActiveLayOut.Document.LockLayerMethod &
             vdDocument.LockLayerMethodEnum.StopBothStackLogic) !=
-            vdDocument.LockLayerMethodEnum.NONE ?
+            vdDocument.LockLayerMethodEnum.DisableAll ?
             vdDocument.LockLayerMethodEnum.StopLayerStackLogic :
-            vdDocument.LockLayerMethodEnum.NONE));
+            vdDocument.LockLayerMethodEnum.DisableAll));
         if (m_FigureOnMouse != null) { DoSelectFigure(m_FigureOnMouse, ref cancel); }
         else if (!DoWindowSelection(e))
         {
@@ -399,7 +399,7 @@ public class OperationModeBase : INotificationClient
                     Int32Array arr = doc.ActiveLayOut.getGripIndexes(fig, bx);
                     if (arr.Count == 0) continue;
                     if (!CanModifyFigure(fig)) continue;
-                    sel.AddItem(fig, false, vdSelection.AddItemCheck.Nochek);
+                    sel.AddItem(fig, false, vdSelection.AddItemCheck.Nochecking);
                     indexes.AddItem(arr);
                 }
                 catch

@@ -226,7 +226,7 @@ namespace ObroRel.Msrmnts2d.OperationsMode.Rebars.Tables
             alctbl.PenColor = new vdColor(rts.Params.FrameColor);
             alctbl.TextColor = rts.Params.TextColor;
             alctbl.InsertionPoint = insPt;
-            alctbl.LineWeight = VdConstLineWeight.veLnWt015;
+            alctbl.LineWeight = VdConstLineWeight.LW_15;
             alctbl.TextHeight = cmTodu(doc, rts.Params.TextHeight);
             alctbl.CellHeight = cmTodu(doc, rts.Params.RowHeight);
             alctbl.CellMargin = ilAppSettings.AppSettings.CellMargin;
