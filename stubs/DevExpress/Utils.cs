@@ -310,4 +310,3 @@ namespace DevExpress.XtraGrid.Repository { }
 namespace DevExpress.XtraTreeList.Printing { }
 namespace DevExpress.XtraTreeList.StyleFormatConditions { }
 namespace DevExpress.XtraTreeList.ViewInfo { }
-namespace DevExpress.XtraTreeList.NodesValid { }

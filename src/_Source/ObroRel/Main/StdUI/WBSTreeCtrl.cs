@@ -14,7 +14,6 @@ using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Nodes.Operations;
-using DevExpress.XtraTreeList.NodesValid;
 
 using RsrcMngr;
 using Extensions;
