@@ -161,8 +161,8 @@ namespace ObroRel
         private void SetColor(vdDocument doc)
         {
             vdInsert insert = doc.ActiveLayOut.Entities[0] as vdInsert; // The doc insert.
-            vdEntities blockss = insert.Explode();                      // This explode prevents from changing color of the actual block.
-            foreach (vdFigure fig in blockss)
+            vdEntities insertEnts = insert.Explode();                      // This explode prevents from changing color of the actual block.
+            foreach (vdFigure fig in insertEnts)
             {
                 // If we do not handle this here and we add the figure to the layout all the figures get default.
                 vdLayer lay = fig.Layer;

@@ -244,7 +244,7 @@ namespace ObroRel
                 m_OpeningDwgError = "";
                 aDoc.GenericError += aDoc_GenericError;
                 bool loaded = false;
-                string svedSupPath = aDoc.SupportPath;
+                string savedSupportPath = aDoc.SupportPath;
                 try
                 {
                     string orPath = string.IsNullOrEmpty(originalPathField) ? "" : dr[originalPathField].ToString();
@@ -261,7 +261,7 @@ namespace ObroRel
                 }
                 finally
                 {
-                    aDoc.SupportPath = svedSupPath;
+                    aDoc.SupportPath = savedSupportPath;
                 }
                 //-------------------------------------------------------------------
                 if (!loaded) 
@@ -759,7 +759,7 @@ namespace ObroRel
         public static void ZoomW(this vdDocument doc)
         {
             //-------------------------------------------------------------------
-            vdFileProperties.FilePermissionsEnum sved = doc.FileProperties.FilePermissions;
+            vdFileProperties.FilePermissionsEnum savedPermissions = doc.FileProperties.FilePermissions;
             try
             {
                 doc.FileProperties.FilePermissions = vdFileProperties.FilePermissionsEnum.Allowed;
@@ -767,7 +767,7 @@ namespace ObroRel
             }
             finally
             {
-                doc.FileProperties.FilePermissions = sved;
+                doc.FileProperties.FilePermissions = savedPermissions;
             }
         }
     }

@@ -306,7 +306,7 @@ namespace ObroRel
       }
 
 
-    public static void RenumberSheetMsmrnts(ProjectDomain proj, Guid sheetId) {
+    public static void RenumberSheetMsrmnts(ProjectDomain proj, Guid sheetId) {
       DataSet changedMsmrntsDS = proj.Services.LoadData(proj.OperationId, null, new DataItem[] { DataItem.ProjectsPaths }, new string[] { proj.ProjGID.ToString() },     
         new object[] { new TreesLoadParams { ParentId = sheetId } });
       DataRow[] DS_Rows = changedMsmrntsDS.Tables[0].Select("", "ObjPos Asc");

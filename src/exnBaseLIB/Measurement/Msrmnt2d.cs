@@ -662,7 +662,7 @@ namespace ObroRel
             return res;
         }
         
-        void UpdataMeasurementAuxRes()
+        void UpdateMeasurementAuxRes()
         {
             if(MSRMNTLayer != null)
                 MSRMNTUnit = MSRMNTType == (int)MsrmntType.mtCount ? ResourceMngr.GetStrRsrc("Items") : UnitsLIB.StandardUnit(ExnAppServices.Lib.UnitAliases, ExnAppServices.Lib.BaseToDisplayUnit, (int)MSRMNTLayer.Document.UnitType(Proj), MSRMNTLayer.Document.DrngUnit(Proj), MSRMNTType);
@@ -967,7 +967,7 @@ namespace ObroRel
 
                     if (MsrmntRowState != DataRowState.Deleted)
                         //  Recalc measurement values (Measurement and instances) using instance current expression
-                        UpdataMeasurementAuxRes();
+                        UpdateMeasurementAuxRes();
                 }
                 // Public measurements - no calculation based on instances
                 else

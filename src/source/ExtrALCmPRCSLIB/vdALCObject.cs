@@ -834,14 +834,14 @@ namespace ObroRel
             double delta = 0.1;
             gPoint ptArrow = new gPoint(iPoint.x + delta, iPoint.y + delta, 0.0);
             int[,] d = { { -1, -1 }, { -1, 1 }, { 1, -1 }, { 1, 1 } };
-            bool cool = false;
-            while (!cool)
+            bool noOverlap = false;
+            while (!noOverlap)
             {
                 for (int i = 0; i < 4; i++)
                 {
                     ptArrow = new gPoint(iPoint.x + (d[i, 0] * delta), iPoint.y + (d[i, 1] * delta), 0.0);
-                    cool = !(TextOverlaps(txt, ptArrow, txtLine));
-                    if (cool)
+                    noOverlap = !(TextOverlaps(txt, ptArrow, txtLine));
+                    if (noOverlap)
                     {
                         break;
                     }

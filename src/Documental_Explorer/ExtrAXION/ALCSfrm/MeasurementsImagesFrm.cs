@@ -368,7 +368,7 @@ namespace ObroRel
             xIns.Yscale = 1;
 
 
-            vdBlock xBlood = xIns.Block;
+            vdBlock xBlock = xIns.Block;
             vdEntities xEties = xIns.Explode();
 
             foreach (vdFigure xFig1 in xEties)
@@ -376,8 +376,8 @@ namespace ObroRel
                 if (xFig1 is vdALCObject)
                 {
                     (xFig1 as vdALCObject).AdjustReferenceFigure(xEties);
-                    vdEntities xEities2 = (xFig1 as vdALCObject).Explode();
-                    foreach (vdFigure xFig2 in xEities2)
+                    vdEntities xEties2 = (xFig1 as vdALCObject).Explode();
+                    foreach (vdFigure xFig2 in xEties2)
                     {
                         xFig2.setDocumentDefaults();
                         xFig2.Layer = xLr;
@@ -396,7 +396,7 @@ namespace ObroRel
             }
             
             
-            xBlood.DeleteBlock(true);
+            xBlock.DeleteBlock(true);
             doc.Palette.Background = Color.White;
             doc.ZoomExtents();
             doc.Redraw(true);
@@ -404,8 +404,8 @@ namespace ObroRel
 
         private Box GetPageBox(vdLayer lr, string labelName)
         {
-            vdEntities xEies = lr.GetReferenceObjects();
-            foreach (vdFigure xFig in xEies)
+            vdEntities xEties = lr.GetReferenceObjects();
+            foreach (vdFigure xFig in xEties)
                 if (xFig is vdRect && xFig.exnLabel() == labelName) return xFig.BoundingBox;
             return null;
         }
@@ -420,11 +420,11 @@ namespace ObroRel
             vdInsert xFig = m_MeasurementsToXLS.GetPageObject(MeasurementsDoc, Convert.ToInt32(xtc.SelectedTabPage.Tag), string.Empty);
             if (xFig == null) return;
             vdLayer xLr = xFig.Layer;
-            string xBlokName = xFig.Block.Name;
+            string xBlockName = xFig.Block.Name;
             xFig.Deleted = true;
             xFig.Block.DeleteBlock(true);
 
-            vdBlock xBlock = MeasurementsDoc.Blocks.AddFromDocument(xBlokName, doc, true);
+            vdBlock xBlock = MeasurementsDoc.Blocks.AddFromDocument(xBlockName, doc, true);
             xBlock.Origin = new gPoint(xBlock.BoundingBox().Left, xBlock.BoundingBox().Bottom);
             m_MeasurementsToXLS.BlockToRect(MeasurementsDoc, GetPageBox(xLr, "IMAGE"), xBlock, true, 0, Convert.ToInt32(xtc.SelectedTabPage.Tag.ToString()));
 

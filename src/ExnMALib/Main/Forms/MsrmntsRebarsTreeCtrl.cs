@@ -196,9 +196,9 @@ namespace ObroRel.Main
       RebarElmntExFrm.RebarElmntCtrl.SetRebarElmnt(GlobalRebarElmnt.RebarElmnt);
     }
 
-    public void LoadRebarElmnt(Guid msrmntId, Guid reId, bool saveExisitng)
+    public void LoadRebarElmnt(Guid msrmntId, Guid reId, bool saveExisting)
     {
-      GlobalRebarElmnt.Load(OperationId, Proj, msrmntId, reId, ProjUIController.CurDoc, false, saveExisitng);
+      GlobalRebarElmnt.Load(OperationId, Proj, msrmntId, reId, ProjUIController.CurDoc, false, saveExisting);
       UpdateRebarElmntsCtrl();
     }
 

@@ -113,7 +113,7 @@ namespace ObroRel.Measurements.OperationsMode2d.Actions
                 m_Proj.Services.SaveData(MsrmntBase.ExecSave, msrmntSaveParams);
 
                 // Sorszámozás az új mérések tekintetében
-                MsrmntBase.RenumberSheetMsmrnts(m_Proj, drngGID);
+                MsrmntBase.RenumberSheetMsrmnts(m_Proj, drngGID);
             }
             catch
             {

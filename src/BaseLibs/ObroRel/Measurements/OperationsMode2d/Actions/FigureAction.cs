@@ -292,7 +292,7 @@ namespace ObroRel.Measurements.OperationsMode2d.Actions
             {
                 proj.Services.SaveData(MsrmntBase.ExecSave, difo);
                 if (srcDeleted)
-                    MsrmntBase.RenumberSheetMsmrnts(proj, figureActionInfo.SheetId);
+                    MsrmntBase.RenumberSheetMsrmnts(proj, figureActionInfo.SheetId);
             }
             catch
             {

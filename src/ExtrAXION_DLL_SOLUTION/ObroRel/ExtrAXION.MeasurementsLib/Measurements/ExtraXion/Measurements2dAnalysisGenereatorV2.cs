@@ -191,7 +191,7 @@ namespace ObroRel
                         break;
 
                     case (int)MSRMNT_TYPE.Volume:
-                        GetSidesOfLinearVolumdR();
+                        GetSidesOfLinearVolumeR();
                         break;
                 }
             }
@@ -219,7 +219,7 @@ namespace ObroRel
             for (int i = 0; i < figRspl.Length; i++)
                 m_SidesResultExprs.Add("ROUND" + figRspl[i]);
         }
-        private void GetSidesOfLinearVolumdR()
+        private void GetSidesOfLinearVolumeR()
         {
             string figR = m_R;
             int indStart = figR.IndexOf("*");
