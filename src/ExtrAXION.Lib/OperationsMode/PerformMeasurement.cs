@@ -266,7 +266,7 @@ namespace ObroRel.Msrmnts2d
             return pl;
         }
 
-        // as the first commit reads it back (OperationMode2d.IsParamFig, Msrmnt2d.DeleteInstance): code_instance
+        // the spec of a parameter's figure, code_instance, as OperationMode2d.IsParamFig and Msrmnt2d.DeleteInstance read it back
         public string ParamFigSpec(string paramCode, int instanceNo)
         {
             return string.Format("{0}_{1}", paramCode, instanceNo);
