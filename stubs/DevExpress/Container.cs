@@ -69,7 +69,7 @@ namespace DevExpress.XtraEditors.Container
                     m_View.Focus();
             };
             editor.EditValueChanged += (s, e) => m_Refused = false;
-            editor.Leave += (s, e) => { if (s == m_Editor && IsHandleCreated) BeginInvoke((Action)(() => { if (s == m_Editor) PostCellEditor(); })); };
+            editor.Leave += (s, e) => { if (s == m_Editor && IsHandleCreated) BeginInvoke(() => { if (s == m_Editor) PostCellEditor(); }); };
             m_Editor = editor;
             m_Post = post;
             m_View.Controls.Add(editor);
@@ -108,7 +108,7 @@ namespace DevExpress.XtraEditors.Container
             if (editor.PropertiesBase.Owner == editor)
                 editor.PropertiesBase.Owner = null;
             if (IsHandleCreated)
-                BeginInvoke((Action)editor.Dispose);
+                BeginInvoke(editor.Dispose);
             else
                 editor.Dispose();
         }

@@ -161,7 +161,7 @@ namespace DevExpress.XtraBars
         // Makes the strip item for one link, in a menu (drop-down) or on a bar.
         internal virtual ToolStripItem CreateView(BarItemLink link, bool inMenu)
         {
-            ToolStripItem view = inMenu ? (ToolStripItem)new ToolStripMenuItem() : new ToolStripButton();
+            ToolStripItem view = inMenu ? new ToolStripMenuItem() : new ToolStripButton();
             view.Click += (s, e) => OnClick(link);
             return view;
         }
@@ -343,8 +343,7 @@ namespace DevExpress.XtraBars
             var panel = new Panel { Size = new Size(lw + editor.Width + 4, 22) };
             panel.Controls.Add(label);
             panel.Controls.Add(editor);
-            var host = new ToolStripControlHost(panel) { AutoSize = false, Size = panel.Size };
-            return host;
+            return new ToolStripControlHost(panel) { AutoSize = false, Size = panel.Size };
         }
 
         internal override void UpdateView(ToolStripItem view, bool inMenu)
@@ -381,7 +380,7 @@ namespace DevExpress.XtraBars
 
         internal override ToolStripItem CreateView(BarItemLink link, bool inMenu)
         {
-            ToolStripDropDownItem view = inMenu ? (ToolStripDropDownItem)new ToolStripMenuItem() : new ToolStripDropDownButton { ShowDropDownArrow = true };
+            ToolStripDropDownItem view = inMenu ? new ToolStripMenuItem() : new ToolStripDropDownButton { ShowDropDownArrow = true };
             view.DropDownItems.Add(new ToolStripMenuItem());
             view.DropDownOpening += (s, e) =>
             {

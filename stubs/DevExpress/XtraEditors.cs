@@ -839,14 +839,14 @@ namespace DevExpress.XtraEditors
                     return;
                 using (var dlg = new ColorDialog { Color = Color, FullOpen = true })
                     if (dlg.ShowDialog(FindForm()) == DialogResult.OK)
-                        SetValueFromUser(Properties.StoreColorAsInteger ? (object)dlg.Color.ToArgb() : dlg.Color);
+                        SetValueFromUser(Properties.StoreColorAsInteger ? dlg.Color.ToArgb() : dlg.Color);
             };
         }
 
         public RepositoryItemColorEdit Properties { get { return (RepositoryItemColorEdit)PropertiesBase; } }
         internal override RepositoryItem CreateProperties() { return new RepositoryItemColorEdit(); }
 
-        public Color Color { get { return RepositoryItemColorEdit.ToColor(EditValue); } set { EditValue = Properties.StoreColorAsInteger ? (object)value.ToArgb() : value; } }
+        public Color Color { get { return RepositoryItemColorEdit.ToColor(EditValue); } set { EditValue = Properties.StoreColorAsInteger ? value.ToArgb() : value; } }
 
         internal override void ShowValue()
         {

@@ -781,7 +781,7 @@ namespace DevExpress.XtraTreeList
             {
                 int back = old == null ? -1 : m_Visible.IndexOf(old);
                 if (fromView && back >= 0)
-                    BeginInvoke((Action)(() => SetCurrentCell(back, Math.Max(0, m_VisibleColumns.IndexOf(m_FocusedColumn)))));
+                    BeginInvoke(() => SetCurrentCell(back, Math.Max(0, m_VisibleColumns.IndexOf(m_FocusedColumn))));
                 return false;
             }
             m_Focused = node;
@@ -867,11 +867,11 @@ namespace DevExpress.XtraTreeList
             m_DragStart = e.Location;
             m_DragNode = node;
             if (wasFocused || check)
-                BeginInvoke((Action)(() =>
+                BeginInvoke(() =>
                 {
                     if (m_Focused == node && m_View.CurrentCell != null && m_View.CurrentCell.ColumnIndex == e.ColumnIndex)
                         ShowEditorAt(node, m_VisibleColumns[e.ColumnIndex], true);
-                }));
+                });
         }
 
         void View_MouseMove(object sender, MouseEventArgs e)

@@ -117,7 +117,7 @@ namespace DevExpress.XtraVerticalGrid
             m_Shown.Clear();
             if (Rows.Count == 0)
                 MakeAutoRows();
-            AddShown(Rows.Count == 0 ? (IEnumerable)m_AutoRows : Rows);
+            AddShown(Rows.Count == 0 ? m_AutoRows : Rows);
             m_View.RowCount = 0;
             m_View.RowCount = m_Shown.Count;
             for (int i = 0; i < m_Shown.Count; i++)
@@ -159,7 +159,7 @@ namespace DevExpress.XtraVerticalGrid
 
         bool IsReadOnly(BaseRow row)
         {
-            PropertyDescriptor pd = Descriptor(row.Properties.FieldName, out object owner);
+            PropertyDescriptor pd = Descriptor(row.Properties.FieldName, out _);
             return !OptionsBehavior.Editable || pd == null || pd.IsReadOnly || row.Properties.ReadOnly == true || row is PGridEditorRow pr && !pr.Enabled;
         }
 
@@ -326,7 +326,7 @@ namespace DevExpress.XtraVerticalGrid
         void Grid_FocusedRowChanged(object sender, EventArgs e)
         {
             BaseRow row = m_Grid.FocusedRow;
-            PropertyDescriptor pd = row == null ? null : m_Grid.Descriptor(row.Properties.FieldName, out object owner);
+            PropertyDescriptor pd = row == null ? null : m_Grid.Descriptor(row.Properties.FieldName, out _);
             m_Label.Text = row == null ? "" : row.Properties.Caption + Environment.NewLine + (pd?.Description ?? "");
         }
     }
@@ -350,7 +350,7 @@ namespace DevExpress.XtraVerticalGrid.Rows
                 PropertyGridControl grid = m_Row.Grid;
                 if (grid == null)
                     return null;
-                return grid.Descriptor(FieldName, out object owner)?.PropertyType;
+                return grid.Descriptor(FieldName, out _)?.PropertyType;
             }
         }
         public object Value { get { return m_Row.Grid?.GetRowValue(m_Row); } }

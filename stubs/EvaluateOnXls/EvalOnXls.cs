@@ -40,7 +40,7 @@ namespace EvaluateOnXls
                 EvalOnXlsAppFld f = flds.Find(x => string.Compare(x.Code, name, StringComparison.OrdinalIgnoreCase) == 0);
                 if (f == null) return null;
                 if (f.Value == null || f.Value == DBNull.Value) return "";
-                return f.Value is string ? f.Value : (object)Convert.ToDouble(f.Value);
+                return f.Value is string ? f.Value : Convert.ToDouble(f.Value);
             });
         }
     }

@@ -25,7 +25,7 @@ namespace HostServices
       if (o is Guid)
         return (Guid)o;
       Guid g;
-      return o is string && Guid.TryParse((string)o, out g) ? g : (Guid?)null;
+      return o is string && Guid.TryParse((string)o, out g) ? g : null;
     }
 
     // the tables that one item gives: one, named after the item, or for a library item the tables of its records
@@ -290,8 +290,7 @@ namespace HostServices
     public DataTable LoadDrawingsEx(string tableName, int fieldsSpec, DrawingOperationMode mode)
     {
       var prm = mode == DrawingOperationMode.ValidForAll ? null : (object)new DrawingsLoadParams { OperationMode = new[] { (int)mode } };
-      DataTable dt = Loader.Load(Datastore, ItemSpec.Of(DataItem.Sheets), tableName, m_ProjGID.ToString(), prm);
-      return dt;
+      return Loader.Load(Datastore, ItemSpec.Of(DataItem.Sheets), tableName, m_ProjGID.ToString(), prm);
     }
 
     public DataTable LoadSheets(Guid operationId, object filter, object prms)

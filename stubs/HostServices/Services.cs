@@ -147,7 +147,7 @@ namespace HostServices
 
     public void SaveSetting(string settingCode, object value)
     {
-      object v = value is MemoryStream ? ((MemoryStream)value).ToArray() : value is byte[] ? value : (object)value?.ToString();
+      object v = value is MemoryStream ? ((MemoryStream)value).ToArray() : value is byte[] ? value : value?.ToString();
       Datastore.Run((con, txn) =>
       {
         Datastore.Exec(con, txn, "DELETE FROM alcAMSettings WHERE SetCode = @p0 AND SetUserGID = @p1", settingCode, s_UserGID);

@@ -142,7 +142,7 @@ namespace ILStandardLIB
             string val;
             if (!LoadSettings().TryGetValue(regKey + "\\" + name, out val))
                 return kind == RegistryValueKind.DWord ? Convert.ToInt32(defaultValue) : kind == RegistryValueKind.String ? Convert.ToString(defaultValue) : defaultValue;
-            return kind == RegistryValueKind.DWord ? (object)Convert.ToInt32(val, CultureInfo.InvariantCulture) : val;
+            return kind == RegistryValueKind.DWord ? Convert.ToInt32(val, CultureInfo.InvariantCulture) : val;
         }
 
         static byte[] KeyBytes(string key, int len)

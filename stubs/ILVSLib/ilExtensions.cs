@@ -44,8 +44,7 @@ namespace ILVSLib
 
         public static bool IsInteger(this string s)
         {
-            int i;
-            return int.TryParse((s ?? "").Trim(), out i);
+            return int.TryParse((s ?? "").Trim(), out _);
         }
 
         public static string ReverseStr(this string s)

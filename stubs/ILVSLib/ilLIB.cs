@@ -132,8 +132,7 @@ namespace ILVSLib
 
         public static bool TokenExists(string key, string source, string sep)
         {
-            int start, end;
-            return ilStandardLIB.FindToken(key, source, sep, out start, out end);
+            return ilStandardLIB.FindToken(key, source, sep, out _, out _);
         }
 
         // Sets key to value in "Key=Value<sep>…", adding the token when absent
@@ -234,8 +233,7 @@ namespace ILVSLib
 
         public static bool IsGuid(string s)
         {
-            Guid g;
-            return Guid.TryParse(s, out g);
+            return Guid.TryParse(s, out _);
         }
 
         public static bool IsZero(double d)
@@ -245,8 +243,7 @@ namespace ILVSLib
 
         public static bool IsNumeric(string s)
         {
-            double d;
-            return ToDoubleEx(s, out d);
+            return ToDoubleEx(s, out _);
         }
 
         public static bool IsASCIILetter(char c)

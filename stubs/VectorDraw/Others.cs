@@ -36,8 +36,7 @@ namespace VectorDraw.WinMessages
         public static bool IsMessageQueEmpty(IntPtr hwnd, BreakMessageMethod method)
         {
             if (Environment.OSVersion.Platform != PlatformID.Win32NT) return true;
-            MSG m;
-            return !PeekMessage(out m, hwnd, 0, 0, 0);
+            return !PeekMessage(out _, hwnd, 0, 0, 0);
         }
     }
 }

@@ -128,7 +128,7 @@ namespace VectorDraw.Professional.vdCollections
             vdRender r = new vdRender { graphics = graphics, Width = size.Width, Height = size.Height, BkColor = background };
             if (render != null) { r.mWorld2View = render.mWorld2View; r.GlobalProperties = render.GlobalProperties; r.ColorPalette = render.ColorPalette; }
             r.ViewCenter = box.MidPoint;
-            r.ViewSize = Math.Max(box.Height, box.Width * size.Height / (double)Math.Max(1, size.Width));
+            r.ViewSize = Math.Max(box.Height, box.Width * size.Height / Math.Max(1, size.Width));
             r.Init();
             r.StartDraw(true);
             foreach (vdFigure f in mList) f.Draw(r);

@@ -30,7 +30,7 @@ namespace VectorDraw.Professional.vdFigures
         internal virtual Vertexes Outline(out bool closed) { closed = false; return new Vertexes(); }
         internal virtual gPoints Samples(int res) { bool c; return vdGeom.Samples(Outline(out c), c, res); }
         internal override gPoints OutlinePoints() { return Samples(0); }
-        internal override gPoints GripsInObject() { bool c; gPoints g = new gPoints(); foreach (Vertex v in Outline(out c)) g.Add(new gPoint(v)); return g; }
+        internal override gPoints GripsInObject() { gPoints g = new gPoints(); foreach (Vertex v in Outline(out _)) g.Add(new gPoint(v)); return g; }
 
         /// <summary>Points along the curve in object coordinates (res: segments of a full circle, 0 for the default).</summary>
         public gPoints GetSamplePoints() { return Samples(0); }
@@ -46,7 +46,7 @@ namespace VectorDraw.Professional.vdFigures
             return l;
         }
         /// <summary>Area enclosed by the curve (closed by its chord when open).</summary>
-        public virtual double Area() { bool c; return Math.Abs(vdGeom.SignedArea(Outline(out c))); }
+        public virtual double Area() { return Math.Abs(vdGeom.SignedArea(Outline(out _))); }
 
         public gPoint getStartPoint() { gPoints s = Samples(0); return s.Count == 0 ? null : ECSMatrix.Transform(s[0]); }
         public gPoint getEndPoint() { gPoints s = Samples(0); return s.Count == 0 ? null : ECSMatrix.Transform(s[s.Count - 1]); }
@@ -1458,7 +1458,6 @@ namespace VectorDraw.Professional.vdFigures
         {
             MatrixProperties p = (ECSMatrix * mat).Properties;
             gPoint ins = mat.Transform(mIns);
-            double sx = p.Scales.x / (mX == 0 ? 1 : Math.Abs(mX)), sy = p.Scales.y / (mY == 0 ? 1 : Math.Abs(mY));
             InsertionPoint = ins;
             Xscale = p.Scales.x;
             Yscale = p.Scales.y;

@@ -441,7 +441,7 @@ namespace VectorDraw.Professional.vdPrimaries
             r.mWorld2View = mRender.mWorld2View;
             r.GlobalProperties = mRender.GlobalProperties;
             r.ViewCenter = box.MidPoint;
-            r.ViewSize = Math.Max(box.Height, box.Width * height / (double)Math.Max(1, width));
+            r.ViewSize = Math.Max(box.Height, box.Width * height / Math.Max(1, width));
             r.Init();
             r.StartDraw(true);
             DrawAll(r);

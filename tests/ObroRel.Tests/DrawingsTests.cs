@@ -207,11 +207,11 @@ namespace ObroRel.Tests
                     if (!(f is SelectDrawingToCompareFrm))
                         return Adding(cmp, x => x is ScaleFrm ? TypingLength(x, "10") : DialogResult.OK)(f);
                     select = (SelectDrawingToCompareFrm)f;
-                    f.BeginInvoke((Action)(() =>
+                    f.BeginInvoke(() =>
                     {
                         ((Button)f.Controls.Find("sbSelectFromFolder", true)[0]).PerformClick();
                         failed = ScaleOnDrawingAndOk(f);
-                    }));
+                    });
                     return DialogResult.None;
                 });
                 Assert.Null(failed);
@@ -321,12 +321,12 @@ namespace ObroRel.Tests
             {
                 if (!(f is DrawingsTreeFrm))
                     return Adding(file, answer)(f);
-                f.BeginInvoke((Action)(() =>
+                f.BeginInvoke(() =>
                 {
                     Item(f, "bbiAddFolder").PerformClick();
                     Item(f, "bbiAddDrawing").PerformClick();
                     ((IButtonControl)All(f).First(c => c.Name == "btnOk")).PerformClick();
-                }));
+                });
                 return DialogResult.None;
             });
         }
@@ -359,12 +359,12 @@ namespace ObroRel.Tests
             {
                 if (!(f is DrawingsTreeFrm))
                     return answer != null ? answer(f) : DialogResult.OK;
-                f.BeginInvoke((Action)(() =>
+                f.BeginInvoke(() =>
                 {
                     try { act(f, All(f).OfType<TreeList>().First()); }
                     catch (Exception ex) { failed = ex; }
                     f.DialogResult = DialogResult.Cancel;
-                }));
+                });
                 return DialogResult.None;
             });
             if (failed != null)

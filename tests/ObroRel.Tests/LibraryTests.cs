@@ -253,11 +253,11 @@ namespace ObroRel.Tests
         // then closes this one with OK
         internal static void ThenClose(Form f, Action open)
         {
-            f.BeginInvoke((Action)(() =>
+            f.BeginInvoke(() =>
             {
                 open();
                 f.DialogResult = DialogResult.OK;
-            }));
+            });
         }
 
         static void Click(Control f, string text)

@@ -324,7 +324,7 @@ namespace ObroRel.Tests
                     messages.Add(DrawingsTests.MessageOf(f));
                     return DialogResult.OK;
                 }
-                f.BeginInvoke((Action)(() =>
+                f.BeginInvoke(() =>
                 {
                     try
                     {
@@ -335,7 +335,7 @@ namespace ObroRel.Tests
                         ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
                     }
                     catch (Exception ex) { failed = ex; f.DialogResult = DialogResult.Cancel; }
-                }));
+                });
                 return DialogResult.None;
             });
             Assert.Null(failed);

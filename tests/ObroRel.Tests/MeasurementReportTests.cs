@@ -194,11 +194,11 @@ namespace ObroRel.Tests
                 }
                 if (f is MeasurementsFrm)
                 {
-                    f.BeginInvoke((Action)(() =>
+                    f.BeginInvoke(() =>
                     {
                         try { Template(DrawingsTests.All(f), (BarSubItem)DrawingsTests.Item(f, "bbiDrawRegions__Measuremets")).PerformClick(); }
                         finally { f.DialogResult = DialogResult.OK; }
-                    }));
+                    });
                     return DialogResult.None;
                 }
                 return f.Text == "Save As" ? SaveAs(f, file) : DialogResult.No;
@@ -343,7 +343,7 @@ namespace ObroRel.Tests
                 {
                     var ctrl = DrawingsTests.All(f).OfType<MeasurementAnalysisCtrl>().Single();
                     var bm = (BarManager)typeof(MeasurementAnalysisCtrl).GetField("bmMeasurementsAnalysis", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ctrl);
-                    f.BeginInvoke((Action)(() => { bm.Items["bbiExportFigures"].PerformClick(); f.DialogResult = DialogResult.OK; }));
+                    f.BeginInvoke(() => { bm.Items["bbiExportFigures"].PerformClick(); f.DialogResult = DialogResult.OK; });
                     return DialogResult.None;
                 }
                 return f.Text == "Save As" ? SaveAs(f, file) : DialogResult.No;

@@ -296,11 +296,11 @@ namespace ObroRel.Tests
                         analysis = t.Nodes[0].GetValue("Description") + " " + t.Nodes[0].GetValue("Value") + " " + t.Nodes[0].Nodes.Count;
                         var ctrl = AllControls(f).OfType<MeasurementAnalysisCtrl>().Single();
                         // clicked once the form runs (the dialogs it opens are answered meanwhile)
-                        f.BeginInvoke((Action)(() =>
+                        f.BeginInvoke(() =>
                         {
                             BarManagerOf(ctrl, typeof(MeasurementAnalysisCtrl), "bmMeasurementsAnalysis").Items["bbiExportFigures"].PerformClick();
                             f.DialogResult = DialogResult.OK;
-                        }));
+                        });
                         return DialogResult.None;
                     }
                     // the file to save, then no to opening it
@@ -358,7 +358,7 @@ namespace ObroRel.Tests
                 Assert.Empty(points);
                 Msrmnt2dTreeNode node = proj.Msrmnts2dTree.GetSheetMsrmntsTreeNodes(sheetId).Single();
                 Msrmnt2d saved = MsrmntBase.LoadMeasurement(proj.OperationId, proj, node.Id, MsrmntClassType.mctMsrmnt2d) as Msrmnt2d;
-                Assert.Equal(2, saved.MSRMNTType);
+                Assert.Equal(MeasurementType.Length, saved.MSRMNTType);
                 Assert.Equal(7, saved.MSRMNTValue);
                 Assert.True(docCtrl.bbiLinear.Enabled);
             });
@@ -443,11 +443,11 @@ namespace ObroRel.Tests
                 {
                     if (!(f is DrawingsTreeFrm))
                         return DrawingsTests.Adding(png)(f);
-                    f.BeginInvoke((Action)(() =>
+                    f.BeginInvoke(() =>
                     {
                         DrawingsTests.Item(f, "bbiAddFolder").PerformClick();
                         DrawingsTests.Item(f, "bbiAddDrawing").PerformClick();
-                    }));
+                    });
                     return DialogResult.None;
                 });
 
@@ -716,11 +716,11 @@ namespace ObroRel.Tests
                 {
                     if (!(f is SelectDrawingToCompareFrm))
                         return DrawingsTests.Adding(png)(f);
-                    f.BeginInvoke((Action)(() =>
+                    f.BeginInvoke(() =>
                     {
                         ((Button)f.Controls.Find("sbSelectFromFolder", true)[0]).PerformClick();
                         ((Button)f.AcceptButton).PerformClick();
-                    }));
+                    });
                     return DialogResult.None;
                 });
                 Assert.True(docCtrl.bbiCompare.Down);

@@ -131,12 +131,12 @@ namespace ObroRel.Tests
                     if (f is WPMeasurementsTreeFrm)
                     {
                         var bm = (BarManager)f.GetType().GetField("bmWPMeasurements", Any).GetValue(f);
-                        f.BeginInvoke((Action)(() =>
+                        f.BeginInvoke(() =>
                         {
                             foreach (string item in files.Keys)
                                 bm.Items[item].PerformClick();
                             f.Close();
-                        }));
+                        });
                         return DialogResult.None;
                     }
                     return f.Text == "Save As" ? MeasurementTests.SaveAs(f, saving.Dequeue()) : DialogResult.No;
@@ -447,7 +447,7 @@ namespace ObroRel.Tests
                     if (f is LibShapeFrm)
                         LibraryTests.DrawShape((LibShapeFrm)f, "S1", "A+2*B");
                     else
-                        LibraryTests.ThenClose(f, () => LibraryTests.MenuEntry((Control)f, "New").PerformClick());
+                        LibraryTests.ThenClose(f, () => LibraryTests.MenuEntry(f, "New").PerformClick());
                     return DialogResult.None;
                 });
                 var lib = ObroRel.Utilities.exnServices.ExnAppServices.Lib;
@@ -468,7 +468,7 @@ namespace ObroRel.Tests
                 TestEnv.WithDialogs(() => Bars(panel).Items["bbiShapeFromLibrary"].PerformClick(), f =>
                 {
                     var ok = f.Name == "ShapeSelectFrm" ? (Button)f.Controls.Find("sbOK", true)[0] : (Button)f.AcceptButton;
-                    f.BeginInvoke((Action)(() => ok.PerformClick()));
+                    f.BeginInvoke(() => ok.PerformClick());
                     return DialogResult.None;
                 });
                 user.Stop();

@@ -34,13 +34,13 @@ namespace ObroRel.Tests
                 TestEnv.WithDialogs(() => new EditDrawingsTreeAction(proj.OperationId, proj, DrawingsTreeMode.dtmDrawings).PerformAction(null), f =>
                 {
                     if (f is DrawingsTreeFrm)
-                        f.BeginInvoke((Action)(() =>
+                        f.BeginInvoke(() =>
                         {
                             var tl = f.Controls.Find("tlDrawings", true).OfType<DevExpress.XtraTreeList.TreeList>().Single();
                             tl.FocusedNode = tl.FindNodeByKeyID(drawingId);
                             DrawingsTests.Item(f, "bbiEdit__DrawingProperties").PerformClick();
                             ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
-                        }));
+                        });
                     else if (f is DrawingPropertiesFrm)
                     {
                         ((DrawingProperties)((DevExpress.XtraVerticalGrid.PropertyGridControl)f.Controls.Find("pgcDrawingProperties", true)[0]).SelectedObject).Title = "Ground floor";
@@ -249,7 +249,7 @@ namespace ObroRel.Tests
                 {
                     clicked = action;
                     gPoint at = queue.Dequeue();
-                    view.BeginInvoke((Action)(() => click(MouseButtons.Left, at))); // the timer ticks on while the click waits
+                    view.BeginInvoke(() => click(MouseButtons.Left, at)); // the timer ticks on while the click waits
                 }
             };
             user.Start();

@@ -346,12 +346,12 @@ namespace ObroRel.Tests
             {
                 if (!(f is DrawingsTreeFrm))
                     return answer != null ? answer(f) : DialogResult.OK;
-                f.BeginInvoke((Action)(() =>
+                f.BeginInvoke(() =>
                 {
                     try { act(f, DrawingsTests.All(f).OfType<TreeList>().First()); }
                     catch (Exception ex) { failed = ex; }
                     f.DialogResult = DialogResult.Cancel;
-                }));
+                });
                 return DialogResult.None;
             });
             if (failed != null)

@@ -21,7 +21,7 @@ namespace ObroRel.Tests
             {
                 new MeasurementsAnalysisRow { Id = wp, ParentId = Guid.Empty, RowType = MeasurementsAnalysisRowType.WP, Description = "Walls", Unit = "m2", WPValue = 12.5 },
                 new MeasurementsAnalysisRow { Id = msrmnt, ParentId = wp, RowType = MeasurementsAnalysisRowType.Msrmnt, Description = "Wall A", Unit = "m2",
-                    MsrmntType = 4, Expression = "2.5*5", Value = 12.5, A = 12.5, InstanceParams = "H=2.5" },
+                    MsrmntType = MeasurementType.Volume, Expression = "2.5*5", Value = 12.5, A = 12.5, InstanceParams = "H=2.5" },
             };
             string file = Path.Combine(Path.GetTempPath(), "TreeToXLS_" + Guid.NewGuid().ToString("N") + ".xlsx");
             try

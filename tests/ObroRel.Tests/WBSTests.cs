@@ -102,7 +102,7 @@ namespace ObroRel.Tests
                     var wf = f as WBSEditFrm;
                     if (wf == null)
                         return f.Text == "Open" ? OpenFile(f, file) : DialogResult.OK;
-                    wf.BeginInvoke((Action)(() => { Click(wf, "bbiXLS"); Click(wf, "bbiSave"); }));
+                    wf.BeginInvoke(() => { Click(wf, "bbiXLS"); Click(wf, "bbiSave"); });
                     return DialogResult.None;
                 });
                 DataTable wbs = Saved(proj);
@@ -205,7 +205,7 @@ namespace ObroRel.Tests
                     var wf = f as WBSEditFrm;
                     if (wf == null)
                         return DialogResult.OK;
-                    wf.BeginInvoke((Action)(() =>
+                    wf.BeginInvoke(() =>
                     {
                         var nodes = wf.tlWPs.Nodes;
                         foreach (string g in new[] { "G1", "G2", "G3" })
@@ -232,7 +232,7 @@ namespace ObroRel.Tests
                         Click(wf, "bbiDeleteNode");
                         trees.Add(Tree(wf, nodes));
                         Click(wf, "bbiSave");
-                    }));
+                    });
                     return DialogResult.None;
                 });
                 Assert.Equal(new[] { "1:G1[1:G2] 2:G3", "1:G1[1:G2] 2:G3[1:New work item]", "1:G1 2:G2 3:G3[1:New work item]",
@@ -377,12 +377,12 @@ namespace ObroRel.Tests
                 {
                     if (f is WPsSelFrm)
                         return Choose((WPsSelFrm)f, nodes => nodes[0].Nodes[0]);
-                    f.BeginInvoke((Action)(() =>
+                    f.BeginInvoke(() =>
                     {
                         var bmf = (BarManager)f.GetType().GetField("bmMeasurementWPs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
                         bmf.Items["bbiLinkToWorkItem"].PerformClick();
                         ((Button)f.Controls.Find("btnOk", true)[0]).PerformClick();
-                    }));
+                    });
                     return DialogResult.None;
                 });
                 Assert.Equal("New group=[New work item=[Columns=0]] New group=[New work item=[Columns=0]]", Quantities(ctrl.TreeList.Nodes));

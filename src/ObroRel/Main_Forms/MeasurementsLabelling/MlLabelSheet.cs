@@ -45,7 +45,7 @@ namespace ObroRel.MeasurementsLabelling
             ulong refFigId = MsrmntXProps.GetMsrmntXPropLong(label, MsrmntXPropsEnum.LabelFigId);
             if (refFigId != 0)
             {
-                retFig = label.Layer.GetFigByLrFigId(refFigId) as vdFigure;
+                retFig = label.Layer.GetFigByLrFigId(refFigId);
                 vdPolyline pl = retFig as vdPolyline;
                 if (getLabelSide && pl != null)
                 {
