@@ -42,6 +42,19 @@ namespace ObroRel.Tests
             return m;
         }
 
+        // adds the table specification T1 from the main bar (Library), of the report type given, if any
+        internal static void AddTableSpecT1(Form main, string reportType = null)
+        {
+            TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiAddMsrmnt2dTableSpec"].PerformClick(), f =>
+            {
+                var spec = (Msrmnts2dTableParams)((DevExpress.XtraVerticalGrid.PropertyGridControl)f.Controls.Find("pgcParams", true)[0]).SelectedObject;
+                spec.Code = "T1";
+                if (reportType != null) spec.ReportTypeStr = reportType;
+                ((Button)f.AcceptButton).PerformClick();
+                return DialogResult.None;
+            });
+        }
+
         // Build tables on a sheet with length, area and volume measurements: a row for each, with its legend block
         // (Images/DrawingTable/MsrmntBlockL|A|V.dwg) drawn in the table.
         [Fact]
@@ -49,12 +62,7 @@ namespace ObroRel.Tests
         {
             SheetViewTests.InSheet((main, proj, sheetId, docCtrl) =>
             {
-                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiAddMsrmnt2dTableSpec"].PerformClick(), f =>
-                {
-                    ((Msrmnts2dTableParams)((DevExpress.XtraVerticalGrid.PropertyGridControl)f.Controls.Find("pgcParams", true)[0]).SelectedObject).Code = "T1";
-                    ((Button)f.AcceptButton).PerformClick();
-                    return DialogResult.None;
-                });
+                AddTableSpecT1(main);
                 vdDocument sheet = docCtrl.vdDoc;
                 Measured(proj, sheetId, sheet, 2, "Walls", Polyline(sheet, false, 0, 0, 0, 3, 0, 0, 3, 4, 0));
                 Measured(proj, sheetId, sheet, 3, "Floors", Polyline(sheet, true, 5, 0, 0, 7, 0, 0, 7, 2, 0, 5, 2, 0));
@@ -84,14 +92,7 @@ namespace ObroRel.Tests
                 WBSTests.AddGroupAndWorkItem(proj);
                 ShowSignedIn(main);
                 DocCtrl docCtrl = OpenSheet(main, sheetId);
-                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiAddMsrmnt2dTableSpec"].PerformClick(), f =>
-                {
-                    var spec = (Msrmnts2dTableParams)((DevExpress.XtraVerticalGrid.PropertyGridControl)f.Controls.Find("pgcParams", true)[0]).SelectedObject;
-                    spec.Code = "T1";
-                    spec.ReportTypeStr = "Work item measurements";
-                    ((Button)f.AcceptButton).PerformClick();
-                    return DialogResult.None;
-                });
+                AddTableSpecT1(main, "Work item measurements");
                 vdDocument sheet = docCtrl.vdDoc;
                 Msrmnt2d walls = Measured(proj, sheetId, sheet, 2, "Walls", Polyline(sheet, false, 0, 0, 0, 3, 0, 0, 3, 4, 0));
                 var wps = proj.WBS.Select("ObjType = 'EX03'");

@@ -406,12 +406,7 @@ namespace ObroRel.Tests
         {
             Sheet((main, proj, sheetId, doc) =>
             {
-                TestEnv.WithDialogs(() => ((IMainFrm)main).BarManager.Items["bbiAddMsrmnt2dTableSpec"].PerformClick(), f =>
-                {
-                    ((Msrmnts2dTableParams)((DevExpress.XtraVerticalGrid.PropertyGridControl)f.Controls.Find("pgcParams", true)[0]).SelectedObject).Code = "T1";
-                    ((Button)f.AcceptButton).PerformClick();
-                    return DialogResult.None;
-                });
+                MeasurementReportTests.AddTableSpecT1(main);
                 DocCtrl docCtrl = OpenSheet(main, sheetId);
                 vdDocument sheet = docCtrl.vdDoc;
                 Msrmnt2d columns = NewMeasurement(proj, sheetId, sheet, 1, "Columns");
