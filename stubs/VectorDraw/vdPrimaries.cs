@@ -380,7 +380,7 @@ namespace VectorDraw.Professional.vdPrimaries
         public BaseAction ActiveAction { get { return mActions.FindLast(a => !a.mDone); } }
         public BaseAction OverAllActiveAction { get { return mActions[mActions.Count - 1]; } }
         /// <summary>The innermost action waiting for the user, null when only the idle one runs.</summary>
-        internal BaseAction Waiting { get { return ActiveAction == mIdle ? null : ActiveAction; } }
+        internal BaseAction Waiting { get { BaseAction a = ActiveAction; return a == mIdle ? null : a; } }
         public ActionUtility ActionUtility { get { return Document == null ? null : new ActionUtility(Document, this); } }
         public vdPrimary ActiveViewPort { get { return null; } }
         public int DisplayWidth { get { return mRender.Width; } }
