@@ -9,6 +9,8 @@ using ILVSLib.Datastores;
 using ILStandardLIB;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Common;
+using System.Text;
 using HostServices;
 using Licensing;
 using nmtxHost;
@@ -181,8 +183,10 @@ namespace ObroRel
                     }
                 else
                     {
-                    retval = String.Format("Data Source={0};Initial Catalog={1};Persist Security Info=True;User ID={2};Password={3}",
-                        serverName, dbName, UserId, Password);
+                    StringBuilder conStr = new StringBuilder(String.Format("Data Source={0};Initial Catalog={1};Persist Security Info=True;User ID={2}",
+                        serverName, dbName, UserId));
+                    DbConnectionStringBuilder.AppendKeyValuePair(conStr, "Password", Password);
+                    retval = conStr.ToString();
                     }
 
                 return retval;
@@ -480,7 +484,9 @@ namespace ObroRel
             if (DbConStr != "" && AppSettings.Datastore == (int)Db.SQLDbServer)
                 {
                 DbConStr = ilLIB.WriteToken("Data Source", DbConStr, this.serverName, ";");
-                ProjectsDatastore.SetConnectionString(ilLIB.WriteToken("Password", DbConStr, GetPassword(), ";"));
+                StringBuilder conStr = new StringBuilder(ilStandardLIB.RemoveToken("Password", DbConStr, ";"));
+                DbConnectionStringBuilder.AppendKeyValuePair(conStr, "Password", GetPassword());
+                ProjectsDatastore.SetConnectionString(conStr.ToString());
                 if (ProjectsDatastore.DBExists(ilLIB.ReadToken("Initial catalog", ProjectsDatastore.conString, ";")))
                     {
                     if (GetAppMode() == GetApplicationMode())
@@ -513,7 +519,8 @@ namespace ObroRel
                 myDBS.ServerName = ilLIB.ReadToken("Data Source", myDb, ";");
                 myDBS.DBName = ilLIB.ReadToken("Initial catalog", myDb, ";");
                 myDBS.ServerUserId = ilLIB.ReadToken("User Id", myDb, ";");
-                myDBS.ServerPassword = ilLIB.ReadToken("Password", myDb, ";");
+                new DbConnectionStringBuilder { ConnectionString = myDb }.TryGetValue("Password", out object password);
+                myDBS.ServerPassword = ilLIB.o2s(password);
                 myDBS.SQLServerAuthentication =
                     String.Compare(ilLIB.ReadToken("Trusted_Connection", myDb, ";"), "True", true) == 0 ?
                     SQLServerAuthenticationMode.Windows : SQLServerAuthenticationMode.SqlServer;

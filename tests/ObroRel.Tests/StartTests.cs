@@ -239,7 +239,8 @@ namespace ObroRel.Tests
         }
 
         // bbiSpecifyDB: a new database made in SQLServerDBSpecFrm (a server's database: a datastore of that name in the
-        // data folder) becomes the datastore, the user signs in to it anew, and the next start opens it
+        // data folder) becomes the datastore, the user signs in to it anew, and the next start opens it; a password that holds
+        // a semicolon is kept whole
         [Fact]
         public void ANewDatabaseChosenInSpecifyDBIsSignedInToAndOpensAtTheNextStart()
         {
@@ -248,12 +249,15 @@ namespace ObroRel.Tests
             try
             {
                 Show(main, f => SignIn(f, "admin", "admin"));
-                var dialogs = SpecifyDB(main, f => ServerDB(f, 0, "projdb"));
+                var dialogs = SpecifyDB(main, f => ServerDB(f, 0, "projdb", "pa;ss"));
                 Assert.Contains(dialogs, d => d.StartsWith("Sign in"));
                 Assert.Equal("projdb", exnServices.ExnAppServices.ExnDataStores.Proj.DBName);
+                Assert.Equal("pa;ss", exnServices.ExnAppServices.ExnDataStores.Proj.ServerPassword);
                 Assert.True(MainFrmOperations.MainFrmOps.UserIsLogged);
                 Assert.True((bool)Users("UserId = 'admin'").Rows[0]["UserIsLogged"]);
-                Assert.Equal("projdb", SQLServerDBSpecFrm.GetDBSpec(true).DBName);
+                var next = SQLServerDBSpecFrm.GetDBSpec(true);
+                Assert.Equal("projdb", next.DBName);
+                Assert.Equal("pa;ss", next.ServerPassword);
             }
             finally
             {
@@ -275,11 +279,14 @@ namespace ObroRel.Tests
             });
         }
 
-        // server "srv" (Windows authentication), a New (mode 0) or an Existing (1) database of that name, OK
-        static void ServerDB(Form f, int mode, string name)
+        // server "srv" (Windows authentication, or with a password the user "sa"), a New (mode 0) or an Existing (1) database of
+        // that name, OK
+        static void ServerDB(Form f, int mode, string name, string password = null)
         {
             f.Controls.Find("teServerName", true)[0].Text = "srv";
-            ((RadioGroup)f.Controls.Find("rgAuthentication", true)[0]).SelectedIndex = 0;
+            ((RadioGroup)f.Controls.Find("rgAuthentication", true)[0]).SelectedIndex = password == null ? 0 : 1;
+            f.Controls.Find("teDBUser", true)[0].Text = password == null ? "" : "sa";
+            f.Controls.Find("teDBUserPassword", true)[0].Text = password ?? "";
             ((RadioGroup)f.Controls.Find("rgSelectDBMode", true)[0]).SelectedIndex = mode;
             f.Controls.Find(mode == 0 ? "teDBName" : "cbDatabases", true)[0].Text = name;
             Press(f, (Button)f.Controls.Find("sbOK", true)[0]);
