@@ -66,7 +66,7 @@ namespace ObroRel.Msrmnts2d
         {
             m_Figdata = new List<FigData>();
             foreach (vdFigure fig in figs)
-                m_Figdata.Add(new FigData(fig, 0));
+                m_Figdata.Add(new FigData(fig, ILVSLib.ilLIB.s2d(ILVSLib.ilLIB.ReadToken(m_ParamName, fig.GetXPropStr("FigData"), ";"))));
             gvFigures.FocusedRowChanged += gvFigures_FocusedRowChanged;
 
             ILVSLib.ilUIUtils.AssignDataSource(gcFigures, m_Figdata);
